@@ -1,0 +1,11 @@
+namespace A
+{
+    public sealed class SAEAEncryptMachine
+    {
+        private const int keyLength = 16;
+
+        private static uint keyState;
+
+        private static uint[] keyTable;
+    }
+}

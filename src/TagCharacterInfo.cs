@@ -1,0 +1,143 @@
+using UnityEngine;
+
+/// <summary>
+/// Shows the stats of the character chosen through UI_SELECT_CHARACTER_SLOT and offers a paid
+/// random level-up for it.
+/// </summary>
+public class TagCharacterInfo : MonoBehaviour
+{	
+	public UILabel levelLabel;
+	public UILabel nameLabel;
+	public UILabel gradeLabel;
+	public UILabel enchantLabel;
+	public UILabel hpLabel;
+	public UILabel atkLabel;
+	public UILabel defLabel;
+	public UISlider expGauge;
+	public UILabel expLabel;
+	public MyCharacterSkillIcons skillIcons;
+	
+	public GameObject infoSlot;
+	public MyCharacterLevelUpPanel levelUpPanel;
+	
+	PlayerData data_;
+	
+	void Start()
+	{
+		SingletonMono<EventManager>.Instance.addEventListener(
+			CustomEventObj.UI_SELECT_CHARACTER_SLOT, gameObject, "SelectCharacter");
+		SingletonMono<EventManager>.Instance.addEventListener(
+			CustomEventObj.UI_UPDATE, gameObject, "UpdateUI");
+		
+		infoSlot.SetActive(false);
+	}
+	
+	void OnDisable()
+	{
+		// Falls back to the selected player, so the next UI_UPDATE shows that character.
+		data_ = GameInfo.instance.mySelectPlayer;
+		
+		infoSlot.SetActive(false);
+	}
+	
+	void SelectCharacter(CustomEventObj evt)
+	{
+		data_ = (PlayerData)evt.arguments["data"];
+		
+		UpdateUI();
+	}
+	
+	void UpdateUI()
+	{
+		if(data_ == null)
+		{
+			infoSlot.SetActive(false);
+			return;
+		}
+		
+		infoSlot.SetActive(true);
+		
+		levelLabel.text = "[EEAC4D]LV"+ data_.clevel;
+		nameLabel.text = GameInfo.masterPlayer.characterClass(data_.cclass).name;
+		enchantLabel.text = "+" + data_.enchant;
+		gradeLabel.text = "X" + GameInfo.masterPlayer.GetGradeNumber(data_.cclass);
+		
+		sStatusData stat = GameInfo.masterPlayer.GetSumStat(data_.csn, data_.cclass, data_.clevel, CharacterType.Player, false);
+		hpLabel.text = stat.hp.ToString();
+		atkLabel.text = stat.atk.ToString();
+		defLabel.text = stat.def.ToString();
+		
+		// At max level the gauge is full and no next-level entry is read.
+		if(data_.clevel == GameInfo.masterPlayer.MaxLevel)
+		{
+			expGauge.sliderValue = 1f;
+			expLabel.text = "MAX";
+		}
+		else
+		{
+			// Shows progress within the current level: entry N-1 holds the exp where level N
+			// starts and entry N the exp where it ends. E.g. prev 100, next 300, cexp 250 gives
+			// 150/200 = 0.75, shown as 75%.
+			int prevExp = 0;
+			if(data_.clevel > 1)
+			{
+				prevExp = GameInfo.masterPlayer.GetLevelMasterData(data_.clevel - 1).clevelUp;
+			}
+			int nextExp = GameInfo.masterPlayer.GetLevelMasterData(data_.clevel).clevelUp;
+			float per = (float)(data_.cexp - prevExp) / (float)(nextExp - prevExp);
+			expGauge.sliderValue = per;
+			expLabel.text = Mathf.FloorToInt(per*100)+"%";
+		}
+		
+		skillIcons.UpdateUI(data_.cclass);
+	}
+	
+	void ClickLevelUp()
+	{
+		// Rejects max-level characters before the price prompt appears.
+		if(data_.clevel >= GameInfo.masterPlayer.MaxLevel)
+		{
+			PopupUI.instance.ShowOk(Localization.Localize("ERROR12"), null, string.Empty);
+			return;
+		}
+		
+		PopupUI.instance.ShowOkCancel(string.Format(Localization.Localize("LOBBY7"),
+			CommonData.GetRandomLevelUpCash(data_.clevel)), gameObject, "SendRandomLevelUp", string.Empty);
+	}
+		
+	void SendRandomLevelUp()
+	{
+		// Cash is checked again on confirm. If cash is short, the player is offered the cash shop
+		// and no request is sent.
+		if(GameInfo.userdata.cash < CommonData.GetRandomLevelUpCash(data_.clevel))
+		{
+			PopupUI.instance.ShowOkCancel(Localization.Localize("SHOP3"), 
+					gameObject, "MoveToCashShop", string.Empty);
+			return;
+		}
+		
+		string url = GameInfo.MAIN_SERVER_ADDRESS + "levelupgacha?sid=" + GameInfo.userdata.sid;
+		url += "&csn=" + data_.csn;
+		
+		// On success, onSuccessLevelUp receives the response text.
+		WWWUtil.instance.Get(url, gameObject, "onSuccessLevelUp", "LoadTitle");
+	}
+	
+	void onSuccessLevelUp(string text)
+	{
+		// show result ui
+		levelUpPanel.Show(data_, text);
+		
+		UpdateUI();
+	}
+	
+	bool IsUsingCharacter()
+	{
+		if(data_.csn == GameInfo.userdata.csn ||
+		   data_.csn == GameInfo.userdata.slot2csn ||
+		   data_.csn == GameInfo.userdata.slot3csn)
+			return true;
+		
+		return false;
+	}
+}

@@ -115,27 +115,27 @@ public class AI : MonoBehaviour
 		
 		if(IsPlayer())
 		{
-			PlayUserData user;
+			CharacterData user;
 			bool isEnemy = this.IsEnemy();
 			if(isEnemy)
 			{
-				user = DataStorage.Account.GetPvPEnemy(csn);
+				user = UserManager.instance.GetEnemyCharCsn(csn);
 			} else
 			{
-				user = DataStorage.Account.GetPlayUserData(csn);
+				user = UserManager.instance.GetCharCsn(csn);
 			}
 			// Works on a copy, then replaces the array, so the skill manager's list grows by the
 			// equipped passives.
 			List<PassiveSkillData> passiveSkillList = new List<PassiveSkillData>(_skillManager.passiveSkillList);
-			EquipData equipData = EquipDataManager.GetEquipData(user.equipWeapon);
-			int set1 = EquipDataManager.GetSetId(user.equipWeapon);
+			EquipData equipData = EquipDataManager.GetEquipData(user.weaponId);
+			int set1 = EquipDataManager.GetSetId(user.weaponId);
 			if(equipData != null ) 
 			{
 				if(equipData.type1 == EquipAbilityType.PASSIVE)	passiveSkillList.Add(SkillManager.commonPassive_.passiveSkillList[equipData.value1]);
 				if(equipData.type2 == EquipAbilityType.PASSIVE)	passiveSkillList.Add(SkillManager.commonPassive_.passiveSkillList[equipData.value2]);
 			}
-			equipData = EquipDataManager.GetEquipData(user.equipArmor);
-			int set2 = EquipDataManager.GetSetId(user.equipArmor);
+			equipData = EquipDataManager.GetEquipData(user.armorId);
+			int set2 = EquipDataManager.GetSetId(user.armorId);
 			if(equipData != null ) 
 			{
 				if(equipData.type1 == EquipAbilityType.PASSIVE)	passiveSkillList.Add(SkillManager.commonPassive_.passiveSkillList[equipData.value1]);
@@ -308,7 +308,7 @@ public class AI : MonoBehaviour
 			
 			if(IsSummonPlayer())
 			{
-				UserData userData = DataStorage.Friend.GetFriend(SharedData.friendUsn);
+				UserData userData = UserManager.instance.GetFriend(SharedData.friendUsn);
 				if(userData != null)
 				{
 					SetProfile(userData.kakaoUserData.profile_image_url, userData.kakaoUserData.userid);

@@ -85,7 +85,7 @@ public class AndroidManager : MonoBehaviour
 		// for, answers false at once without a native call.
 		if(isLogin == false && SharedData.CheckFriendListUpdate() == false)
 		{
-			Util.SendMessage(eventListener, "onSuccessFriendList", false);
+			CommonUtil.SendMessage(eventListener, "onSuccessFriendList", false);
 			return;
 		}
 		// One listener slot is shared by local-user, send-message and store-init calls, so a new
@@ -98,7 +98,7 @@ public class AndroidManager : MonoBehaviour
 	{
 		// Blocked users and users without a channel key get status -16 in the same JSON shape as
 		// the native reply, and no native call is made.
-		if(userData.isMessageBlocked || string.IsNullOrEmpty(userData.kakaoUserData.channelkey))
+		if(userData.message_blocked || string.IsNullOrEmpty(userData.kakaoUserData.channelkey))
 		{
 			if(null != eventListener)
 			{
@@ -175,7 +175,7 @@ public class AndroidManager : MonoBehaviour
 		itemData_ = itemData;
 		
 		ProgressUI.instance.Show();
-		activity_.Call("purchase", transactionId, itemData.itemid, strMac, amount, A.l.ov.ow.usn.ToString());
+		activity_.Call("purchase", transactionId, itemData.itemid, strMac, amount, UserManager.instance.myUser.usn.ToString());
 	}
 	
 	/// <summary>
@@ -352,7 +352,7 @@ public class AndroidManager : MonoBehaviour
 			return;
 		}
 		
-		string url = "billingverify?sid=" + A.l.ov.ow.sid;
+		string url = "billingverify?sid=" + UserManager.instance.myUser.sid;
 		url += "&storetype=" + instance.GetStoreType();
 		url += "&purchases=" + text;
 		verifyParam_ = text;
@@ -474,7 +474,7 @@ public class AndroidManager : MonoBehaviour
 	    }
 		CyraVan.BuyCancel(itemData_.price, error, tid);
 		
-		string url = "billingcancel?sid=" + A.l.ov.ow.sid;
+		string url = "billingcancel?sid=" + UserManager.instance.myUser.sid;
 		url += "&tid=" + tid;
 		// Success and failure both go to onCancelSuccess, so the popup always appears.
 		WWWUtil.instance.Get(url, gameObject, "onCancelSuccess", "onCancelSuccess");
@@ -494,7 +494,7 @@ public class AndroidManager : MonoBehaviour
 		}
 		else
 		{
-			string url = "billingconsume?sid=" + A.l.ov.ow.sid;
+			string url = "billingconsume?sid=" + UserManager.instance.myUser.sid;
 			url += "&storetype=" + instance.GetStoreType();
 			url += "&purchases=" + text;
 			WWWUtil.instance.Get(url, gameObject, "onConsumeSuccess", "onConsumeSuccess");
@@ -514,8 +514,8 @@ public class AndroidManager : MonoBehaviour
 				int cash = JsonUtil.GetValueInt(jsonRead);
 				// Must run before the total is overwritten. For example, 100 held and 150 reported
 				// gives 50.
-				purchasedCount_ = cash - A.l.ov.ow.cash; 
-				A.l.ov.ow.cash = cash;
+				purchasedCount_ = cash - UserManager.instance.myUser.cash; 
+				UserManager.instance.myUser.cash = cash;
 			}
 			else if(JsonUtil.IsPropertyName(jsonRead, "succ_ids"))
 			{
@@ -624,7 +624,7 @@ public class AndroidManager : MonoBehaviour
 		{
 			AudioManager.PlaySFX("item_buy", 0f);
 				
-			if(A.l.ov.bcd(receiverUsn_))
+			if(UserManager.instance.IsMyUsn(receiverUsn_))
 			{
 				// A zero difference shows no reward window, so onCloseCash does not run on this
 				// path.
@@ -638,10 +638,10 @@ public class AndroidManager : MonoBehaviour
 				PopupUI.instance.ShowOk(Localization.Localize("SHOP12"), gameObject, "onCloseCash");
 				// The message goes only when A.l.ov.pl finds the receiver, and GiftManager
 				// receives its result.
-				UserData userData = A.l.ov.pl(receiverUsn_);
+				UserData userData = UserManager.instance.GetFriend(receiverUsn_);
 				if(null != userData)
 				{
-					KakaoSendMessage(userData.kakaoUserData.channelkey, string.Format(Localization.Localize("SHOP13"), A.l.ov.ow.kakaoUserData.name, itemData_.name), GiftManager.instance.gameObject);
+					KakaoSendMessage(userData.kakaoUserData.channelkey, string.Format(Localization.Localize("SHOP13"), UserManager.instance.myUser.kakaoUserData.name, itemData_.name), GiftManager.instance.gameObject);
 				}
 			}
 		}
@@ -653,10 +653,10 @@ public class AndroidManager : MonoBehaviour
 	/// </summary>
 	private void onCloseCash()
 	{
-		if(A.l.ov.ow.isFirstBuy)
+		if(UserManager.instance.myUser.isFirstBuy)
 		{
 			PopupUI.instance.ShowOk(Localization.Localize("SHOP19"), null, string.Empty);
-			A.l.ov.ow.isFirstBuy = false;
+			UserManager.instance.myUser.isFirstBuy = false;
 		}
 	}
 	

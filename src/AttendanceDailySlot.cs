@@ -20,11 +20,11 @@ public class AttendanceDailySlot : MonoBehaviour
 	{
 		// Earlier days show the stamp. Today's slot animates it in from 92 to 46 units and plays a
 		// sound. Later days stay empty.
-		if (LobbyManager.instance.userData.attendance_cnt > day)
+		if (UserManager.instance.myUser.attendance_cnt > day)
 		{
 			sprReceive.gameObject.SetActive(true);
 		}
-		else if (LobbyManager.instance.userData.attendance_cnt == day)
+		else if (UserManager.instance.myUser.attendance_cnt == day)
 		{
 			sprReceive.gameObject.SetActive(true);
 			sprReceive.alpha = 0f;

@@ -44,7 +44,7 @@ public class AttendancePopupUI : MonoBehaviour {
     public void Show(int onHideAction)
     {
         onHideAction_ = onHideAction;
-        if( 0 == UserInfo.instance.attendance_new )
+        if( 0 == UserManager.instance.myUser.attendance_new )
         {
             OnClose();
             return;
@@ -52,7 +52,7 @@ public class AttendancePopupUI : MonoBehaviour {
         EnableCollision(false);
         gameObject.SetActive(true);
         // Cleared so the popup appears only once per new attendance.
-        UserInfo.instance.attendance_new = 0;
+        UserManager.instance.myUser.attendance_new = 0;
     }
 
     void Hide()

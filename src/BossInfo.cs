@@ -13,7 +13,7 @@ public class BossInfo : MonoBehaviour
     /// This runs once, when the component is created. The boss id is not read again on later
     /// enables.
     /// </summary>
-    BOSS_ID bossId = (BOSS_ID)LobbyManager.instance.userData.boss_id;
+    BOSS_ID bossId = (BOSS_ID)UserManager.instance.myUser.boss_id;
     /// <summary>
     /// Loads and parses the bundled file again on every enable.
     /// </summary>

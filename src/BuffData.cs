@@ -39,12 +39,12 @@ public class BuffData : BuffData2
 	/// The new properties below hide the base fields, which keep their defaults. Reading through a
 	/// BuffData2 reference yields those defaults, not these values. type is stored as int.
 	/// </summary>
-	private ProtectedValue<int>			type_ 		= new ProtectedValue<int>(0);
-	private ProtectedValue<float>		time_ 		= new ProtectedValue<float>(0.0f);
-	private ProtectedValue<float>		tick_ 		= new ProtectedValue<float>(0.0f);
-	private ProtectedValue<float>		param1_ 		= new ProtectedValue<float>(0.0f);
-	private ProtectedValue<float>		param2_ 		= new ProtectedValue<float>(0.0f);
-	private ProtectedValue<bool>		maintainTag_ 	= new ProtectedValue<bool>(false);
+	private A.SAEAStandardDataContainer<int>			type_ 		= new A.SAEAStandardDataContainer<int>(0);
+	private A.SAEAStandardDataContainer<float>		time_ 		= new A.SAEAStandardDataContainer<float>(0.0f);
+	private A.SAEAStandardDataContainer<float>		tick_ 		= new A.SAEAStandardDataContainer<float>(0.0f);
+	private A.SAEAStandardDataContainer<float>		param1_ 		= new A.SAEAStandardDataContainer<float>(0.0f);
+	private A.SAEAStandardDataContainer<float>		param2_ 		= new A.SAEAStandardDataContainer<float>(0.0f);
+	private A.SAEAStandardDataContainer<bool>		maintainTag_ 	= new A.SAEAStandardDataContainer<bool>(false);
 	
 	public BuffData()
 	{
@@ -67,12 +67,12 @@ public class BuffData : BuffData2
 	{
 		get
 		{
-			return (BuffType)(type_.Get());
+			return (BuffType)(type_.GetValue());
 		}
 		
 		set
 		{
-			type_.Set((int)value);
+			type_.SetValue((int)value);
 		}
 	}
 	
@@ -80,12 +80,12 @@ public class BuffData : BuffData2
 	{
 		get
 		{
-			return time_.Get();
+			return time_.GetValue();
 		}
 		
 		set
 		{
-			time_.Set(value);
+			time_.SetValue(value);
 		}
 	}
 	
@@ -93,12 +93,12 @@ public class BuffData : BuffData2
 	{
 		get
 		{
-			return tick_.Get();
+			return tick_.GetValue();
 		}
 		
 		set
 		{
-			tick_.Set(value);
+			tick_.SetValue(value);
 		}
 	}
 	
@@ -106,12 +106,12 @@ public class BuffData : BuffData2
 	{
 		get
 		{
-			return param1_.Get();
+			return param1_.GetValue();
 		}
 		
 		set
 		{
-			param1_.Set(value);
+			param1_.SetValue(value);
 		}
 	}
 
@@ -119,12 +119,12 @@ public class BuffData : BuffData2
 	{
 		get
 		{
-			return param2_.Get();
+			return param2_.GetValue();
 		}
 		
 		set
 		{
-			param2_.Set(value);
+			param2_.SetValue(value);
 		}
 	}
 
@@ -132,12 +132,12 @@ public class BuffData : BuffData2
 	{
 		get
 		{
-			return maintainTag_.Get();
+			return maintainTag_.GetValue();
 		}
 		
 		set
 		{
-			maintainTag_.Set(value);
+			maintainTag_.SetValue(value);
 		}
 	}
 

@@ -13,7 +13,7 @@ public class CharacterSlotBase : MonoBehaviour {
 	public UIAtkTypeIcons atkTypeIcons;
 	public UISprite outlineSprite;
 
-	protected PCK.Character data_;
+	protected CharacterData data_;
 
 
 	protected virtual void Awake() {
@@ -21,7 +21,7 @@ public class CharacterSlotBase : MonoBehaviour {
 		labelObject.SetActive(false);
 	}
 
-	public PCK.Character data {
+	public CharacterData data {
 		set {
 			SetData(value);
 		}
@@ -30,7 +30,7 @@ public class CharacterSlotBase : MonoBehaviour {
 		}
 	}
 
-	public virtual void SetData(PCK.Character data) {
+	public virtual void SetData(CharacterData data) {
 		data_ = data;
 		UpdateUI();
 	}
@@ -40,7 +40,7 @@ public class CharacterSlotBase : MonoBehaviour {
 	/// those defaults.
 	/// </summary>
 	public void SetCharacter(int character) {
-		data_ = new PCK.Character();
+		data_ = new CharacterData();
 		data_.character = character;
 		UpdateUI();
 	}
@@ -59,7 +59,7 @@ public class CharacterSlotBase : MonoBehaviour {
 		atkTypeIcons.attackType = data_.mastery;
 
 		if (null != enchantLabel) {
-			if (data_.exceed > 0) enchantLabel.text = "+" + data_.exceed;
+			if (data_.enchant > 0) enchantLabel.text = "+" + data_.enchant;
 			else enchantLabel.text = string.Empty;
 		}
 

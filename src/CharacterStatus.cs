@@ -10,26 +10,26 @@ public class CharacterStatus : MonoBehaviour
     public int level = 0;
     private AI ai_;
 
-    Property<int> hp_ = new Property<int>(0);
+    A.SAEAStandardDataContainer<int> hp_ = new A.SAEAStandardDataContainer<int>(0);
     public int hp
     {
         set
         {
-            hp_.set(value);
+            hp_.SetValue(value);
         }
 
         get
         {
-            return hp_.get();
+            return hp_.GetValue();
         }
     }
 
-    Property<int> atk_ = new Property<int>(0);
+    A.SAEAStandardDataContainer<int> atk_ = new A.SAEAStandardDataContainer<int>(0);
     public int atk
     {
         set
         {
-            atk_.set(value);
+            atk_.SetValue(value);
         }
 
         get
@@ -44,9 +44,9 @@ public class CharacterStatus : MonoBehaviour
             // Buff params are fractions of the base value and are added together, not compounded:
             // base 100 with Buff_Atk 0.2 and Debuff_All 0.1 gives 100 - 10 + 20 = 110 before the
             // mob rates.
-            float debuffAll = atk_.get() * GetBuffParam(BuffType.Debuff_All);
-            float buffAtk = atk_.get() * (GetBuffParam(BuffType.Buff_Atk) + GetBuffParam(BuffType.Boss_Fury));
-            float debuffAtk = atk_.get() * GetBuffParam(BuffType.Debuff_Atk);
+            float debuffAll = atk_.GetValue() * GetBuffParam(BuffType.Debuff_All);
+            float buffAtk = atk_.GetValue() * (GetBuffParam(BuffType.Buff_Atk) + GetBuffParam(BuffType.Boss_Fury));
+            float debuffAtk = atk_.GetValue() * GetBuffParam(BuffType.Debuff_Atk);
 			float itemRate = 0f;
 			float mobRate = 1.0f;
             float powerUpRate = 1.0f;
@@ -59,16 +59,16 @@ public class CharacterStatus : MonoBehaviour
                 powerUpRate += LevelManager.instance.GetPowerUpRate();
             }
             // Mathf.RoundToInt rounds halves to even, so 102.5 becomes 102.
-            return Mathf.RoundToInt((atk_.get() - debuffAll + buffAtk - debuffAtk + itemRate) * mobRate * powerUpRate);
+            return Mathf.RoundToInt((atk_.GetValue() - debuffAll + buffAtk - debuffAtk + itemRate) * mobRate * powerUpRate);
         }
     }
 
-    Property<int> def_ = new Property<int>(0);
+    A.SAEAStandardDataContainer<int> def_ = new A.SAEAStandardDataContainer<int>(0);
     public int def
     {
         set
         {
-            def_.set(value);
+            def_.SetValue(value);
         }
 
         get
@@ -78,9 +78,9 @@ public class CharacterStatus : MonoBehaviour
                 ai_ = GetComponent<AI>() as AI;
             }
             
-            float debuffAll = def_.get() * GetBuffParam(BuffType.Debuff_All);
-            float buffdef = def_.get() * (GetBuffParam(BuffType.Buff_Def) + GetBuffParam(BuffType.SuperArmor));
-            float debuffdef = def_.get() * (GetBuffParam(BuffType.Debuff_Def) + GetBuffParam(BuffType.Holic));
+            float debuffAll = def_.GetValue() * GetBuffParam(BuffType.Debuff_All);
+            float buffdef = def_.GetValue() * (GetBuffParam(BuffType.Buff_Def) + GetBuffParam(BuffType.SuperArmor));
+            float debuffdef = def_.GetValue() * (GetBuffParam(BuffType.Debuff_Def) + GetBuffParam(BuffType.Holic));
 			float mobRate = 1.0f;
             float powerUpRate = 1.0f;
             if (ai_.IsMob())
@@ -89,57 +89,57 @@ public class CharacterStatus : MonoBehaviour
                 mobRate *= rate.def;
                 powerUpRate += LevelManager.instance.GetPowerUpRate();
             }
-            return Mathf.RoundToInt((def_.get() - debuffAll + buffdef - debuffdef) * mobRate * powerUpRate);
+            return Mathf.RoundToInt((def_.GetValue() - debuffAll + buffdef - debuffdef) * mobRate * powerUpRate);
         }
     }
 
-    Property<float> atk_speed_ = new Property<float>(1.0f);
+    A.SAEAStandardDataContainer<float> atk_speed_ = new A.SAEAStandardDataContainer<float>(1.0f);
     public float atk_speed
     {
         set
         {
-            atk_speed_.set(value);
+            atk_speed_.SetValue(value);
         }
 
         get
         {           
             // Speed buffs count here through param2 and toward move_speed through param1, so one
             // buff can change the two by different amounts.
-            float buffAtkSpeed = atk_speed_.get() * (GetBuffParam(BuffType.Buff_AtkSpeed) + GetBuffParam(BuffType.Boss_Fury) + GetBuffParam(BuffType.Buff_Speed, 2));
-            float debuffAtkSpeed = atk_speed_.get() * (GetBuffParam(BuffType.Debuff_AtkSpeed) + GetBuffParam(BuffType.Debuff_Speed, 2));
+            float buffAtkSpeed = atk_speed_.GetValue() * (GetBuffParam(BuffType.Buff_AtkSpeed) + GetBuffParam(BuffType.Boss_Fury) + GetBuffParam(BuffType.Buff_Speed, 2));
+            float debuffAtkSpeed = atk_speed_.GetValue() * (GetBuffParam(BuffType.Debuff_AtkSpeed) + GetBuffParam(BuffType.Debuff_Speed, 2));
 
             float itemRate = 0f;
-            return atk_speed_.get() + buffAtkSpeed - debuffAtkSpeed + itemRate;
+            return atk_speed_.GetValue() + buffAtkSpeed - debuffAtkSpeed + itemRate;
         }
     }
 
     public float atk_delay = 0f;
     
-    Property<float> move_speed_ = new Property<float>(1.0f);
+    A.SAEAStandardDataContainer<float> move_speed_ = new A.SAEAStandardDataContainer<float>(1.0f);
     public float move_speed
     {
         set
         {
-            move_speed_.set(value);  
+            move_speed_.SetValue(value);  
         }
 
         get
         {
-            float buffMov = move_speed_.get() * (GetBuffParam(BuffType.Buff_MoveSpeed) + GetBuffParam(BuffType.Buff_Speed));
-            float debuffMov = move_speed_.get() * (GetBuffParam(BuffType.Debuff_MoveSpeed) + GetBuffParam(BuffType.Debuff_Speed));
+            float buffMov = move_speed_.GetValue() * (GetBuffParam(BuffType.Buff_MoveSpeed) + GetBuffParam(BuffType.Buff_Speed));
+            float debuffMov = move_speed_.GetValue() * (GetBuffParam(BuffType.Debuff_MoveSpeed) + GetBuffParam(BuffType.Debuff_Speed));
 
-            float ret = move_speed_.get() + buffMov - debuffMov;
+            float ret = move_speed_.GetValue() + buffMov - debuffMov;
 			if (ret < 0f) ret = 0f; // 이속 감소에 따라 음수가 되지 않도록 한다.
             return ret;
         }
     }
 
-    Property<int> maxhp_ = new Property<int>(0);
+    A.SAEAStandardDataContainer<int> maxhp_ = new A.SAEAStandardDataContainer<int>(0);
     public int maxhp
     {
         set
         {
-            maxhp_.set(value);
+            maxhp_.SetValue(value);
         }
         
         get
@@ -156,16 +156,16 @@ public class CharacterStatus : MonoBehaviour
                 mobRate *= rate.hp;
             }
             // Only mob scaling applies here; buffs never change maxhp.
-            return Mathf.RoundToInt(maxhp_.get() * mobRate);
+            return Mathf.RoundToInt(maxhp_.GetValue() * mobRate);
         }
     }
 
-    Property<float> critical_ = new Property<float>(0.0f);
+    A.SAEAStandardDataContainer<float> critical_ = new A.SAEAStandardDataContainer<float>(0.0f);
     public float critical
     {
         set
         {
-            critical_.set(value);
+            critical_.SetValue(value);
         }
 
         get
@@ -174,21 +174,21 @@ public class CharacterStatus : MonoBehaviour
             if (IsBuffExist(BuffType.BloodLust))
                 return 100.0f;
             
-            return critical_.get();
+            return critical_.GetValue();
         }
     }
 
-    Property<float> criticalDamage_ = new Property<float>(0.0f);
+    A.SAEAStandardDataContainer<float> criticalDamage_ = new A.SAEAStandardDataContainer<float>(0.0f);
     public float criticalDamage
     {
         set
         {
-            criticalDamage_.set(value);
+            criticalDamage_.SetValue(value);
         }
 
         get
         {
-            return criticalDamage_.get();
+            return criticalDamage_.GetValue();
         }
     }
     

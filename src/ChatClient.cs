@@ -329,9 +329,9 @@ public class ChatClient : MonoBehaviour
 		{
 			m_state = ChatClient.State.Connected;
 			// Without a sid the state stays Connected and no login is sent.
-			if (UserInfo.sid != null)
+			if (UserManager.instance.myUser.sid != null)
 			{
-				SendLogin(UserInfo.sid);
+				SendLogin(UserManager.instance.myUser.sid);
 			}
 			return;
 		}
@@ -421,7 +421,7 @@ public class ChatClient : MonoBehaviour
 		{
 			if (server_idx_ == -1)
 			{
-				server_idx_ = (int)UserInfo.usn;
+				server_idx_ = (int)UserManager.instance.myUser.usn;
 			}
 			else
 			{

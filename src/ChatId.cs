@@ -57,7 +57,7 @@ public class ChatId : MonoBehaviour
 	{
 		// Your own name is never clickable. A system message with your own usn goes on to the red
 		// system style.
-		if (LobbyManager.instance.userData.usn == usn)
+		if (UserManager.instance.myUser.usn == usn)
 		{
 			DisableClick();
 			if (isSystem == false)
@@ -74,7 +74,7 @@ public class ChatId : MonoBehaviour
 			return id;
 		}
 
-		UserData userData = LobbyManager.instance.GetUserData(usn);
+		UserData userData = UserManager.instance.GetFriend(usn);
 		if (userData != null)
 		{
 			// The friend flag is checked before buddy state, so a user who is both gets the green

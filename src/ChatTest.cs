@@ -1118,9 +1118,9 @@ public class ChatTest : MonoBehaviour
 				case protocol.S2C_RequestSID: 
 				{ 
 					print("[Chat] requestsid"); 
-					if(UserInfo.Instance.login_info.sid != null)
+					if(UserManager.instance.myUser.sid != null)
 					{
-						C2SSID sid = new C2SSID(UserInfo.Instance.login_info.sid);
+						C2SSID sid = new C2SSID(UserManager.instance.myUser.sid);
 						SendData(sid);
                     }
 				} 

@@ -75,11 +75,11 @@ public class ChatUI : MonoBehaviour
 		// Blocks input on every camera but the info camera while the info view is open.
 		// HideCharacterInfo restores it.
 		instance.EnableCollision(false);
-		JsonObject obj = new JsonObject();
+		CharacterData obj = new CharacterData();
 		obj.character  = character;
 		obj.grade      = CharacterManager.grade;
 
-		UserCharacterInfo comp = instance.characterInfoCamera.GetComponent<UserCharacterInfo>();
+		MyCharacterInfo comp = instance.characterInfoCamera.GetComponent<MyCharacterInfo>();
 		comp.gameObject.SetActive(true);
 		comp.data      = obj;
 		comp.SendMessage("UpdateUI");

@@ -43,11 +43,11 @@ public class ClearRewardPanel : MonoBehaviour
 
 		if (_noticeType == ClearRewardNoticeType.Notify)
 		{
-			message = Localization.instance.Get("CLEARREWARD1");
+			message = Localization.Localize("CLEARREWARD1");
 		}
 		else if (_noticeType == ClearRewardNoticeType.Reward)
 		{
-			message = Localization.instance.Get("CLEARREWARD2");
+			message = Localization.Localize("CLEARREWARD2");
 		}
 		else
 		{

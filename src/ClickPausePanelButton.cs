@@ -77,7 +77,7 @@ public class ClickPausePanelButton : MonoBehaviour {
     void SendGameOver() {
         // The run is marked as not cleared before the result is sent.
         LevelScoreData.instance.isCleared = false;
-        string url = "gameoverfailed?sid=" + GameManager.instance.myData.sid;
+        string url = "gameoverfailed?sid=" + UserManager.instance.myUser.sid;
         url += "&gamekey=" + SharedData.gameKey;
         url += "&coin=" + LevelScoreData.instance.coin;
         url += "&exp=" + SharedData.stageExp;
@@ -99,11 +99,11 @@ public class ClickPausePanelButton : MonoBehaviour {
 		{
 			if (JsonUtil.IsPropertyName(reader, "life"))
 			{
-				GameManager.instance.myData.life = JsonUtil.GetValueInt(reader);
+				UserManager.instance.myUser.life = JsonUtil.GetValueInt(reader);
             }
 			else if (JsonUtil.IsPropertyName(reader, "coin"))
 			{
-				GameManager.instance.myData.coin = JsonUtil.GetValueInt(reader);
+				UserManager.instance.myUser.coin = JsonUtil.GetValueInt(reader);
 			}
 			else if (JsonUtil.IsPropertyName(reader, "addcoin"))
 			{
@@ -119,7 +119,7 @@ public class ClickPausePanelButton : MonoBehaviour {
             }
 			else if (JsonUtil.IsPropertyName(reader, "unread_msg_cnt"))
 			{
-				GameManager.instance.myData.unread_msg = JsonUtil.GetValueInt(reader);
+				UserManager.instance.myUser.unread_msg = JsonUtil.GetValueInt(reader);
 			}
 			else if (JsonUtil.IsPropertyName(reader, "updatecharacter")) //업데이트 할 캐릭터 정보
 			{
@@ -133,7 +133,7 @@ public class ClickPausePanelButton : MonoBehaviour {
 
 					if ("ObjectEnd" == reader.Token.ToString()) {
 						// Each object in the array is applied when it closes.
-						GameManager.instance.UpdateCharacterData(csn, exp);
+						UserManager.instance.UpdateCharacterData(csn, exp);
                     } else if ("PropertyName" == reader.Token.ToString()) {
 						if(JsonUtil.IsPropertyName(reader, "csn")) {
 							csn = JsonUtil.GetValueInt(reader);
@@ -159,16 +159,16 @@ public class ClickPausePanelButton : MonoBehaviour {
 						// The flag is set before the character is added, and only when
 						// new_char_hist was true.
 						if(isNewCharacterHistory) {
-							GameUtility.SetFlag(data.ctype, true);
+							GameUtility.SetFlag(data.character, true);
 						}
-						GameManager.instance.AddCharacterData(data);
+						UserManager.instance.AddCharacter(data);
 						// Only one new character object is read.
 						break;
 					} else if ("PropertyName" == reader.Token.ToString()) {
 						if(JsonUtil.IsPropertyName(reader, "csn")) {
 							data.csn = JsonUtil.GetValueInt(reader);
 						} else if(JsonUtil.IsPropertyName(reader, "ctype")) {
-							data.ctype = JsonUtil.GetValueInt(reader);
+							data.character = JsonUtil.GetValueInt(reader);
 						} else if(JsonUtil.IsPropertyName(reader, "exp")) {
 							data.exp = JsonUtil.GetValueInt(reader);
 						} else if(JsonUtil.IsPropertyName(reader, "new_char_hist")) {
@@ -186,7 +186,7 @@ public class ClickPausePanelButton : MonoBehaviour {
 					if ("ObjectEnd" == reader.Token.ToString()) {
 						// The item is added when its object closes. getItemId is declared outside
 						// the loop, so it keeps the last value read.
-						GameManager.instance.AddItemData(isn, getItemId);
+						UserManager.instance.AddItem(isn, getItemId);
 						break;
 					} else if ("PropertyName" == reader.Token.ToString()) {
 						if(JsonUtil.IsPropertyName(reader, "isn")) {
@@ -224,7 +224,7 @@ public class ClickPausePanelButton : MonoBehaviour {
     }
 
     void onLocalUserComplete(string result) {
-        GameManager.instance.SetKakaoMeData(result);
+        UserManager.instance.ParseLocalUser(new JsonReader(result), false);
     }
 
     /// <summary>
@@ -232,22 +232,22 @@ public class ClickPausePanelButton : MonoBehaviour {
     /// goes ahead even without Kakao data.
     /// </summary>
     void onLocalUserError(string result) {
-        GameManager.instance.RequestGetFriendsList(gameObject, "onSuccessFriendList", true);
+        UserManager.instance.RequestGetFriendsList(gameObject, "onSuccessFriendList", true);
     }
 
     void onFriendsComplete(string result) {
-        GameManager.instance.SetKakaoFriendListData(result);
-        GameManager.instance.RequestGetFriendsList(gameObject, "onSuccessFriendList", true);
+        UserManager.instance.ParseFriends(result);
+        UserManager.instance.RequestGetFriendsList(gameObject, "onSuccessFriendList", true);
     }
 
     void onFriendsError(string result)
     {
-        GameManager.instance.RequestGetFriendsList(gameObject, "onSuccessFriendList", true);
+        UserManager.instance.RequestGetFriendsList(gameObject, "onSuccessFriendList", true);
     }
 
     void onSuccessFriendList(string text) {
         // The friend list is stored before exiting, so the lobby opens with fresh data.
-        GameManager.instance.SetFriendListData(text);
+        UserManager.instance.ParseFriendList(text);
         LevelManager.instance.ExitGame();
     }
 }

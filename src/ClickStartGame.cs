@@ -20,7 +20,7 @@ public class ClickStartGame : MonoBehaviour {
         // The handler matching pvpMode at Start time is the one attached. A later change of
         // pvpMode does not switch it here.
         if( pvpClient != null ) {
-            if( DBManager.instance.pvpMode == false ) {
+            if( UserManager.instance.isPVPNewbie == false ) {
 				pvpClient.m_stub.SearchPVPOpponentResult2 += new PVPServerS2C.Stub.SearchPVPOpponentResult2Delegate(ProcessSearchPVPOpponentResult2);
 			}
 			else {
@@ -48,9 +48,9 @@ public class ClickStartGame : MonoBehaviour {
         if( SharedData.IsEventStage() ) {
             // Event stages skip the life check. Only character space, then equipment space, gate
             // the start.
-            if (DBManager.instance.local_userinfo.character_list.Count >= CommonUtil.MaxCharacterCount) {
+            if (UserManager.instance.myUser.character_list.Count >= CommonUtil.MaxCharacterCount) {
                 PopupUI.instance.ShowOkCancel(Localization.Localize("ERROR15"), gameObject, "CheckInventoryCount");
-            } else if (DBManager.instance.GetEquipmentCount() >= CommonUtil.MaxEquipmentCount) {
+            } else if (UserManager.instance.GetEquipmentCount() >= CommonUtil.MaxEquipmentCount) {
                 EquipmentSell.instance.ShowReady(Localization.Localize("ERROR35"), gameObject, "StartGame");
             } else {
                 StartGame();
@@ -58,13 +58,13 @@ public class ClickStartGame : MonoBehaviour {
         }
         else if( SharedData.GetGameMode() == GameMode.Normal || SharedData.GetGameMode() == GameMode.Hell ) {
 			// Only an exact zero count of lives sends the player toward the key shop.
-			if( DBManager.instance.local_userinfo.life == 0 ) {
+			if( UserManager.instance.myUser.life == 0 ) {
 				PopupUI.instance.ShowOkCancel(Localization.Localize("ERROR3"), gameObject, "MoveToKeyShop");
 			}
-            else if( DBManager.instance.local_userinfo.character_list.Count >= CommonUtil.MaxCharacterCount ) {
+            else if( UserManager.instance.myUser.character_list.Count >= CommonUtil.MaxCharacterCount ) {
                 PopupUI.instance.ShowOkCancel(Localization.Localize("ERROR15"), gameObject, "CheckInventoryCount");
             }
-            else if( DBManager.instance.GetEquipmentCount() >= CommonUtil.MaxEquipmentCount ) {
+            else if( UserManager.instance.GetEquipmentCount() >= CommonUtil.MaxEquipmentCount ) {
                 EquipmentSell.instance.ShowReady(Localization.Localize("ERROR35"), gameObject, "StartGame");
             }
             else {
@@ -72,7 +72,7 @@ public class ClickStartGame : MonoBehaviour {
             }
 		}
 		else if( SharedData.GetGameMode() == GameMode.Survivor ) {
-			if( DBManager.instance.local_userinfo.survivor_life > 0 ) {
+			if( UserManager.instance.myUser.survivor_life > 0 ) {
 				StartGame();
 			}
 			else {
@@ -82,13 +82,13 @@ public class ClickStartGame : MonoBehaviour {
 			}
 		}
 		else if( SharedData.GetGameMode() == GameMode.PvP ) {
-			if( DBManager.instance.pvpMode == false ) {
+			if( UserManager.instance.isPVPNewbie == false ) {
                 // PvP needs both slot 2 and slot 3 filled. A csn of 0 or less counts as empty,
                 // whatever the life count.
-                if( DBManager.instance.local_userinfo.slot2csn <= 0 || DBManager.instance.local_userinfo.slot3csn <= 0 ) {
+                if( UserManager.instance.myUser.slot2csn <= 0 || UserManager.instance.myUser.slot3csn <= 0 ) {
                     PopupUI.instance.ShowOk(Localization.Localize("LOBBY20"));
                 }
-                else if( DBManager.instance.local_userinfo.pvp_life > 0 ) {
+                else if( UserManager.instance.myUser.pvp_life > 0 ) {
 					StartGame();
 				}
 				else {
@@ -96,10 +96,10 @@ public class ClickStartGame : MonoBehaviour {
 				}
 			}
 			else {
-                if (DBManager.instance.local_userinfo.slot2csn <= 0 || DBManager.instance.local_userinfo.slot3csn <= 0) {
+                if (UserManager.instance.myUser.slot2csn <= 0 || UserManager.instance.myUser.slot3csn <= 0) {
                     PopupUI.instance.ShowOk(Localization.Localize("LOBBY20"));
                 }
-                else if (DBManager.instance.local_userinfo.newbiepvp_life > 0) {
+                else if (UserManager.instance.myUser.newbiepvp_life > 0) {
 					StartGame();
 				}
 				else {
@@ -108,7 +108,7 @@ public class ClickStartGame : MonoBehaviour {
 			}
 		}
 		else if( SharedData.GetGameMode() == GameMode.Boss ) {
-			if( DBManager.instance.local_userinfo.boss_life > 0 ) {
+			if( UserManager.instance.myUser.boss_life > 0 ) {
 				StartGame();
 			}
 			else {
@@ -122,7 +122,7 @@ public class ClickStartGame : MonoBehaviour {
     /// checked before the start.
     /// </summary>
     void CheckInventoryCount() {
-        if (DBManager.instance.GetEquipmentCount() >= CommonUtil.MaxEquipmentCount) {
+        if (UserManager.instance.GetEquipmentCount() >= CommonUtil.MaxEquipmentCount) {
             EquipmentSell.instance.ShowReady(Localization.Localize("ERROR35"), gameObject, "StartGame");
         }
         else {
@@ -134,8 +134,8 @@ public class ClickStartGame : MonoBehaviour {
 		// With zero survivor lives the start is still sent if there is any cash. Only zero lives
 		// together with zero cash redirects to the cash shop.
 		if( SharedData.GetGameMode() == GameMode.Survivor ) {
-			if( DBManager.instance.local_userinfo.survivor_life == 0 ) {
-				if( DBManager.instance.local_userinfo.cash == 0 ) {
+			if( UserManager.instance.myUser.survivor_life == 0 ) {
+				if( UserManager.instance.myUser.cash == 0 ) {
 					PopupUI.instance.ShowOkCancel(Localization.Localize("SHOP3"), gameObject, "MoveToCashShop");
 					return;
 				}
@@ -146,20 +146,20 @@ public class ClickStartGame : MonoBehaviour {
 		else if( SharedData.GetGameMode() == GameMode.Normal || SharedData.GetGameMode() == GameMode.Hell ) {
 			// Once the one-shot tutorial is finished, Normal and Hell do not send a start here.
 			// The friend list camera is opened instead.
-			if( DBManager.instance.CheckTutorialFinished(TUTORIAL_STEP.ONESHOT) ) {
+			if( !UserManager.instance.isFinishTutorial(TUTORIAL_STEP.ONESHOT) ) {
 				friendListCamera.gameObject.SetActive(true);
 			}
 			else {
 				// On the first run, the tutorial is marked finished and the game starts right
 				// away, without going through the friend list.
-				DBManager.instance.SetTutorialFinished(TUTORIAL_STEP.ONESHOT, gameObject, "onSuccessOnehotTutorial");
+				UserManager.instance.SetTutorial(TUTORIAL_STEP.ONESHOT, gameObject, "onSuccessOnehotTutorial");
 				SendStartGame();
 			}
 		}
 		else if( SharedData.GetGameMode() == GameMode.PvP ) {
-			if( DBManager.instance.pvpMode == false ) {
-				if( DBManager.instance.local_userinfo.pvp_life == 0 ) {
-					if( DBManager.instance.local_userinfo.cash == 0 ) {
+			if( UserManager.instance.isPVPNewbie == false ) {
+				if( UserManager.instance.myUser.pvp_life == 0 ) {
+					if( UserManager.instance.myUser.cash == 0 ) {
 						PopupUI.instance.ShowOkCancel(Localization.Localize("SHOP3"), gameObject, "MoveToCashShop");
 						return;
 					}
@@ -168,8 +168,8 @@ public class ClickStartGame : MonoBehaviour {
 				SendStartGame();
 			}
             else {
-				if( DBManager.instance.local_userinfo.newbiepvp_life == 0 ) {
-					if( DBManager.instance.local_userinfo.cash == 0 ) {
+				if( UserManager.instance.myUser.newbiepvp_life == 0 ) {
+					if( UserManager.instance.myUser.cash == 0 ) {
 						PopupUI.instance.ShowOkCancel(Localization.Localize("SHOP3"), gameObject, "MoveToCashShop");
 						return;
 					}
@@ -179,8 +179,8 @@ public class ClickStartGame : MonoBehaviour {
 			}
 		}
 		else if( SharedData.GetGameMode() == GameMode.Boss ) {
-			if( DBManager.instance.local_userinfo.boss_life == 0 ) {
-				if( DBManager.instance.local_userinfo.cash == 0 ) {
+			if( UserManager.instance.myUser.boss_life == 0 ) {
+				if( UserManager.instance.myUser.cash == 0 ) {
 					PopupUI.instance.ShowOkCancel(Localization.Localize("SHOP3"), gameObject, "MoveToCashShop");
 					return;
 				}
@@ -193,7 +193,7 @@ public class ClickStartGame : MonoBehaviour {
         // The cash is captured before any start request goes out, because the success handlers
         // overwrite local cash from the server response. NMLog.GameStart then logs the amount held
         // before the start.
-        prevCash_ = DBManager.instance.local_userinfo.cash;
+        prevCash_ = UserManager.instance.myUser.cash;
 		AudioManager.PlaySFX("start", 0f);
 		ProgressUI.instance.Show();
 		// PvP does not start the coroutine here. It sends the party to the match server, and the
@@ -214,34 +214,34 @@ public class ClickStartGame : MonoBehaviour {
 			PopupUI.instance.ShowOk(Localization.Localize("ERROR21"));
 		}
 		else {
-            local_character deck1 = DBManager.instance.GetDeckInfo(1);
-            local_character deck2 = DBManager.instance.GetDeckInfo(2);
-            local_character deck3 = DBManager.instance.GetDeckInfo(3);
+            CharacterData deck1 = UserManager.instance.GetSlotCharacterData(1);
+            CharacterData deck2 = UserManager.instance.GetSlotCharacterData(2);
+            CharacterData deck3 = UserManager.instance.GetSlotCharacterData(3);
             string profileUrl_ = string.Empty;
             // A null profile url is sent as an empty string.
-            if( DBManager.instance.local_userinfo.kakaoUserData.profile_image_url != null ) {
-                profileUrl_ = DBManager.instance.local_userinfo.kakaoUserData.profile_image_url;
+            if( UserManager.instance.myUser.kakaoUserData.profile_image_url != null ) {
+                profileUrl_ = UserManager.instance.myUser.kakaoUserData.profile_image_url;
             }
 
             // Normal PvP sends the regular rating and ELO. Low-rank PvP sends the newbie rating
             // and ELO with the same party layout.
-            if (DBManager.instance.pvpMode == false) {
+            if (UserManager.instance.isPVPNewbie == false) {
                 pvpClient.SendSendMyPartyInfo3(profileUrl_, SharedData.myRating, SharedData.myELO,
-                    deck1.character_id, (short)deck1.character_level, (short)deck1.enchant_level, (byte)deck1.strategyType,
-                    deck2.character_id, (short)deck2.character_level, (short)deck2.enchant_level, (byte)deck2.strategyType,
-                    deck3.character_id, (short)deck3.character_level, (short)deck3.enchant_level, (byte)deck3.strategyType,
-                    deck1.equip_item1, deck1.equip_item2,
-                    deck2.equip_item1, deck2.equip_item2,
-                    deck3.equip_item1, deck3.equip_item2);
+                    deck1.character, (short)deck1.level, (short)deck1.enchant, (byte)deck1.strategyType,
+                    deck2.character, (short)deck2.level, (short)deck2.enchant, (byte)deck2.strategyType,
+                    deck3.character, (short)deck3.level, (short)deck3.enchant, (byte)deck3.strategyType,
+                    deck1.weaponId, deck1.armorId,
+                    deck2.weaponId, deck2.armorId,
+                    deck3.weaponId, deck3.armorId);
             }
             else {
                 pvpClient.SendSendMyPartyInfoLowRank(profileUrl_, SharedData.myNewbieRating, SharedData.myNewbieELO,
-                    deck1.character_id, (short)deck1.character_level, (short)deck1.enchant_level, (byte)deck1.strategyType,
-                    deck2.character_id, (short)deck2.character_level, (short)deck2.enchant_level, (byte)deck2.strategyType,
-                    deck3.character_id, (short)deck3.character_level, (short)deck3.enchant_level, (byte)deck3.strategyType,
-                    deck1.equip_item1, deck1.equip_item2,
-                    deck2.equip_item1, deck2.equip_item2,
-                    deck3.equip_item1, deck3.equip_item2);
+                    deck1.character, (short)deck1.level, (short)deck1.enchant, (byte)deck1.strategyType,
+                    deck2.character, (short)deck2.level, (short)deck2.enchant, (byte)deck2.strategyType,
+                    deck3.character, (short)deck3.level, (short)deck3.enchant, (byte)deck3.strategyType,
+                    deck1.weaponId, deck1.armorId,
+                    deck2.weaponId, deck2.armorId,
+                    deck3.weaponId, deck3.armorId);
             }
 		}
 	}
@@ -252,39 +252,39 @@ public class ClickStartGame : MonoBehaviour {
 
 		StringBuilder builder = new StringBuilder(100);
 		if( SharedData.GetGameMode() == GameMode.PvP ) {
-			if( DBManager.instance.pvpMode == false ) {
+			if( UserManager.instance.isPVPNewbie == false ) {
 				pvpClient.m_stub.SearchPVPOpponentResult2 += new PVPServerS2C.Stub.SearchPVPOpponentResult2Delegate(ProcessSearchPVPOpponentResult2);
 			}
 			else {
 				pvpClient.m_stub.SearchLowRankPVPOpponentResult += new PVPServerS2C.Stub.SearchLowRankPVPOpponentResultDelegate(ProcessSearchLowRankPVPOpponentResult);
 			}
 
-            if (DBManager.instance.pvpMode == false) {
-                builder.Append("pvpstart?sid=").Append(DBManager.instance.local_userinfo.sid);
+            if (UserManager.instance.isPVPNewbie == false) {
+                builder.Append("pvpstart?sid=").Append(UserManager.instance.myUser.sid);
             }
             else {
                 // Outside the newbie period, low-rank PvP ends here with the PvP error popup, and
                 // no start request is sent.
-                if( DBManager.instance.CheckNewbiePeriod() == false ) {
+                if( UserManager.instance.CheckNewbiePeriod() == false ) {
                     PopupUI.instance.ShowPvpError(null, "MoveToPvp");
                     yield break;
                 }
                 else {
-                    builder.Append("pvpnewbiestart?sid=").Append(DBManager.instance.local_userinfo.sid);
+                    builder.Append("pvpnewbiestart?sid=").Append(UserManager.instance.myUser.sid);
                 }
             }
 
             // remote_userinfo.usn is the opponent stored by the search-result handler. That
             // handler always runs before this coroutine in PvP.
-            builder.Append("&fusn=").Append(DBManager.instance.remote_userinfo.usn);
+            builder.Append("&fusn=").Append(UserManager.instance.remote_userinfo.usn);
 		}
 		else if( SharedData.GetGameMode() == GameMode.Boss ) {
-            builder.Append("bossstart?sid=").Append(DBManager.instance.local_userinfo.sid);
+            builder.Append("bossstart?sid=").Append(UserManager.instance.myUser.sid);
 		}
 		else {
 			// Example for stage 3 with friend 42 and item 2:
 			// "startgame?sid=<sid>&stage=3&fusn=42&itemid=2".
-			builder.Append("startgame?sid=").Append(DBManager.instance.local_userinfo.sid);
+			builder.Append("startgame?sid=").Append(UserManager.instance.myUser.sid);
 			builder.Append("&stage=").Append(SharedData.stageIndex);
 			if( SharedData.GetGameMode() == GameMode.Normal || SharedData.GetGameMode() == GameMode.Hell ) {
 				// A friendUsn of -1 means no friend was picked, so fusn is not sent. onSuccess
@@ -305,13 +305,13 @@ public class ClickStartGame : MonoBehaviour {
 
 		int random_id;
 		if( SharedData.GetGameMode() == GameMode.PvP ) {
-			random_id = DBManager.instance.local_userinfo.pvprandomitemid;
+			random_id = UserManager.instance.myUser.pvprandomitemid;
 		}
 		else if( SharedData.GetGameMode() == GameMode.Boss ) {
-			random_id = DBManager.instance.local_userinfo.bossrandomitemid;
+			random_id = UserManager.instance.myUser.bossrandomitemid;
 		}
 		else {
-			random_id = DBManager.instance.local_userinfo.randomitemid;
+			random_id = UserManager.instance.myUser.randomitemid;
 		}
 
         // A random item id of 0 leaves the parameter out of the request.
@@ -320,7 +320,7 @@ public class ClickStartGame : MonoBehaviour {
         }
 
 		if( SharedData.GetGameMode() == GameMode.PvP ) {
-			if( DBManager.instance.pvpMode == false ) {
+			if( UserManager.instance.isPVPNewbie == false ) {
 				WWWUtil.instance.Get(builder.ToString(), gameObject, "onPVPSuccess", "onFail");
 			}
 			else {
@@ -347,16 +347,16 @@ public class ClickStartGame : MonoBehaviour {
 				SharedData.gameKey = JsonUtil.GetValue(reader);
 			}
 			else if( JsonUtil.IsPropertyName(reader, "life") ) {
-				DBManager.instance.local_userinfo.life = JsonUtil.GetValueInt(reader);
+				UserManager.instance.myUser.life = JsonUtil.GetValueInt(reader);
 			}
 			else if( JsonUtil.IsPropertyName(reader, "cash") ) {
-				DBManager.instance.local_userinfo.cash = JsonUtil.GetValueInt(reader);
+				UserManager.instance.myUser.cash = JsonUtil.GetValueInt(reader);
 			}
 			else if( JsonUtil.IsPropertyName(reader, "coin") ) {
-				DBManager.instance.local_userinfo.coin = JsonUtil.GetValueInt(reader);
+				UserManager.instance.myUser.coin = JsonUtil.GetValueInt(reader);
 			}
 			else if( JsonUtil.IsPropertyName(reader, "friendship_pnt") ) {
-				DBManager.instance.local_userinfo.friendship = JsonUtil.GetValueInt(reader);
+				UserManager.instance.myUser.friendship = JsonUtil.GetValueInt(reader);
 			}
 			else if( JsonUtil.IsPropertyName(reader, "now") ) {
 				now = JsonUtil.GetValueLong(reader);
@@ -368,7 +368,7 @@ public class ClickStartGame : MonoBehaviour {
 				pickCharge = JsonUtil.GetValueLong(reader);
 			}
             else if (JsonUtil.IsPropertyName(reader, "survival_life")) {
-                DBManager.instance.local_userinfo.survivor_life = JsonUtil.GetValueInt(reader);
+                UserManager.instance.myUser.survivor_life = JsonUtil.GetValueInt(reader);
             }
             else if( JsonUtil.IsPropertyName(reader, "survival_charge_dt") ) {
                 survivalTimer = JsonUtil.GetValueLong(reader);
@@ -391,16 +391,16 @@ public class ClickStartGame : MonoBehaviour {
 		// The pickup timer belongs to the friend who joined this start, so it is set only when a
 		// friend was picked.
 		if( SharedData.friendUsn != -1 ) {
-			UserData userData = DBManager.instance.GetUserData(SharedData.friendUsn);
+			UserData userData = UserManager.instance.GetFriend(SharedData.friendUsn);
 			userData.pickup_timer.Setup(now, pickCharge);
 		}
 		SharedData.exp_boosted = !TimerManager.instance.expBoosterData.CheckRemainTime();
 
 		if( SharedData.GetGameMode() == GameMode.Normal || SharedData.GetGameMode() == GameMode.Hell ) {
-            DBManager.instance.gamestart_count_normal++;
+            UserManager.instance.gamestart_count_normal++;
 		}
 		else if( SharedData.GetGameMode() == GameMode.Survivor ) {
-            DBManager.instance.gamestart_count_survivor++;
+            UserManager.instance.gamestart_count_survivor++;
 		}
 
 		// The scene load is requested before the start is logged, and the log uses the cash
@@ -420,37 +420,37 @@ public class ClickStartGame : MonoBehaviour {
 		int s2_charid, short s2_level, short s2_enchant, byte s2_stratery,
 		int s3_charid, short s3_level, short s3_enchant, byte s3_stratery) {
 		// 상대방 정보를 여기에 저장한다.
-		DBManager.instance.remote_userinfo.character_list.Clear();
-		DBManager.instance.remote_userinfo.nick = nick;
-		DBManager.instance.remote_userinfo.profile_image_url = profile_url;
-		DBManager.instance.remote_userinfo.usn = usn;
+		UserManager.instance.remote_userinfo.character_list.Clear();
+		UserManager.instance.remote_userinfo.nick = nick;
+		UserManager.instance.remote_userinfo.kakaoUserData.profile_image_url = profile_url;
+		UserManager.instance.remote_userinfo.usn = usn;
 
-		local_character character = new local_character();
+		CharacterData character = new CharacterData();
 		character.slot_number = 1;
-		DBManager.instance.remote_userinfo.csn = 1;
-		character.character_id = s1_charid;
-		character.character_level = s1_level;
+		UserManager.instance.remote_userinfo.csn = 1;
+		character.character = s1_charid;
+		character.level = s1_level;
 		character.strategyType = (StrategyType)(s1_stratery);
-		bool result1 = SharedData.enemySlot[0].SetCharacter(1);
-		DBManager.instance.AddCharacter(character);
+		bool result1 = SharedData.enemySlot[0].SetValue(1);
+		UserManager.instance.remote_userinfo.character_list.Add(character);
 
-		local_character character2 = new local_character();
+		CharacterData character2 = new CharacterData();
 		character2.slot_number = 2;
-		DBManager.instance.remote_userinfo.slot2csn = 2;
-		character2.character_id = s2_charid;
-		character2.character_level = s2_level;
+		UserManager.instance.remote_userinfo.slot2csn = 2;
+		character2.character = s2_charid;
+		character2.level = s2_level;
 		character2.strategyType = (StrategyType)(s2_stratery);
-		bool result2 = SharedData.enemySlot[1].SetCharacter(2);
-		DBManager.instance.AddCharacter(character2);
+		bool result2 = SharedData.enemySlot[1].SetValue(2);
+		UserManager.instance.remote_userinfo.character_list.Add(character2);
 
-		local_character character3 = new local_character();
+		CharacterData character3 = new CharacterData();
 		character3.slot_number = 3;
-		DBManager.instance.remote_userinfo.slot3csn = 3;
-		character3.character_id = s3_charid;
-		character3.character_level = s3_level;
+		UserManager.instance.remote_userinfo.slot3csn = 3;
+		character3.character = s3_charid;
+		character3.level = s3_level;
 		character3.strategyType = (StrategyType)(s3_stratery);
-		bool result3 = SharedData.enemySlot[2].SetCharacter(3);
-		DBManager.instance.AddCharacter(character3);
+		bool result3 = SharedData.enemySlot[2].SetValue(3);
+		UserManager.instance.remote_userinfo.character_list.Add(character3);
 
 		// In PvP this coroutine is what sends the game-server start request. It runs only after
 		// the opponent's team has been stored.
@@ -472,57 +472,57 @@ public class ClickStartGame : MonoBehaviour {
 		int s2_item1, int s2_item2,
 		int s3_item1, int s3_item2) {
 		// 상대방 정보를 여기에 저장한다.
-		DBManager.instance.remote_userinfo.character_list.Clear();
-		DBManager.instance.remote_userinfo.nick = nick;
-		DBManager.instance.remote_userinfo.profile_image_url = profile_url;
-		DBManager.instance.remote_userinfo.usn = usn;
+		UserManager.instance.remote_userinfo.character_list.Clear();
+		UserManager.instance.remote_userinfo.nick = nick;
+		UserManager.instance.remote_userinfo.kakaoUserData.profile_image_url = profile_url;
+		UserManager.instance.remote_userinfo.usn = usn;
 
-		local_character character = new local_character();
+		CharacterData character = new CharacterData();
 		character.slot_number = 1;
-		DBManager.instance.remote_userinfo.csn = 1;
-		character.character_id = s1_charid;
-		character.character_level = s1_level;
-		character.enchant_level = s1_enchant;
+		UserManager.instance.remote_userinfo.csn = 1;
+		character.character = s1_charid;
+		character.level = s1_level;
+		character.enchant = s1_enchant;
 		character.strategyType = (StrategyType)(s1_stratery);
-		character.equip_item1 = s1_item1;
-		character.equip_item2 = s1_item2;
-		bool result1 = SharedData.enemySlot[0].SetCharacter(1);
-		DBManager.instance.AddCharacter(character);
+		character.weaponId = s1_item1;
+		character.armorId = s1_item2;
+		bool result1 = SharedData.enemySlot[0].SetValue(1);
+		UserManager.instance.remote_userinfo.character_list.Add(character);
 
-		local_character character2 = new local_character();
+		CharacterData character2 = new CharacterData();
 		character2.slot_number = 2;
-		DBManager.instance.remote_userinfo.slot2csn = 2;
-		character2.character_id = s2_charid;
-		character2.character_level = s2_level;
-		character2.enchant_level = s2_enchant;
+		UserManager.instance.remote_userinfo.slot2csn = 2;
+		character2.character = s2_charid;
+		character2.level = s2_level;
+		character2.enchant = s2_enchant;
 		character2.strategyType = (StrategyType)(s2_stratery);
-		character2.equip_item1 = s2_item1;
-		character2.equip_item2 = s2_item2;
-		bool result2 = SharedData.enemySlot[1].SetCharacter(2);
-		DBManager.instance.AddCharacter(character2);
+		character2.weaponId = s2_item1;
+		character2.armorId = s2_item2;
+		bool result2 = SharedData.enemySlot[1].SetValue(2);
+		UserManager.instance.remote_userinfo.character_list.Add(character2);
 
-		local_character character3 = new local_character();
+		CharacterData character3 = new CharacterData();
 		character3.slot_number = 3;
-		DBManager.instance.remote_userinfo.slot3csn = 3;
-		character3.character_id = s3_charid;
-		character3.character_level = s3_level;
-		character3.enchant_level = s3_enchant;
+		UserManager.instance.remote_userinfo.slot3csn = 3;
+		character3.character = s3_charid;
+		character3.level = s3_level;
+		character3.enchant = s3_enchant;
 		character3.strategyType = (StrategyType)(s3_stratery);
-		character3.equip_item1 = s3_item1;
-		character3.equip_item2 = s3_item2;
-		bool result3 = SharedData.enemySlot[2].SetCharacter(3);
-		DBManager.instance.AddCharacter(character3);
+		character3.weaponId = s3_item1;
+		character3.armorId = s3_item2;
+		bool result3 = SharedData.enemySlot[2].SetValue(3);
+		UserManager.instance.remote_userinfo.character_list.Add(character3);
 
 		// Both buffs are computed only after all three characters are built. Only the returned
 		// buffs are stored, and the out values are left unused.
 		int attackType = 0;
 		int type1;
 		PARTY_BUFF pb1 = CommonUtil.CheckPartyBuff1(character, character2, character3, out attackType, out type1);
-		DBManager.instance.remote_userinfo.partyBuff1 = pb1;
+		UserManager.instance.remote_userinfo.partyBuff1 = pb1;
 
 		AttackType type2;
 		PARTY_BUFF pb2 = CommonUtil.CheckPartyBuff2(character, character2, character3, out type2, out type1);
-		DBManager.instance.remote_userinfo.partyBuff2 = pb2;
+		UserManager.instance.remote_userinfo.partyBuff2 = pb2;
 
 		// Starting the coroutine only after the party buffs are stored means the opponent's data
 		// is complete before the start request and the scene load.
@@ -540,55 +540,55 @@ public class ClickStartGame : MonoBehaviour {
 		int s2_item1, int s2_item2,
 		int s3_item1, int s3_item2) {
 		// 상대방 정보를 여기에 저장한다.
-		DBManager.instance.remote_userinfo.character_list.Clear();
-		DBManager.instance.remote_userinfo.nick = nick;
-		DBManager.instance.remote_userinfo.profile_image_url = profile_url;
-		DBManager.instance.remote_userinfo.usn = usn;
+		UserManager.instance.remote_userinfo.character_list.Clear();
+		UserManager.instance.remote_userinfo.nick = nick;
+		UserManager.instance.remote_userinfo.kakaoUserData.profile_image_url = profile_url;
+		UserManager.instance.remote_userinfo.usn = usn;
 
-		local_character character = new local_character();
+		CharacterData character = new CharacterData();
 		character.slot_number = 1;
-		DBManager.instance.remote_userinfo.csn = 1;
-		character.character_id = s1_charid;
-		character.character_level = s1_level;
-		character.enchant_level = s1_enchant;
+		UserManager.instance.remote_userinfo.csn = 1;
+		character.character = s1_charid;
+		character.level = s1_level;
+		character.enchant = s1_enchant;
 		character.strategyType = (StrategyType)(s1_stratery);
-		character.equip_item1 = s1_item1;
-		character.equip_item2 = s1_item2;
-		bool result1 = SharedData.enemySlot[0].SetCharacter(1);
-		DBManager.instance.AddCharacter(character);
+		character.weaponId = s1_item1;
+		character.armorId = s1_item2;
+		bool result1 = SharedData.enemySlot[0].SetValue(1);
+		UserManager.instance.remote_userinfo.character_list.Add(character);
 
-		local_character character2 = new local_character();
+		CharacterData character2 = new CharacterData();
 		character2.slot_number = 2;
-		DBManager.instance.remote_userinfo.slot2csn = 2;
-		character2.character_id = s2_charid;
-		character2.character_level = s2_level;
-		character2.enchant_level = s2_enchant;
+		UserManager.instance.remote_userinfo.slot2csn = 2;
+		character2.character = s2_charid;
+		character2.level = s2_level;
+		character2.enchant = s2_enchant;
 		character2.strategyType = (StrategyType)(s2_stratery);
-		character2.equip_item1 = s2_item1;
-		character2.equip_item2 = s2_item2;
-		bool result2 = SharedData.enemySlot[1].SetCharacter(2);
-		DBManager.instance.AddCharacter(character2);
+		character2.weaponId = s2_item1;
+		character2.armorId = s2_item2;
+		bool result2 = SharedData.enemySlot[1].SetValue(2);
+		UserManager.instance.remote_userinfo.character_list.Add(character2);
 
-		local_character character3 = new local_character();
+		CharacterData character3 = new CharacterData();
 		character3.slot_number = 3;
-		DBManager.instance.remote_userinfo.slot3csn = 3;
-		character3.character_id = s3_charid;
-		character3.character_level = s3_level;
-		character3.enchant_level = s3_enchant;
+		UserManager.instance.remote_userinfo.slot3csn = 3;
+		character3.character = s3_charid;
+		character3.level = s3_level;
+		character3.enchant = s3_enchant;
 		character3.strategyType = (StrategyType)(s3_stratery);
-		character3.equip_item1 = s3_item1;
-		character3.equip_item2 = s3_item2;
-		bool result3 = SharedData.enemySlot[2].SetCharacter(3);
-		DBManager.instance.AddCharacter(character3);
+		character3.weaponId = s3_item1;
+		character3.armorId = s3_item2;
+		bool result3 = SharedData.enemySlot[2].SetValue(3);
+		UserManager.instance.remote_userinfo.character_list.Add(character3);
 
 		int attackType = 0;
 		int type1;
 		PARTY_BUFF pb1 = CommonUtil.CheckPartyBuff1(character, character2, character3, out attackType, out type1);
-		DBManager.instance.remote_userinfo.partyBuff1 = pb1;
+		UserManager.instance.remote_userinfo.partyBuff1 = pb1;
 
 		AttackType type2;
 		PARTY_BUFF pb2 = CommonUtil.CheckPartyBuff2(character, character2, character3, out type2, out type1);
-		DBManager.instance.remote_userinfo.partyBuff2 = pb2;
+		UserManager.instance.remote_userinfo.partyBuff2 = pb2;
 
 		// Low-rank start follows the same order: store the opponent, compute buffs, then request
 		// the start.
@@ -607,13 +607,13 @@ public class ClickStartGame : MonoBehaviour {
 				SharedData.gameKey = JsonUtil.GetValue(reader);
 			}
 			else if( JsonUtil.IsPropertyName(reader, "cash") ) {
-				DBManager.instance.local_userinfo.cash = JsonUtil.GetValueInt(reader);
+				UserManager.instance.myUser.cash = JsonUtil.GetValueInt(reader);
 			}
 			else if( JsonUtil.IsPropertyName(reader, "coin") ) {
-				DBManager.instance.local_userinfo.coin = JsonUtil.GetValueInt(reader);
+				UserManager.instance.myUser.coin = JsonUtil.GetValueInt(reader);
 			}
 			else if( JsonUtil.IsPropertyName(reader, "pvp_life") ) {
-				DBManager.instance.local_userinfo.pvp_life = JsonUtil.GetValueInt(reader);
+				UserManager.instance.myUser.pvp_life = JsonUtil.GetValueInt(reader);
 			}
 			else if( JsonUtil.IsPropertyName(reader, "now") ) {
 				now = JsonUtil.GetValueLong(reader);
@@ -635,7 +635,7 @@ public class ClickStartGame : MonoBehaviour {
 		LoadingMain.LoadLevel("sceneBase_pvp");
 
 		// Normal and low-rank PvP keep separate start counters.
-		DBManager.instance.gamestart_count_pvp++;
+		UserManager.instance.gamestart_count_pvp++;
 
         NMLog.GameStart(prevCash_);
 	}
@@ -650,13 +650,13 @@ public class ClickStartGame : MonoBehaviour {
 				SharedData.gameKey = JsonUtil.GetValue(reader);
 			}
 			else if( JsonUtil.IsPropertyName(reader, "cash") ) {
-				DBManager.instance.local_userinfo.cash = JsonUtil.GetValueInt(reader);
+				UserManager.instance.myUser.cash = JsonUtil.GetValueInt(reader);
 			}
 			else if( JsonUtil.IsPropertyName(reader, "coin") ) {
-				DBManager.instance.local_userinfo.coin = JsonUtil.GetValueInt(reader);
+				UserManager.instance.myUser.coin = JsonUtil.GetValueInt(reader);
 			}
 			else if( JsonUtil.IsPropertyName(reader, "pvp_newbie_life") ) {
-				DBManager.instance.local_userinfo.newbiepvp_life = JsonUtil.GetValueInt(reader);
+				UserManager.instance.myUser.newbiepvp_life = JsonUtil.GetValueInt(reader);
 			}
 			else if( JsonUtil.IsPropertyName(reader, "now") ) {
 				now = JsonUtil.GetValueLong(reader);
@@ -675,7 +675,7 @@ public class ClickStartGame : MonoBehaviour {
 
 		LoadingMain.LoadLevel("sceneBase_pvp");
 
-        DBManager.instance.gamestart_count_pvp_newbie++;
+        UserManager.instance.gamestart_count_pvp_newbie++;
 
         NMLog.GameStart(prevCash_);
 	}
@@ -714,13 +714,13 @@ public class ClickStartGame : MonoBehaviour {
 				continue;
 			}
 			else if( JsonUtil.IsPropertyName(reader, "coin") ) {
-				DBManager.instance.local_userinfo.coin = JsonUtil.GetValueInt(reader);
+				UserManager.instance.myUser.coin = JsonUtil.GetValueInt(reader);
 			}
 			else if( JsonUtil.IsPropertyName(reader, "mission_list") ) {
 				MissionManager.UpdateMissionList(reader, true, false);
 			}
 			else if( JsonUtil.IsPropertyName(reader, "boss_life") ) {
-				DBManager.instance.local_userinfo.boss_life = JsonUtil.GetValueInt(reader);
+				UserManager.instance.myUser.boss_life = JsonUtil.GetValueInt(reader);
 			}
 		}
 
@@ -755,7 +755,7 @@ public class ClickStartGame : MonoBehaviour {
 		JsonReader reader = new JsonReader(text);
 		while( reader.Read() ) {
 			if( JsonUtil.IsPropertyName(reader, "coin") ) {
-				DBManager.instance.local_userinfo.coin = JsonUtil.GetValueInt(reader);
+				UserManager.instance.myUser.coin = JsonUtil.GetValueInt(reader);
 
 				SingletonMono<EventManager>.Instance.dispatchEvent(new CustomEventObj(CustomEventObj.UI_UPDATE));
 			}

@@ -5,7 +5,7 @@ public class ClickSummon : MonoBehaviour {
 	public GameObject enabledObject;
 	public GameObject disabledObject;
 
-    private ValueController<float> remainSummonTimer_ = new ValueController<float>(0f);
+    private A.SAEAStandardDataContainer<float> remainSummonTimer_ = new A.SAEAStandardDataContainer<float>(0f);
 
     private float remainSummonTimer { 
         get { 
@@ -40,7 +40,7 @@ public class ClickSummon : MonoBehaviour {
 	        }
         }
 		// If a friend is found, their Kakao profile picture is loaded into the button texture.
-		UserData friend = GameManager.instance.GetUserData(SharedData.friendUsn);
+		UserData friend = UserManager.instance.GetFriend(SharedData.friendUsn);
 		if (friend != null)
 		{
 			string url = friend.kakaoUserData.profile_image_url;

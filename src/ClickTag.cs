@@ -15,7 +15,7 @@ public class ClickTag : MonoBehaviour {
 	public int index;
 
 	// 태그 쿨타임
-    private ValueController<float> cooltime_ = new ValueController<float>(30.0f);
+    private A.SAEAStandardDataContainer<float> cooltime_ = new A.SAEAStandardDataContainer<float>(30.0f);
     private float cooltime{ 
         get { 
             return cooltime_.GetValue(); 
@@ -25,7 +25,7 @@ public class ClickTag : MonoBehaviour {
         } 
     }
 
-    private ValueController<float> remainTime_ = new ValueController<float>(0.0f);
+    private A.SAEAStandardDataContainer<float> remainTime_ = new A.SAEAStandardDataContainer<float>(0.0f);
     private float remainTime { 
         get {
             return remainTime_.GetValue();
@@ -66,7 +66,7 @@ public class ClickTag : MonoBehaviour {
 		if(Time.timeScale <= 0) {
 			// In the tag tutorial step, tagging is allowed while time is stopped. The tutorial
 			// branch below sets timeScale back to 1.
-			if(!GameManager.instance.IsTutorial(TUTORIAL_STEP.TAG)) {		// 튜토리얼 상황에서는 잠시 멈췄을때 태그 가능
+			if(UserManager.instance.IsTutorialCompleted(TUTORIAL_STEP.TAG)) {		// 튜토리얼 상황에서는 잠시 멈췄을때 태그 가능
 				return;
 			}
 		}
@@ -86,9 +86,9 @@ public class ClickTag : MonoBehaviour {
 
 		AudioManager.PlaySFX("summon_friend", 0);
 
-		if(GameManager.instance.IsTutorial(TUTORIAL_STEP.TAG)) {
+		if(!UserManager.instance.IsTutorialCompleted(TUTORIAL_STEP.TAG)) {
 			TutorialUI.Hide();
-			GameManager.instance.SetFlag(TUTORIAL_STEP.TAG, null, TutorialDefaults.flagValue);
+			UserManager.instance.SetTutorial(TUTORIAL_STEP.TAG, null, string.Empty);
 			Time.timeScale = 1;
 		}
 
@@ -130,9 +130,9 @@ public class ClickTag : MonoBehaviour {
 		if (SharedData.CheckItemInfo(ONESHOT_ITEM_TYPE.HEAL_10)) {
 			healRate += 0.1f;
 		}
-		if (GameManager.instance.myData.randomitemid == 3) {
+		if (UserManager.instance.myUser.randomitemid == 3) {
 			healRate += 0.1f;
-		} else if (GameManager.instance.myData.randomitemid == 103) {
+		} else if (UserManager.instance.myUser.randomitemid == 103) {
 			healRate += 0.15f;
 		}
         float logicTime = 0;

@@ -20,7 +20,7 @@ public class ClickToOpenPanel : MonoBehaviour {
 	}
 
 	public void Run(object param = null) {
-		if (lockOnGuestMode && PCK.Global.mainUser.userInfo.isGuest) {
+		if (lockOnGuestMode && UserManager.instance.myUser.isGuest) {
 			PopupUI.instance.ShowOk(Localization.Localize("ERROR19"));
 			return;	// 게스트는 차단.
 		}

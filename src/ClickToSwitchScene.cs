@@ -10,7 +10,7 @@ public class ClickToSwitchScene : MonoBehaviour {
         // Guests get an error popup and no scene switch when the lock is set.
         if(lockOnGuestMode)
         {
-            if (UserInfo.instance.isGuest)
+            if (UserManager.instance.myUser.isGuest)
             {
                 PopupUI.instance.ShowOk(Localization.Localize("ERROR19"));
                 return;

@@ -10,6 +10,9 @@ public class CommonData : MonoBehaviour {
 	public static int randomItemCoin = 1000;
     public static int rewardRetryCash = 10;
     public static int friendpointCooltime = 86400;
+	public static int MAX_ENCHANT = 5;
+	public static int MAX_ENCHANT_ULTIMATE = 10;
+	public static int WEAPON_LV_MAX = 5;
 
     private static int randomLevelupCash1 = 30;
 	private static int randomLevelupCash2 = 50;

@@ -174,22 +174,22 @@ public class ConfigUI : MonoBehaviour
 	{
 		get
 		{
-			return System.Convert.ToInt32(Global.gameUser.isMessageBlocked);
+			return System.Convert.ToInt32(UserManager.instance.myUser.message_blocked);
 		}
 		set
 		{
 			// A request is sent only when the value changes. The cached flag is updated right
 			// away, without waiting for a reply.
-			if (Global.gameUser.message_blocked != (value == (int) OnOff.On))
+			if (UserManager.instance.myUser.message_blocked != (value == (int) OnOff.On))
 			{
 				// send message block
-				string url = "blockmessage?sid=" + Global.gameUser.sid;
+				string url = "blockmessage?sid=" + UserManager.instance.myUser.sid;
 				url = url + "&block=" + value;
 
-				WWWUtil.instance.Get(url, gameObject);
+				WWWUtil.instance.Get(url, gameObject, string.Empty);
 
 				// update on memory
-				Global.gameUser.message_blocked = value != (int) OnOff.Off ? true : false;
+				UserManager.instance.myUser.message_blocked = value != (int) OnOff.Off ? true : false;
 			}
 		}
 	}
@@ -212,20 +212,20 @@ public class ConfigUI : MonoBehaviour
 	{
 		get
 		{
-			return System.Convert.ToInt32(Global.gameUser.block_info);
+			return System.Convert.ToInt32(UserManager.instance.myUser.block_info);
 		}
 		set
 		{
-			if (Global.gameUser.block_info != (value == (int) OnOff.On))
+			if (UserManager.instance.myUser.block_info != (value == (int) OnOff.On))
 			{
 				// send info block
-				string url = "blockmyinfo?sid=" + Global.gameUser.sid;
+				string url = "blockmyinfo?sid=" + UserManager.instance.myUser.sid;
 				url = url + "&block=" + value;
 				
-				WWWUtil.instance.Get(url, gameObject);
+				WWWUtil.instance.Get(url, gameObject, string.Empty);
 				
 				// update on memory
-				Global.gameUser.block_info = value != (int) OnOff.Off ? true : false;
+				UserManager.instance.myUser.block_info = value != (int) OnOff.Off ? true : false;
 			}
 		}
 	}
@@ -342,13 +342,13 @@ public class ConfigUI : MonoBehaviour
 	
 	public void ResetFrameRate()
 	{
-		if (LevelBase.instance != Global.levelBase)
+		if (LevelBase.instance != null)
 		{
 			ResetGameFrameRate();
 			return;
 		}
 
-		if (LevelBase_pvp.instance != Global.levelBase)
+		if (LevelBase_pvp.instance != null)
 		{
 			ResetPVPFrameRate();
 			return;

@@ -242,7 +242,7 @@ public class EffectController : MonoBehaviour {
     {
         // Only descendants are searched, never t itself. All direct children are compared before
         // any deeper level, and the first match wins.
-        int childCount = t.GetChildCount();
+        int childCount = t.childCount;
         if ( childCount == 0 ) return null;
 
         for ( int i = 0; i < childCount; ++i )

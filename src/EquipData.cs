@@ -18,18 +18,18 @@ public class EquipData
     /// Read only through qt() and written through qt(value). The bool that qt(value) returns is
     /// ignored.
     /// </summary>
-    private A.ac<int> value1_ = new A.ac<int>();
-    private A.ac<int> value2_ = new A.ac<int>();
+    private A.SAEAStandardDataContainer<int> value1_ = new A.SAEAStandardDataContainer<int>();
+    private A.SAEAStandardDataContainer<int> value2_ = new A.SAEAStandardDataContainer<int>();
 
     public int value1
     {
         get
         {
-            return this.value1_.qt();
+            return this.value1_.GetValue();
         }
         set
         {
-            bool changed = this.value1_.qt(value);
+            bool changed = this.value1_.SetValue(value);
         }
 
 	}
@@ -37,11 +37,11 @@ public class EquipData
     {
         get
         {
-            return this.value2_.qt();
+            return this.value2_.GetValue();
         }
         set
         {
-            bool changed = this.value2_.qt(value);
+            bool changed = this.value2_.SetValue(value);
         }
     }	
 	
@@ -132,18 +132,18 @@ public class SetAbilData
     /// <summary>
     /// Same qt accessors as EquipData. The bool from the setter is ignored.
     /// </summary>
-    private A.ac<int> value1_ = new A.ac<int>();
-    private A.ac<int> value2_ = new A.ac<int>();
+    private A.SAEAStandardDataContainer<int> value1_ = new A.SAEAStandardDataContainer<int>();
+    private A.SAEAStandardDataContainer<int> value2_ = new A.SAEAStandardDataContainer<int>();
 
     public int value1
     {
         get
         {
-            return this.value1_.qt();
+            return this.value1_.GetValue();
         }
         set
         {
-            bool changed = this.value1_.qt(value);
+            bool changed = this.value1_.SetValue(value);
         }
 
 	}
@@ -151,11 +151,11 @@ public class SetAbilData
     {
         get
         {
-            return this.value2_.qt();
+            return this.value2_.GetValue();
         }
         set
         {
-            bool changed = this.value2_.qt(value);
+            bool changed = this.value2_.SetValue(value);
         }
     }
 

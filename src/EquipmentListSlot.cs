@@ -72,7 +72,7 @@ public class EquipmentListSlot : MonoBehaviour {
 	private void ClickEquip()
 	{
 		// Stops silently when the owning list's character is not in the database.
-		CharacterData character = Database.instance.GetCharacterData(csn);
+		CharacterData character = UserManager.instance.GetCharCsn(csn);
 		if(character == null) return;
 
 		// 착용중인 장비 있으면 선확인
@@ -108,7 +108,7 @@ public class EquipmentListSlot : MonoBehaviour {
 
 	private void SendEquip()
 	{
-		string reqString = "equip?sid=" + Database.instance.myData.sid;
+		string reqString = "equip?sid=" + UserManager.instance.myUser.sid;
 		reqString += "&csn=" + csn;
 		reqString += "&isn=" + data_.isn;
 		WWWUtil.instance.Get(reqString, gameObject, "onSuccessEquip", "LoadTitle");
@@ -116,7 +116,7 @@ public class EquipmentListSlot : MonoBehaviour {
 
 	private void SendSell()
 	{
-		string reqString = "sellitem?sid=" + Database.instance.myData.sid;
+		string reqString = "sellitem?sid=" + UserManager.instance.myUser.sid;
 		reqString += "&isn=" + data_.isn;
 		WWWUtil.instance.Get(reqString, gameObject, "onSuccessSell", "LoadTitle");
 	}
@@ -131,7 +131,7 @@ public class EquipmentListSlot : MonoBehaviour {
 		{
 			if(JsonUtil.IsPropertyName(reader, "del_isn")) // delete
 			{
-				Database.instance.RemoveInventory(JsonUtil.GetValueLong(reader));
+				UserManager.instance.RemoveInventory(JsonUtil.GetValueLong(reader));
 			}
 			else if(JsonUtil.IsPropertyName(reader, "weapon_isn"))
 			{
@@ -143,7 +143,7 @@ public class EquipmentListSlot : MonoBehaviour {
 			}
 		}
 
-		Database.instance.EquipItem(csn, weapon_isn, armor_isn);
+		UserManager.instance.EquipItem(csn, weapon_isn, armor_isn);
 		
 		// 착용 여부에 따른 리스트 slot 갱신
 		CustomEventObj e = new CustomEventObj(CustomEventObj.UI_EQUIP);
@@ -153,7 +153,7 @@ public class EquipmentListSlot : MonoBehaviour {
 		AudioManager.PlaySFX("item_install");
 		
 		// check tutorial 
-		if(Database.instance.IsTutorialComplete(TUTORIAL_STEP.EQUIP) == false)
+		if(UserManager.instance.isFinishTutorial(TUTORIAL_STEP.EQUIP) == true)
 		{
 			LobbySceneBase.instance.manageMain.SendMessage("EquipTutorialSendEnd");
 		}
@@ -169,15 +169,15 @@ public class EquipmentListSlot : MonoBehaviour {
 		{
 			if(JsonUtil.IsPropertyName(reader, "sell_isn")) // delete
 			{
-				Database.instance.RemoveInventory(JsonUtil.GetValueLong(reader));
+				UserManager.instance.RemoveInventory(JsonUtil.GetValueLong(reader));
 			}
 			else if(JsonUtil.IsPropertyName(reader, "coin")) 
 			{
 				int value = JsonUtil.GetValueInt(reader);
 				// Holds the coin gained by the sale. For example, 500 before and 800 returned
 				// gives 300.
-				oldCoin = value - Database.instance.myData.coin;
-				Database.instance.myData.coin = value;
+				oldCoin = value - UserManager.instance.myUser.coin;
+				UserManager.instance.myUser.coin = value;
 			}
 		}
 

@@ -21,7 +21,7 @@ public class EquipmentSlot : MonoBehaviour {
         }
         else
         {
-            iconTexture.mainTexture = SystemResource.noEquipIcon;
+            iconTexture.mainTexture = AssetBundleLoader.instance.iconNoneTexture;
             iconTexture.alpha = 0.0f;
         }
     }

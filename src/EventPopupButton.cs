@@ -51,7 +51,7 @@ public class EventPopupButton : MonoBehaviour
 
 	IEnumerator LoadTexture(string url)
 	{
-		texture.mainTexture = IndicatorManager.unknownTexture;
+		texture.mainTexture = AssetBundleLoader.instance.iconNoneTexture;
 		// The placeholder stays invisible until the download completes.
 		texture.alpha = 0.0f;
 
@@ -90,7 +90,7 @@ public class EventPopupButton : MonoBehaviour
 
 	void CloseGuide()
 	{
-		texture.mainTexture = IndicatorManager.unknownTexture;
+		texture.mainTexture = AssetBundleLoader.instance.iconNoneTexture;
 		eventInfoCamera.gameObject.SetActive(false);
 	}
 }

@@ -6,7 +6,7 @@ public class EventUIPanel : MonoBehaviour {
 
     void Start () {
       // Each listed object is set explicitly, so it is shown only in the Halloween lobby.
-      if (PCK.Global.mainUser.lobby == LobbyBg.Halloween) {
+      if (UserManager.instance.TimedInfo == LobbyBg.Halloween) {
         foreach (GameObject o in halloweenObject) {
                 o.SetActive(true);
             }

@@ -15,7 +15,7 @@ public class FriendInfoPopup : MonoBehaviour {
 	public void SearchUser(string id) {
 		id_ = id;
 		
-    	string url = "searchuser?sid=" + GameData.instance.playerInfo.sid;
+    	string url = "searchuser?sid=" + UserManager.instance.myUser.sid;
         url += "&nick=" + CommonUtil.EscapeUriString(id);
         WWWUtil.instance.Get(url, gameObject, "onSuccess", string.Empty);
 	}
@@ -42,7 +42,7 @@ public class FriendInfoPopup : MonoBehaviour {
 		
 		// An existing friend record is reused, so later changes to data_ apply to the stored
 		// friend. Otherwise a record is built from the response.
-		UserData userData = GameData.instance.GetFriend(usn);
+		UserData userData = UserManager.instance.GetFriend(usn);
 		if (userData == null) {
 			userData = new UserData();
 			userData.kakaoUserData = new KakaoUserData();
@@ -66,8 +66,8 @@ public class FriendInfoPopup : MonoBehaviour {
 		rootCamera.gameObject.SetActive(true);
 		
 		CharacterSlotBase slot = gameObject.GetComponentInChildren<CharacterSlotBase>();
-		GameData.MyCharacter myCharacter = new GameData.MyCharacter();
-		myCharacter.itype = UserInfoMain.instance.userData.character;
+		CharacterData myCharacter = new CharacterData();
+		myCharacter.character = UserInfoMain.instance.userData.character;
 		slot.SetData(myCharacter);
 		
 		msgLabel.Text = string.Format(Localization.Localize("CHAT10"), id_);
@@ -96,7 +96,7 @@ public class FriendInfoPopup : MonoBehaviour {
 	
 	private void AddFriend() {
 		// Guests get an error, and this popup stays open.
-		if (GameData.instance.playerInfo.isGuest) {
+		if (UserManager.instance.myUser.isGuest) {
 			PopupUI.instance.ShowOk(Localization.Localize("ERROR19"));
 			return;
 		}
@@ -108,7 +108,7 @@ public class FriendInfoPopup : MonoBehaviour {
 	}
 	
     private void SendAdd() {
-    	string url = "addfriend?sid=" + GameData.instance.playerInfo.sid;
+    	string url = "addfriend?sid=" + UserManager.instance.myUser.sid;
 		url += "&nick=" + CommonUtil.EscapeUriString(data_.nick);
         WWWUtil.instance.Get(url, gameObject, "onSuccessAdd", "onFailAdd");
     }
@@ -140,8 +140,8 @@ public class FriendInfoPopup : MonoBehaviour {
 		
 		// The record is added only when it is absent, so a reused friend record is never added
 		// twice.
-		if (GameData.instance.GetFriend(data_.usn) == null) {
-			GameData.instance.AddFriend(data_);
+		if (UserManager.instance.GetFriend(data_.usn) == null) {
+			UserManager.instance.AddFriend(data_);
 		}
     }
 	

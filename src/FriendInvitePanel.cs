@@ -17,9 +17,9 @@ public class FriendInvitePanel : MonoBehaviour {
 	void Start()
 	{
 		// -1 marks a count not yet fetched. Any other value is used as cached, without a request.
-		if(Database.instance.myData.invite_cnt == -1)
+		if(UserManager.instance.myUser.invite_cnt == -1)
 		{
-			string reqString = "getkakaoinvitecnt?sid=" + Database.instance.myData.sid;
+			string reqString = "getkakaoinvitecnt?sid=" + UserManager.instance.myUser.sid;
 			WWWUtil.instance.Get(reqString, gameObject, "onSuccessInviteCount", "LoadTitle");
 		}
 		else 
@@ -32,7 +32,7 @@ public class FriendInvitePanel : MonoBehaviour {
 
 	void UpdateInviteCountUI()
 	{
-		int cnt = Database.instance.myData.invite_cnt;
+		int cnt = UserManager.instance.myUser.invite_cnt;
 		inviteCountLabel.text = cnt.ToString();
 
 		// 레이블 길이에 맞춰 고정 텍스트 재조정
@@ -58,7 +58,7 @@ public class FriendInvitePanel : MonoBehaviour {
 		{
 			if(JsonUtil.IsPropertyName(reader, "cnt"))
 			{
-				Database.instance.myData.invite_cnt = JsonUtil.GetValueInt(reader);
+				UserManager.instance.myUser.invite_cnt = JsonUtil.GetValueInt(reader);
 			}
 		}
 
@@ -70,7 +70,7 @@ public class FriendInvitePanel : MonoBehaviour {
 		int grade = CommonData.instance.GetGradeByUsn(_rewardCharacterId);
 		string name = CommonData.instance.GetNameByUsn(_rewardCharacterId);
 		
-		string frm = Localization.instance.Get("FRIEND42");
+		string frm = Localization.Localize("FRIEND42");
 		
 		// FRIEND42 takes the grade as {0} and the name as {1}.
 		_rewardCharacterLabel.text = string.Format(frm, grade, name);

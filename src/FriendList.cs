@@ -51,7 +51,7 @@ public class FriendList : MonoBehaviour
         int readyUserCount = 0;
 
         List<System.Object> list = new List<System.Object>();
-        UserData[] friend = Global.mainUser.getFriendList();
+        UserData[] friend = UserManager.instance.GetFriendList();
         for (int i = 0; i < friend.Length; i++) {
             // A usn of 0 is treated as an empty entry.
             if (friend[i].usn == 0) continue;
@@ -74,16 +74,16 @@ public class FriendList : MonoBehaviour
         // After DUNGEON and AUTOPLAY but before SUMMON, a ready friend triggers the selection hint
         // and turns autoplay off. After SUMMON, if MAKEFRIEND is not done and nobody is ready, the
         // make-friend hint shows.
-        if (Global.mainUser.isTutorial(TUTORIAL_STEP.DUNGEON)) {
-            if (Global.mainUser.isTutorial(TUTORIAL_STEP.AUTOPLAY)) {
-                if (Global.mainUser.isTutorial(TUTORIAL_STEP.SUMMON) == false) {
+        if (UserManager.instance.IsTutorialCompleted(TUTORIAL_STEP.DUNGEON)) {
+            if (UserManager.instance.IsTutorialCompleted(TUTORIAL_STEP.AUTOPLAY)) {
+                if (UserManager.instance.IsTutorialCompleted(TUTORIAL_STEP.SUMMON) == false) {
                     if (readyUserCount > 0) {
-                        TutorialUI.Show(TUTORIAL_STEP.FRIEND_SELECT, gameObject);
+                        TutorialUI.Show((int)TUTORIAL_STEP.FRIEND_SELECT, gameObject);
                         SharedData.autoPlay = false;
                     }
                 }
-                else if (Global.mainUser.isTutorial(TUTORIAL_STEP.MAKEFRIEND) == false && readyUserCount == 0) {
-                    TutorialUI.Show(TUTORIAL_STEP.MAKEFRIEND_TUTORIAL, gameObject);
+                else if (UserManager.instance.IsTutorialCompleted(TUTORIAL_STEP.MAKEFRIEND) == false && readyUserCount == 0) {
+                    TutorialUI.Show((int)TUTORIAL_STEP.MAKEFRIEND_TUTORIAL, gameObject);
                 }
             }
         }
@@ -103,7 +103,7 @@ public class FriendList : MonoBehaviour
 
     void ClickMakeFriend()
     {
-        if (Global.mainUser.userInfo.isGuest) {
+        if (UserManager.instance.myUser.isGuest) {
             PopupUI.instance.ShowOk(Localization.Localize("ERROR19"));
             return;	// 게스트는 차단.
         }
@@ -204,17 +204,17 @@ public class FriendList : MonoBehaviour
     void OnStepEnd(TutorialData data)
     {
         switch (data.step) {
-            case TUTORIAL_STEP.FRIEND_SELECT_USE:
+            case (int)TUTORIAL_STEP.FRIEND_SELECT_USE:
                 // Uses the first grid item. The FRIEND_SELECT hint appears only when at least one
                 // friend is ready.
                 GetComponent<UICustomGrid>().GetItem(0).SendMessage("ClickUse");
                 break;
-            case TUTORIAL_STEP.FRIEND_SELECT_START:
+            case (int)TUTORIAL_STEP.FRIEND_SELECT_START:
                 ClickStart();
                 break;
-            case TUTORIAL_STEP.MAKEFRIEND_TUTORIAL:
+            case (int)TUTORIAL_STEP.MAKEFRIEND_TUTORIAL:
                 // The step is recorded before leaving for the friend scene.
-                Global.mainUser.sendTutorialStep(TUTORIAL_STEP.MAKEFRIEND);
+                UserManager.instance.SetTutorial(TUTORIAL_STEP.MAKEFRIEND);
                 ClickMakeFriend();
                 break;
         }

@@ -36,7 +36,7 @@ public class FriendMain : MonoBehaviour {
 		SingletonMono<EventManager>.Instance.addEventListener(CustomEventObj.UI_UPDATE, gameObject, "UpdateUI");
 
 		// 2000 equals STEP.OPEN.
-		if(Database.instance.IsTutorialComplete(TUTORIAL_STEP.FRIEND) == false)
+		if(UserManager.instance.IsTutorialCompleted(TUTORIAL_STEP.FRIEND) == false)
 		{
 			// 시작
 			TutorialUI.Show(2000, gameObject);
@@ -55,7 +55,7 @@ public class FriendMain : MonoBehaviour {
 	
 	void UpdateUI()
 	{
-		MyData data = Database.instance.myData;
+		UserData data = UserManager.instance.myUser;
 		// Friendship is shown against a fixed cap of 1000.
 		friendPointLabel.text = data.friendship + "/1000";
 	}
@@ -77,7 +77,7 @@ public class FriendMain : MonoBehaviour {
 		case STEP.SUCCESS:
 				// Completion is requested from the server. The local GM friend is then told to
 				// delete itself and is removed from the database.
-				Database.instance.CompleteTutorial(TUTORIAL_STEP.FRIEND, gameObject, "onSuccessTutorial");
+				UserManager.instance.SetTutorial(TUTORIAL_STEP.FRIEND, gameObject, "onSuccessTutorial");
 				TutorialMsg("onSuccessDelete");
 				TuTorialRemoveFriend();
 			break;
@@ -142,7 +142,7 @@ public class FriendMain : MonoBehaviour {
 		addUser.nick = Localization.Localize("FRIEND41");
 		addUser.isNew = true;
 		
-		Database.instance.AddFriend(addUser);		
+		UserManager.instance.AddFriend(addUser);		
 	}
 
 	void onSuccessTutorial(string text)
@@ -155,7 +155,7 @@ public class FriendMain : MonoBehaviour {
 				// The reward popup is shown before the coin value is stored. UI_UPDATE after the
 				// loop redraws the amount.
 				RewardItemUI.ShowCoin(TutorialUI.instance.GetRewardItem(), Localization.Localize("LOBBY23"), null, string.Empty);
-				Database.instance.myData.coin = JsonUtil.GetValueInt(reader);
+				UserManager.instance.myUser.coin = JsonUtil.GetValueInt(reader);
 			}
 		}
 		
@@ -164,12 +164,12 @@ public class FriendMain : MonoBehaviour {
 
 	void TuTorialRemoveFriend()
 	{
-		UserData[] friends = Database.instance.GetFriends();
+		UserData[] friends = UserManager.instance.GetFriendList();
 		for(int i = 0; i < friends.Length; i++)
 		{
 			if(friends[i].nick == Localization.Localize("FRIEND41"))
 			{
-				Database.instance.RemoveFriend(friends[i]);
+				UserManager.instance.RemoveFriend(friends[i]);
 				break;
 			}
 		}

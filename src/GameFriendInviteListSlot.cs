@@ -22,7 +22,7 @@ public class GameFriendInviteListSlot : MonoBehaviour {
 	{
 		// Prefers the stored friend record, so later state changes land on the database copy.
 		// Falls back to the passed data when the user is not stored.
-		data_ = Database.instance.GetFriendData(data.usn);
+		data_ = UserManager.instance.GetFriend(data.usn);
 		if(data_ == null) data_ = data;
 		
 		UpdateUI();
@@ -34,7 +34,7 @@ public class GameFriendInviteListSlot : MonoBehaviour {
 		iconSprite.spriteName = data_.character.ToString();
 
 		// Add is offered only to users who are neither friends already nor already requested.
-		addBtn.gameObject.SetActive(false == data_.isFriend && false == Database.instance.IsRequestedUser(data_.usn));
+		addBtn.gameObject.SetActive(false == (data_.buddystate == FRIEND_STATE.ISFRIEND) && false == UserManager.instance.IsRequestedUser(data_.usn));
 	}
 
 	void ClickAdd()
@@ -50,7 +50,7 @@ public class GameFriendInviteListSlot : MonoBehaviour {
 
 	void SendAdd()
 	{
-		string reqString = "addfriend?sid=" + Database.instance.myData.sid;
+		string reqString = "addfriend?sid=" + UserManager.instance.myUser.sid;
 		// The nick goes into the query string, so it is escaped.
 		reqString += "&nick=" + CommonUtil.EscapeUriString(data_.nick);
 		WWWUtil.instance.Get(reqString, gameObject, "onSuccessAdd", "onFailAdd");
@@ -89,9 +89,9 @@ public class GameFriendInviteListSlot : MonoBehaviour {
 		
 		// A user not yet stored is added with the state just set, and then the parent is asked to
 		// drop this slot.
-		if(Database.instance.GetFriendData(data_.usn) == null)
+		if(UserManager.instance.GetFriend(data_.usn) == null)
 		{
-			Database.instance.AddFriend(data_);
+			UserManager.instance.AddFriend(data_);
 		}
 
 		transform.parent.SendMessage("DeleteObject", data_, SendMessageOptions.DontRequireReceiver);

@@ -25,12 +25,12 @@ public class GameInfoPanel : MonoBehaviour
 	void Start ()
 	{
 		versionLabel.text = AndroidManager.instance.GetBundleVersion(true);
-		useridLabel.text = Global.gameUser.kakaoUserData.channelkey;
+		useridLabel.text = UserManager.instance.myUser.kakaoUserData.channelkey;
 
 		// Account info is shown only to non-guest users.
-		accountInfo.SetActive(!Global.gameUser.isGuest);
+		accountInfo.SetActive(!UserManager.instance.myUser.isGuest);
 
-		if (false == Global.gameUser.enabled_gift_cash)
+		if (false == UserManager.instance.myUser.enabled_gift_cash)
 		{
 			guideButton.gameObject.SetActive(false);
 			csButton.gameObject.SetActive(false);
@@ -47,7 +47,7 @@ public class GameInfoPanel : MonoBehaviour
 
 	void ClickCopy()
 	{
-		AndroidManager.instance.CopyToClipboard(Global.gameUser.kakaoUserData.channelkey);
+		AndroidManager.instance.CopyToClipboard(UserManager.instance.myUser.kakaoUserData.channelkey);
 		PopupUI.instance.ShowOk(Localization.Localize("CONFIG9"));
 	}
 	

@@ -88,7 +88,7 @@ public class GameOptionPanel : MonoBehaviour
         }
 
         // While messages are blocked at the account level, the choice is never passed to ConfigUI.
-        if (Global.gameUser.kakaoUserData.message_blocked == true)
+        if (UserManager.instance.myUser.kakaoUserData.message_blocked == true)
         {
             if (idx == (int)OnOff.On)
             {

@@ -116,7 +116,7 @@ public class GamesMain : MonoBehaviour
 
                 packetName = "getsurvivalranklist";
 
-                szApiUrl = "getsurvivalrank?sid=" + A.l.ov.ow.sid;
+                szApiUrl = "getsurvivalrank?sid=" + UserManager.instance.myUser.sid;
                 WWWUtil.instance.Get(szApiUrl, gameObject, "onSuccessMyData", "LoadTitle");
 
                 // The label fields are rebound to the selected mode's panel, so UpdateTime and the
@@ -138,7 +138,7 @@ public class GamesMain : MonoBehaviour
                 {
                     chargeLifeLabel.text = "-";
                 }
-                lifeLabel.text = string.Format("{0}/{1}", A.l.ov.ow.survivor_life, A.l.ov.ow.max_survivor_life);
+                lifeLabel.text = string.Format("{0}/{1}", UserManager.instance.myUser.survivor_life, UserManager.instance.myUser.max_survivor_life);
 
                 break;
             case GAME_MODE.PVP:
@@ -167,12 +167,12 @@ public class GamesMain : MonoBehaviour
                 {
                     chargeLifeLabel.text = "-";
                 }
-                lifeLabel.text = string.Format("{0}/{1}", A.l.ov.ow.pvp_life, A.l.ov.ow.max_pvp_life);
+                lifeLabel.text = string.Format("{0}/{1}", UserManager.instance.myUser.pvp_life, UserManager.instance.myUser.max_pvp_life);
 
                 break;
             case GAME_MODE.BOSS:
                 // Any other boss_id leaves SharedData.stageIndex at whatever an earlier mode set.
-                int bossStage = A.l.ov.ow.boss_id;
+                int bossStage = UserManager.instance.myUser.boss_id;
                 switch (bossStage)
                 {
                     case 8000:
@@ -187,7 +187,7 @@ public class GamesMain : MonoBehaviour
 
                 packetName = "getbossranklist";
 
-                szApiUrl = "getbossrank?sid=" + A.l.ov.ow.sid;
+                szApiUrl = "getbossrank?sid=" + UserManager.instance.myUser.sid;
                 WWWUtil.instance.Get(szApiUrl, gameObject, "onSuccessMyData", "LoadTitle");
 
                 BossModeLabel bossLabel = modeData[(int)mode].GetComponentInChildren<BossModeLabel>();
@@ -200,14 +200,14 @@ public class GamesMain : MonoBehaviour
                 winLabel = bossLabel.honorLabel;
                 // Boss mode has no recharge timer. The charge label shows the remaining boss lives
                 // instead.
-                if (A.l.ov.ow.boss_life > 0)
-                    chargeLifeLabel.text = A.l.ov.ow.boss_life.ToString();
+                if (UserManager.instance.myUser.boss_life > 0)
+                    chargeLifeLabel.text = UserManager.instance.myUser.boss_life.ToString();
                 else
                     chargeLifeLabel.text = "-";
 
 
-                lifeLabel.text = string.Format("{0}/{1}", A.l.ov.ow.boss_life, A.l.ov.ow.max_boss_life);
-                winLabel.text = string.Format("{0:#,###0}", A.l.ov.ow.honor); 
+                lifeLabel.text = string.Format("{0}/{1}", UserManager.instance.myUser.boss_life, UserManager.instance.myUser.max_boss_life);
+                winLabel.text = string.Format("{0:#,###0}", UserManager.instance.myUser.honor); 
                 break;
 
             case GAME_MODE.PVPNEWBIE:
@@ -237,7 +237,7 @@ public class GamesMain : MonoBehaviour
                     {
                         chargeLifeLabel.text = "-";
                     }
-                    lifeLabel.text = string.Format("{0}/{1}", A.l.ov.ow.newbiepvp_life, A.l.ov.ow.max_newbiepvp_life);
+                    lifeLabel.text = string.Format("{0}/{1}", UserManager.instance.myUser.newbiepvp_life, UserManager.instance.myUser.max_newbiepvp_life);
                 }
 
                 break;
@@ -304,7 +304,7 @@ public class GamesMain : MonoBehaviour
 
     void UpdateUI()
     {
-        MyData myData = A.l.ov.ow;
+        UserData myData = UserManager.instance.myUser;
 
         cashLabel.text = string.Format("{0:#,###0}", myData.cash);
         coinLabel.text = string.Format("{0:#,###0}", myData.coin);
@@ -339,12 +339,12 @@ public class GamesMain : MonoBehaviour
                 {
                     // A zero timer with 5 lives reads as full. Any other count is shown as a
                     // number.
-                    if(A.l.ov.ow.life == 5)
+                    if(UserManager.instance.myUser.life == 5)
                         keyLabel.text = "MAX";
                     else
-                        keyLabel.text = "x " + A.l.ov.ow.life;
+                        keyLabel.text = "x " + UserManager.instance.myUser.life;
                 }
-                keyGauge.SetCount(A.l.ov.ow.life);
+                keyGauge.SetCount(UserManager.instance.myUser.life);
             }
 
             // Boss mode only refreshes honor, so honor changes from onSuccessChangeHonor show up
@@ -363,7 +363,7 @@ public class GamesMain : MonoBehaviour
                             chargeLifeLabel.text = "-";
                         }
 
-                        lifeLabel.text = string.Format("{0}/{1}", A.l.ov.ow.survivor_life, A.l.ov.ow.max_survivor_life);
+                        lifeLabel.text = string.Format("{0}/{1}", UserManager.instance.myUser.survivor_life, UserManager.instance.myUser.max_survivor_life);
                     }
                     break;
                 case GAME_MODE.PVP:
@@ -377,12 +377,12 @@ public class GamesMain : MonoBehaviour
                         {
                             chargeLifeLabel.text = "-";
                         }
-                        lifeLabel.text = string.Format("{0}/{1}", A.l.ov.ow.pvp_life, A.l.ov.ow.max_pvp_life);
+                        lifeLabel.text = string.Format("{0}/{1}", UserManager.instance.myUser.pvp_life, UserManager.instance.myUser.max_pvp_life);
                     }
                     break;
                 case GAME_MODE.BOSS:
                     {
-                        winLabel.text = string.Format("{0:#,###0}", A.l.ov.ow.honor);
+                        winLabel.text = string.Format("{0:#,###0}", UserManager.instance.myUser.honor);
                     }
                     break;
                 case GAME_MODE.PVPNEWBIE:
@@ -397,7 +397,7 @@ public class GamesMain : MonoBehaviour
                             {
                                 chargeLifeLabel.text = "-";
                             }
-                            lifeLabel.text = string.Format("{0}/{1}", A.l.ov.ow.newbiepvp_life, A.l.ov.ow.max_newbiepvp_life);
+                            lifeLabel.text = string.Format("{0}/{1}", UserManager.instance.myUser.newbiepvp_life, UserManager.instance.myUser.max_newbiepvp_life);
                         }
                     }
                     break;
@@ -453,20 +453,20 @@ public class GamesMain : MonoBehaviour
         switch(mode)
         {
             case GAME_MODE.SURVIVOR:
-                if(!A.l.ov.pl(TUTORIAL_STEP.SURVIVOR))
+                if(!UserManager.instance.IsTutorialCompleted(TUTORIAL_STEP.SURVIVOR))
                     TutorialUI.Show(1900, this.gameObject);
                 break;
             case GAME_MODE.PVP:
-                if(!A.l.ov.pl(TUTORIAL_STEP.PVP))
+                if(!UserManager.instance.IsTutorialCompleted(TUTORIAL_STEP.PVP))
                     TutorialUI.Show(1799, this.gameObject);
                 break;
             case GAME_MODE.BOSS:
-                if(!A.l.ov.pl(TUTORIAL_STEP.BOSS))
+                if(!UserManager.instance.IsTutorialCompleted(TUTORIAL_STEP.BOSS))
                     TutorialUI.Show(2220, this.gameObject);
                 break;
             case GAME_MODE.PVPNEWBIE:
                 // Newcomer versus reuses the PVP tutorial step and the same tutorial id as PVP.
-                if(!A.l.ov.pl(TUTORIAL_STEP.PVP))
+                if(!UserManager.instance.IsTutorialCompleted(TUTORIAL_STEP.PVP))
                     TutorialUI.Show(1799, this.gameObject);
                 break;
         }
@@ -495,11 +495,11 @@ public class GamesMain : MonoBehaviour
             {
                 // findMeIndex stays 0 when the player is not in the page, which scrolls to the
                 // top.
-                if(A.l.ov.bcd(item.usn))
+                if(UserManager.instance.IsMyUsn(item.usn))
                 {
                     findMeIndex = rankList.Count;
                 }
-                else if(A.l.ov.pm(item.usn))
+                else if(UserManager.instance.isBlockedUser(item.usn))
                 {
                     item.block_info = false;
                 }
@@ -573,8 +573,8 @@ public class GamesMain : MonoBehaviour
         }
     }
 
-    A.ac<int> rank_ = new A.ac<int>();
-    A.ac<int> score_ = new A.ac<int>();
+    A.SAEAStandardDataContainer<int> rank_ = new A.SAEAStandardDataContainer<int>();
+    A.SAEAStandardDataContainer<int> score_ = new A.SAEAStandardDataContainer<int>();
 
     void LoadMyRank(JsonReader reader)
     {
@@ -592,21 +592,21 @@ public class GamesMain : MonoBehaviour
             {
                 if (JsonUtil.IsPropertyName(reader, "rank"))
                 {
-                    rank_.qt(JsonUtil.GetValueInt(reader));
+                    rank_.SetValue(JsonUtil.GetValueInt(reader));
                 }
                 else if (JsonUtil.IsPropertyName(reader, "score"))
                 {
-                    score_.qt(JsonUtil.GetValueInt(reader));
-                    scoreLabel.text = string.Format("{0:#,###0}", score_.qt());
+                    score_.SetValue(JsonUtil.GetValueInt(reader));
+                    scoreLabel.text = string.Format("{0:#,###0}", score_.GetValue());
                 }
                 else if (JsonUtil.IsPropertyName(reader, "rating"))
                 {
                     int score = JsonUtil.GetValueInt(reader);
-                    score_.qt(score);
+                    score_.SetValue(score);
                     scoreLabel.text = string.Format("{0:#,###0}", score);
 
                     // The rating goes into one of two shared values, chosen by A.l.ov.ph.
-                    if(!A.l.ov.ph)
+                    if(!UserManager.instance.isPVPNewbie)
                         SharedData.myRating = score;
                     else
                         SharedData.myNewbieRating = score;
@@ -651,7 +651,7 @@ public class GamesMain : MonoBehaviour
             }
         }
 
-        int rank = rank_.qt();
+        int rank = rank_.GetValue();
         // Rank 0 or a user count of 0 means unranked. This also guards the division below.
         // Example: rank 125 of 1000 gives 12.5, which Mathf.Round takes to the even 12.
         if (0 == rank || 0 == playerCount)
@@ -711,16 +711,16 @@ public class GamesMain : MonoBehaviour
         switch(mode)
         {
             case GAME_MODE.SURVIVOR:
-                szApiUrl = "getsurvivalreward?sid=" + A.l.ov.ow.sid;
+                szApiUrl = "getsurvivalreward?sid=" + UserManager.instance.myUser.sid;
                 break;
             case GAME_MODE.PVP:
-                szApiUrl = "getpvpreward?sid=" + A.l.ov.ow.sid;
+                szApiUrl = "getpvpreward?sid=" + UserManager.instance.myUser.sid;
                 break;
             case GAME_MODE.BOSS:
-                szApiUrl = "getbossreward?sid=" + A.l.ov.ow.sid;
+                szApiUrl = "getbossreward?sid=" + UserManager.instance.myUser.sid;
                 break;
             case GAME_MODE.PVPNEWBIE:
-                szApiUrl = "getpvpnewbiereward?sid=" + A.l.ov.ow.sid;
+                szApiUrl = "getpvpnewbiereward?sid=" + UserManager.instance.myUser.sid;
                 break;
         }
         WWWUtil.instance.Get(szApiUrl, this.gameObject, "onSuccessReward", "LoadTitle");
@@ -778,11 +778,11 @@ public class GamesMain : MonoBehaviour
             {
                 // Around-me needs a rank. Without one nothing is requested, so onSuccess never
                 // runs, and the tutorial is shown here directly.
-                if (0 < rank_.qt())
+                if (0 < rank_.GetValue())
                 {
                     requestState_ = 3;
 
-                    string szApiUrl = packetName + "aroundme?sid=" + A.l.ov.ow.sid;
+                    string szApiUrl = packetName + "aroundme?sid=" + UserManager.instance.myUser.sid;
 
                     WWWUtil.instance.Get(szApiUrl, this.gameObject, "onSuccess", "LoadTitle");
                 }
@@ -793,19 +793,19 @@ public class GamesMain : MonoBehaviour
                     switch (mode)
                     {
                         case GAME_MODE.SURVIVOR:
-                            if (!A.l.ov.pl(TUTORIAL_STEP.SURVIVOR))
+                            if (!UserManager.instance.IsTutorialCompleted(TUTORIAL_STEP.SURVIVOR))
                                 TutorialUI.Show(1900, this.gameObject);
                             break;
                         case GAME_MODE.PVP:
-                            if (!A.l.ov.pl(TUTORIAL_STEP.PVP))
+                            if (!UserManager.instance.IsTutorialCompleted(TUTORIAL_STEP.PVP))
                                 TutorialUI.Show(1799, this.gameObject);
                             break;
                         case GAME_MODE.BOSS:
-                            if (!A.l.ov.pl(TUTORIAL_STEP.BOSS))
+                            if (!UserManager.instance.IsTutorialCompleted(TUTORIAL_STEP.BOSS))
                                 TutorialUI.Show(2220, this.gameObject);
                             break;
                         case GAME_MODE.PVPNEWBIE:
-                            if (!A.l.ov.pl(TUTORIAL_STEP.PVP))
+                            if (!UserManager.instance.IsTutorialCompleted(TUTORIAL_STEP.PVP))
                                 TutorialUI.Show(1799, this.gameObject);
                             break;
                     }
@@ -816,7 +816,7 @@ public class GamesMain : MonoBehaviour
                 // Switching to the full list always starts again at page 1.
                 cur_page_ = 1;
 
-                string szApiUrl = packetName + "?sid=" + A.l.ov.ow.sid;
+                string szApiUrl = packetName + "?sid=" + UserManager.instance.myUser.sid;
                 szApiUrl = szApiUrl + "&page=" + cur_page_;
                 WWWUtil.instance.Get(szApiUrl, this.gameObject, "onSuccess", "LoadTitle");
             }
@@ -838,7 +838,7 @@ public class GamesMain : MonoBehaviour
         UserRankData item;
 
         int findMeIndex = 0;
-        UserData[] friends = A.l.ov.bbr();
+        UserData[] friends = UserManager.instance.GetFriendList();
         foreach (var friend in friends)
         {
             if (!friend.isKakaoFriend)
@@ -877,11 +877,11 @@ public class GamesMain : MonoBehaviour
         // The player's own entry is added so that ties and places count the player. Its score
         // comes from the last loaded own rank.
         item = new UserRankData();
-        item.nick = A.l.ov.ow.nick;
-        item.score = score_.qt();
-        item.usn = (int)A.l.ov.ow.usn;
-        item.character = A.l.ov.bca(1);	
-        item.img_url = A.l.ov.ow.kakaoUserData.profile_image_url;
+        item.nick = UserManager.instance.myUser.nick;
+        item.score = score_.GetValue();
+        item.usn = (int)UserManager.instance.myUser.usn;
+        item.character = UserManager.instance.GetSelectedCharacter(1);	
+        item.img_url = UserManager.instance.myUser.kakaoUserData.profile_image_url;
         rankList.Add(item);
 
         // List.Sort is not stable, so friends with equal scores may come out in any order.
@@ -910,7 +910,7 @@ public class GamesMain : MonoBehaviour
 
             item.rank = place;
 
-            if (A.l.ov.bcd(item.usn))
+            if (UserManager.instance.IsMyUsn(item.usn))
             {
                 findMeIndex = n;
             }
@@ -963,7 +963,7 @@ public class GamesMain : MonoBehaviour
 
         cur_page_--;
 
-        string szApiUrl = packetName + "?sid=" + A.l.ov.ow.sid;
+        string szApiUrl = packetName + "?sid=" + UserManager.instance.myUser.sid;
         szApiUrl = szApiUrl + "&page=" + cur_page_;
         WWWUtil.instance.Get(szApiUrl, this.gameObject, "onSuccess", "LoadTitle");
     }
@@ -981,7 +981,7 @@ public class GamesMain : MonoBehaviour
 
         cur_page_++;
 
-        string szApiUrl = packetName + "?sid=" + A.l.ov.ow.sid;
+        string szApiUrl = packetName + "?sid=" + UserManager.instance.myUser.sid;
         szApiUrl = szApiUrl + "&page=" + cur_page_;
         WWWUtil.instance.Get(szApiUrl, this.gameObject, "onSuccess", "LoadTitle");
     }
@@ -993,7 +993,7 @@ public class GamesMain : MonoBehaviour
 
     IEnumerator LoadProfileImage()
     {
-        string url = A.l.ov.ow.kakaoUserData.profile_image_url;
+        string url = UserManager.instance.myUser.kakaoUserData.profile_image_url;
         if (!ImageCacheLoader.IsValidURL(url))
         {
             yield break;
@@ -1015,15 +1015,15 @@ public class GamesMain : MonoBehaviour
     {
         ServerInfo.UpdatePVPInfo(text);
 
-        if (string.IsNullOrEmpty(ServerInfo.pvp_notice) && !A.l.ov.ph)
+        if (string.IsNullOrEmpty(ServerInfo.pvp_notice) && !UserManager.instance.isPVPNewbie)
         {
-            string szApiUrl = "getpvprank?sid=" + A.l.ov.ow.sid;
+            string szApiUrl = "getpvprank?sid=" + UserManager.instance.myUser.sid;
 
             WWWUtil.instance.Get(szApiUrl, this.gameObject, "onSuccessMyData", "LoadTitle");
         }
-        else if (string.IsNullOrEmpty(ServerInfo.pvp_notice) && A.l.ov.ph)
+        else if (string.IsNullOrEmpty(ServerInfo.pvp_notice) && UserManager.instance.isPVPNewbie)
         {
-            string szApiUrl = "getpvpnewbierank?sid=" + A.l.ov.ow.sid;
+            string szApiUrl = "getpvpnewbierank?sid=" + UserManager.instance.myUser.sid;
 
             WWWUtil.instance.Get(szApiUrl, this.gameObject, "onSuccessMyData", "LoadTitle");
         }
@@ -1057,7 +1057,7 @@ public class GamesMain : MonoBehaviour
                 {
                     // Only the shared value is updated. The label picks it up on the next
                     // UpdateTime tick.
-                    A.l.ov.ow.honor = JsonUtil.GetValueInt(reader);
+                    UserManager.instance.myUser.honor = JsonUtil.GetValueInt(reader);
                 }
             }
         }
@@ -1073,7 +1073,7 @@ public class GamesMain : MonoBehaviour
         CustomEventObj evt = new CustomEventObj(CustomEventObj.UI_GAME_MODE);
         // Cleared before dispatch, so onServerInfo requests the regular versus rank and not the
         // newcomer one.
-        A.l.ov.ph = false;
+        UserManager.instance.isPVPNewbie = false;
         evt.arguments.Add("param", GAME_MODE.PVP);
         SingletonMono<EventManager>.Instance.dispatchEvent(evt);
     }

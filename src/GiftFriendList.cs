@@ -37,7 +37,7 @@ public class GiftFriendList : MonoBehaviour
 	{
 		System.Collections.Generic.List<object> list = new System.Collections.Generic.List<object>();
 		
-		UserData[] fdata = GameInfo.instance.GetFriends();
+		UserData[] fdata = UserManager.instance.GetFriendList();
 		
 		int cnt = fdata.Length;
 		for(int i = 0; i < cnt; i++)

@@ -19,7 +19,7 @@ public class HonorChanging : MonoBehaviour {
     int star;
 
     void OnEnable() {
-        honorLabel.text = string.Format("{0:#,###0}", LobbyManager.instance.userData.honor);
+        honorLabel.text = string.Format("{0:#,###0}", UserManager.instance.myUser.honor);
         sendId = 0;
         popup_update_ = true;
     }
@@ -42,7 +42,7 @@ public class HonorChanging : MonoBehaviour {
     }
 
     void PopupOk() {
-        string url = "exchangehonorpnt?sid=" + LobbyManager.instance.userData.sid;
+        string url = "exchangehonorpnt?sid=" + UserManager.instance.myUser.sid;
         // The chosen index is sent as goods_index.
         url += "&goods_index=" + sendId.ToString();
         WWWUtil.instance.Get(url, main, "onSuccessChangeHonor", "LoadTitle");
@@ -62,7 +62,7 @@ public class HonorChanging : MonoBehaviour {
     }
     void CheckData(int id) {
         // If honor is too low, this panel closes, an error shows, and the choice is cleared.
-        if (honorNum[id - 1] <= LobbyManager.instance.userData.honor) {
+        if (honorNum[id - 1] <= UserManager.instance.myUser.honor) {
             popupPanel.gameObject.SetActive(true);
             sendId = id;
         }

@@ -42,7 +42,7 @@ public class KakaoFriendListSlot : MonoBehaviour {
 		SetKakaoUserData(data);
 		
 		// set texture downloaded callback.
-		texture.mainTexture = Database.instance.defaultImage;
+		texture.mainTexture = AssetBundleLoader.instance.iconNoneTexture;
 		// The default image stays until the download started in UpdateUI replaces it.
 		UpdateUI();
 	}
@@ -65,7 +65,7 @@ public class KakaoFriendListSlot : MonoBehaviour {
 	void SendInvite()
 	{
 		AndroidManager.instance.KakaoSendMessage(data.channelkey,
-		                                         string.Format(Localization.Localize("FRIEND22"), Database.instance.myData.kakaoUserData.name),
+		                                         string.Format(Localization.Localize("FRIEND22"), UserManager.instance.myUser.kakaoUserData.name),
 		                                         gameObject);
 	}
 
@@ -90,7 +90,7 @@ public class KakaoFriendListSlot : MonoBehaviour {
 		if(status == 0)
 		{
 			// Only a sent message is reported to the server. Any other status does nothing.
-			string reqString = "invitekakao?sid=" + Database.instance.myData.sid;
+			string reqString = "invitekakao?sid=" + UserManager.instance.myUser.sid;
 			reqString += "&fid=" + data.userid;
 			WWWUtil.instance.Get(reqString, gameObject, "onSuccessInvite", "onFailInvite");
 		}
@@ -110,7 +110,7 @@ public class KakaoFriendListSlot : MonoBehaviour {
 				}
 				else if(JsonUtil.IsPropertyName(reader, "invite_cnt"))
 				{
-					Database.instance.myData.invite_cnt = JsonUtil.GetValueInt(reader);
+					UserManager.instance.myUser.invite_cnt = JsonUtil.GetValueInt(reader);
 				}
 			}
 
@@ -146,7 +146,7 @@ public class KakaoFriendListSlot : MonoBehaviour {
 	{
 		string txt = null;
 
-		int cnt = Database.instance.myData.invite_cnt;
+		int cnt = UserManager.instance.myUser.invite_cnt;
 		// Exact matches only. A milestone text appears when the count lands exactly on 10, 20, 30
 		// or 40, and every other count shows the generic text.
 		switch(cnt)
@@ -171,7 +171,7 @@ public class KakaoFriendListSlot : MonoBehaviour {
 		if(txt != null)
 		{
 			// Flags an unread message and tells listeners to show it.
-			Database.instance.myData.unread_msg = 1;
+			UserManager.instance.myUser.unread_msg = 1;
 			
 			//new message ui
 			SingletonMono<EventManager>.Instance.dispatchEvent(new CustomEventObj(CustomEventObj.UI_MSG_NEW_UPDATE));

@@ -43,26 +43,26 @@ public class LevelBase : MonoBehaviour
 
 		int slotIndex = 0;
 
-		SharedData.myCsn = CommonGlobals.Instance.Me._doc.csn;
+		SharedData.myCsn = UserManager.instance.myUser.csn;
 
 		// The leader is added with -1; slots 2 and 3 are added only when their csn is above zero.
-		SharedData.AddCharacter( CommonGlobals.Instance.Me.GetCharCsn( -1 ) );
+		SharedData.AddCharacter( UserManager.instance.GetCharCsn( UserManager.instance.myUser.csn ) );
 
 		slotIndex = 0;
 		// slotIndex moves only after slot 2, so slot 3 lands in slot[1] when slot 2 is used and in
 		// slot[0] otherwise.
-		if ( CommonGlobals.Instance.Me._doc.slot2csn > 0 )
+		if ( UserManager.instance.myUser.slot2csn > 0 )
 		{
-			bool found = SharedData.slot[slotIndex++].AddCharacter( CommonGlobals.Instance.Me._doc.slot2csn );
+			bool found = SharedData.slot[slotIndex++].SetValue( UserManager.instance.myUser.slot2csn );
 			
-			SharedData.AddCharacter( CommonGlobals.Instance.Me.GetCharCsn( CommonGlobals.Instance.Me._doc.slot2csn ) );
+			SharedData.AddCharacter( UserManager.instance.GetCharCsn( UserManager.instance.myUser.slot2csn ) );
 		}
 
-		if ( CommonGlobals.Instance.Me._doc.slot3csn > 0 )
+		if ( UserManager.instance.myUser.slot3csn > 0 )
 		{
-			bool found = SharedData.slot[slotIndex].AddCharacter( CommonGlobals.Instance.Me._doc.slot3csn );
+			bool found = SharedData.slot[slotIndex].SetValue( UserManager.instance.myUser.slot3csn );
 			
-			SharedData.AddCharacter( CommonGlobals.Instance.Me.GetCharCsn( CommonGlobals.Instance.Me._doc.slot3csn ) );
+			SharedData.AddCharacter( UserManager.instance.GetCharCsn( UserManager.instance.myUser.slot3csn ) );
 		}
 
 		// Tutorial wins over game mode, and any mode not listed gets the Survivor manager.

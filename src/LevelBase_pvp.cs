@@ -42,32 +42,32 @@ public class LevelBase_pvp : MonoBehaviour
 		int slotIndex1 = 0;
 		// Two separate counters fill the own team and the enemy team.
 		int slotIndex2 = 0;
-		SharedData.myCsn = CommonGlobals.Instance.Me._doc.csn;
+		SharedData.myCsn = UserManager.instance.myUser.csn;
 
 		slotIndex1 = 0;
 		// Unlike LevelBase, the leader also takes a pvpSlot entry.
-		if ( CommonGlobals.Instance.Me._doc.csn  > 0 )
+		if ( UserManager.instance.myUser.csn  > 0 )
 		{
 			// Slots are packed without gaps; with a leader and slot 3 only, they go to pvpSlot[0]
 			// and pvpSlot[1].
-			bool found = SharedData.pvpSlot[slotIndex1++].AddCharacter( CommonGlobals.Instance.Me._doc.csn );
+			bool found = SharedData.pvpSlot[slotIndex1++].SetValue( UserManager.instance.myUser.csn );
 			
-			SharedData.AddCharacter( CommonGlobals.Instance.Me.GetCharCsn( CommonGlobals.Instance.Me._doc.csn ) );
+			SharedData.AddCharacter( UserManager.instance.GetCharCsn( UserManager.instance.myUser.csn ) );
 		}
 
-		if ( CommonGlobals.Instance.Me._doc.slot2csn > 0 )
+		if ( UserManager.instance.myUser.slot2csn > 0 )
 		{
-			bool found = SharedData.pvpSlot[slotIndex1++].AddCharacter( CommonGlobals.Instance.Me._doc.slot2csn );
+			bool found = SharedData.pvpSlot[slotIndex1++].SetValue( UserManager.instance.myUser.slot2csn );
 			
-			SharedData.AddCharacter( CommonGlobals.Instance.Me.GetCharCsn( CommonGlobals.Instance.Me._doc.slot2csn ) );
+			SharedData.AddCharacter( UserManager.instance.GetCharCsn( UserManager.instance.myUser.slot2csn ) );
 		}
 		
-		if ( CommonGlobals.Instance.Me._doc.slot3csn > 0 )
+		if ( UserManager.instance.myUser.slot3csn > 0 )
 		{
 			// The index can reach 2 here, so pvpSlot needs three entries.
-			bool found = SharedData.pvpSlot[slotIndex1].AddCharacter( CommonGlobals.Instance.Me._doc.slot3csn );
+			bool found = SharedData.pvpSlot[slotIndex1].SetValue( UserManager.instance.myUser.slot3csn );
 			
-			SharedData.AddCharacter( CommonGlobals.Instance.Me.GetCharCsn( CommonGlobals.Instance.Me._doc.slot3csn ) );
+			SharedData.AddCharacter( UserManager.instance.GetCharCsn( UserManager.instance.myUser.slot3csn ) );
 		}
 
 
@@ -76,25 +76,25 @@ public class LevelBase_pvp : MonoBehaviour
 		slotIndex2 = 0;
 		// The enemy team comes from _docEnemy and is packed the same way into enemySlot, using
 		// AddEnemy instead of AddCharacter.
-		if ( CommonGlobals.Instance.Me._docEnemy.csn  > 0 )
+		if ( UserManager.instance.remote_userinfo.csn  > 0 )
 		{
-			bool found = SharedData.enemySlot[slotIndex2++].AddCharacter( CommonGlobals.Instance.Me._docEnemy.csn );
+			bool found = SharedData.enemySlot[slotIndex2++].SetValue( UserManager.instance.remote_userinfo.csn );
 			
-			SharedData.AddEnemy( CommonGlobals.Instance.Me.GetEnemyCharCsn( CommonGlobals.Instance.Me._docEnemy.csn ) );
+			SharedData.AddEnemy( UserManager.instance.GetEnemyCharCsn( UserManager.instance.remote_userinfo.csn ) );
 		}
 		
-		if ( CommonGlobals.Instance.Me._docEnemy.slot2csn > 0 )
+		if ( UserManager.instance.remote_userinfo.slot2csn > 0 )
 		{
-			bool found = SharedData.enemySlot[slotIndex2++].AddCharacter( CommonGlobals.Instance.Me._docEnemy.slot2csn );
+			bool found = SharedData.enemySlot[slotIndex2++].SetValue( UserManager.instance.remote_userinfo.slot2csn );
 			
-			SharedData.AddEnemy( CommonGlobals.Instance.Me.GetEnemyCharCsn( CommonGlobals.Instance.Me._docEnemy.slot2csn ) );
+			SharedData.AddEnemy( UserManager.instance.GetEnemyCharCsn( UserManager.instance.remote_userinfo.slot2csn ) );
 		}
 		
-		if ( CommonGlobals.Instance.Me._docEnemy.slot3csn > 0 )
+		if ( UserManager.instance.remote_userinfo.slot3csn > 0 )
 		{
-			bool found = SharedData.enemySlot[slotIndex2].AddCharacter( CommonGlobals.Instance.Me._docEnemy.slot3csn );
+			bool found = SharedData.enemySlot[slotIndex2].SetValue( UserManager.instance.remote_userinfo.slot3csn );
 			
-			SharedData.AddEnemy( CommonGlobals.Instance.Me.GetEnemyCharCsn( CommonGlobals.Instance.Me._docEnemy.slot3csn ) );
+			SharedData.AddEnemy( UserManager.instance.GetEnemyCharCsn( UserManager.instance.remote_userinfo.slot3csn ) );
 		}
 
 		// This scene always gets the PvP manager, whatever the shared game mode says.

@@ -320,17 +320,17 @@ public class LevelLoader : MonoBehaviour {
 	/// </summary>
 	private void CreatePlayers() {
 		GameObject startPoint = LevelManager.instance.GetStartPoint(false);
-		SharedData.InGameCharacter character = 
+		CharacterData character = 
 			SharedData.GetInGameCharacter(SharedData.myCsn);
 
-		myPlayer = CreatePlayer(character.csn, character.characterId, 
+		myPlayer = CreatePlayer(character.csn, character.character, 
 		                          character.level, 
 		                          startPoint, Constant.PartyIndex.Player);
 		LevelManager.instance.playingIndex = Constant.PartyIndex.Player;
 		GameObject summonMob = Constant.NullGameObject;
 		
 		if (SharedData.friendUsn != -1L) {
-			UserData friendData = DataBase.GetFriend(SharedData.friendUsn);
+			UserData friendData = UserManager.instance.GetFriend(SharedData.friendUsn);
 			// The friend helper has no character serial, so csn is -1.
 			summonMob = CreatePlayer(-1,
 			                         friendData.character,
@@ -360,10 +360,10 @@ public class LevelLoader : MonoBehaviour {
 		for (int i = 0; i < Constant.MaxCharacterSlot; ++i) {
 			GameObject partyMember = Constant.NullGameObject;
 			// Only slots with a positive characterId are spawned.
-			if (SharedData.slot[i].characterId > 0) {
-				SharedData.InGameCharacter party =
-				SharedData.GetInGameCharacter(SharedData.slot[i].characterId);
-				partyMember = CreatePlayer(party.csn, party.characterId, 
+			if (SharedData.slot[i].GetValue() > 0) {
+				CharacterData party =
+				SharedData.GetInGameCharacter(SharedData.slot[i].GetValue());
+				partyMember = CreatePlayer(party.csn, party.character, 
 				                           party.level, 
 				                           startPoint, i);
 
@@ -402,12 +402,12 @@ public class LevelLoader : MonoBehaviour {
 		for (int i = 0; i < Constant.MaxPlayerForPvP; ++i) {
 			GameObject partyMember = Constant.NullGameObject;
 			
-			if (SharedData.pvpSlot[i].characterId > 0) {
+			if (SharedData.pvpSlot[i].GetValue() > 0) {
 				GameObject startPoint = LevelRoundData.instance.GetRegenPoint(1+i);
-				SharedData.InGameCharacter party =
-					SharedData.GetInGameCharacter(SharedData.pvpSlot[i].characterId);
+				CharacterData party =
+					SharedData.GetInGameCharacter(SharedData.pvpSlot[i].GetValue());
 				partyMember = CreatePvPPlayer(party.csn, 
-				                              party.characterId, 
+				                              party.character, 
 				                              party.level, 
 				                              startPoint, i);
 				
@@ -421,12 +421,12 @@ public class LevelLoader : MonoBehaviour {
 		for (int i = 0; i < Constant.MaxPlayerForPvP; ++i) {
 			GameObject partyMember = Constant.NullGameObject;
 			
-			if (SharedData.enemySlot[i].characterId > 0) {
+			if (SharedData.enemySlot[i].GetValue() > 0) {
 				GameObject startPoint = LevelRoundData.instance.GetRegenPoint(4+i);
-				SharedData.InGameCharacter party =
-					SharedData.GetInGameEnemy(SharedData.enemySlot[i].characterId);
+				CharacterData party =
+					SharedData.GetInGameEnemy(SharedData.enemySlot[i].GetValue());
 				partyMember = CreatePvPEnemy(party.csn, 
-				                              party.characterId, 
+				                              party.character, 
 				                              party.level, 
 				                              startPoint, i);
 				

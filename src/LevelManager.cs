@@ -706,10 +706,10 @@ public class LevelManager : MonoBehaviour {
                 healRate += 0.1f;
             }
 
-            if (LocalPlayerData.ItemDataList.randomitemid == 3) {
+            if (UserManager.instance.myUser.randomitemid == 3) {
                 healRate += 0.1f; // 10% 힐량 증가
             }
-            else if (LocalPlayerData.ItemDataList.randomitemid == 103){
+            else if (UserManager.instance.myUser.randomitemid == 103){
                 healRate += 0.15f; // 15% 힐량 증가
             }
         }
@@ -952,13 +952,13 @@ public class LevelManager : MonoBehaviour {
     public void ExitGame(string nextLevel) {
         if (SharedData.GetGameMode() == GameMode.PvP) {
             // Each mode clears only its own random-item slot.
-            LocalPlayerData.ItemDataList.pvprandomitemid = 0;
+            UserManager.instance.myUser.pvprandomitemid = 0;
         }
         else if (SharedData.GetGameMode() == GameMode.Boss) {
-            LocalPlayerData.ItemDataList.bossrandomitemid = 0;
+            UserManager.instance.myUser.bossrandomitemid = 0;
         }
         else {
-            LocalPlayerData.ItemDataList.randomitemid = 0;
+            UserManager.instance.myUser.randomitemid = 0;
         }
 
         LoadingMain.LoadLevel(nextLevel);

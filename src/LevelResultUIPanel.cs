@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using LitJson;
 using System.Text;
-using Soomla.Store;
 
 public class LevelResultUIPanel : MonoBehaviour
 {
@@ -84,7 +83,7 @@ public class LevelResultUIPanel : MonoBehaviour
     void SendGameOver()
     {
         StringBuilder sb = new StringBuilder(100);
-        sb.Append((GameMode.Boss == SharedData.GetGameMode()) ?  "bossend?sid=" : LevelScoreData.instance.isCleared == true ? "gameover?sid=" : "gameoverfailed?sid=").Append(Account.instance.ownUser.sid)
+        sb.Append((GameMode.Boss == SharedData.GetGameMode()) ?  "bossend?sid=" : LevelScoreData.instance.isCleared == true ? "gameover?sid=" : "gameoverfailed?sid=").Append(UserManager.instance.myUser.sid)
                     .Append("&gamekey=").Append(SharedData.gameKey)
                     .Append("&coin=").Append(LevelScoreData.instance.coin)
                     .Append("&chestopencnt=").Append(LevelScoreData.instance.chestOpenCount)
@@ -155,19 +154,19 @@ public class LevelResultUIPanel : MonoBehaviour
         {
             if (JsonUtil.IsPropertyName(reader, "life"))
             {
-                Account.instance.ownUser.life = JsonUtil.GetValueInt(reader);
+                UserManager.instance.myUser.life = JsonUtil.GetValueInt(reader);
                 continue;
             }
 
             if (JsonUtil.IsPropertyName(reader, "coin"))
             {
-                Account.instance.ownUser.coin = JsonUtil.GetValueInt(reader);
+                UserManager.instance.myUser.coin = JsonUtil.GetValueInt(reader);
                 continue;
             }
 
             if (JsonUtil.IsPropertyName(reader, "cash"))
             {
-                Account.instance.ownUser.cash = JsonUtil.GetValueInt(reader);
+                UserManager.instance.myUser.cash = JsonUtil.GetValueInt(reader);
                 continue;
             }
 
@@ -191,7 +190,7 @@ public class LevelResultUIPanel : MonoBehaviour
 
             if (JsonUtil.IsPropertyName(reader, "unread_msg_cnt"))
             {
-                Account.instance.ownUser.unread_msg = JsonUtil.GetValueInt(reader);
+                UserManager.instance.myUser.unread_msg = JsonUtil.GetValueInt(reader);
                 continue;
             }
 
@@ -208,7 +207,7 @@ public class LevelResultUIPanel : MonoBehaviour
                     }
                     else if ("ObjectEnd" == reader.Token.ToString())
                     {
-                        Account.instance.SetExpOffset(csn, expOffset);
+                        UserManager.instance.UpdateCharacterData(csn, expOffset);
                     }
                     else if ("PropertyName" == reader.Token.ToString())
                     {
@@ -235,7 +234,7 @@ public class LevelResultUIPanel : MonoBehaviour
 
             if(JsonUtil.IsPropertyName(reader, "maxlv_list"))
             {
-                Account.SetMasteryInfo(reader);
+                A.f.SetMaxLvOpenList(reader);
             }
 
 
@@ -265,12 +264,12 @@ public class LevelResultUIPanel : MonoBehaviour
     /// </summary>
     void UnlockNextStage()
     {
-        prevStage_ = Account.instance.ownUser.stage;
-        if (SharedData.stageIndex > Account.instance.ownUser.stage)
+        prevStage_ = UserManager.instance.myUser.stage;
+        if (SharedData.stageIndex > UserManager.instance.myUser.stage)
         {
             if (!SharedData.IsEventStage())
             {
-                Account.instance.ownUser.stage = SharedData.stageIndex;
+                UserManager.instance.myUser.stage = SharedData.stageIndex;
             }
 
             // The final stage of a theme above 10000 announces the next theme, except for Hero. A
@@ -356,13 +355,13 @@ public class LevelResultUIPanel : MonoBehaviour
 
             if (JsonUtil.IsPropertyName(reader, "coin"))
             {
-                Account.instance.ownUser.coin = JsonUtil.GetValueInt(reader);
+                UserManager.instance.myUser.coin = JsonUtil.GetValueInt(reader);
                 continue;
             }
 
             if (JsonUtil.IsPropertyName(reader, "cash"))
             {
-                Account.instance.ownUser.cash = JsonUtil.GetValueInt(reader);
+                UserManager.instance.myUser.cash = JsonUtil.GetValueInt(reader);
                 continue;
             }
 
@@ -380,7 +379,7 @@ public class LevelResultUIPanel : MonoBehaviour
 
             if (JsonUtil.IsPropertyName(reader, "unread_msg_cnt"))
             {
-                Account.instance.ownUser.unread_msg = JsonUtil.GetValueInt(reader);
+                UserManager.instance.myUser.unread_msg = JsonUtil.GetValueInt(reader);
                 continue;
             }
 
@@ -393,13 +392,13 @@ public class LevelResultUIPanel : MonoBehaviour
         // The best score only changes when the server flags a new record.
         if (recordBroken)
         {
-            Account.instance.ownUser.bestscore = points;
+            UserManager.instance.myUser.bestscore = points;
             AudioManager.PlaySFX("record_best", 2.5f);
             bestTexture.gameObject.SetActive(true);
         }
 
         // The "#,###0" format gives 12345 as "12,345" and 0 as "0".
-        bestScoreLabel.text = string.Format("{0:#,###0}", Account.instance.ownUser.bestscore);
+        bestScoreLabel.text = string.Format("{0:#,###0}", UserManager.instance.myUser.bestscore);
         roundLabel.text = LevelRoundData.instance.GetCurrentRound().ToString();
         scoreLabel.text = string.Format("{0:#,###0}", points);
         playCountLabel.text = playcount.ToString();
@@ -436,7 +435,7 @@ public class LevelResultUIPanel : MonoBehaviour
 
             if (JsonUtil.IsPropertyName(reader, "unread_msg_cnt"))
             {
-                Account.instance.ownUser.unread_msg = JsonUtil.GetValueInt(reader);
+                UserManager.instance.myUser.unread_msg = JsonUtil.GetValueInt(reader);
                 continue;
             }
 
@@ -475,7 +474,7 @@ public class LevelResultUIPanel : MonoBehaviour
     /// </summary>
     void ClickReplay()
     {
-        if (prevStage_ != Account.instance.ownUser.stage)
+        if (prevStage_ != UserManager.instance.myUser.stage)
         {
             if (CheckClearReward())
             {
@@ -497,7 +496,7 @@ public class LevelResultUIPanel : MonoBehaviour
         if (LevelScoreData.instance.isCleared)
         {
             int stageIndex = SharedData.stageIndex;
-            if (prevStage_ != Account.instance.ownUser.stage)
+            if (prevStage_ != UserManager.instance.myUser.stage)
             {
                 if (CommonUtil.IsFinalStageInTheme(stageIndex, CommonUtil.GetStageTheme(stageIndex)))
                 {
@@ -506,7 +505,7 @@ public class LevelResultUIPanel : MonoBehaviour
                     return;
                 }
             }
-            if (prevStage_ != Account.instance.ownUser.stage)
+            if (prevStage_ != UserManager.instance.myUser.stage)
             {
                 if (CheckClearReward())
                 {
@@ -545,14 +544,14 @@ public class LevelResultUIPanel : MonoBehaviour
     {
         // This popup resumes through MoveToSurvivor or LocalUser by name. Those methods must keep
         // their names.
-        if (LevelScoreData.instance.isCleared && Account.instance.CheckCharacter(1) == false && prevStage_ == 10109 && Account.instance.ownUser.stage == 10110)
+        if (LevelScoreData.instance.isCleared && UserManager.instance.CheckCharacter(1) == false && prevStage_ == 10109 && UserManager.instance.myUser.stage == 10110)
         {
             PopupUI.instance.ShowSurvivorEvent(this.gameObject, "MoveToSurvivor", "LocalUser");
             return;
         }
 
         // The LOBBY35 popup continues to LocalUser once it is dismissed.
-        if (SharedData.GetGameMode() == GameMode.Survivor && Account.instance.CheckCharacter(1) == false && LevelRoundData.instance.GetCurrentRound() >= 6)
+        if (SharedData.GetGameMode() == GameMode.Survivor && UserManager.instance.CheckCharacter(1) == false && LevelRoundData.instance.GetCurrentRound() >= 6)
         {
             panelObject.gameObject.SetActive(false);
             PopupUI.instance.ShowOk(Localization.Localize("LOBBY35"), this.gameObject, "LocalUser");
@@ -594,7 +593,7 @@ public class LevelResultUIPanel : MonoBehaviour
 
     void onLocalUserComplete(string result)
     {
-        Account.instance.AddLocalUser(result);
+        UserManager.instance.ParseLocalUser(new JsonReader(result), false);
     }
 
     /// <summary>
@@ -602,25 +601,25 @@ public class LevelResultUIPanel : MonoBehaviour
     /// </summary>
     void onLocalUserError(string result)
     {
-        Account.instance.GetSampleFriendList(this.gameObject, "onSuccessFriendList");
+        UserManager.instance.RequestGetFriendsList(this.gameObject, "onSuccessFriendList");
     }
 
     void onFriendsComplete(string result)
     {
-        Account.instance.AddFriendList(result);
-        Account.instance.GetSampleFriendList(this.gameObject, "onSuccessFriendList");
+        UserManager.instance.ParseFriends(result);
+        UserManager.instance.RequestGetFriendsList(this.gameObject, "onSuccessFriendList");
     }
 
     void onFriendsError(string result)
     {
-        Account.instance.GetSampleFriendList(this.gameObject, "onSuccessFriendList");
+        UserManager.instance.RequestGetFriendsList(this.gameObject, "onSuccessFriendList");
     }
 
 	void onSuccessFriendList(string text)
     {
-        Account.instance.AddSampleFriendList(text);
+        UserManager.instance.ParseFriendList(text);
 
-        string url = "getmissionlist?sid=" + Account.instance.ownUser.sid;
+        string url = "getmissionlist?sid=" + UserManager.instance.myUser.sid;
         WWWUtil.instance.Get(url, this.gameObject, "onSuccessMissionList", "LoadTitle");
     }
 
@@ -629,7 +628,7 @@ public class LevelResultUIPanel : MonoBehaviour
         MissionManager.UpdatePongMissionList(text);
         if(SharedData.GetGameMode() == GameMode.Survivor)
         {
-            string url = "geteventreward?sid=" + Account.instance.ownUser.sid;
+            string url = "geteventreward?sid=" + UserManager.instance.myUser.sid;
             WWWUtil.instance.Get(url, this.gameObject, "onSuccessEventReward", "LoadTitle");
         }
         else
@@ -641,7 +640,7 @@ public class LevelResultUIPanel : MonoBehaviour
 
     void onSuccessEventReward(string text)
     {
-        Account.instance.pongEventReward_info(text);
+        UserManager.instance.ParseRewardInfoList(text);
         this.gameObject.SetActive(false);
         LevelUIManager.instance.FadeOut();
     }

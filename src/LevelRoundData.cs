@@ -22,8 +22,8 @@ public class LevelRoundData : MonoBehaviour
 	/// rounds that reuse its number.
 	/// </summary>
 	private Dictionary<int, int> trigStateTable_ = new Dictionary<int, int>();
-	private SafeValue<int> accumulatedRound_ = new SafeValue<int>(0);
-	private SafeValue<int> currentRound_ = new SafeValue<int>(-1);
+	private A.SAEAStandardDataContainer<int> accumulatedRound_ = new A.SAEAStandardDataContainer<int>(0);
+	private A.SAEAStandardDataContainer<int> currentRound_ = new A.SAEAStandardDataContainer<int>(-1);
 	private int roundMobCount_;
 	private int roundMeteorCount_;
 	private int roundMobTotalCount_;
@@ -53,7 +53,7 @@ public class LevelRoundData : MonoBehaviour
 		trigTable_.Clear();		
 		trigStateTable_.Clear();
 		gimmickTable_.Clear();
-		currentRound_.Set(-1);		
+		currentRound_.SetValue(-1);		
 		roundMobCount_ = 0;
 		roundMobTotalCount_ = 0;
 		GimmickManager.instance.Reset();
@@ -748,8 +748,8 @@ public class LevelRoundData : MonoBehaviour
 		}
 		// The round shown is 1-based and runs on across levels, e.g. accumulated 5 and
 		// currentRound_ 0 shows 6.
-		LevelUIManager.instance.ShowRoundPanel(accumulatedRound_.Get() + currentRound_.Get() + 1);
-		if (0 != currentRound_.Get())
+		LevelUIManager.instance.ShowRoundPanel(accumulatedRound_.GetValue() + currentRound_.GetValue() + 1);
+		if (0 != currentRound_.GetValue())
 		{
 			yield return new WaitForSeconds(1f);	
 		}
@@ -773,7 +773,7 @@ public class LevelRoundData : MonoBehaviour
 	
 	public void RegenMob()
 	{
-		foreach (MobRegenData regenData in roundDataList[currentLevel][currentRound_.Get()].regenData)
+		foreach (MobRegenData regenData in roundDataList[currentLevel][currentRound_.GetValue()].regenData)
 		{
 			// Flying mobs are taken out of the total that IsMobRegenEnded compares against.
 			if (LevelLoader.IsFlyingMob(regenData.mob))
@@ -782,7 +782,7 @@ public class LevelRoundData : MonoBehaviour
 			}
 			// This is the same test as the skip below. Round-0 entries without delay or trigger
 			// are preloaded and already alive, so they are not counted as waiting.
-			if (!(-1 == regenData.trigger && 0 == currentRound_.Get() && (null == regenData.regenDelay || 0 == regenData.regenDelay.Length)))
+			if (!(-1 == regenData.trigger && 0 == currentRound_.GetValue() && (null == regenData.regenDelay || 0 == regenData.regenDelay.Length)))
 			{
 				if (-1 != regenData.trigMaster)
 				{
@@ -831,7 +831,7 @@ public class LevelRoundData : MonoBehaviour
 					trigStateTable_.Add(regenData.trigger, -1);
 				}
 			}			
-			else if (0 == currentRound_.Get() && (null == regenData.regenDelay || 0 == regenData.regenDelay.Length))
+			else if (0 == currentRound_.GetValue() && (null == regenData.regenDelay || 0 == regenData.regenDelay.Length))
 			{
 				continue;				
 			}
@@ -869,9 +869,9 @@ public class LevelRoundData : MonoBehaviour
 	
 	public void RegenGimmick()
 	{
-		if (null != roundDataList[currentLevel][currentRound_.Get()].gimmickData)
+		if (null != roundDataList[currentLevel][currentRound_.GetValue()].gimmickData)
 		{
-			foreach (GimmickRegenData gmData in roundDataList[currentLevel][currentRound_.Get()].gimmickData)
+			foreach (GimmickRegenData gmData in roundDataList[currentLevel][currentRound_.GetValue()].gimmickData)
 			{
 				GimmickManager.instance.AddGimmickList(gmData);
 			}
@@ -880,9 +880,9 @@ public class LevelRoundData : MonoBehaviour
 	
 	public void RegenNonLoopGimmick()
 	{
-		if (null != roundDataList[currentLevel][currentRound_.Get()].gimmickData)
+		if (null != roundDataList[currentLevel][currentRound_.GetValue()].gimmickData)
 		{
-			foreach (GimmickRegenData gmData in roundDataList[currentLevel][currentRound_.Get()].gimmickData)
+			foreach (GimmickRegenData gmData in roundDataList[currentLevel][currentRound_.GetValue()].gimmickData)
 			{
 				if (!gmData.isLoop)
 				{
@@ -896,13 +896,13 @@ public class LevelRoundData : MonoBehaviour
 	{
 		// currentRound_ starts at -1, so the first call moves to round 0. Past the last round
 		// nothing more starts.
-		currentRound_.Set(currentRound_.Get() + 1);		
+		currentRound_.SetValue(currentRound_.GetValue() + 1);		
 		if (IsFinalRound())
 		{
 			return;
 		}
-		roundMobTotalCount_ = roundDataList[currentLevel][currentRound_.Get()].regenData.Length;
-		roundMeteorCount_ = roundDataList[currentLevel][currentRound_.Get()].gimmickData.Length;
+		roundMobTotalCount_ = roundDataList[currentLevel][currentRound_.GetValue()].regenData.Length;
+		roundMeteorCount_ = roundDataList[currentLevel][currentRound_.GetValue()].gimmickData.Length;
 		// A round with no mob entries starts neither mobs nor hazards, and roundMobList_ is left
 		// as it is.
 		if (roundMobTotalCount_ == 0)
@@ -928,7 +928,7 @@ public class LevelRoundData : MonoBehaviour
 		yield return new WaitForSeconds(2);
 		// Adds the finished level's rounds to the running total after the 2 s wait and before the
 		// level changes.
-		accumulatedRound_.Set(accumulatedRound_.Get() + currentRound_.Get());
+		accumulatedRound_.SetValue(accumulatedRound_.GetValue() + currentRound_.GetValue());
 		LevelManager.instance.NextLevel();
 	}
 	
@@ -945,12 +945,12 @@ public class LevelRoundData : MonoBehaviour
 	public bool IsFirstRound()
 	{
 		// True only before any round of the first level has started.
-		return 0 == accumulatedRound_.Get() && -1 == currentRound_.Get();
+		return 0 == accumulatedRound_.GetValue() && -1 == currentRound_.GetValue();
 	}
 	
 	public bool IsFinalRound()
 	{
-		return (currentRound_.Get() >= roundDataList[currentLevel].Length);
+		return (currentRound_.GetValue() >= roundDataList[currentLevel].Length);
 	}
 	
 	public void SkipRound(int skipRound)
@@ -958,13 +958,13 @@ public class LevelRoundData : MonoBehaviour
 		// Both lines treat a level as five rounds. From currentRound_ -1 with skipRound 7,
 		// currentRound_ becomes (-1+7+1)%5-1 = 1 and accumulatedRound_ 5, so the next
 		// StartMobRegen starts round 2 and shows round 8.
-		currentRound_.Set((currentRound_.Get() + skipRound + 1) % 5 - 1);
-		accumulatedRound_.Set(skipRound / 5 * 5);
+		currentRound_.SetValue((currentRound_.GetValue() + skipRound + 1) % 5 - 1);
+		accumulatedRound_.SetValue(skipRound / 5 * 5);
 	}
 	
 	public int GetNonLoopGimmickCount()
 	{
-		return roundDataList[currentLevel][currentRound_.Get()].nonLoopGimmickCount;
+		return roundDataList[currentLevel][currentRound_.GetValue()].nonLoopGimmickCount;
 	}
 	
 	public bool IsAllKeyMonsterDead()
@@ -1066,7 +1066,7 @@ public class LevelRoundData : MonoBehaviour
 	{
 		// Capped at the level's round count, e.g. accumulated 10 with five rounds and
 		// currentRound_ 5 gives 15, not 16.
-		return accumulatedRound_.Get() + Mathf.Min(currentRound_.Get() + 1, roundDataList[currentLevel].Length);
+		return accumulatedRound_.GetValue() + Mathf.Min(currentRound_.GetValue() + 1, roundDataList[currentLevel].Length);
 	}
 	
 	public double GetMeteorDamageRate()
@@ -1090,11 +1090,11 @@ public class LevelRoundData : MonoBehaviour
 		{
 			return null;
 		}
-		if (-1 == currentRound_.Get())
+		if (-1 == currentRound_.GetValue())
 		{
 			return null;
 		}
-		return roundDataList[currentLevel][currentRound_.Get()].gates.ToArray();
+		return roundDataList[currentLevel][currentRound_.GetValue()].gates.ToArray();
 	}
 
 	public int[] GetSwitchs()
@@ -1103,10 +1103,10 @@ public class LevelRoundData : MonoBehaviour
 		{
 			return null;
 		}
-		if (-1 == currentRound_.Get())
+		if (-1 == currentRound_.GetValue())
 		{
 			return null;
 		}
-		return roundDataList[currentLevel][currentRound_.Get()].switchs.ToArray();
+		return roundDataList[currentLevel][currentRound_.GetValue()].switchs.ToArray();
 	}
 }

@@ -2,40 +2,40 @@ using UnityEngine;
 using System.Collections;
 
 public class LevelScoreData : MonoBehaviour {
-	private A.ac<int> baseScore_ = new A.ac<int>(0);
+	private A.SAEAStandardDataContainer<int> baseScore_ = new A.SAEAStandardDataContainer<int>(0);
 	public int baseScore {
-		get {return baseScore_.qt();}
-		set {baseScore_.qt(value);}
+		get {return baseScore_.GetValue();}
+		set {baseScore_.SetValue(value);}
 	}
 	
-	private A.ac<int> bonusScore_ = new A.ac<int>(0);
+	private A.SAEAStandardDataContainer<int> bonusScore_ = new A.SAEAStandardDataContainer<int>(0);
 	public int bonusScore {
-		get {return bonusScore_.qt();}
-		set {bonusScore_.qt(value);}
+		get {return bonusScore_.GetValue();}
+		set {bonusScore_.SetValue(value);}
 	}
 	
-	private A.ac<int> coin_ = new A.ac<int>(0);
+	private A.SAEAStandardDataContainer<int> coin_ = new A.SAEAStandardDataContainer<int>(0);
 	public int coin {
-		get {return coin_.qt();}
-		set {coin_.qt(value);}
+		get {return coin_.GetValue();}
+		set {coin_.SetValue(value);}
 	}
 	
-	private A.ac<float> elapsedTime_ = new A.ac<float>(0f);
+	private A.SAEAStandardDataContainer<float> elapsedTime_ = new A.SAEAStandardDataContainer<float>(0f);
 	public float elapsedTime {
-		get {return elapsedTime_.qt();}
-		set {elapsedTime_.qt(value);}
+		get {return elapsedTime_.GetValue();}
+		set {elapsedTime_.SetValue(value);}
 	}
 	
-	private A.ac<float> elapsedRoundTime_ = new A.ac<float>(0f);
+	private A.SAEAStandardDataContainer<float> elapsedRoundTime_ = new A.SAEAStandardDataContainer<float>(0f);
 	public float elapsedRoundTime	{
-		get {return elapsedRoundTime_.qt();}
-		set {elapsedRoundTime_.qt(value);}
+		get {return elapsedRoundTime_.GetValue();}
+		set {elapsedRoundTime_.SetValue(value);}
 	}
 
-	private A.ac<int> _eventMobKillCount = new A.ac<int>(0);
+	private A.SAEAStandardDataContainer<int> _eventMobKillCount = new A.SAEAStandardDataContainer<int>(0);
 	public int eventMobKillCount {
-		get { return _eventMobKillCount.qt(); }
-		set { _eventMobKillCount.qt(value); }
+		get { return _eventMobKillCount.GetValue(); }
+		set { _eventMobKillCount.SetValue(value); }
 	}
 
 	public int		killCount = 0;

@@ -56,12 +56,12 @@ public class LobbyMain : MonoBehaviour {
 		AndroidManager.instance.ShowActivityIndicator(false);
 
 		#region event begin
-		if (Global.TimedInfo == LobbyBg.Halloween) {
+		if (UserManager.instance.TimedInfo == LobbyBg.Halloween) {
 			bgEffect.SetActive(true);
 		}
 		#endregion event end
 
-		EventPopupData[] edata = Global.GetEventPopupDatas();
+		EventPopupData[] edata = Singleton<EventPopupManager>.Instance.GetEventPopupData();
 		if (edata != null) {
 			_eventPopupButton.gameObject.SetActive(true);
 		}
@@ -92,7 +92,7 @@ public class LobbyMain : MonoBehaviour {
 		}
 		update_ = true;
 
-		nickLabel.Text = Global.MyData.nick;
+		nickLabel.Text = UserManager.instance.myUser.nick;
 
 		// Runs once, on the first frame after the object exists. update_ is never cleared, so
 		// re-enabling the lobby does not replay this block. lobbyEnterBehavior is reset to None at
@@ -109,7 +109,7 @@ public class LobbyMain : MonoBehaviour {
 			SetGameModeScene(GAME_MODE.SURVIVOR);
 			break;
 		case LobbyEnterBehavior.PvP:
-			if (!Global.IsNewbiePvP) {
+			if (!UserManager.instance.isPVPNewbie) {
 				SetGameModeScene(GAME_MODE.PVP);
 			}
 			else {
@@ -176,25 +176,25 @@ public class LobbyMain : MonoBehaviour {
 		}
 
 		// Drops a preselected one-shot item the player can no longer pay for.
-		if (SharedData.GetOneshotItemPrice() > Global.MyData.coin) {
+		if (SharedData.GetOneshotItemPrice() > UserManager.instance.myUser.coin) {
 			SharedData.itemInfo = ItemInfo.NONE;
 		}
 
 		if (!SharedData.isEnteredFromTitle) {
-			if (!Global.TodayAttendance(2)) {
+			if (!UserManager.instance.TodayAttendance(2)) {
 				bool isChanged = false;
 				// Only the first counter found at exactly 3 moves to 4, which picks Show(3). In
 				// every other case, including when none is at 3, Show(2) is used.
-				if (Global.GachaFreeCount == 3) {
-					Global.GachaFreeCount++;
+				if (UserManager.instance.GachaFreeCount == 3) {
+					UserManager.instance.GachaFreeCount++;
 					isChanged = true;
 				}
-				else if (Global.GachaEventCount == 3) {
-					Global.GachaEventCount++;
+				else if (UserManager.instance.GachaEventCount == 3) {
+					UserManager.instance.GachaEventCount++;
 					isChanged = true;
 				}
-				else if (Global.VisitCount == 3) {
-					Global.VisitCount++;
+				else if (UserManager.instance.VisitCount == 3) {
+					UserManager.instance.VisitCount++;
 					isChanged = true;
 				}
 				if (isChanged) {
@@ -213,7 +213,7 @@ public class LobbyMain : MonoBehaviour {
 		// handler opens the attendance popup. It runs only on the first entry from the title once
 		// the dungeon tutorial is done. Before that, history is fetched alone.
 		if (SharedData.lobbyEnterBehavior == LobbyEnterBehavior.None) {
-			if (Global.CheckTutorialStepCompleted(TUTORIAL_STEP.DUNGEON)) {
+			if (UserManager.instance.IsTutorialCompleted(TUTORIAL_STEP.DUNGEON)) {
 				if (SharedData.isEnteredFromTitle) {
 					SharedData.isEnteredFromTitle = false;
 					SendGetMissionList();
@@ -230,7 +230,7 @@ public class LobbyMain : MonoBehaviour {
 
 	private void SendGetMissionList() {
 		string url = "getmissionlist?";
-		url += "sid="+Global.MyData.sid;
+		url += "sid="+UserManager.instance.myUser.sid;
 		WWWUtil.instance.Get(url, this.gameObject, "onSuccess", "LoadTitle");
 	}
 
@@ -241,21 +241,21 @@ public class LobbyMain : MonoBehaviour {
 
 	private void SendGetEventReward() {
 		string url = "geteventreward?";
-		url += "sid=" + Global.MyData.sid;
+		url += "sid=" + UserManager.instance.myUser.sid;
 		WWWUtil.instance.Get(url, this.gameObject, "onSuccessEventReward", "LoadTitle");
 	}
 
 	void onSuccessEventReward(string text) {
-		Global.ParseRewardInfoList(text);
+		UserManager.instance.ParseRewardInfoList(text);
 		SendGetHistory();
 	}
 
 	public void ShowRewardPanel() {
-		int friendship_recv_cnt = Global.MyData.friendship_recv_cnt;
+		int friendship_recv_cnt = UserManager.instance.myUser.friendship_recv_cnt;
 		if (friendship_recv_cnt > 0) {
 			// The count is zeroed before the panel shows, so it is not offered twice. The label
 			// shows count and count × 10, e.g. 3 → 30.
-			Global.MyData.friendship_recv_cnt = 0;
+			UserManager.instance.myUser.friendship_recv_cnt = 0;
 			friendShipRewardPanel.SetActive(true);
 			friendShipRewardLabel.text = string.Format(Localization.Localize("LOBBY18"), friendship_recv_cnt, friendship_recv_cnt * 10);
 		}
@@ -267,19 +267,19 @@ public class LobbyMain : MonoBehaviour {
 	}
 
 	private void ClickVisit() {
-		Global.VisitCount ++;
+		UserManager.instance.VisitCount ++;
 		// The UserInfo case in Update calls SearchUser on the next lobby entry.
 		SharedData.lobbyEnterBehavior = LobbyEnterBehavior.UserInfo;
 		ProgressUI.instance.Show();
 		AndroidManager.instance.KakaoLocalUser(false, gameObject);
-		Debug.Log("PVP USERINFO:" + Global.OpponentData.nick);
+		Debug.Log("PVP USERINFO:" + UserManager.instance.remote_userinfo.nick);
 	}
 
 	private void ClickPickupFriendshippnt() {
 		friendShipRewardPanel.SetActive(false);
 
 		string url = "getpickupfriendshippnt?";
-		url += "sid=" + Global.MyData.sid;
+		url += "sid=" + UserManager.instance.myUser.sid;
 		WWWUtil.instance.Get(url, this.gameObject, "onPickupFriendshippnt");
 	}
 
@@ -290,11 +290,11 @@ public class LobbyMain : MonoBehaviour {
 				int nvalue = JsonUtil.GetValueInt(reader);
 				// Sound and log happen only when the server total grew, e.g. 120 → 150 logs 30.
 				// The total is stored either way.
-				if (nvalue > Global.MyData.friendship) {
+				if (nvalue > UserManager.instance.myUser.friendship) {
 					AudioManager.PlaySFX("Heart_rev");
-					NMLog.GetPickupFPoint(nvalue - Global.MyData.friendship);
+					NMLog.GetPickupFPoint(nvalue - UserManager.instance.myUser.friendship);
 				}
-				Global.MyData.friendship = nvalue;
+				UserManager.instance.myUser.friendship = nvalue;
 			}
 		}
 
@@ -304,7 +304,7 @@ public class LobbyMain : MonoBehaviour {
 
 	private void SendGetShopEvent() {
 		string url = "getshopevent?";
-		url += "sid=" + Global.MyData.sid;
+		url += "sid=" + UserManager.instance.myUser.sid;
 		WWWUtil.instance.Get(url, this.gameObject, "onSuccessGetShopEvent", "LoadTitle");
 	}
 
@@ -315,7 +315,7 @@ public class LobbyMain : MonoBehaviour {
 
 	private void SendGetHistory() {
 		string url = "getcharacterhistory?";
-		url += "sid=" + Global.MyData.sid;
+		url += "sid=" + UserManager.instance.myUser.sid;
 		WWWUtil.instance.Get(url, this.gameObject, "onSuccessGetHistory", "LoadTitle");
 	}
 
@@ -346,7 +346,7 @@ public class LobbyMain : MonoBehaviour {
 				}
 			}
 		}
-		if (Global.CheckTutorialStepCompleted(TUTORIAL_STEP.DUNGEON)) {
+		if (UserManager.instance.IsTutorialCompleted(TUTORIAL_STEP.DUNGEON)) {
 			AttendancePopupUI.instance.Show(1);
 		}
 		else {
@@ -368,7 +368,7 @@ public class LobbyMain : MonoBehaviour {
 	}
 
 	private void UpdateUI() {
-		UserData myUserData = Global.MyData;
+		UserData myUserData = UserManager.instance.myUser;
 
 		// e.g. 1234567 → "1,234,567"; 0 → "0".
 		cashLabel.text = string.Format("{0:#,###0}", myUserData.cash);
@@ -379,13 +379,13 @@ public class LobbyMain : MonoBehaviour {
 		// entries.
 		for (int typeIndex = 0; typeIndex < 3; typeIndex++) {
 
-			GachaSlot100 data = Global.GetCharacterData(typeIndex + 1);
+			CharacterData data = UserManager.instance.GetSlotCharacterData(typeIndex + 1);
 			if (data != null) {
 
 				characterView.LoadCharacter(typeIndex + 1, data.code, false);
-				nameLabel[typeIndex].text = "[EEAC4D]LV" + data.level + " [FFFFFF]" + Global.GetCharacterName(data.code);
+				nameLabel[typeIndex].text = "[EEAC4D]LV" + data.level + " [FFFFFF]" + Global.GetCharacterName(data.character);
 
-				gradeGauges[typeIndex].SetCount(Global.GetCharacterMaxGradeBar(data.code));
+				gradeGauges[typeIndex].SetCount(Global.GetCharacterMaxGradeBar(data.character));
 			}
 			else {
 				characterView.LoadCharacter(typeIndex + 1, 0, false);
@@ -394,11 +394,11 @@ public class LobbyMain : MonoBehaviour {
 			}
 		}
 
-		SingletonMono<ImageCacheLoader>.Instance.LoadImage(Global.MyData.kakaoUserData.profile_image_url, profileTexture, Global.MyData.kakaoUserData.userid);
+		SingletonMono<ImageCacheLoader>.Instance.LoadImage(UserManager.instance.myUser.kakaoUserData.profile_image_url, profileTexture, UserManager.instance.myUser.kakaoUserData.userid);
 
 		#region event begin
-		int limit = Global.MyData.event_play_limit;
-		int remain = limit - Global.MyData.event_play_cnt;
+		int limit = UserManager.instance.myUser.event_play_limit;
+		int remain = limit - UserManager.instance.myUser.event_play_cnt;
 		// e.g. limit 5, played 2 → yellow "3" over 5. At 0 remaining the count turns red. A limit
 		// of 0 or less hides the whole counter.
 		if (limit > 0) {
@@ -431,14 +431,14 @@ public class LobbyMain : MonoBehaviour {
 				keyLabel.text = TimerManager.GetTimeString(retTime);
 			}
 			else {
-				if (Global.MyData.life == 5) {
+				if (UserManager.instance.myUser.life == 5) {
 					keyLabel.text = "MAX";
 				}
 				else {
-					keyLabel.text = "x " + Global.MyData.life;
+					keyLabel.text = "x " + UserManager.instance.myUser.life;
 				}
 			}
-			keyGauge.SetCount(Global.MyData.life);
+			keyGauge.SetCount(UserManager.instance.myUser.life);
 			yield return new WaitForSeconds(1.0f);
 		}
 	}
@@ -477,9 +477,9 @@ public class LobbyMain : MonoBehaviour {
 
 	public void SearchUser() {
 		string url = "searchuser?";
-		url += "sid=" + Global.MyData.sid;
-		url += "&nick=" + CommonUtil.EscapeUriString(Global.OpponentData.nick);
-		Debug.Log("PVP USERINFO:" + Global.OpponentData.nick);
+		url += "sid=" + UserManager.instance.myUser.sid;
+		url += "&nick=" + CommonUtil.EscapeUriString(UserManager.instance.remote_userinfo.nick);
+		Debug.Log("PVP USERINFO:" + UserManager.instance.remote_userinfo.nick);
 		WWWUtil.instance.Get(url, this.gameObject, "onSearchUserSuccess", "onSearchUserFail");
 	}
 
@@ -518,7 +518,7 @@ public class LobbyMain : MonoBehaviour {
 		}
 
 		// A known friend is reused as is. Otherwise a profile is built from the response fields.
-		UserData userData = Global.GetFriend(usn);
+		UserData userData = UserManager.instance.GetFriend(usn);
 		if (userData == null) {
 			userData = new UserData();
 			userData.kakaoUserData = new KakaoUserData();
@@ -530,7 +530,7 @@ public class LobbyMain : MonoBehaviour {
 
 		// Games ends up on the stack before UserInfo, so Back from the profile returns to Games,
 		// then GameMode, then Main.
-		if (!Global.IsNewbiePvP) {
+		if (!UserManager.instance.isPVPNewbie) {
 			SetGameModeScene(GAME_MODE.PVP);
 		}
 		else {
@@ -542,7 +542,7 @@ public class LobbyMain : MonoBehaviour {
 
 	void onSearchUserFail() {
 		//유저가 데이터 베이스에 없음
-		if (!Global.IsNewbiePvP) {
+		if (!UserManager.instance.isPVPNewbie) {
 			SetGameModeScene(GAME_MODE.PVP);
 		}
 		else {

@@ -193,7 +193,7 @@ public class LobbySceneBase : MonoBehaviour {
 	}
 	#region event begin
 	private void SetBackground() {
-		if (Global.TimedInfo == LobbyBg.None) {
+		if (UserManager.instance.TimedInfo == LobbyBg.None) {
 			return;
 		}
 		UITexture[] textures = bgPanel.gameObject.GetComponentsInChildren<UITexture>();
@@ -201,7 +201,7 @@ public class LobbySceneBase : MonoBehaviour {
 		for(int i = 0 ; i < textures.Length ; i++) {
 			// Loads ui/bg/main<N>_<i>.png for TimedInfo value N and each child texture i. The
 			// third one is also set on the cloud layer.
-			Texture tex = AssetBundleLoader.Load("ui/bg/main" + (int)Global.TimedInfo + "_" + i + ".png", typeof(Texture)) as Texture;
+			Texture tex = AssetBundleLoader.Load("ui/bg/main" + (int)UserManager.instance.TimedInfo + "_" + i + ".png", typeof(Texture)) as Texture;
 			textures[i].mainTexture = tex;
 			if (i == 2) {
 				bgTextureCloud.mainTexture = tex;

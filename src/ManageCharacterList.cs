@@ -69,7 +69,7 @@ public class ManageCharacterList : MonoBehaviour
 
 	private void RunEnchant()
 	{
-		if(this.data_.enchant >= GameData.MAX_ENCHANT)
+		if(this.data_.enchant >= CommonData.MAX_ENCHANT)
 		{
 			PopupUI.instance.ShowOk(Localization.Localize("LOBBY5"));
 		}
@@ -83,13 +83,13 @@ public class ManageCharacterList : MonoBehaviour
 	
 	private void RunUltimateEnchant()
 	{
-		if(this.data_.enchant >= GameData.MAX_ENCHANT_ULTIMATE)
+		if(this.data_.enchant >= CommonData.MAX_ENCHANT_ULTIMATE)
 		{
 			PopupUI.instance.ShowOk(Localization.Localize("LOBBY39"));
 		}
-		else if(this.data_.limitlv < GameData.LIMIT_LV_LIMIT || this.data_.enchant < GameData.MAX_ENCHANT)
+		else if(this.data_.level < A.f.maxLevelCap || this.data_.enchant < CommonData.MAX_ENCHANT)
 		{
-			PopupUI.instance.ShowOk(string.Format(Localization.Localize("ERROR31"), GameData.LIMIT_LV_LIMIT, GameData.MAX_ENCHANT));
+			PopupUI.instance.ShowOk(string.Format(Localization.Localize("ERROR31"), A.f.maxLevelCap, CommonData.MAX_ENCHANT));
 		}
 		else
 		{
@@ -102,7 +102,7 @@ public class ManageCharacterList : MonoBehaviour
 	private void RunMix()
 	{
 		int result = this.IsMixableCharacter();
-		if(result == 0 || GameData.MyInfo.isFinishTutorial(TUTORIAL_STEP.COMPOSE))
+		if(result == 0 || UserManager.instance.isFinishTutorial(TUTORIAL_STEP.COMPOSE))
 		{
 			EnchantMain.instance.mode = EnchantMain.ENCHANT_MODE.MIX;
 			EnchantMain.instance.targetCharacterData = this.data_;
@@ -114,11 +114,11 @@ public class ManageCharacterList : MonoBehaviour
 			
 			if(result == 9)
 			{
-				message = string.Format(message, GameData.LIMIT_LV_LIMIT);
+				message = string.Format(message, A.f.maxLevelCap);
 			}
 			else if(result == 10)
 			{
-				message = string.Format(message, GameData.MAX_ENCHANT);
+				message = string.Format(message, CommonData.MAX_ENCHANT);
 			}
 			PopupUI.instance.ShowOk(message);
 		}
@@ -131,13 +131,13 @@ public class ManageCharacterList : MonoBehaviour
 	
 	private void RunLevelUp()
 	{
-		if(this.data_.limitlv >= GameData.LIMIT_LV_LIMIT)
+		if(this.data_.level >= A.f.maxLevelCap)
 		{
 			PopupUI.instance.ShowOk(Localization.Localize("ERROR12"));
 		}
 		else
 		{
-			PopupUI.instance.ShowOkCancel(string.Format(Localization.Localize("LOBBY7"), CommonData.GetRandomLevelUpCash(this.data_.limitlv)), this.gameObject, "SendRandomLevelUp");
+			PopupUI.instance.ShowOkCancel(string.Format(Localization.Localize("LOBBY7"), CommonData.GetRandomLevelUpCash(this.data_.level)), this.gameObject, "SendRandomLevelUp");
 		}
 	}
 	
@@ -155,9 +155,9 @@ public class ManageCharacterList : MonoBehaviour
 
 	private bool IsUsingCharacter()
 	{
-		return ( this.data_.csn == GameData.MyInfo.csn
-				|| this.data_.csn == GameData.MyInfo.slot2csn
-		        || this.data_.csn == GameData.MyInfo.slot3csn); 
+		return ( this.data_.csn == UserManager.instance.myUser.csn
+				|| this.data_.csn == UserManager.instance.myUser.slot2csn
+		        || this.data_.csn == UserManager.instance.myUser.slot3csn); 
 	}
 
 	private int IsMixableCharacter()
@@ -166,15 +166,15 @@ public class ManageCharacterList : MonoBehaviour
 		{
 			return 8;
 		}
-		else if(this.data_.limitlv < GameData.LIMIT_LV_LIMIT)
+		else if(this.data_.level < A.f.maxLevelCap)
 		{
 			return 9;
 		}
-		else if(this.data_.enchant < GameData.MAX_ENCHANT)
+		else if(this.data_.enchant < CommonData.MAX_ENCHANT)
 		{
 			return 10;
 		}
-		else if(this.data_.weaponLv >= GameData.WEAPON_LV_MAX)
+		else if(this.data_.weaponLv >= CommonData.WEAPON_LV_MAX)
 		{
 			return 11;
 		}
@@ -183,13 +183,13 @@ public class ManageCharacterList : MonoBehaviour
 
 	private void SendRandomLevelUp()
 	{
-		if(GameData.MyInfo.cash < CommonData.GetRandomLevelUpCash(this.data_.limitlv))
+		if(UserManager.instance.myUser.cash < CommonData.GetRandomLevelUpCash(this.data_.level))
 		{
 			PopupUI.instance.ShowOkCancel(Localization.Localize("SHOP3"), this.gameObject, "MoveToCashShop");
 		}
 		else
 		{
-			string url = "levelupgacha?sid=" + GameData.MyInfo.sid;
+			string url = "levelupgacha?sid=" + UserManager.instance.myUser.sid;
 			url += "&csn=" + this.data_.csn;
 			
 			WWWUtil.instance.Get(url, this.gameObject, "onSuccessLevelUp", "LoadTitle");
@@ -205,7 +205,7 @@ public class ManageCharacterList : MonoBehaviour
 	private void SendSellCharacter()
 	{
 		this.infoCamera.gameObject.SetActive(false);
-		string url = "sellcharacter?sid=" + GameData.MyInfo.sid;
+		string url = "sellcharacter?sid=" + UserManager.instance.myUser.sid;
 		url += "&csn=" + this.data_.csn;
 		
 		WWWUtil.instance.Get(url, this.gameObject, "onSuccessSell", "LoadTitle");
@@ -223,26 +223,26 @@ public class ManageCharacterList : MonoBehaviour
 			if (JsonUtil.IsPropertyName(reader, "coin"))
 			{
 				int coin = JsonUtil.GetValueInt(reader);
-				receiveCoin = coin - GameData.MyInfo.coin;
+				receiveCoin = coin - UserManager.instance.myUser.coin;
 				
-				GameData.MyInfo.coin = coin;
+				UserManager.instance.myUser.coin = coin;
 			}
 			else if (JsonUtil.IsPropertyName(reader, "csn"))
 			{
 				charLv = JsonUtil.GetValueInt(reader);
-				receiveWeaponCount = GameData.MyInfo.GetCharacterData(charLv).weaponLv;
+				receiveWeaponCount = UserManager.instance.GetCharCsn(charLv).weaponLv;
 				
-				GameData.MyInfo.DeleteCharacter(charLv);
+				UserManager.instance.DeleteCharacter(charLv);
 			}
 			else if (JsonUtil.IsPropertyName(reader, "del_weapon_isn") )
 			{
 				long weapon = JsonUtil.GetValueLong(reader);
-				GameData.MyInfo.DeleteWeapon(weapon);
+				UserManager.instance.RemoveInventory(weapon);
 			}
 			else if (JsonUtil.IsPropertyName(reader, "del_armor_isn") )
 			{
 				long weapon = JsonUtil.GetValueLong(reader);
-				GameData.MyInfo.DeleteWeapon(weapon);
+				UserManager.instance.RemoveInventory(weapon);
 			}
 			
 		}

@@ -52,15 +52,15 @@ public class ManageMain : MonoBehaviour
 			Coroutine coroutine = this.StartCoroutine("UpdateTime");
 			this.UpdateUI ();
 
-			if(false == GameData.MyInfo.isCompletedTutorial(TUTORIAL_STEP.DUNGEON))
+			if(false == UserManager.instance.IsTutorialCompleted(TUTORIAL_STEP.DUNGEON))
 			{
 				TutorialUI.Show(401, this.gameObject);
 			}
-			else if(GameData.MyInfo.isFinishTutorial(TUTORIAL_STEP.ENCHANT))
+			else if(UserManager.instance.isFinishTutorial(TUTORIAL_STEP.ENCHANT))
 			{
 				this.CheckCanDoEnchantTutorial();
 			}
-			else if(GameData.MyInfo.isFinishTutorial(TUTORIAL_STEP.COMPOSE))
+			else if(UserManager.instance.isFinishTutorial(TUTORIAL_STEP.COMPOSE))
 			{
 				TutorialUI.Show(803, this.gameObject);	// 합성 튜토리얼
 			}
@@ -87,7 +87,7 @@ public class ManageMain : MonoBehaviour
 	
 	private void UpdateUI()
 	{
-		MyData data = GameData.MyInfo;
+		UserData data = UserManager.instance.myUser;
 		
 		// Adds thousands separators and keeps a single zero, e.g. 1234567 becomes "1,234,567" and
 		// 0 becomes "0".
@@ -110,17 +110,17 @@ public class ManageMain : MonoBehaviour
 			{
 				// A zero counter means no recharge is running. At 5 lives the label shows MAX,
 				// otherwise the current count.
-				if(GameData.MyInfo.life == 5)
+				if(UserManager.instance.myUser.life == 5)
 				{
 					this.keyLabel.text = "MAX";
 				}
 				else
 				{
-					this.keyLabel.text = "x " + GameData.MyInfo.life;
+					this.keyLabel.text = "x " + UserManager.instance.myUser.life;
 				}
 			}
 
-			this.keyGauge.SetCount(GameData.MyInfo.life);
+			this.keyGauge.SetCount(UserManager.instance.myUser.life);
 			
 			yield return new WaitForSeconds(1);
 			
@@ -146,7 +146,7 @@ public class ManageMain : MonoBehaviour
 			this.MoveArrowToBack();
 			break;
 		case 609:
-			GameData.MyInfo.completeTutorialStep(TUTORIAL_STEP.EQUIP);
+			UserManager.instance.SetTutorial(TUTORIAL_STEP.EQUIP);
 			break;
 
 		}
@@ -166,10 +166,10 @@ public class ManageMain : MonoBehaviour
 		case 403:
 			this.TutorialClickSelect();
 			// Marks the dungeon tutorial done here, once the third slot is chosen.
-			GameData.MyInfo.completeTutorialStep(TUTORIAL_STEP.DUNGEON, null, GameData.NONE_ID);	//첫던전에서 가능한 것으로 처리한다...
+			UserManager.instance.SetTutorial(TUTORIAL_STEP.DUNGEON);	//첫던전에서 가능한 것으로 처리한다...
 			break;
 		case 610:
-			this.TutorialOpenCharacterInfo(GameData.MyInfo.GetSlotCharacterData(1));
+			this.TutorialOpenCharacterInfo(UserManager.instance.GetSlotCharacterData(1));
 			break;
 		case 611:
 			this.characterList.SendMessage("RunEquip");
@@ -184,29 +184,29 @@ public class ManageMain : MonoBehaviour
 			LobbySceneBase.instance.SwitchToPrevScene();
 			break;
 		case 704:
-			this.TutorialOpenCharacterInfo(GameData.MyInfo.GetSlotCharacterData(1));
+			this.TutorialOpenCharacterInfo(UserManager.instance.GetSlotCharacterData(1));
 			break;
 		case 705:
 			this.TutorialClickEnchantCharacter();
 			break;
 		case 711:
-			GameData.MyInfo.completeTutorialStep(TUTORIAL_STEP.ENCHANT, this.gameObject, "onSuccessEnchantTutorial");
+			UserManager.instance.SetTutorial(TUTORIAL_STEP.ENCHANT, this.gameObject, "onSuccessEnchantTutorial");
 			AudioManager.PlaySFX("mission_reward");
 			break;
 		case 803:
-			this.TutorialOpenCharacterInfo(GameData.MyInfo.GetSlotCharacterData(1));
+			this.TutorialOpenCharacterInfo(UserManager.instance.GetSlotCharacterData(1));
 			break;
 		case 813:
 			this.TutorialClickMixCharacter();
 			break;
 		case 1001:
-			this.TutorialOpenCharacterInfo(GameData.MyInfo.GetSlotCharacterData(1));
+			this.TutorialOpenCharacterInfo(UserManager.instance.GetSlotCharacterData(1));
 			break;
 		case 1013:
 			this.TutorialClickEnchantCharacter();
 			break;
 		case 1200:
-			this.TutorialOpenCharacterInfo(GameData.MyInfo.GetSlotCharacterData(1));
+			this.TutorialOpenCharacterInfo(UserManager.instance.GetSlotCharacterData(1));
 			break;
 		case 1202:
 			this.TutorialClickMixCharacter();
@@ -218,7 +218,7 @@ public class ManageMain : MonoBehaviour
 
 	private void TutorialEnchantCharacterInfo()
 	{
-		MyData data = GameData.MyInfo;
+		UserData data = UserManager.instance.myUser;
 		
 		foreach(CharacterData characterData in data.character_list)
 		{
@@ -232,7 +232,7 @@ public class ManageMain : MonoBehaviour
 	
 	private CharacterData TutorialFindCharacterData()
 	{
-		MyData data = GameData.MyInfo;
+		UserData data = UserManager.instance.myUser;
 		
 		foreach(CharacterData characterData in data.character_list)
 		{
@@ -270,9 +270,9 @@ public class ManageMain : MonoBehaviour
 	private void TutorialClickSelect()
 	{
 		string url = "selectchar?sid=";
-		url += GameData.MyInfo.sid;
-		url += "&csn=" + GameData.MyInfo.csn;
-		url += "&slot2csn=" + GameData.MyInfo.slot2csn;
+		url += UserManager.instance.myUser.sid;
+		url += "&csn=" + UserManager.instance.myUser.csn;
+		url += "&slot2csn=" + UserManager.instance.myUser.slot2csn;
 
 		// Slot 3 gets the first owned character that is in no slot. csn and slot2csn are sent back
 		// unchanged.
@@ -291,15 +291,15 @@ public class ManageMain : MonoBehaviour
 		{
 			if (JsonUtil.IsPropertyName(reader, "csn"))
 			{
-				GameData.MyInfo.csn = JsonUtil.GetValueInt(reader);
+				UserManager.instance.myUser.csn = JsonUtil.GetValueInt(reader);
 			}
 			else if (JsonUtil.IsPropertyName(reader, "slot2csn"))
 			{
-				GameData.MyInfo.slot2csn = JsonUtil.GetValueInt(reader);
+				UserManager.instance.myUser.slot2csn = JsonUtil.GetValueInt(reader);
 			}
 			else if (JsonUtil.IsPropertyName(reader, "slot3csn"))
 			{
-				GameData.MyInfo.slot3csn = JsonUtil.GetValueInt(reader);
+				UserManager.instance.myUser.slot3csn = JsonUtil.GetValueInt(reader);
 			}
 
 		}
@@ -328,7 +328,7 @@ public class ManageMain : MonoBehaviour
 		// The equip list's camera is closed before the equip step is reported complete.
 		camera.gameObject.SetActive(false);
 		
-		GameData.MyInfo.completeTutorialStep(TUTORIAL_STEP.EQUIP, this.gameObject, "onSuccessEquipTutorial");
+		UserManager.instance.SetTutorial(TUTORIAL_STEP.EQUIP, this.gameObject, "onSuccessEquipTutorial");
 		AudioManager.PlaySFX("mission_reward");
 		
 	}
@@ -354,7 +354,7 @@ public class ManageMain : MonoBehaviour
 		{
 			if (JsonUtil.IsPropertyName(reader, "coin"))
 			{
-				GameData.MyInfo.coin = JsonUtil.GetValueInt(reader);
+				UserManager.instance.myUser.coin = JsonUtil.GetValueInt(reader);
 				SingletonMono<EventManager>.Instance.dispatchEvent(new CustomEventObj(CustomEventObj.UI_UPDATE));
 				
 				// The popup always shows 1000, not the change in coin. Closing it shows step 613.
@@ -375,7 +375,7 @@ public class ManageMain : MonoBehaviour
 		{
 			if (JsonUtil.IsPropertyName(reader, "coin"))
 			{
-				GameData.MyInfo.coin = JsonUtil.GetValueInt(reader);
+				UserManager.instance.myUser.coin = JsonUtil.GetValueInt(reader);
 				SingletonMono<EventManager>.Instance.dispatchEvent(new CustomEventObj(CustomEventObj.UI_UPDATE));
 			}
 		}
@@ -383,7 +383,7 @@ public class ManageMain : MonoBehaviour
 
 	private void onRewardItemUIClose()
 	{
-		TutorialUI.Show(613, Global.Obj);
+		TutorialUI.Show(613, this.gameObject);
 		
 	}
 
@@ -391,7 +391,7 @@ public class ManageMain : MonoBehaviour
 	{
 		bool enable = false;
 		
-		foreach(CharacterData data in GameData.MyInfo.character_list)
+		foreach(CharacterData data in UserManager.instance.myUser.character_list)
 		{
 			// If any character already has an enchant above 0, the flow skips to step 711, which
 			// completes the enchant tutorial. Otherwise it starts at step 704.
@@ -420,7 +420,7 @@ public class ManageMain : MonoBehaviour
 		{
 			if (JsonUtil.IsPropertyName(reader, "coin"))
 			{
-				GameData.MyInfo.coin = JsonUtil.GetValueInt(reader);
+				UserManager.instance.myUser.coin = JsonUtil.GetValueInt(reader);
 				
 				// Closing this reward popup returns to the previous scene.
 				RewardItemUI.ShowCoin(2000, Localization.Localize("LOBBY23"), this.gameObject, "SwitchToPrevScene");

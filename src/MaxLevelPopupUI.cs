@@ -48,7 +48,7 @@ public class MaxLevelPopupUI : MonoBehaviour {
 		characterList_.RemoveAt(0);
 		
 		// Flags unread messages and notifies listeners of the change.
-		GameData.instance.playerInfo.unread_msg = 1;
+		UserManager.instance.myUser.unread_msg = 1;
 		SingletonMono<EventManager>.Instance.dispatchEvent(new CustomEventObj(CustomEventObj.UI_MSG_NEW_UPDATE));
 	}
 	

@@ -115,7 +115,7 @@ public class MessageListSlot : MonoBehaviour
     {
         // Friends show a shortened name (7 passed to CompactNickname) followed by the sender nick.
         // Anyone else shows the nick alone.
-        UserData userData = UserDataManager.instance.FindUser(data.send_usn);
+        UserData userData = UserManager.instance.GetFriend(data.send_usn);
         if (userData == null || userData.isKakaoFriend == false)
         {
             return data.send_nick;
@@ -183,7 +183,7 @@ public class MessageListSlot : MonoBehaviour
     {
         if (data.send_type == (int)MESSAGE_TYPE.NOTICE)
         {
-            AndroidManager.instance.OpenWeb("http://mobile.publisher.example/event/2013/0828_monster/_html/popup.asp?kakaousn=" + UserDataManager.instance.myUserData.kakaoUserData.userid);
+            AndroidManager.instance.OpenWeb("http://mobile.publisher.example/event/2013/0828_monster/_html/popup.asp?kakaousn=" + UserManager.instance.myUser.kakaoUserData.userid);
         }
         else
         {

@@ -40,7 +40,7 @@ public class MissionAlarmUI : MonoBehaviour
     {
         // Outside the lobby the tweener starts at the left screen edge in UI units, e.g.
         // activeHeight 640 on a 1280×720 screen gives scale 0.444 and x ≈ -569.4.
-        if (LevelBase.instance != GameData.LobbyLevel)
+        if (LevelBase.instance != null)
         {
             UIRoot uiRoot = instance.GetComponent<UIRoot>();
             float uiScale = (float)uiRoot.activeHeight / Screen.height * 0.5f;

@@ -47,7 +47,7 @@ public class MissionList : MonoBehaviour
     private void SendGetMissionList()
     {
         isDataReceived_ = false;
-        string url = "getmissionlist?sid=" + UserDataManager.instance.myUserData.sid;
+        string url = "getmissionlist?sid=" + UserManager.instance.myUser.sid;
         WWWUtil.instance.Get(url, gameObject, "onSuccess", "LoadTitle");
     }
 
@@ -118,7 +118,7 @@ public class MissionList : MonoBehaviour
             obj.SendMessage("SetData", data);
         }
 
-        if (UserDataManager.instance.lobbyBg == LobbyBg.Pong && datalist.Length > 0)
+        if (UserManager.instance.TimedInfo == LobbyBg.Pong && datalist.Length > 0)
         {
             if (GetSelectedMissionType() == (int)MISSION_CATEGORY.EVENT_MISSION)
             {
@@ -201,7 +201,7 @@ public class MissionList : MonoBehaviour
 
     private void SendGetAllRewards()
     {
-        string url = "getmissionreward?sid=" + UserDataManager.instance.myUserData.sid;
+        string url = "getmissionreward?sid=" + UserManager.instance.myUser.sid;
         MissionData[] datalist = MissionManager.GetMissionDataList(GetSelectedMissionType());
         foreach (MissionData data in datalist)
         {
@@ -217,7 +217,7 @@ public class MissionList : MonoBehaviour
 
     private void SendGetReward(int mission_id)
     {
-        string url = "getmissionreward?sid=" + UserDataManager.instance.myUserData.sid;
+        string url = "getmissionreward?sid=" + UserManager.instance.myUser.sid;
         url += "&id=" + mission_id;
         WWWUtil.instance.Get(url, gameObject, "onSuccessReward", "LoadTitle");
     }

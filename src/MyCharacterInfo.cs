@@ -7,7 +7,7 @@ using PCK.General;
 /// </summary>
 public class MyCharacterInfo : MonoBehaviour
 {
-    private PCK.Character data_;
+    private CharacterData data_;
     public UILabel nameLabel;
     public UIImageGauge gradeGauge;
     public UILabel enchantLabel;
@@ -35,7 +35,7 @@ public class MyCharacterInfo : MonoBehaviour
     private bool update_ = false;
     private int slotIndex_ = 0;
 
-    public PCK.Character data {
+    public CharacterData data {
         get {
             return data_;
         }
@@ -79,12 +79,12 @@ public class MyCharacterInfo : MonoBehaviour
     /// </summary>
     private int GetDefaultCharacterSlotIndex()
     {
-        if (data_.csn == Global.mainUser.userInfo.csn) return 1;
-        if (data_.csn == Global.mainUser.userInfo.slot2csn) return 2;
-        if (data_.csn == Global.mainUser.userInfo.slot3csn) return 3;
+        if (data_.csn == UserManager.instance.myUser.csn) return 1;
+        if (data_.csn == UserManager.instance.myUser.slot2csn) return 2;
+        if (data_.csn == UserManager.instance.myUser.slot3csn) return 3;
 
-        if (Global.mainUser.userInfo.slot2csn == 0) return 2;
-        if (Global.mainUser.userInfo.slot3csn == 0) return 3;
+        if (UserManager.instance.myUser.slot2csn == 0) return 2;
+        if (UserManager.instance.myUser.slot3csn == 0) return 3;
 
         return 1;
     }
@@ -104,7 +104,7 @@ public class MyCharacterInfo : MonoBehaviour
                 Close();
             }
             else {
-                if (Global.mainUser.existsCharacter(data_.csn) == false) {
+                if (UserManager.instance.existsCharacter(data_.csn) == false) {
                     Close();
                     return;
                 }
@@ -130,7 +130,7 @@ public class MyCharacterInfo : MonoBehaviour
         gradeGauge.SetCount(grade);
 
         if (null != enchantLabel) {
-            enchantLabel.text = "+" + data_.exceed;
+            enchantLabel.text = "+" + data_.enchant;
         }
 
         // The key is ATKTYPE plus the enum number, e.g. ATKTYPE2.
@@ -215,7 +215,7 @@ public class MyCharacterInfo : MonoBehaviour
             else {
                 // The main character gets no change button while slots 2 and 3 are both empty.
                 if (GetSlotIndex() == 1) {
-                    if (Global.mainUser.userInfo.slot2csn == 0 && Global.mainUser.userInfo.slot3csn == 0) {
+                    if (UserManager.instance.myUser.slot2csn == 0 && UserManager.instance.myUser.slot3csn == 0) {
                         changeBtn.gameObject.SetActive(false);
                         return;
                     }
@@ -265,11 +265,11 @@ public class MyCharacterInfo : MonoBehaviour
     void SendRandomLevelUp()
     {
         // Cash is checked again on confirm. When short, the cash shop is offered instead.
-        if (Global.mainUser.userInfo.cash < CommonData.GetRandomLevelUpCash(data_.level)) {
+        if (UserManager.instance.myUser.cash < CommonData.GetRandomLevelUpCash(data_.level)) {
             PopupUI.instance.ShowOkCancel(Localization.Localize("SHOP3"), gameObject, "MoveToCashShop");
         }
         else {
-            string url = "levelupgacha?sid=" + Global.mainUser.userInfo.sid;
+            string url = "levelupgacha?sid=" + UserManager.instance.myUser.sid;
             url += "&csn="+data_.csn;
             
             // The response text goes to onSuccessLevelUp.
@@ -292,9 +292,9 @@ public class MyCharacterInfo : MonoBehaviour
     bool IsUsingCharacter()
     {
         // In use means the csn is the main character or slot 2 or 3.
-        if (data.csn == Global.mainUser.userInfo.csn
-            || data.csn == Global.mainUser.userInfo.slot2csn
-            || data.csn == Global.mainUser.userInfo.slot3csn) return true;
+        if (data.csn == UserManager.instance.myUser.csn
+            || data.csn == UserManager.instance.myUser.slot2csn
+            || data.csn == UserManager.instance.myUser.slot3csn) return true;
 
         return false;
     }
@@ -314,9 +314,9 @@ public class MyCharacterInfo : MonoBehaviour
 
     int GetSlotIndex()
     {
-        if (data.csn == Global.mainUser.userInfo.csn) return 1;
-        if (data.csn == Global.mainUser.userInfo.slot2csn) return 2;
-        if (data.csn == Global.mainUser.userInfo.slot3csn) return 3;
+        if (data.csn == UserManager.instance.myUser.csn) return 1;
+        if (data.csn == UserManager.instance.myUser.slot2csn) return 2;
+        if (data.csn == UserManager.instance.myUser.slot3csn) return 3;
         return -1;
     }
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using KakaoService;
 using LitJson;
 
 /// <summary>
@@ -103,9 +102,9 @@ public class MyFriendList : MonoBehaviour
         {
             OpenTab(curTab);
         }
-        else if (A.l.ov.ow.invite_cnt == -1)
+        else if (UserManager.instance.myUser.invite_cnt == -1)
         {
-            string query = "getkakaoinvitecnt?sid=" + A.l.ov.ow.sid;
+            string query = "getkakaoinvitecnt?sid=" + UserManager.instance.myUser.sid;
             WWWUtil.instance.Get(query, gameObject, "onSuccessInviteCount", "LoadTitle");
         }
         else
@@ -217,7 +216,7 @@ public class MyFriendList : MonoBehaviour
     /// </summary>
     private void UpdateFriendList( FRIEND_STATE state, GameObject prefab )
     {
-        UserData[] userdatas = A.l.ov.bbr();
+        UserData[] userdatas = UserManager.instance.GetFriendList();
 
         // 정렬하는 법:
         // NEW가 제1정렬 순위
@@ -277,7 +276,7 @@ public class MyFriendList : MonoBehaviour
     {
         // 닉네임이 없는 카카오 친구는 제외
         List< object > list = new List< object >();
-        var userList = A.l.ov.bbr();
+        var userList = UserManager.instance.GetFriendList();
         for ( int i = 0; i < userList.Length; ++i )
         {
             if ( !userList[i].isKakaoFriend )
@@ -312,7 +311,7 @@ public class MyFriendList : MonoBehaviour
         // at 12.5 s replays the cache, while reopening at 13.0 s sends a new request.
         if ( string.IsNullOrEmpty( randomFriendParam_ ) || now - timeStamp_ >= 3.0f )
         {
-            var query = "getrandombuddy?sid=" + A.l.ov.ow.sid;
+            var query = "getrandombuddy?sid=" + UserManager.instance.myUser.sid;
             WWWUtil.instance.Get( query, gameObject, "onGetRandomBuddy", "LoadTitle" );
 
             timeStamp_ = now;
@@ -333,7 +332,7 @@ public class MyFriendList : MonoBehaviour
     {
         randomFriendParam_ = text;
 
-        var userData = A.lr.azs;
+        UserData userData = null;
         var list = new List< object >();
         var reader = new JsonReader( text );
         while ( reader.Read() )
@@ -351,7 +350,7 @@ public class MyFriendList : MonoBehaviour
                     }
                     else if ( JsonUtil.IsObjectEndToken( reader ) )
                     {
-                        if ( A.l.ov.pl( userData.usn ) == null )
+                        if ( UserManager.instance.GetFriend( userData.usn ) == null )
                         {
                             userData.kakaoUserData = new KakaoUserData();
                             list.Add( userData );
@@ -377,7 +376,7 @@ public class MyFriendList : MonoBehaviour
     {
         // 수신 거부 친구는 초대 리스트에서 제외함
         var list = new List< object >();
-        foreach ( var data in A.l.ov.oz )
+        foreach ( var data in UserManager.instance.oz )
         {
             if ( data.message_blocked )
             {
@@ -426,7 +425,7 @@ public class MyFriendList : MonoBehaviour
         while ( reader.Read() )
         {
             if ( JsonUtil.IsPropertyName( reader, "cnt" ) )
-                A.l.ov.ow.invite_cnt = JsonUtil.GetValueInt( reader );
+                UserManager.instance.myUser.invite_cnt = JsonUtil.GetValueInt( reader );
         }
 
         OpenInviteTab();
@@ -435,7 +434,7 @@ public class MyFriendList : MonoBehaviour
     private int GetGameFriendCount()
     {
         int count = 0;
-        UserData[] userdatas = A.l.ov.bbr();
+        UserData[] userdatas = UserManager.instance.GetFriendList();
         for ( int i = 0; i < userdatas.Length; ++i )
         {
             if ( userdatas[ i ].isKakaoFriend )
@@ -456,7 +455,7 @@ public class MyFriendList : MonoBehaviour
     private void OpenInviteTab()
     {
         // 카카오 초대 횟수가 남아 있거나 게임 친구가 가득 차 있다면 카카오 초대 탭을 보여줌
-        if ( A.l.ov.ow.invite_cnt < 40
+        if ( UserManager.instance.myUser.invite_cnt < 40
             || GetGameFriendCount() >= 50 )
         {
             // Shown when invite_cnt is under 40 or there are 50 or more game friends; for example,
@@ -483,7 +482,7 @@ public class MyFriendList : MonoBehaviour
         string nick = NGUITools.StripSymbols( inputText.text );
         if ( !string.IsNullOrEmpty( nick ) )
         {
-            var query = "searchuser?sid=" + A.l.ov.ow.sid;
+            var query = "searchuser?sid=" + UserManager.instance.myUser.sid;
             query += "&nick=" + CommonUtil.EscapeUriString( nick );
             WWWUtil.instance.Get( query, gameObject, "onSuccessSearchUser", "onFailSearchUser" );
         }

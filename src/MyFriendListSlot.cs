@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using KakaoService;
 
 /// <summary>
 /// One row of a MyFriendList grid. Results are sent to the parent with SendMessage("DeleteSlot"),
@@ -86,7 +85,7 @@ public class MyFriendListSlot : MonoBehaviour
         {
             newSprite.gameObject.SetActive(true);
             userData_.isNew = false;
-            A.l.ov.pl( false );
+            UserManager.instance.pl( false );
 
             // newSprite를 이름 다음으로 붙이기 위함
             if (MyFriendList.curTab == FRIEND_TAB.FRIEND)
@@ -136,7 +135,7 @@ public class MyFriendListSlot : MonoBehaviour
         // 친구, 카카오 친구 탭에서만 포인트를 주고받을 수 있음
         if (curTab == FRIEND_TAB.FRIEND || curTab == FRIEND_TAB.KAKAOFRIEND)
         {
-            if ( A.l.ov.ow.enabled_gift_cash )
+            if ( UserManager.instance.myUser.enabled_gift_cash )
             {
                 // The timer is stopped before the state is chosen so each slot runs at most one.
                 // It is started by name so StopCoroutine(string) can stop it.
@@ -200,7 +199,7 @@ public class MyFriendListSlot : MonoBehaviour
         // blocked, and FRIEND35 for game friends.
         if ( userData_.isKakaoFriend )
         {
-            if ( !userData_.isMessageBlocked )
+            if ( !userData_.message_blocked )
                 textKey = 26;
             else
                 textKey = 28;
@@ -216,7 +215,7 @@ public class MyFriendListSlot : MonoBehaviour
 
     private void SendFriendshipPoint()
     {
-        var query = "sendfriendshippnt?sid=" + A.l.ov.ow.sid;
+        var query = "sendfriendshippnt?sid=" + UserManager.instance.myUser.sid;
         query += "&fusn=" + userData_.usn;
         WWWUtil.instance.Get( query, gameObject, "onSuccessSend", string.Empty );
     }
@@ -224,7 +223,7 @@ public class MyFriendListSlot : MonoBehaviour
     private void ClickRecvAndSend()
     {
         int textKey;
-        if ( !userData_.isMessageBlocked )
+        if ( !userData_.message_blocked )
             textKey = 26;
         else
             textKey = 28;
@@ -239,14 +238,14 @@ public class MyFriendListSlot : MonoBehaviour
     /// </summary>
     private void SendGetFriendshipPoint()
     {
-        var query = "getfriendshippnt?sid=" + A.l.ov.ow.sid;
+        var query = "getfriendshippnt?sid=" + UserManager.instance.myUser.sid;
         query += "&fusn=" + userData_.usn;
         WWWUtil.instance.Get( query, gameObject, "onSuccessRecvAndSend", "onFailRecv" );
     }
 
     private void ClickRecv()
     {
-        var query = "getfriendshippnt?sid=" + A.l.ov.ow.sid;
+        var query = "getfriendshippnt?sid=" + UserManager.instance.myUser.sid;
         query += "&fusn=" + userData_.usn;
         WWWUtil.instance.Get( query, gameObject, "onSuccessRecv", "onFailRecv" );
     }
@@ -281,28 +280,28 @@ public class MyFriendListSlot : MonoBehaviour
 
     private void SendAccept()
     {
-        var query = "acceptfriend?sid=" + A.l.ov.ow.sid;
+        var query = "acceptfriend?sid=" + UserManager.instance.myUser.sid;
         query += "&fusn=" + userData_.usn;
         WWWUtil.instance.Get( query, gameObject, "onSuccessAccept", "onFailAccept" );
     }
 
     private void SendDelete()
     {
-        var query = "deletefriend?sid=" + A.l.ov.ow.sid;
+        var query = "deletefriend?sid=" + UserManager.instance.myUser.sid;
         query += "&fusn=" + userData_.usn;
         WWWUtil.instance.Get( query, gameObject, "onSuccessDelete", "onFailDelete" );
     }
 
     private void SendCancel()
     {
-        var query = "canceladdfriend?sid=" + A.l.ov.ow.sid;
+        var query = "canceladdfriend?sid=" + UserManager.instance.myUser.sid;
         query += "&fusn=" + userData_.usn;
         WWWUtil.instance.Get( query, gameObject, "onSuccessDelete", string.Empty );
     }
 
     private void SendRefuse()
     {
-        var query = "refusefriend?sid=" + A.l.ov.ow.sid;
+        var query = "refusefriend?sid=" + UserManager.instance.myUser.sid;
         query += "&fusn=" + userData_.usn;
         WWWUtil.instance.Get( query, gameObject, "onSuccessDelete", string.Empty );
     }
@@ -317,7 +316,7 @@ public class MyFriendListSlot : MonoBehaviour
         userData_.isNew = true;
         DeleteSlot();
 
-        A.l.ov.pl( true );
+        UserManager.instance.pl( true );
     }
 
     private void onFailAccept( string error )
@@ -366,10 +365,10 @@ public class MyFriendListSlot : MonoBehaviour
         userData_.send_timer.timeStamp = 1f + Time.realtimeSinceStartup;
         UpdateButton();
 
-        if (!userData_.isMessageBlocked)
+        if (!userData_.message_blocked)
         {
             AndroidManager.instance.KakaoSendMessage(userData_,
-                string.Format(Localization.Localize("FRIEND24"), A.l.ov.ow.kakaoUserData.name),
+                string.Format(Localization.Localize("FRIEND24"), UserManager.instance.myUser.kakaoUserData.name),
                 A.gc.aul);
         }
         
@@ -396,7 +395,7 @@ public class MyFriendListSlot : MonoBehaviour
         while ( reader.Read() )
         {
             if ( JsonUtil.IsPropertyName( reader, "friendship_pnt" ) )
-                A.l.ov.ow.friendship = JsonUtil.GetValueInt( reader );
+                UserManager.instance.myUser.friendship = JsonUtil.GetValueInt( reader );
         }
 
         SingletonMono<EventManager>.Instance.dispatchEvent( new CustomEventObj( CustomEventObj.UI_UPDATE ) );

@@ -44,11 +44,11 @@ public class NewIcon : MonoBehaviour
         switch(status)
         {
             case LOBBY_NEW_MARK.NEW_FREND:
-                new_icon.SetActive(UserInfo.instance.hasNewfriendRequest());
+                new_icon.SetActive(UserManager.instance.hasNewfriendRequest());
                 break;
 
             case LOBBY_NEW_MARK.NEW_MESSAGE:
-                int count = UserInfo.instance.getMessageCount();
+                int count = UserManager.instance.myUser.unread_msg;
                 new_icon.SetActive(count > 0);
                 break;
 

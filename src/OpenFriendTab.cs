@@ -60,11 +60,11 @@ public class OpenFriendTab : MonoBehaviour
         switch (friendTab)
         {
             case FRIEND_TAB.FRIEND: //내 친구 체크
-                new_icon.SetActive(A.l.ov.pm());
+                new_icon.SetActive(UserManager.instance.pm());
                 break;
 
             case FRIEND_TAB.REQUESTED: // 요청받은 탭 체크
-                new_icon.SetActive(A.l.ov.bbs());
+                new_icon.SetActive(UserManager.instance.hasNewfriendRequest());
                 break;
         }
     }

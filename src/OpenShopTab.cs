@@ -27,7 +27,7 @@ public class OpenShopTab : MonoBehaviour
 	void MoveToShop()
 	{
 		// Guests get an error popup and never reach the shop.
-		if(GameInfo.userdata.isGuest)
+		if(UserManager.instance.myUser.isGuest)
 		{
 			PopupUI.instance.ShowOk(Localization.Localize("ERROR19"), null, string.Empty);
 			return;

@@ -144,7 +144,7 @@ public class PVPClient : MonoBehaviour
 		{
 			m_state = PVPClient.State.Connected;
 			// Login is sent right after connecting, with UserInfo.sid as it currently stands.
-			bool result = m_proxy.Login(global::Nettention.Proud.HostID.HostID_Server, global::Nettention.Proud.RmiContext.ReliableSend, UserInfo.sid);
+			bool result = m_proxy.Login(global::Nettention.Proud.HostID.HostID_Server, global::Nettention.Proud.RmiContext.ReliableSend, UserManager.instance.myUser.sid);
 			return;
 		}
 		if (Debug.isDebugBuild)

@@ -42,8 +42,8 @@ public class PVPMain : MonoBehaviour
     /// ToggleRanking ignores its first two calls and only reacts from the third call on.
     /// </summary>
     private int             ignoreCnt_ = 2;
-    private ProudNetClient.Number<int>     rank_ = new ProudNetClient.Number<int>();
-    private ProudNetClient.Number<int>     rating_ = new ProudNetClient.Number<int>();
+    private A.SAEAStandardDataContainer<int>     rank_ = new A.SAEAStandardDataContainer<int>();
+    private A.SAEAStandardDataContainer<int>     rating_ = new A.SAEAStandardDataContainer<int>();
 
     /// <summary>
     /// 0 means idle, 1 previous page, 2 next page, 3 list around me. Any nonzero value blocks
@@ -96,11 +96,11 @@ public class PVPMain : MonoBehaviour
         // returns to the previous scene.
         if (string.IsNullOrEmpty(ServerInfo.pvp_notice))
         {
-            string uri = "getpvprank?sid=" + User.instance.mydata.sid;
+            string uri = "getpvprank?sid=" + UserManager.instance.myUser.sid;
             // Newbie players use a separate set of endpoints, here and in every other ranking
             // request.
-            if(User.instance.isPVPNewbie)
-                uri = "getpvpnewbierank?sid=" + User.instance.mydata.sid;
+            if(UserManager.instance.isPVPNewbie)
+                uri = "getpvpnewbierank?sid=" + UserManager.instance.myUser.sid;
 
             WWWUtil.instance.Get(uri, gameObject, "onSuccessMyData", "LoadTitle");
         }
@@ -140,7 +140,7 @@ public class PVPMain : MonoBehaviour
     {
 		SharedData.stageIndex = 100;
 
-        MyData data = User.instance.mydata;
+        UserData data = UserManager.instance.myUser;
 
 		cashLabel.text = string.Format("{0:#,###0}", data.cash);
         coinLabel.text = string.Format("{0:#,###0}", data.coin);
@@ -166,16 +166,16 @@ public class PVPMain : MonoBehaviour
 			}
 			else
 			{
-				if(User.instance.mydata.life == 5)
+				if(UserManager.instance.myUser.life == 5)
 					keyLabel.text = "MAX";
 				else
-					keyLabel.text = "x " + User.instance.mydata.life;
+					keyLabel.text = "x " + UserManager.instance.myUser.life;
 			}
-			keyGauge.SetCount((int)User.instance.mydata.life);
+			keyGauge.SetCount((int)UserManager.instance.myUser.life);
 
 
             // Newbie players have their own charge timer and their own life pair.
-            if(User.instance.isPVPNewbie == false) {
+            if(UserManager.instance.isPVPNewbie == false) {
                 remainTime = TimerManager.instance.UpdatePVPChargeTimer();
                 if (remainTime > 0)
                 {
@@ -186,7 +186,7 @@ public class PVPMain : MonoBehaviour
                     chargeLifeLabel.text = "-";
                 }
 
-                lifeLabel.text = string.Format("{0}/{1}", User.instance.mydata.pvp_life, User.instance.mydata.max_pvp_life);
+                lifeLabel.text = string.Format("{0}/{1}", UserManager.instance.myUser.pvp_life, UserManager.instance.myUser.max_pvp_life);
             } else {
                 remainTime = TimerManager.instance.UpdateNewbiePVPChargeTimer();
                 if(remainTime > 0)
@@ -197,7 +197,7 @@ public class PVPMain : MonoBehaviour
                 {
                     chargeLifeLabel.text = "-";
                 }
-                lifeLabel.text = string.Format("{0}/{1}", User.instance.mydata.newbiepvp_life, User.instance.mydata.max_newbiepvp_life);
+                lifeLabel.text = string.Format("{0}/{1}", UserManager.instance.myUser.newbiepvp_life, UserManager.instance.myUser.max_newbiepvp_life);
             }
 
             // Refreshes once per second until OnDisable stops the coroutine.
@@ -238,7 +238,7 @@ public class PVPMain : MonoBehaviour
         // Must come after LoadRankList, which reads requestState_ to choose the scroll position.
         requestState_ = 0;
 
-        if(User.instance.checkTutorialState(TUTORIAL_STEP.PVP) == false)
+        if(UserManager.instance.IsTutorialCompleted(TUTORIAL_STEP.PVP) == false)
             TutorialUI.Show(1799, gameObject);
     }
 
@@ -264,11 +264,11 @@ public class PVPMain : MonoBehaviour
                 // Runs after all of an entry's properties have been read. The local block list
                 // therefore overrides the server's block_info, and the player's own entry is never
                 // overridden.
-                if (User.instance.isMyUsn((long)rankData.usn))
+                if (UserManager.instance.IsMyUsn((long)rankData.usn))
                 {
                     myCurIndex = rankDataList.Count;
                 }
-                else if (User.instance.isBlockedUser((long)rankData.usn))
+                else if (UserManager.instance.isBlockedUser((long)rankData.usn))
                 {
                     rankData.block_info = false;
                 }
@@ -295,7 +295,7 @@ public class PVPMain : MonoBehaviour
                 }
                 else if (JsonUtil.IsPropertyName(reader, "img_url"))
                 {
-                    rankData.img_url = NetworkCommon.GetKakaoImgUrl(JsonUtil.GetValue(reader));
+                    rankData.img_url = CommonUtil.GetKakaoImgUrl(JsonUtil.GetValue(reader));
                 }
                 else if (JsonUtil.IsPropertyName(reader, "rating"))
                 {
@@ -429,9 +429,9 @@ public class PVPMain : MonoBehaviour
 
 	void ClickReward ()
 	{
-        string uri = "getpvpreward?sid=" + User.instance.mydata.sid;
-        if(User.instance.isPVPNewbie)
-            uri = "getpvpnewbiereward?sid=" + User.instance.mydata.sid;
+        string uri = "getpvpreward?sid=" + UserManager.instance.myUser.sid;
+        if(UserManager.instance.isPVPNewbie)
+            uri = "getpvpnewbiereward?sid=" + UserManager.instance.myUser.sid;
 
 		WWWUtil.instance.Get(uri, gameObject, "onSuccessReward", "LoadTitle");
 	}
@@ -475,9 +475,9 @@ public class PVPMain : MonoBehaviour
                 {
                     requestState_ = 3;
 
-                    string uri = "getpvpranklistaroundme?sid=" + User.instance.mydata.sid;
-                    if(User.instance.isPVPNewbie)
-                        uri = "getpvpnewbieranklistaroundme?sid=" + User.instance.mydata.sid;
+                    string uri = "getpvpranklistaroundme?sid=" + UserManager.instance.myUser.sid;
+                    if(UserManager.instance.isPVPNewbie)
+                        uri = "getpvpnewbieranklistaroundme?sid=" + UserManager.instance.myUser.sid;
 
                     WWWUtil.instance.Get(uri, gameObject, "onSuccess", "LoadTitle");
                 }
@@ -485,7 +485,7 @@ public class PVPMain : MonoBehaviour
                 {
                     pvpRankList.SendMessage("ClearList");
 
-                    if(User.instance.checkTutorialState(TUTORIAL_STEP.PVP) == false)
+                    if(UserManager.instance.IsTutorialCompleted(TUTORIAL_STEP.PVP) == false)
                         TutorialUI.Show(1799, gameObject);
                 }
             }
@@ -494,9 +494,9 @@ public class PVPMain : MonoBehaviour
                 // Switching to top ranking always restarts at page 1. requestState_ stays 0, so no
                 // scroll is applied.
                 cur_page_ = 1;
-                string uri = "getpvpranklist?sid=" + User.instance.mydata.sid;
-                if(User.instance.isPVPNewbie)
-                    uri = "getpvpnewbieranklist?sid=" + User.instance.mydata.sid;
+                string uri = "getpvpranklist?sid=" + UserManager.instance.myUser.sid;
+                if(UserManager.instance.isPVPNewbie)
+                    uri = "getpvpnewbieranklist?sid=" + UserManager.instance.myUser.sid;
 
                 uri += "&page=" + cur_page_;
 
@@ -515,7 +515,7 @@ public class PVPMain : MonoBehaviour
         UserRankData rankData = null;
 
         // 프렌드 데이터 얻기
-        UserData[] data = User.instance.getFriendsDataArray();
+        UserData[] data = UserManager.instance.GetFriendList();
         foreach (UserData temp in data)
         {
             // Includes in-game accepted friends and platform friends.
@@ -535,12 +535,12 @@ public class PVPMain : MonoBehaviour
 
         // 내 데이터 생성
         rankData = new UserRankData();
-        rankData.nick = User.instance.mydata.nick;
+        rankData.nick = UserManager.instance.myUser.nick;
         // Uses the rating last read by LoadMyRank, which is 0 until that reply arrives.
         rankData.score = rating_.GetValue();
-        rankData.usn = (int)User.instance.mydata.usn;
-        rankData.character = User.instance.getActiveCharacter(1);
-        rankData.img_url = User.instance.mydata.kakaoUserData.profile_image_url;
+        rankData.usn = (int)UserManager.instance.myUser.usn;
+        rankData.character = UserManager.instance.GetSelectedCharacter(1);
+        rankData.img_url = UserManager.instance.myUser.kakaoUserData.profile_image_url;
 
         rankDataList.Add(rankData);
 
@@ -570,7 +570,7 @@ public class PVPMain : MonoBehaviour
             }
                                 
             rankData.rank = index;
-            if (User.instance.isMyUsn((long)rankData.usn))
+            if (UserManager.instance.IsMyUsn((long)rankData.usn))
                 myIndex = cnt;
         }
 
@@ -621,9 +621,9 @@ public class PVPMain : MonoBehaviour
 
         --cur_page_;
 
-        string uri = "getpvpranklist?sid=" + User.instance.mydata.sid;
-        if(User.instance.isPVPNewbie)
-            uri = "getpvpnewbieranklist?sid=" + User.instance.mydata.sid;
+        string uri = "getpvpranklist?sid=" + UserManager.instance.myUser.sid;
+        if(UserManager.instance.isPVPNewbie)
+            uri = "getpvpnewbieranklist?sid=" + UserManager.instance.myUser.sid;
 
         uri += "&page=" + cur_page_;
 
@@ -644,9 +644,9 @@ public class PVPMain : MonoBehaviour
 
         ++cur_page_;
 
-        string uri = "getpvpranklist?sid=" + User.instance.mydata.sid;
-        if(User.instance.isPVPNewbie)
-            uri = "getpvpnewbieranklist?sid=" + User.instance.mydata.sid;
+        string uri = "getpvpranklist?sid=" + UserManager.instance.myUser.sid;
+        if(UserManager.instance.isPVPNewbie)
+            uri = "getpvpnewbieranklist?sid=" + UserManager.instance.myUser.sid;
 
         uri += "&page=" + cur_page_;
 
@@ -658,7 +658,7 @@ public class PVPMain : MonoBehaviour
 	/// </summary>
 	IEnumerator LoadProfileImage()
 	{
-		string url = User.instance.mydata.kakaoUserData.profile_image_url;
+		string url = UserManager.instance.myUser.kakaoUserData.profile_image_url;
 		if(!String.IsNullOrEmpty(url))
 		{
 			WWW www = new WWW(url);

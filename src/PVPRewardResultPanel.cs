@@ -28,11 +28,11 @@ public class PVPRewardResultPanel : MonoBehaviour
         {
             if (JsonUtil.IsPropertyName(reader, "coin"))
             {
-                User.instance.mydata.coin = JsonUtil.GetValueInt(reader);
+                UserManager.instance.myUser.coin = JsonUtil.GetValueInt(reader);
             }
             else if (JsonUtil.IsPropertyName(reader, "cash"))
             {
-                User.instance.mydata.cash = JsonUtil.GetValueInt(reader);
+                UserManager.instance.myUser.cash = JsonUtil.GetValueInt(reader);
             }
             else if (JsonUtil.IsPropertyName(reader, "rewards1"))
             {
@@ -44,7 +44,7 @@ public class PVPRewardResultPanel : MonoBehaviour
             }
             else if (JsonUtil.IsPropertyName(reader, "honor_pnt"))
             {
-                User.instance.mydata.honor = JsonUtil.GetValueInt(reader);
+                UserManager.instance.myUser.honor = JsonUtil.GetValueInt(reader);
             }
         }
 

@@ -184,7 +184,7 @@ public class PopupUI : MonoBehaviour {
 		} else if ("MoveToCoinShop" == methodName) {
 			// Guests are shown an error instead of the shop, which works because this dialog was
 			// hidden before routing.
-			if (GameData.instance.playerInfo.isGuest) {
+			if (UserManager.instance.myUser.isGuest) {
 				instance.ShowOk(Localization.Localize("ERROR19"));
 			} else {
 				LobbySceneBase.instance.SwitchScene(LobbyScene.Shop, false);
@@ -194,7 +194,7 @@ public class PopupUI : MonoBehaviour {
 			}
 			return true;
 		} else if ("MoveToKeyShop" == methodName) {
-			if (GameData.instance.playerInfo.isGuest) {
+			if (UserManager.instance.myUser.isGuest) {
 				instance.ShowOk(Localization.Localize("ERROR19"));
 			} else {
 				LobbySceneBase.instance.SwitchScene(LobbyScene.Shop, false);
@@ -204,7 +204,7 @@ public class PopupUI : MonoBehaviour {
 			}
 			return true;
 		} else if ("MoveToCashShop" == methodName) {
-			if (GameData.instance.playerInfo.isGuest) {
+			if (UserManager.instance.myUser.isGuest) {
 				instance.ShowOk(Localization.Localize("ERROR19"));
 			} else {
 				LobbySceneBase.instance.SwitchScene(LobbyScene.Shop, false);
@@ -220,11 +220,11 @@ public class PopupUI : MonoBehaviour {
                 LobbySceneBase.instance.SwitchScene(LobbyScene.Games, false);
             }
 			CustomEventObj ev = new CustomEventObj(CustomEventObj.UI_GAME_MODE);	
-			GameData.instance.isSingle = false;
+			UserManager.instance.isPVPNewbie = false;
 			ev.arguments.Add("param", GAME_MODE.PVP);
             SingletonMono<EventManager>.Instance.dispatchEvent(ev);
 		} else if ("MoveToReview" == methodName) {
-			string url = "writereview?sid=" + GameData.instance.playerInfo.sid;
+			string url = "writereview?sid=" + UserManager.instance.myUser.sid;
         	WWWUtil.instance.Get(url, gameObject, "onSuccessReview", "LoadTitle");
 		} else if ("Quit" == methodName) {
 			AndroidManager.instance.Quit();
@@ -237,10 +237,10 @@ public class PopupUI : MonoBehaviour {
 	}
 
 	private void onSuccessReview() {
-		GameData.instance.playerInfo.unread_msg = 1;
+		UserManager.instance.myUser.unread_msg = 1;
 		SingletonMono<EventManager>.Instance.dispatchEvent(new CustomEventObj(CustomEventObj.UI_MSG_NEW_UPDATE));
 		
-		GameData.instance.SetAppReview(2);
+		UserManager.instance.SetAppReview(2);
 		
 		AndroidManager.instance.OpenWeb(ServerInfo.review_url);
 		

@@ -37,7 +37,7 @@ public class ReadyMain : MonoBehaviour
 			gameObject, "UpdateUI");		
 		if(SharedData.GetGameMode() == GameMode.PvP)
 		{
-			if(!GameInfo.instance.GetUserGameInfo().isNewbie)
+			if(!UserManager.instance.isPVPNewbie)
 				teamTitle.gameObject.SetActive(true);
 			else
 				newbieTitle.gameObject.SetActive(true);
@@ -72,44 +72,44 @@ public class ReadyMain : MonoBehaviour
 		if(gameMode == GameMode.Normal || gameMode == GameMode.Hell)
 		{
 			// 기본 던전 튜토리얼
-			if(!GameInfo.instance.GetUserGameInfo().CheckTutorial(TUTORIAL_STEP.DUNGEON))	// 기본 던전 튜토리얼 완료됐는지
+			if(!UserManager.instance.IsTutorialCompleted(TUTORIAL_STEP.DUNGEON))	// 기본 던전 튜토리얼 완료됐는지
 			{
 				if(LobbySceneBase.IsPrevScene(LobbyScene.Dungeon))
 					TutorialUI.Show(300, gameObject);
 				else
 					TutorialUI.Show(500, gameObject);
 			}
-			else if(!GameInfo.instance.GetUserGameInfo().CheckTutorial(TUTORIAL_STEP.ONESHOT))	// 1회 공격 튜토리얼
+			else if(!UserManager.instance.IsTutorialCompleted(TUTORIAL_STEP.ONESHOT))	// 1회 공격 튜토리얼
 			{
 				if(SharedData.stageIndex == 10101)
 				{
 					TutorialUI.Show(500, gameObject);
 					// Marked done as soon as the page is shown, so it is not shown again on a
 					// later enable.
-					GameInfo.instance.GetUserGameInfo().SetTutorial(TUTORIAL_STEP.ONESHOT);
+					UserManager.instance.SetTutorial(TUTORIAL_STEP.ONESHOT);
 				}
 			}
-			else if(!GameInfo.instance.GetUserGameInfo().CheckTutorial(TUTORIAL_STEP.ENCHANT))	// 강화 튜토리얼
+			else if(!UserManager.instance.IsTutorialCompleted(TUTORIAL_STEP.ENCHANT))	// 강화 튜토리얼
 			{
 				if(SharedData.stageIndex == 10105)
 				{
 					TutorialUI.Show(700, gameObject);
-					GameInfo.instance.GetUserGameInfo().SetTutorial(TUTORIAL_STEP.ENCHANT);
+					UserManager.instance.SetTutorial(TUTORIAL_STEP.ENCHANT);
 				}
 			}
-			else if(!GameInfo.instance.GetUserGameInfo().CheckTutorial(TUTORIAL_STEP.COMPOSE))	// 합성 튜토리얼
+			else if(!UserManager.instance.IsTutorialCompleted(TUTORIAL_STEP.COMPOSE))	// 합성 튜토리얼
 			{
 				if(SharedData.stageIndex == 10110)
 				{
 					TutorialUI.Show(800, gameObject);
-					GameInfo.instance.GetUserGameInfo().SetTutorial(TUTORIAL_STEP.COMPOSE);
+					UserManager.instance.SetTutorial(TUTORIAL_STEP.COMPOSE);
 				}
 			}
-			else if(!GameInfo.instance.GetUserGameInfo().CheckTutorial(TUTORIAL_STEP.KEY))		// 열쇠 튜토리얼
+			else if(!UserManager.instance.IsTutorialCompleted(TUTORIAL_STEP.KEY))		// 열쇠 튜토리얼
 			{
 				// Only fires with zero keys. The KEY step is marked done at step 1601 in
 				// OnStepStart, not here.
-				if(GameInfo.userdata.life == 0)
+				if(UserManager.instance.myUser.life == 0)
 				{
 					if(!SharedData.IsEventStage()) {
 						TutorialUI.Show(1600, gameObject);
@@ -119,7 +119,7 @@ public class ReadyMain : MonoBehaviour
 		}
 		else if(gameMode == GameMode.Survivor)
 		{
-			if(!GameInfo.instance.GetUserGameInfo().CheckTutorial(TUTORIAL_STEP.SURVIVOR))
+			if(!UserManager.instance.IsTutorialCompleted(TUTORIAL_STEP.SURVIVOR))
 			{
 				if(SharedData.GetGameMode() == GameMode.Survivor)
 					TutorialUI.Show(1906, gameObject);
@@ -127,7 +127,7 @@ public class ReadyMain : MonoBehaviour
 		}
 		else if(gameMode == GameMode.PvP)
 		{
-			if(!GameInfo.instance.GetUserGameInfo().CheckTutorial(TUTORIAL_STEP.PVP))
+			if(!UserManager.instance.IsTutorialCompleted(TUTORIAL_STEP.PVP))
 			{
 				if(SharedData.GetGameMode() == GameMode.PvP)
 					TutorialUI.Show(1806, gameObject);
@@ -135,7 +135,7 @@ public class ReadyMain : MonoBehaviour
 		}
 		else if(gameMode == GameMode.Boss)
 		{
-			if(!GameInfo.instance.GetUserGameInfo().CheckTutorial(TUTORIAL_STEP.BOSS))
+			if(!UserManager.instance.IsTutorialCompleted(TUTORIAL_STEP.BOSS))
 			{
 				if(SharedData.GetGameMode() == GameMode.Boss)
 					TutorialUI.Show(2228, gameObject);
@@ -163,7 +163,7 @@ public class ReadyMain : MonoBehaviour
 	
 	void UpdateUI()
 	{
-		MyData myData = GameInfo.instance.GetMyData();
+		UserData myData = UserManager.instance.myUser;
 		// "#,###0" groups thousands and still prints 0 for zero, e.g. 1234567 becomes "1,234,567".
 		cashLabel.text = string.Format("{0:#,###0}", myData.cash);
 		coinLabel.text = string.Format("{0:#,###0}", myData.coin);
@@ -174,7 +174,7 @@ public class ReadyMain : MonoBehaviour
 		GameMode gameMode = SharedData.GetGameMode();
 		if(gameMode == GameMode.PvP)
 		{
-			if(!GameInfo.instance.GetUserGameInfo().isNewbie)
+			if(!UserManager.instance.isPVPNewbie)
 			{
 				newbieTitle.gameObject.SetActive(false);
 				teamTitle.gameObject.SetActive(true);
@@ -255,16 +255,16 @@ public class ReadyMain : MonoBehaviour
 			}
 			else
 			{
-				if(GameInfo.instance.GetMyData().life == 5)
+				if(UserManager.instance.myUser.life == 5)
 				{
 					keyLabel.text = "MAX";
 				}
 				else
 				{
-					keyLabel.text = "x "+GameInfo.instance.GetMyData().life;
+					keyLabel.text = "x "+UserManager.instance.myUser.life;
 				}
 			}
-			keyGauge.SetCount(GameInfo.instance.GetMyData().life);
+			keyGauge.SetCount(UserManager.instance.myUser.life);
 			
 			// Refreshes once per second until stopped.
 			yield return new WaitForSeconds(1f);
@@ -279,7 +279,7 @@ public class ReadyMain : MonoBehaviour
 		{
 			TutorialUI.ShowCustomPage();
 			
-			GameInfo.instance.GetUserGameInfo().SetTutorial(TUTORIAL_STEP.KEY, null, UserGameInfo.SET_REASON.TUTORIAL);
+			UserManager.instance.SetTutorial(TUTORIAL_STEP.KEY);
 		}
 	}
 	
@@ -304,7 +304,7 @@ public class ReadyMain : MonoBehaviour
 		{
 			startButton.BroadcastMessage("StartGame");
 			
-			GameInfo.instance.GetUserGameInfo().SetTutorial(TUTORIAL_STEP.BOSS, null, UserGameInfo.SET_REASON.TUTORIAL);
+			UserManager.instance.SetTutorial(TUTORIAL_STEP.BOSS);
 		}
 		else if(step == 703)
 		{
@@ -320,7 +320,7 @@ public class ReadyMain : MonoBehaviour
 		}
 		else if(step == 1808)
 		{
-			GameInfo.instance.GetUserGameInfo().SetTutorial(TUTORIAL_STEP.PVP, null, UserGameInfo.SET_REASON.TUTORIAL);
+			UserManager.instance.SetTutorial(TUTORIAL_STEP.PVP);
 		}
 		else if(step == 1907)
 		{

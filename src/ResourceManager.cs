@@ -240,7 +240,7 @@ public class ResourceManager : SingletonMono<ResourceManager>
                 return GameObject.Instantiate(findRs.loadObject);
             } else {
                 if (null != findRs.assetBundle) {
-                    findRs.loadObject = findRs.assetBundle.Load(findRs.assetName, findRs.assetType);
+                    findRs.loadObject = findRs.assetBundle.LoadAsset(findRs.assetName, findRs.assetType);
                     if (null != findRs.loadObject) {
                         findRs.assetBundle = null;
                         return GameObject.Instantiate(findRs.loadObject);

@@ -361,7 +361,7 @@ public class RewardCharacterUI : MonoBehaviour {
 		rebuyEnabled_ = false;
 
 		string sendUrl = "buyitem?sid=";
-		sendUrl += A.l.ov.ow.sid;
+		sendUrl += UserManager.instance.myUser.sid;
 		sendUrl += "&category=1&index=5";
 
 		WWWUtil.instance.Get(sendUrl, gameObject, "onSuccess", "onFail");
@@ -396,7 +396,7 @@ public class RewardCharacterUI : MonoBehaviour {
 					}
 				}
 				else if (JsonUtil.IsPropertyName(reader, "cash")) {
-					A.l.ov.ow.cash = JsonUtil.GetValueInt(reader);
+					UserManager.instance.myUser.cash = JsonUtil.GetValueInt(reader);
 
 				}
 			}
@@ -424,33 +424,33 @@ public class RewardCharacterUI : MonoBehaviour {
 	/// defaults.
 	/// </summary>
 	void AddCharacter(JsonReader reader, out int character, out int csn) {
-		A.j j = new A.j();
-		j.bak = 1;
+		CharacterData j = new CharacterData();
+		j.level = 1;
 
 		bool gachaFirst = false;
 		while (reader.Read()) {
 			if ("ObjectEnd" == reader.Token.ToString()) {
 				if (gachaFirst) {
-					A.f.mr(j.bab, true);
+					A.f.mr(j.character, true);
 				}
-				A.l.ov.pl(j);
+				UserManager.instance.AddCharacter(j);
 				break;
 			}
 
 			if ("PropertyName" == reader.Token.ToString()) {
 				if (JsonUtil.IsPropertyName(reader, "csn")) {
-					j.baa = JsonUtil.GetValueInt(reader);
+					j.csn = JsonUtil.GetValueInt(reader);
 				}
 				else if (JsonUtil.IsPropertyName(reader, "ctype")) {
-					j.bab = JsonUtil.GetValueInt(reader);
+					j.character = JsonUtil.GetValueInt(reader);
 				}
 				else if (JsonUtil.IsPropertyName(reader, "new_char_hist")) {
 					gachaFirst = JsonUtil.GetValueBoolean(reader);
 				}
 			}
 		}
-		character = j.bab;
-		csn = j.baa;
+		character = j.character;
+		csn = j.csn;
 	}
 
 	void onFail(string error) {

@@ -137,7 +137,7 @@ public class RewardItemUI : MonoBehaviour
 
         Show(title, instance.GetImgName(type), msg, eventListener, methodName, Localization.Localize("REWARDDESC10"));
         // Every item-id reward also bumps the update counter and raises the new-update event.
-        DataStorage.instance.newupdatesetpush(1);
+        UserManager.instance.myUser.unread_msg = 1;
 
         SingletonMono<EventManager>.Instance.dispatchEvent(new CustomEventObj(CustomEventObj.UI_MSG_NEW_UPDATE));
     }

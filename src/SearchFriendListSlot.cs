@@ -54,7 +54,7 @@ public class SearchFriendListSlot : MonoBehaviour {
     }
 
     void UpdateButtonState() {
-        if(GameManager.instance.IsMyUSN(userData_.usn)) {
+        if(UserManager.instance.IsMyUsn(userData_.usn)) {
             addBtn.gameObject.SetActive(false);
         } else {
             // The add button is hidden for the player's own row and while the target is already a
@@ -75,7 +75,7 @@ public class SearchFriendListSlot : MonoBehaviour {
     }
 
 	void SendAdd() {
-		string url = "addfriend?sid=" + GameManager.instance.myData.sid;
+		string url = "addfriend?sid=" + UserManager.instance.myUser.sid;
 		url += "&nick=" + CommonUtil.EscapeUriString(userData_.nick);
 		WWWUtil.instance.Get(url, gameObject, "onSuccessAdd", "onFailAdd");
 	}
@@ -115,8 +115,8 @@ public class SearchFriendListSlot : MonoBehaviour {
 
         // The user is added to the cache only if absent, so later lookups by usn find them without
         // adding a duplicate.
-        if (GameManager.instance.GetUserData(userData_.usn) == null) {
-            GameManager.instance.AddUserDataBySearch(userData_);
+        if (UserManager.instance.GetFriend(userData_.usn) == null) {
+            UserManager.instance.AddFriend(userData_);
         }
 	}
 

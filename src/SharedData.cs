@@ -3,8 +3,8 @@ using System.Collections.Generic;
 
 public class SharedData
 {
-    static List<A.j> character_list_ = new List<A.j>();
-    static List<A.j> enemy_list_ = new List<A.j>();
+    static List<CharacterData> character_list_ = new List<CharacterData>();
+    static List<CharacterData> enemy_list_ = new List<CharacterData>();
     static A.SAEAStandardDataContainer<int> myCsn_ = new A.SAEAStandardDataContainer<int>(-1);
     public static A.SAEAStandardDataContainer<int>[] slot = new A.SAEAStandardDataContainer<int>[] {new A.SAEAStandardDataContainer<int>(0), new A.SAEAStandardDataContainer<int>(0) };
 	public static A.SAEAStandardDataContainer<int>[] pvpSlot = new A.SAEAStandardDataContainer<int>[] { new A.SAEAStandardDataContainer<int>(0), new A.SAEAStandardDataContainer<int>(0), new A.SAEAStandardDataContainer<int>(0) };
@@ -89,33 +89,33 @@ public class SharedData
 	public static int event_coin { get { return event_coin_.GetValue(); } set { event_coin_.SetValue(value); } }
 	public static int event_exp { get { return event_exp_.GetValue(); } set { event_exp_.SetValue(value); } }
 	
-	public static void AddCharacter(A.j data)
+	public static void AddCharacter(CharacterData data)
 	{
-		A.j obj = new A.j();
-		obj.bab = data.bab;
-		obj.baa = data.baa;
-		obj.bac = data.bac;
-		obj.nx = data.nx;
+		CharacterData obj = new CharacterData();
+		obj.character = data.character;
+		obj.csn = data.csn;
+		obj.exp = data.exp;
+		obj.strategyType = data.strategyType;
 
 		character_list_.Add(obj);
 	}
 	
-	public static void AddEnemy(A.j data)
+	public static void AddEnemy(CharacterData data)
 	{
-		A.j obj = new A.j();
-		obj.bab = data.bab;
-		obj.baa = data.baa;
-		obj.bac = data.bac;
-		obj.nx = data.nx;
+		CharacterData obj = new CharacterData();
+		obj.character = data.character;
+		obj.csn = data.csn;
+		obj.exp = data.exp;
+		obj.strategyType = data.strategyType;
 
 		enemy_list_.Add(obj);
 	}
 	
-	public static A.j GetInGameCharacter(int csn)
+	public static CharacterData GetInGameCharacter(int csn)
 	{
-		foreach (A.j info in character_list_)
+		foreach (CharacterData info in character_list_)
 		{
-			if (info.baa == csn)
+			if (info.csn == csn)
 			{
 				return info;
 			}
@@ -123,11 +123,11 @@ public class SharedData
 		return null;
 	}
 	
-	public static A.j GetInGameEnemy(int csn)
+	public static CharacterData GetInGameEnemy(int csn)
 	{
-		foreach (A.j info in enemy_list_)
+		foreach (CharacterData info in enemy_list_)
 		{
-			if (info.baa == csn)
+			if (info.csn == csn)
 			{
 				return info;
 			}
@@ -275,13 +275,13 @@ public class SharedData
         stageExp += exp + exp * event_exp / 100;
 
         int prev_level = 0;
-        foreach (A.j chInfo in character_list_)
+        foreach (CharacterData chInfo in character_list_)
         {
-            prev_level = chInfo.bak;
-            chInfo.bac += exp;
-            if (LevelManager.IsLevelUp(prev_level, chInfo.bac))
+            prev_level = chInfo.level;
+            chInfo.exp += exp;
+            if (LevelManager.IsLevelUp(prev_level, chInfo.exp))
             {
-                LevelManager.LevelUpPlayer(chInfo.baa, chInfo.bab, chInfo.bak);
+                LevelManager.LevelUpPlayer(chInfo.csn, chInfo.character, chInfo.level);
             }
         }
     }

@@ -65,7 +65,7 @@ public class ShopBuyEvent : MonoBehaviour
 		if(!IsOpenable())
 			return;
 
-		string itemId = GameData.NONE_ID;
+		string itemId = string.Empty;
 		int max = 0;
 
 		JsonReader reader = new JsonReader(text);
@@ -110,7 +110,7 @@ public class ShopBuyEvent : MonoBehaviour
 			}
 			else if (JsonUtil.IsPropertyName(reader, "first_buy_event"))
 			{
-				GameData.MyInfo.isFirstBuy = JsonUtil.GetValueBoolean(reader);
+				UserManager.instance.myUser.isFirstBuy = JsonUtil.GetValueBoolean(reader);
 			}
 
 		}
@@ -196,7 +196,7 @@ public class ShopBuyEvent : MonoBehaviour
 
 			this.specialEvent_ = false;
 		}
-		else if(instance != GameData.noneObj)
+		else if(instance != null)
 		{
 			instance.gameObject.SetActive(false);
 			
@@ -208,7 +208,7 @@ public class ShopBuyEvent : MonoBehaviour
 	public static void Hide()
 	{
 		// Static entry point for other screens to move the popup chain forward.
-		if(instance != GameData.noneObj)
+		if(instance != null)
 		{
 			instance.ShowNextPopup();
 		}
@@ -249,7 +249,7 @@ public class ShopBuyEvent : MonoBehaviour
 	private void BuyItem()
 	{
 		string url = "billingstart?sid=";
-		url += GameData.MyInfo.sid;
+		url += UserManager.instance.myUser.sid;
 		url += "&itemid=" + this.item_id_;
 		url += "&storetype=" + AndroidManager.instance.GetStoreType();
 		url += "&bonus=1";
@@ -288,7 +288,7 @@ public class ShopBuyEvent : MonoBehaviour
 
 		// The server's tid, mac and amount go to the store purchase together with the item data
 		// looked up when the buy offer opened.
-		AndroidManager.instance.Purchase(GameData.MyInfo.usn, tid, srtMac, amount, data_);
+		AndroidManager.instance.Purchase(UserManager.instance.myUser.usn, tid, srtMac, amount, data_);
 	}
 
 
@@ -296,7 +296,7 @@ public class ShopBuyEvent : MonoBehaviour
 	{
 		// Blanks and hides the texture until the download finishes, so the previous popup's image
 		// never flashes up.
-		this.texture.mainTexture = GameData.noneTexture;
+		this.texture.mainTexture = AssetBundleLoader.instance.iconNoneTexture;
 		this.texture.alpha = 0;
 
 		WWW loader = new WWW(PatchSystem.GetVersionPath() + url);

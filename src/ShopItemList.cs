@@ -40,7 +40,7 @@ public class ShopItemList : MonoBehaviour
 
 	void Start()
 	{
-		if( !LobbyData.instance.enabled_gift_cash )
+		if( !UserManager.instance.myUser.enabled_gift_cash )
 		{
 			checkBoxes[1].gameObject.SetActive( false );
 			for( int ii = 2; ii < checkBoxes.Length; ++ii )
@@ -68,7 +68,7 @@ public class ShopItemList : MonoBehaviour
 		// Bonuses are fetched once. onSuccess then opens whichever tab was clicked last.
 		if( bonusTable_ == null )
 		{
-			string param = "getshopevent?sid=" + LobbyData.instance.sid;
+			string param = "getshopevent?sid=" + UserManager.instance.myUser.sid;
 			WWWUtil.instance.Get( param, gameObject, "onSuccess", "LoadTitle" );
 		}
 		else
@@ -132,8 +132,8 @@ public class ShopItemList : MonoBehaviour
 			}
 			else if( JsonUtil.IsPropertyName( reader, "first_buy_event" ) )
 			{
-				LobbyData.instance.isFirstBuy = JsonUtil.GetValueBoolean( reader );
-				if( LobbyData.instance.isFirstBuy )
+				UserManager.instance.myUser.isFirstBuy = JsonUtil.GetValueBoolean( reader );
+				if( UserManager.instance.myUser.isFirstBuy )
 					ShowFirstBuy();
 			}
 			else if( JsonUtil.IsPropertyName( reader, "luckybox" ) )
@@ -255,7 +255,7 @@ public class ShopItemList : MonoBehaviour
 				}
 
 				// Character card slots are hidden while serviceMode is 0.
-				if( (int)LobbyData.instance.serviceMode == 0 && slotType == SHOP_SLOT_TYPE.CHAR_CARD )
+				if( (int)UserManager.instance.myUser.serviceMode == 0 && slotType == SHOP_SLOT_TYPE.CHAR_CARD )
 					continue;
 
 				// Item 101 is the lucky box, which is shown only when the server allows it.
@@ -297,7 +297,7 @@ public class ShopItemList : MonoBehaviour
 
 		// With gift cash enabled, tab 5 lists every entry a second time as a gift. Count is taken
 		// first so appended entries are not revisited: 3 items become 6.
-		if( tabIdx_ == 5 && LobbyData.instance.enabled_gift_cash )
+		if( tabIdx_ == 5 && UserManager.instance.myUser.enabled_gift_cash )
 		{
 			int count = itemList_.Count;
 			for( int ii = 0; ii < count; ++ii )
@@ -329,7 +329,7 @@ public class ShopItemList : MonoBehaviour
 		giftFriendListCamera.gameObject.SetActive( false );
 
 		string param = "billingstart?sid=";
-		param += LobbyData.instance.sid;
+		param += UserManager.instance.myUser.sid;
 		param += "&itemid=" + giftData_.itemid;
 		// fusn carries the friend's usn, so the billing is started for that friend.
 		param += "&fusn=" + giftUsn_;
@@ -362,7 +362,7 @@ public class ShopItemList : MonoBehaviour
 
 		// The friend's message_blocked flag is updated only when that friend is in the lobby
 		// friend list.
-		UserData friendData = LobbyData.instance.GetFriend( giftUsn_ );
+		UserData friendData = UserManager.instance.GetFriend( giftUsn_ );
 		if( friendData != null )
 			friendData.message_blocked = blocked;
 

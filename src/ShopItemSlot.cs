@@ -196,7 +196,7 @@ public class ShopItemSlot : MonoBehaviour
 		if( string.IsNullOrEmpty( data_.itemid ) )
 		{
 			string param = "buyitem?sid=";
-			param += LobbyData.instance.sid;
+			param += UserManager.instance.myUser.sid;
 			param += "&category=" + data_.tabIdx;
 			param += "&index=" + data_.id;
 			WWWUtil.instance.Get( param, gameObject, "onSuccess", "onFail" );
@@ -204,7 +204,7 @@ public class ShopItemSlot : MonoBehaviour
 		else
 		{
 			string param = "billingstart?sid=";
-			param += LobbyData.instance.sid;
+			param += UserManager.instance.myUser.sid;
 			param += "&itemid=" + data_.itemid;
 			param += "&storetype=" + AndroidManager.instance.GetStoreType();
 			WWWUtil.instance.Get( param, gameObject, "onSuccessBillingStart", "LoadTitle" );
@@ -214,7 +214,7 @@ public class ShopItemSlot : MonoBehaviour
 	void BuyLuckbox()
 	{
 		string param = "buyluckybox?sid=";
-		param += LobbyData.instance.sid;
+		param += UserManager.instance.myUser.sid;
 		WWWUtil.instance.Get( param, gameObject, "onSuccessLuckbox", "onFailLuckbox" );
 
 	}
@@ -229,15 +229,15 @@ public class ShopItemSlot : MonoBehaviour
 
 		if( data_.priceType == ITEM_PRICE_TYPE.COIN )
 		{
-			return price <= LobbyData.instance.coin;
+			return price <= UserManager.instance.myUser.coin;
 		}
 		else if( data_.priceType == ITEM_PRICE_TYPE.CASH )
 		{
-			return price <= LobbyData.instance.cash;
+			return price <= UserManager.instance.myUser.cash;
 		}
 		else if( data_.priceType == ITEM_PRICE_TYPE.FRIENDPOINT )
 		{
-			return price <= LobbyData.instance.friendship;
+			return price <= UserManager.instance.myUser.friendship;
 		}
 		return true;
 	}
@@ -253,7 +253,7 @@ public class ShopItemSlot : MonoBehaviour
 			{
 				if( JsonUtil.IsPropertyName( reader, "coin" ) )
 				{
-					LobbyData.instance.coin = JsonUtil.GetValueInt( reader );
+					UserManager.instance.myUser.coin = JsonUtil.GetValueInt( reader );
 				}
 				else if( JsonUtil.IsPropertyName( reader, "msg_type" ) )
 				{
@@ -343,19 +343,19 @@ public class ShopItemSlot : MonoBehaviour
 				}
 				else if( JsonUtil.IsPropertyName( reader, "coin" ) )
 				{
-					LobbyData.instance.coin = JsonUtil.GetValueInt( reader );
+					UserManager.instance.myUser.coin = JsonUtil.GetValueInt( reader );
 				}
 				else if( JsonUtil.IsPropertyName( reader, "cash" ) )
 				{
-					LobbyData.instance.cash = JsonUtil.GetValueInt( reader );
+					UserManager.instance.myUser.cash = JsonUtil.GetValueInt( reader );
 				}
 				else if( JsonUtil.IsPropertyName( reader, "life" ) )
 				{
-					LobbyData.instance.life = JsonUtil.GetValueInt( reader );
+					UserManager.instance.myUser.life = JsonUtil.GetValueInt( reader );
 				}
 				else if( JsonUtil.IsPropertyName( reader, "friendship_pnt" ) )
 				{
-					LobbyData.instance.friendship = JsonUtil.GetValueInt( reader );
+					UserManager.instance.myUser.friendship = JsonUtil.GetValueInt( reader );
 				}
 				else if( JsonUtil.IsPropertyName( reader, "now" ) )
 				{
@@ -436,7 +436,7 @@ public class ShopItemSlot : MonoBehaviour
 
 		ProgressUI.instance.Show();
 		// The player's own usn is the purchase target.
-		AndroidManager.instance.Purchase(LobbyData.instance.usn, tid, strMac, amount, data_);
+		AndroidManager.instance.Purchase(UserManager.instance.myUser.usn, tid, strMac, amount, data_);
 	}
 
 	/// <summary>
@@ -445,17 +445,17 @@ public class ShopItemSlot : MonoBehaviour
 	/// </summary>
 	void AddCharacter(JsonReader reader, out int ctype, out int csn)
 	{
-		UserCharacterData data = new UserCharacterData();
-		data.active = CAH.ACTIVE;
+		CharacterData data = new CharacterData();
+		data.active = true;
 		data.new_char_hist = false;
 		while( reader.Read() )
 		{
 			if( "ObjectEnd" == reader.Token.ToString() )
 			{
 				if( data.new_char_hist )
-					CAH.SetCAH(data.classType);
+					CAH.SetCAH(data.character);
 
-				LobbyData.instance.AddCharacter( data );
+				UserManager.instance.AddCharacter( data );
 				break;
 			}
 			else if( "PropertyName" == reader.Token.ToString() )
@@ -463,12 +463,12 @@ public class ShopItemSlot : MonoBehaviour
 				if( JsonUtil.IsPropertyName( reader, "csn" ) )
 					data.csn = JsonUtil.GetValueInt(reader);
 				else if( JsonUtil.IsPropertyName( reader, "ctype" ) )
-					data.classType = JsonUtil.GetValueInt(reader);
+					data.character = JsonUtil.GetValueInt(reader);
 				else if( JsonUtil.IsPropertyName( reader, "new_char_hist" ) )
 					data.new_char_hist = JsonUtil.GetValueBoolean( reader );
 			}
 		}
-		ctype = data.classType;
+		ctype = data.character;
 		csn = data.csn;
 	}
 
@@ -481,7 +481,7 @@ public class ShopItemSlot : MonoBehaviour
 		{
 			if( "ObjectEnd" == reader.Token.ToString() )
 			{
-				LobbyData.instance.AddItem( isn, type );
+				UserManager.instance.AddItem( isn, type );
 				break;
 			}
 			else if( "PropertyName" == reader.Token.ToString() )

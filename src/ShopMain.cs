@@ -31,7 +31,7 @@ public class ShopMain : MonoBehaviour {
 	}
 
 	void UpdateUI(){
-		MyData data = UserData.instance.data;
+		UserData data = UserManager.instance.myUser;
 		cashLabel.text = string.Format("{0:#,###0}", data.cash);
 		coinLabel.text = string.Format("{0:#,###0}", data.coin);
 		friendPointLabel.text = data.friendship + "/1000";
@@ -49,13 +49,13 @@ public class ShopMain : MonoBehaviour {
 			if (0 != resetTime) {
 				keyLabel.text = TimerManager.GetTimeString(resetTime);
 			} else {
-				if (UserData.instance.data.life == 5) {
+				if (UserManager.instance.myUser.life == 5) {
 					keyLabel.text = "MAX";
 				} else {
-					keyLabel.text = "x " + UserData.instance.data.life;
+					keyLabel.text = "x " + UserManager.instance.myUser.life;
 				}
 			}
-			keyGauge.SetCount(UserData.instance.data.life);
+			keyGauge.SetCount(UserManager.instance.myUser.life);
 
 			yield return new WaitForSeconds(1.0f);
 		}

@@ -27,7 +27,7 @@ public class ShopPopupUI : MonoBehaviour {
 		UpdateUI();
 		EnableCollision(false);
 
-		string url = "getshopevent?sid=" + UserData.instance.data.sid ;
+		string url = "getshopevent?sid=" + UserManager.instance.myUser.sid ;
 		WWWUtil.instance.Get(url, gameObject, "onSuccess", "LoadTitle");
 	}
 	
@@ -37,7 +37,7 @@ public class ShopPopupUI : MonoBehaviour {
 	}
 
 	void UpdateUI(){
-		cashLabel.text = string.Format("{0:#,###0}", UserData.instance.data.cash);
+		cashLabel.text = string.Format("{0:#,###0}", UserManager.instance.myUser.cash);
 	}
 
 	/// <summary>

@@ -75,19 +75,19 @@ public class StageResult : MonoBehaviour
     /// </summary>
     public void SavePrevExp()
     {
-        CharacterData data = DataStorage.instance.GetCharacterData(1);
+        CharacterData data = UserManager.instance.GetSlotCharacterData(1);
         if (null != data)
         {
             prevExp1 = data.exp;
         }
 
-        data = DataStorage.instance.GetCharacterData(2);
+        data = UserManager.instance.GetSlotCharacterData(2);
         if (null != data)
         {
             prevExp2 = data.exp;
         }
 
-        data = DataStorage.instance.GetCharacterData(3);
+        data = UserManager.instance.GetSlotCharacterData(3);
         if (null != data)
         {
             prevExp3 = data.exp;
@@ -106,17 +106,17 @@ public class StageResult : MonoBehaviour
             if(false == SharedData.IsEventStage())
             {
                 expWarning.gameObject.SetActive(false);
-                characterSlots[0].SetData(DataStorage.instance.myInfoData.csn, prevExp1);
+                characterSlots[0].SetData(UserManager.instance.myUser.csn, prevExp1);
                 // A slot2csn of 0 means slot 2 is empty, so the slot 3 character is drawn in the
                 // second UI slot.
-                if(0 != DataStorage.instance.myInfoData.slot2csn)
+                if(0 != UserManager.instance.myUser.slot2csn)
                 {
-                    characterSlots[1].SetData(DataStorage.instance.myInfoData.slot2csn, prevExp2);
-                    characterSlots[2].SetData(DataStorage.instance.myInfoData.slot3csn, prevExp3);
+                    characterSlots[1].SetData(UserManager.instance.myUser.slot2csn, prevExp2);
+                    characterSlots[2].SetData(UserManager.instance.myUser.slot3csn, prevExp3);
                 }
                 else
                 {
-                    characterSlots[1].SetData(DataStorage.instance.myInfoData.slot3csn, prevExp3);
+                    characterSlots[1].SetData(UserManager.instance.myUser.slot3csn, prevExp3);
                 }
             }
             else
@@ -151,7 +151,7 @@ public class StageResult : MonoBehaviour
         // The server's best time is fetched only for a cleared stage; the reply goes to onSuccess.
         if(LevelScoreData.instance.isCleared)
         {
-            string paramString = "getdungeoncleartime?sid=" + DataStorage.instance.myInfoData.sid;
+            string paramString = "getdungeoncleartime?sid=" + UserManager.instance.myUser.sid;
             paramString += "&stage=" + SharedData.stageIndex;
 
             WWWUtil.instance.Get(paramString, gameObject, "onSuccess", "LoadTitle");

@@ -1,5 +1,4 @@
 using LitJson;
-using SimpleJSON;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -80,7 +79,7 @@ public class StageResultRewardMain : MonoBehaviour
 	{
 		gameObject.SetActive(true);
 		
-		StageResultRewardData	data	= RewardDefaults.none;
+		StageResultRewardData	data	= null;
 		
 		// Each object start makes a fresh entry, which is added at its object end. Reading stops
 		// at the end of the array.
@@ -252,14 +251,14 @@ public class StageResultRewardMain : MonoBehaviour
 		
 		if (SharedData.IsTutorial())
 		{
-			if (!GameData.instance.IsTutorialCleared(TUTORIAL_STEP.STAGE))
+			if (!UserManager.instance.IsTutorialCompleted(TUTORIAL_STEP.STAGE))
 			{
 				onSuccessGetTutorialItem();
 				return;
 			}
 		}	
 
-		string url		= "getdropitem?sid=" + GameData.instance.userInfo.sid;
+		string url		= "getdropitem?sid=" + UserManager.instance.myUser.sid;
 		// The first pick is made with three chests and is sent as retry=0. After one claim two
 		// remain, so later picks are sent as paid retries.
 		if (dataList_.Count > 2)
@@ -415,7 +414,7 @@ public class StageResultRewardMain : MonoBehaviour
 		// Precedence is check_message, then addcoin, then item, then character. With check_message
 		// 1, matching uses item_id or char_id and nothing is added or logged. Returns -1 when no
 		// entry matches.
-		OwnedCharacter	receivedCharacter	= CharacterDefaults.none;
+		CharacterData	receivedCharacter	= null;
 		long	receivedIsn			= 0L;
 		int		receivedItemId		= 0;
 		int		receivedCoin		= 0;
@@ -463,13 +462,13 @@ public class StageResultRewardMain : MonoBehaviour
 			}
 			else if (JsonUtil.IsPropertyName(reader, "character"))
 			{
-				receivedCharacter		= new OwnedCharacter();
+				receivedCharacter		= new CharacterData();
 
 				while (reader.Read())
 				{
 					if (JsonUtil.IsValueNull(reader))
 					{
-						receivedCharacter		= CharacterDefaults.none;
+						receivedCharacter		= null;
 						break;
 					}
 					else if (JsonUtil.IsObjectEndToken(reader))
@@ -478,14 +477,14 @@ public class StageResultRewardMain : MonoBehaviour
 						// new_char_hist may come after ctype.
 						if (newCharacter)
 						{
-							UtilCharacter.SetCheckCharacter(receivedCharacter.ctype, true);
+							UtilCharacter.SetCheckCharacter(receivedCharacter.character, true);
 						}
 						break;
 					}
 					
 					if (JsonUtil.IsPropertyName(reader, "ctype"))
 					{
-						receivedCharacter.ctype			= JsonUtil.GetValueInt(reader);
+						receivedCharacter.character			= JsonUtil.GetValueInt(reader);
 					}
 					else if (JsonUtil.IsPropertyName(reader, "csn"))
 					{
@@ -503,11 +502,11 @@ public class StageResultRewardMain : MonoBehaviour
 			}
 			else if (JsonUtil.IsPropertyName(reader, "coin"))
 			{
-				GameData.instance.userInfo.coin = JsonUtil.GetValueInt(reader);
+				UserManager.instance.myUser.coin = JsonUtil.GetValueInt(reader);
 			}
 			else if (JsonUtil.IsPropertyName(reader, "balance_cash"))
 			{
-				GameData.instance.userInfo.cash = JsonUtil.GetValueInt(reader);
+				UserManager.instance.myUser.cash = JsonUtil.GetValueInt(reader);
 			}
 		}
 		
@@ -552,7 +551,7 @@ public class StageResultRewardMain : MonoBehaviour
 		}
 		else if (receivedItemId != 0)
 		{
-			GameData.instance.AddItem(receivedIsn, receivedItemId);	//게임내 데이터에 저장
+			UserManager.instance.AddItem(receivedIsn, receivedItemId);	//게임내 데이터에 저장
 			NMLog.GetItem(receivedIsn, receivedItemId, dataList_.Count != 3);
 		
 			for (int i = 0; i < dataList_.Count; ++i)
@@ -565,12 +564,12 @@ public class StageResultRewardMain : MonoBehaviour
 		}
 		else if (receivedCharacter != null)
 		{
-			GameData.instance.AddCharacter(receivedCharacter);	//게임내 데이터에 저장
-			NMLog.GetChar(receivedCharacter.csn, receivedCharacter.ctype, dataList_.Count != 3);
+			UserManager.instance.AddCharacter(receivedCharacter);	//게임내 데이터에 저장
+			NMLog.GetChar(receivedCharacter.csn, receivedCharacter.character, dataList_.Count != 3);
 			
 			for (int i = 0; i < dataList_.Count; ++i)
 			{
-				if (dataList_[i].character == receivedCharacter.ctype)
+				if (dataList_[i].character == receivedCharacter.character)
 				{
 					return i;
 				}
@@ -591,7 +590,7 @@ public class StageResultRewardMain : MonoBehaviour
 		ClearErrorLabel();
 
 		// Local cash is checked before asking the server, which can still answer not-enough-cash.
-		if (GameData.instance.userInfo.cash < CommonData.rewardRetryCash)
+		if (UserManager.instance.myUser.cash < CommonData.rewardRetryCash)
 		{
 			ShowError(26);
 			return;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using SimpleJSON;
 using LitJson;
 
 /// <summary>
@@ -59,11 +58,11 @@ public class SurvivalBossHPBar : MonoBehaviour
 		// next Link fills it again.
 		if (string.IsNullOrEmpty(label_.text))
 		{
-			UserData user					= GameData.instance.GetCachedUser(ai.characterId);
+			UserData user					= UserManager.instance.GetCachedUser(ai.characterId);
 			if (user == null)
 			{
 				// 캐시된 정보가 없으면, 서비스에 랜덤 유저 요청(네트워크 타지마)
-				string url = "getrandomuser?sid=" + GameData.instance.userInfo.sid;
+				string url = "getrandomuser?sid=" + UserManager.instance.myUser.sid;
 				WWWUtil.instance.GetWithoutLock(url, gameObject, "onSuccessRandomUser");
 			}
 			else
@@ -85,8 +84,8 @@ public class SurvivalBossHPBar : MonoBehaviour
 			label_.text	= nick;
 		}
 
-		SingletonMono<ImageCacheLoader>.Instance.LoadImage(profile_url, profile_, ProfileDefaults.defaultTexture);
-		linkedAI_.SetProfile(profile_url, ProfileDefaults.defaultTexture);
+		SingletonMono<ImageCacheLoader>.Instance.LoadImage(profile_url, profile_, null);
+		linkedAI_.SetProfile(profile_url, null);
 	}
 	
 	private void onSuccessRandomUser(string text)
@@ -110,7 +109,7 @@ public class SurvivalBossHPBar : MonoBehaviour
 			}
 			else if (JsonUtil.IsPropertyName(reader, "img_url"))
 			{
-				img_url		= UrlUtil.Decode(JsonUtil.GetValue(reader));
+				img_url		= CommonUtil.UnEscapeUriString(JsonUtil.GetValue(reader));
 			}
 			else if (JsonUtil.IsPropertyName(reader, "nick"))
 			{
@@ -123,7 +122,7 @@ public class SurvivalBossHPBar : MonoBehaviour
 		}
 		
 		// 본인이면 차단 대상에서 제외처리
-		if (GameData.instance.IsMyUsn(usn))
+		if (UserManager.instance.IsMyUsn(usn))
 		{
 			blockInfo = false;
 		}
@@ -142,7 +141,7 @@ public class SurvivalBossHPBar : MonoBehaviour
 	{
 		yield return new WaitForSeconds(2.0f);
 		
-		profile_.mainTexture		= TextureDefaults.empty;
+		profile_.mainTexture		= AssetBundleLoader.instance.iconNoneTexture;
 		label_.text					= string.Empty;
 		
 		NGUITools.SetActive(gameObject, false);

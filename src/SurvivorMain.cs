@@ -53,8 +53,8 @@ public class SurvivorMain : MonoBehaviour {
 	/// </summary>
 	int ignoreCnt_ = 2;
 
-	SecureValue<int> rank_ = new SecureValue<int>();
-	SecureValue<int> score_ = new SecureValue<int>();
+	A.SAEAStandardDataContainer<int> rank_ = new A.SAEAStandardDataContainer<int>();
+	A.SAEAStandardDataContainer<int> score_ = new A.SAEAStandardDataContainer<int>();
 
 	int cur_page_ = 1;
 
@@ -71,7 +71,7 @@ public class SurvivorMain : MonoBehaviour {
 
 		SingletonMono<EventManager>.Instance.addEventListener(CustomEventObj.UI_UPDATE, gameObject, "UpdateUI");
 
-		string url = "getsurvivalrank?sid=" + UserData.instance.data.sid;
+		string url = "getsurvivalrank?sid=" + UserManager.instance.myUser.sid;
 		WWWUtil.instance.Get(url, gameObject, "onSuccessMyData", "LoadTitle");
 	}
 
@@ -100,7 +100,7 @@ public class SurvivorMain : MonoBehaviour {
 		if (update_) {
 			update_ = false;
 			UpdateList();
-			SingletonMono<ImageCacheLoader>.Instance.LoadImage(UserData.instance.data.kakaoUserData.profile_image_url, profileTexture, UserData.instance.data.kakaoUserData.userid);
+			SingletonMono<ImageCacheLoader>.Instance.LoadImage(UserManager.instance.myUser.kakaoUserData.profile_image_url, profileTexture, UserManager.instance.myUser.kakaoUserData.userid);
 		}
 	}
 
@@ -109,7 +109,7 @@ public class SurvivorMain : MonoBehaviour {
 	//========================================================================
 
 	void UpdateUI(){
-		MyData data = UserData.instance.data;
+		UserData data = UserManager.instance.myUser;
 		cashLabel.text = string.Format("{0:#,###0}", data.cash);
 		coinLabel.text = string.Format("{0:#,###0}", data.coin);
 		ClickResetTime();
@@ -125,13 +125,13 @@ public class SurvivorMain : MonoBehaviour {
 			if (0 != resetTime) {
 				keyLabel.text = TimerManager.GetTimeString(resetTime);
 			} else {
-				if (UserData.instance.data.life == 5) {
+				if (UserManager.instance.myUser.life == 5) {
 					keyLabel.text = "MAX";
 				} else {
-					keyLabel.text = "x " + UserData.instance.data.life;
+					keyLabel.text = "x " + UserManager.instance.myUser.life;
 				}
 			}
-			keyGauge.SetCount(UserData.instance.data.life);
+			keyGauge.SetCount(UserManager.instance.myUser.life);
 
 			resetTime = TimerManager.instance.UpdateSurvivorChargeTimer();
 			// Only a positive value is a countdown; zero or below shows "-".
@@ -139,7 +139,7 @@ public class SurvivorMain : MonoBehaviour {
 				chargeLifeLabel.text = TimerManager.GetTimeString(resetTime);
 			else chargeLifeLabel.text = "-";
 
-			lifeLabel.text = string.Format("{0}/{1}",UserData.instance.data.survivor_life,UserData.instance.data.max_survivor_life);
+			lifeLabel.text = string.Format("{0}/{1}",UserManager.instance.myUser.survivor_life,UserManager.instance.myUser.max_survivor_life);
 
 			yield return new WaitForSeconds(1.0f);
 		}
@@ -172,8 +172,8 @@ public class SurvivorMain : MonoBehaviour {
 		// position.
 		requestState_ = 0;
 
-		if (!UserData.instance.IsTutorialCompleted(TUTORIAL_STEP.SURVIVOR)) {
-			TutorialUI.Show(TUTORIAL_STEP.SURVIVOR_RANK, gameObject);
+		if (!UserManager.instance.IsTutorialCompleted(TUTORIAL_STEP.SURVIVOR)) {
+			TutorialUI.Show((int)TUTORIAL_STEP.SURVIVOR_RANK, gameObject);
 		}
 	}
 
@@ -199,9 +199,9 @@ public class SurvivorMain : MonoBehaviour {
 			} else if (reader.Token.ToString() == "ObjectEnd") {
 				
 				//내 정보일 경우
-				if(UserData.instance.IsMyInfo(data.usn)){
+				if(UserManager.instance.IsMyUsn(data.usn)){
 					myIndex = list.Count;
-				}else if( UserData.instance.IsGagueUser(data.usn) ){
+				}else if( UserManager.instance.isBlockedUser(data.usn) ){
 					// This runs at ObjectEnd, after the entry's own fields, so it overrides any
 					// block_info the entry carried.
 					data.block_info = false;
@@ -221,7 +221,7 @@ public class SurvivorMain : MonoBehaviour {
 				} else if (JsonUtil.IsPropertyName(reader, "ctype")) {
 					data.character = JsonUtil.GetValueInt(reader);
 				} else if (JsonUtil.IsPropertyName(reader, "img_url")) {
-					data.img_url = UserDiary.AddSizeString(JsonUtil.GetValue(reader));
+					data.img_url = CommonUtil.GetKakaoImgUrl(JsonUtil.GetValue(reader));
 				} else if(JsonUtil.IsPropertyName(reader, "block_info")) {
 					data.block_info = JsonUtil.GetValueBoolean(reader);
 				} else if (JsonUtil.IsPropertyName(reader, "page")) {
@@ -258,10 +258,10 @@ public class SurvivorMain : MonoBehaviour {
 			
 			if (reader.Token.ToString() == "PropertyName") {
 				if (JsonUtil.IsPropertyName(reader, "rank")) {
-					rank_.Set(JsonUtil.GetValueInt(reader));
+					rank_.SetValue(JsonUtil.GetValueInt(reader));
 				} else if (JsonUtil.IsPropertyName(reader, "score")) {
-					score_.Set(JsonUtil.GetValueInt(reader));
-					scoreLabel.text = string.Format("{0:#,###0}",score_.Get());
+					score_.SetValue(JsonUtil.GetValueInt(reader));
+					scoreLabel.text = string.Format("{0:#,###0}",score_.GetValue());
 				} else if (JsonUtil.IsPropertyName(reader, "play_cnt")) {
 					playCountLabel.text = JsonUtil.GetValue(reader);
 				} else if (JsonUtil.IsPropertyName(reader, "prev_rank")) {
@@ -283,7 +283,7 @@ public class SurvivorMain : MonoBehaviour {
 		}
 
 		
-		int myRank = rank_.Get();
+		int myRank = rank_.GetValue();
 		
 		// A zero rank or user count shows "-" and avoids dividing by zero.
 		if (0 == myRank || 0 == user_cnt) {
@@ -309,7 +309,7 @@ public class SurvivorMain : MonoBehaviour {
 	}
 
 	void ClickReward() {
-		string url = "getsurvivalreward?sid=" + UserData.instance.data.sid;
+		string url = "getsurvivalreward?sid=" + UserManager.instance.myUser.sid;
 		WWWUtil.instance.Get(url, gameObject, "onSuccessReward", "LoadTitle");
 	}
 
@@ -337,20 +337,20 @@ public class SurvivorMain : MonoBehaviour {
 			if (myRankCheckbox.isChecked) {
 				// A rank of 0 means unranked, so no around-me request is sent and the list is
 				// cleared.
-				if(rank_.Get() > 0){
+				if(rank_.GetValue() > 0){
 					requestState_ = 3;
-					string url = "getsurvivalranklistaroundme?sid=" + UserData.instance.data.sid;
+					string url = "getsurvivalranklistaroundme?sid=" + UserManager.instance.myUser.sid;
 					WWWUtil.instance.Get(url, gameObject, "onSuccess", "LoadTitle");
 				}else{
 					survivorRankList.SendMessage("ClearList");
-					if (!UserData.instance.IsTutorialCompleted(TUTORIAL_STEP.SURVIVOR)) {
-						TutorialUI.Show(TUTORIAL_STEP.SURVIVOR_RANK, gameObject);
+					if (!UserManager.instance.IsTutorialCompleted(TUTORIAL_STEP.SURVIVOR)) {
+						TutorialUI.Show((int)TUTORIAL_STEP.SURVIVOR_RANK, gameObject);
 					}
 				}
 			} else {
 				// Switching to the global list always restarts at page 1.
 				cur_page_ = 1;
-				string url = "getsurvivalranklist?sid=" + UserData.instance.data.sid;
+				string url = "getsurvivalranklist?sid=" + UserManager.instance.myUser.sid;
 				url += "&page=" + cur_page_;
 				WWWUtil.instance.Get(url, gameObject, "onSuccess", "LoadTitle");
 			}
@@ -364,7 +364,7 @@ public class SurvivorMain : MonoBehaviour {
 
 		UserRankData data = new UserRankData();
 
-		UserData[] users = UserData.instance.GetFriendDataArray();
+		UserData[] users = UserManager.instance.GetFriendList();
 		foreach(UserData user in users) {
 			// A user without the isKakaoFriend flag is included only with buddystate ISFRIEND.
 			if (!user.isKakaoFriend) {
@@ -385,13 +385,13 @@ public class SurvivorMain : MonoBehaviour {
 
 		{
 			data = new UserRankData();
-			data.nick = UserData.instance.data.nick;
+			data.nick = UserManager.instance.myUser.nick;
 			// The player's own score comes from LoadMyRank, so it is 0 until that response
 			// arrives.
-			data.score = score_.Get();
-			data.usn = (int)UserData.instance.data.usn;
-			data.character = UserData.instance.GetSelectedCharacter(1);
-			data.img_url = UserData.instance.data.kakaoUserData.profile_image_url;
+			data.score = score_.GetValue();
+			data.usn = (int)UserManager.instance.myUser.usn;
+			data.character = UserManager.instance.GetSelectedCharacter(1);
+			data.img_url = UserManager.instance.myUser.kakaoUserData.profile_image_url;
 			rankList.Add(data);
 		}
 
@@ -417,7 +417,7 @@ public class SurvivorMain : MonoBehaviour {
 
 			data.rank = rank;
 
-			if (UserData.instance.IsMyInfo(data.usn)) {
+			if (UserManager.instance.IsMyUsn(data.usn)) {
 				myIndex = i;
 			}
 		}
@@ -464,7 +464,7 @@ public class SurvivorMain : MonoBehaviour {
 		requestState_ = 1;
 
 		cur_page_--;
-		string url = "getsurvivalranklist?sid=" + UserData.instance.data.sid;
+		string url = "getsurvivalranklist?sid=" + UserManager.instance.myUser.sid;
 		url += "&page=" + cur_page_;
 		WWWUtil.instance.Get(url, gameObject, "onSuccess", "LoadTitle");
 	}
@@ -485,7 +485,7 @@ public class SurvivorMain : MonoBehaviour {
 		requestState_ = 2;
 
 		cur_page_++;
-		string url = "getsurvivalranklist?sid=" + UserData.instance.data.sid;
+		string url = "getsurvivalranklist?sid=" + UserManager.instance.myUser.sid;
 		url += "&page=" + cur_page_;
 		WWWUtil.instance.Get(url, gameObject, "onSuccess", "LoadTitle");
 	}

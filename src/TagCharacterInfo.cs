@@ -20,7 +20,7 @@ public class TagCharacterInfo : MonoBehaviour
 	public GameObject infoSlot;
 	public MyCharacterLevelUpPanel levelUpPanel;
 	
-	PlayerData data_;
+	CharacterData data_;
 	
 	void Start()
 	{
@@ -35,14 +35,14 @@ public class TagCharacterInfo : MonoBehaviour
 	void OnDisable()
 	{
 		// Falls back to the selected player, so the next UI_UPDATE shows that character.
-		data_ = GameInfo.instance.mySelectPlayer;
+		data_ = UserManager.instance.mySelectPlayer;
 		
 		infoSlot.SetActive(false);
 	}
 	
 	void SelectCharacter(CustomEventObj evt)
 	{
-		data_ = (PlayerData)evt.arguments["data"];
+		data_ = (CharacterData)evt.arguments["data"];
 		
 		UpdateUI();
 	}
@@ -57,18 +57,18 @@ public class TagCharacterInfo : MonoBehaviour
 		
 		infoSlot.SetActive(true);
 		
-		levelLabel.text = "[EEAC4D]LV"+ data_.clevel;
-		nameLabel.text = GameInfo.masterPlayer.characterClass(data_.cclass).name;
+		levelLabel.text = "[EEAC4D]LV"+ data_.level;
+		nameLabel.text = GameInfo.masterPlayer.characterClass(data_.character).name;
 		enchantLabel.text = "+" + data_.enchant;
-		gradeLabel.text = "X" + GameInfo.masterPlayer.GetGradeNumber(data_.cclass);
+		gradeLabel.text = "X" + GameInfo.masterPlayer.GetGradeNumber(data_.character);
 		
-		sStatusData stat = GameInfo.masterPlayer.GetSumStat(data_.csn, data_.cclass, data_.clevel, CharacterType.Player, false);
+		sStatusData stat = GameInfo.masterPlayer.GetSumStat(data_.csn, data_.character, data_.level, CharacterType.Player, false);
 		hpLabel.text = stat.hp.ToString();
 		atkLabel.text = stat.atk.ToString();
 		defLabel.text = stat.def.ToString();
 		
 		// At max level the gauge is full and no next-level entry is read.
-		if(data_.clevel == GameInfo.masterPlayer.MaxLevel)
+		if(data_.level == GameInfo.masterPlayer.MaxLevel)
 		{
 			expGauge.sliderValue = 1f;
 			expLabel.text = "MAX";
@@ -79,44 +79,44 @@ public class TagCharacterInfo : MonoBehaviour
 			// starts and entry N the exp where it ends. E.g. prev 100, next 300, cexp 250 gives
 			// 150/200 = 0.75, shown as 75%.
 			int prevExp = 0;
-			if(data_.clevel > 1)
+			if(data_.level > 1)
 			{
-				prevExp = GameInfo.masterPlayer.GetLevelMasterData(data_.clevel - 1).clevelUp;
+				prevExp = GameInfo.masterPlayer.GetLevelMasterData(data_.level - 1).clevelUp;
 			}
-			int nextExp = GameInfo.masterPlayer.GetLevelMasterData(data_.clevel).clevelUp;
+			int nextExp = GameInfo.masterPlayer.GetLevelMasterData(data_.level).clevelUp;
 			float per = (float)(data_.cexp - prevExp) / (float)(nextExp - prevExp);
 			expGauge.sliderValue = per;
 			expLabel.text = Mathf.FloorToInt(per*100)+"%";
 		}
 		
-		skillIcons.UpdateUI(data_.cclass);
+		skillIcons.UpdateUI(data_.character);
 	}
 	
 	void ClickLevelUp()
 	{
 		// Rejects max-level characters before the price prompt appears.
-		if(data_.clevel >= GameInfo.masterPlayer.MaxLevel)
+		if(data_.level >= GameInfo.masterPlayer.MaxLevel)
 		{
 			PopupUI.instance.ShowOk(Localization.Localize("ERROR12"), null, string.Empty);
 			return;
 		}
 		
 		PopupUI.instance.ShowOkCancel(string.Format(Localization.Localize("LOBBY7"),
-			CommonData.GetRandomLevelUpCash(data_.clevel)), gameObject, "SendRandomLevelUp", string.Empty);
+			CommonData.GetRandomLevelUpCash(data_.level)), gameObject, "SendRandomLevelUp", string.Empty);
 	}
 		
 	void SendRandomLevelUp()
 	{
 		// Cash is checked again on confirm. If cash is short, the player is offered the cash shop
 		// and no request is sent.
-		if(GameInfo.userdata.cash < CommonData.GetRandomLevelUpCash(data_.clevel))
+		if(UserManager.instance.myUser.cash < CommonData.GetRandomLevelUpCash(data_.level))
 		{
 			PopupUI.instance.ShowOkCancel(Localization.Localize("SHOP3"), 
 					gameObject, "MoveToCashShop", string.Empty);
 			return;
 		}
 		
-		string url = GameInfo.MAIN_SERVER_ADDRESS + "levelupgacha?sid=" + GameInfo.userdata.sid;
+		string url = "levelupgacha?sid=" + UserManager.instance.myUser.sid;
 		url += "&csn=" + data_.csn;
 		
 		// On success, onSuccessLevelUp receives the response text.
@@ -133,9 +133,9 @@ public class TagCharacterInfo : MonoBehaviour
 	
 	bool IsUsingCharacter()
 	{
-		if(data_.csn == GameInfo.userdata.csn ||
-		   data_.csn == GameInfo.userdata.slot2csn ||
-		   data_.csn == GameInfo.userdata.slot3csn)
+		if(data_.csn == UserManager.instance.myUser.csn ||
+		   data_.csn == UserManager.instance.myUser.slot2csn ||
+		   data_.csn == UserManager.instance.myUser.slot3csn)
 			return true;
 		
 		return false;

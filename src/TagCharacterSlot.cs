@@ -25,7 +25,7 @@ public class TagCharacterSlot : CharacterSlotBase
 	protected override void UpdateUI()
 	{
 		// Re-read on every enable, so the slot follows party changes made while it was hidden.
-		data_ = GameInfo.instance.GetMyCharacter(slotIndex);
+		data_ = UserManager.instance.GetSlotCharacterData(slotIndex);
 				
 		if(data_ == null)
 		{

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 
 using UnityEngine;
-using Prime31;
 using System.Runtime.Serialization.Formatters;
 using System.Runtime.Serialization.Formatters.Binary;
 

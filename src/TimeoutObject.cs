@@ -22,7 +22,7 @@ public class TimeoutObject : MonoBehaviour
         }
         if(pause == false)
         {
-            string url = "checksid?sid=" + UserInfo.instance.sid;
+            string url = "checksid?sid=" + UserManager.instance.myUser.sid;
             WWWUtil.instance.Get(url, gameObject, "onSuccess", "onFail");
         }
     }

@@ -441,7 +441,7 @@ public class TitleMain : MonoBehaviour
 		HideKakaoLoginButtons();
 		
 		userToken = result;
-		AndroidManager.instance.KakaoLocalUser(true, KakaoConfig.localUserOption);
+		AndroidManager.instance.KakaoLocalUser(true, gameObject);
 		
 		label.text = Localization.Localize("TITLE2");
 		
@@ -637,7 +637,7 @@ public class TitleMain : MonoBehaviour
 		url.Append("login?userid=")
 			.Append(UserManager.instance.myUser.kakaoUserData.userid)
 			.Append("&img_url=")
-			.Append(UrlUtil.Encode(UserManager.instance.myUser.kakaoUserData.profile_image_url))
+			.Append(CommonUtil.EscapeUriString(UserManager.instance.myUser.kakaoUserData.profile_image_url))
 			.Append("&channelkey=")
 			.Append(UserManager.instance.myUser.kakaoUserData.channelkey);
 

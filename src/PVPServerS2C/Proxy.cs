@@ -25,7 +25,7 @@ namespace PVPServerS2C {
 		{
 			// Each call builds a fresh Message, so no data carries over from one send to the next.
 			Nettention.Proud.Message msg__ = new Nettention.Proud.Message();
-			Nettention.Proud.RmiID rmiID__ = Common.RmiID_LoginResult;
+			Nettention.Proud.RmiID rmiID__ = Common.LoginResult;
 			// The RMI id is written before any argument so the receiver can choose the handler
 			// before reading the fields.
 			msg__.Write(rmiID__);
@@ -39,7 +39,7 @@ namespace PVPServerS2C {
 			remotes [0] = remote;
 			// Returns whatever RmiSend reports. Nothing here retries or handles a false result, so
 			// that is left to the caller.
-			return base.RmiSend ( remotes , rmiContext, msg__, RmiName_LoginResult, Common.RmiID_LoginResult); 
+			return base.RmiSend ( remotes , rmiContext, msg__, RmiName_LoginResult, Common.LoginResult); 
 		}
 		/// <summary>
 		/// Multicast form: the same payload goes to every host in remotes in one call. Keep its
@@ -48,25 +48,25 @@ namespace PVPServerS2C {
 		public bool LoginResult(Nettention.Proud.HostID[] remotes,Nettention.Proud.RmiContext rmiContext,int Result,int recommend_channel_index,string message)
 		{
 			Nettention.Proud.Message msg__ = new Nettention.Proud.Message();
-			Nettention.Proud.RmiID rmiID__ = Common.RmiID_LoginResult;
+			Nettention.Proud.RmiID rmiID__ = Common.LoginResult;
 			msg__.Write(rmiID__);
 			Nettention.Proud.Marshaler.Write(msg__,Result);
 			Nettention.Proud.Marshaler.Write(msg__,recommend_channel_index);
 			Nettention.Proud.Marshaler.Write(msg__,message);
 
-			return base.RmiSend ( remotes , rmiContext, msg__, RmiName_LoginResult, Common.RmiID_LoginResult); 
+			return base.RmiSend ( remotes , rmiContext, msg__, RmiName_LoginResult, Common.LoginResult); 
 		}
 		public bool JoinChannelResult(Nettention.Proud.HostID remote,Nettention.Proud.RmiContext rmiContext,int Result,int channel_idx)
 		{
 			Nettention.Proud.Message msg__ = new Nettention.Proud.Message();
-			Nettention.Proud.RmiID rmiID__ = Common.RmiID_JoinChannelResult;
+			Nettention.Proud.RmiID rmiID__ = Common.JoinChannelResult;
 			msg__.Write(rmiID__);
 			Nettention.Proud.Marshaler.Write(msg__,Result);
 			Nettention.Proud.Marshaler.Write(msg__,channel_idx);
 
 			Nettention.Proud.HostID[] remotes = HostIdArrays.Create(1);
 			remotes [0] = remote;
-			return base.RmiSend ( remotes , rmiContext, msg__, RmiName_JoinChannelResult, Common.RmiID_JoinChannelResult); 
+			return base.RmiSend ( remotes , rmiContext, msg__, RmiName_JoinChannelResult, Common.JoinChannelResult); 
 		}
 		/// <summary>
 		/// Array form of JoinChannelResult. It must keep the Result then channel_idx order used by
@@ -75,23 +75,23 @@ namespace PVPServerS2C {
 		public bool JoinChannelResult(Nettention.Proud.HostID[] remotes,Nettention.Proud.RmiContext rmiContext,int Result,int channel_idx)
 		{
 			Nettention.Proud.Message msg__ = new Nettention.Proud.Message();
-			Nettention.Proud.RmiID rmiID__ = Common.RmiID_JoinChannelResult;
+			Nettention.Proud.RmiID rmiID__ = Common.JoinChannelResult;
 			msg__.Write(rmiID__);
 			Nettention.Proud.Marshaler.Write(msg__,Result);
 			Nettention.Proud.Marshaler.Write(msg__,channel_idx);
 
-			return base.RmiSend ( remotes , rmiContext, msg__, RmiName_JoinChannelResult, Common.RmiID_JoinChannelResult); 
+			return base.RmiSend ( remotes , rmiContext, msg__, RmiName_JoinChannelResult, Common.JoinChannelResult); 
 		}
 		public bool Chat(Nettention.Proud.HostID remote,Nettention.Proud.RmiContext rmiContext,string chat_msg)
 		{
 			Nettention.Proud.Message msg__ = new Nettention.Proud.Message();
-			Nettention.Proud.RmiID rmiID__ = Common.RmiID_Chat;
+			Nettention.Proud.RmiID rmiID__ = Common.Chat;
 			msg__.Write(rmiID__);
 			Nettention.Proud.Marshaler.Write(msg__,chat_msg);
 
 			Nettention.Proud.HostID[] remotes = HostIdArrays.Create(1);
 			remotes [0] = remote;
-			return base.RmiSend ( remotes , rmiContext, msg__, RmiName_Chat, Common.RmiID_Chat); 
+			return base.RmiSend ( remotes , rmiContext, msg__, RmiName_Chat, Common.Chat); 
 		}
 		/// <summary>
 		/// Array form of Chat. The payload is only the id and chat_msg.
@@ -99,11 +99,11 @@ namespace PVPServerS2C {
 		public bool Chat(Nettention.Proud.HostID[] remotes,Nettention.Proud.RmiContext rmiContext,string chat_msg)
 		{
 			Nettention.Proud.Message msg__ = new Nettention.Proud.Message();
-			Nettention.Proud.RmiID rmiID__ = Common.RmiID_Chat;
+			Nettention.Proud.RmiID rmiID__ = Common.Chat;
 			msg__.Write(rmiID__);
 			Nettention.Proud.Marshaler.Write(msg__,chat_msg);
 
-			return base.RmiSend ( remotes , rmiContext, msg__, RmiName_Chat, Common.RmiID_Chat); 
+			return base.RmiSend ( remotes , rmiContext, msg__, RmiName_Chat, Common.Chat); 
 		}
 		public bool SearchPVPOpponentResult(Nettention.Proud.HostID remote,Nettention.Proud.RmiContext rmiContext,
                 int result, int usn, string profile_url, string nick,    
@@ -113,7 +113,7 @@ namespace PVPServerS2C {
                 int s3_charid, short s3_level, short s3_enchant, byte s3_stratery)
 		{
 			Nettention.Proud.Message msg__ = new Nettention.Proud.Message();
-			Nettention.Proud.RmiID rmiID__ = Common.RmiID_SearchPVPOpponentResult;
+			Nettention.Proud.RmiID rmiID__ = Common.SearchPVPOpponentResult;
 			msg__.Write(rmiID__);
 			// Fields go out in exactly the order the receiving side reads them. Reordering,
 			// inserting or dropping a Write here without the same change on the reader shifts
@@ -147,7 +147,7 @@ namespace PVPServerS2C {
 
 			Nettention.Proud.HostID[] remotes = HostIdArrays.Create(1);
 			remotes [0] = remote;
-			return base.RmiSend ( remotes , rmiContext, msg__, RmiName_SearchPVPOpponentResult, Common.RmiID_SearchPVPOpponentResult); 
+			return base.RmiSend ( remotes , rmiContext, msg__, RmiName_SearchPVPOpponentResult, Common.SearchPVPOpponentResult); 
 		}
 		/// <summary>
 		/// Array form of SearchPVPOpponentResult. Any change to the field list must be made in both
@@ -161,7 +161,7 @@ namespace PVPServerS2C {
                 int s3_charid, short s3_level, short s3_enchant, byte s3_stratery)
 		{
 			Nettention.Proud.Message msg__ = new Nettention.Proud.Message();
-			Nettention.Proud.RmiID rmiID__ = Common.RmiID_SearchPVPOpponentResult;
+			Nettention.Proud.RmiID rmiID__ = Common.SearchPVPOpponentResult;
 			msg__.Write(rmiID__);
 			Nettention.Proud.Marshaler.Write(msg__, result);
             Nettention.Proud.Marshaler.Write(msg__, usn);
@@ -183,7 +183,7 @@ namespace PVPServerS2C {
             Nettention.Proud.Marshaler.Write(msg__, s3_enchant);
             Nettention.Proud.Marshaler.Write(msg__, s3_stratery);
 
-			return base.RmiSend ( remotes , rmiContext, msg__, RmiName_SearchPVPOpponentResult, Common.RmiID_SearchPVPOpponentResult); 
+			return base.RmiSend ( remotes , rmiContext, msg__, RmiName_SearchPVPOpponentResult, Common.SearchPVPOpponentResult); 
 		}
 		public bool SearchPVPOpponentResult2(Nettention.Proud.HostID remote,Nettention.Proud.RmiContext rmiContext,
                 int result, int usn, string profile_url, string nick,    
@@ -196,7 +196,7 @@ namespace PVPServerS2C {
 			Nettention.Proud.Message msg__ = new Nettention.Proud.Message();
 			// The payload layout is identical to SearchLowRankPVPOpponentResult. Only the RMI id
 			// written here tells the two messages apart, so the id must stay distinct.
-			Nettention.Proud.RmiID rmiID__ = Common.RmiID_SearchPVPOpponentResult2;
+			Nettention.Proud.RmiID rmiID__ = Common.SearchPVPOpponentResult2;
 			msg__.Write(rmiID__);
 			Nettention.Proud.Marshaler.Write(msg__,result);
             Nettention.Proud.Marshaler.Write(msg__, usn);
@@ -229,7 +229,7 @@ namespace PVPServerS2C {
 
 			Nettention.Proud.HostID[] remotes = HostIdArrays.Create(1);
 			remotes [0] = remote;
-			return base.RmiSend ( remotes , rmiContext, msg__, RmiName_SearchPVPOpponentResult2, Common.RmiID_SearchPVPOpponentResult2); 
+			return base.RmiSend ( remotes , rmiContext, msg__, RmiName_SearchPVPOpponentResult2, Common.SearchPVPOpponentResult2); 
 		}
 		/// <summary>
 		/// Array form of SearchPVPOpponentResult2. Its writes must stay in step with the
@@ -244,7 +244,7 @@ namespace PVPServerS2C {
                 int s1_item1, int s1_item2, int s2_item1, int s2_item2, int s3_item1, int s3_item2)
 		{
 			Nettention.Proud.Message msg__ = new Nettention.Proud.Message();
-			Nettention.Proud.RmiID rmiID__ = Common.RmiID_SearchPVPOpponentResult2;
+			Nettention.Proud.RmiID rmiID__ = Common.SearchPVPOpponentResult2;
 			msg__.Write(rmiID__);
 			Nettention.Proud.Marshaler.Write(msg__,result);
             Nettention.Proud.Marshaler.Write(msg__, usn);
@@ -272,7 +272,7 @@ namespace PVPServerS2C {
 			Nettention.Proud.Marshaler.Write(msg__,s3_item1);
 			Nettention.Proud.Marshaler.Write(msg__,s3_item2);
 
-			return base.RmiSend ( remotes , rmiContext, msg__, RmiName_SearchPVPOpponentResult2, Common.RmiID_SearchPVPOpponentResult2); 
+			return base.RmiSend ( remotes , rmiContext, msg__, RmiName_SearchPVPOpponentResult2, Common.SearchPVPOpponentResult2); 
 		}
         public bool SearchLowRankPVPOpponentResult(Nettention.Proud.HostID remote, Nettention.Proud.RmiContext rmiContext,
                 int result, int usn, string profile_url, string nick,
@@ -285,7 +285,7 @@ namespace PVPServerS2C {
             Nettention.Proud.Message msg__ = new Nettention.Proud.Message();
             // Same fields and order as SearchPVPOpponentResult2, sent under its own id so the
             // receiver can handle it separately.
-            Nettention.Proud.RmiID rmiID__ = Common.RmiID_SearchLowRankPVPOpponentResult;
+            Nettention.Proud.RmiID rmiID__ = Common.SearchLowRankPVPOpponentResult;
             msg__.Write(rmiID__);
             Nettention.Proud.Marshaler.Write(msg__, result);
             Nettention.Proud.Marshaler.Write(msg__, usn);
@@ -315,7 +315,7 @@ namespace PVPServerS2C {
 
             Nettention.Proud.HostID[] remotes = HostIdArrays.Create(1);
             remotes[0] = remote;
-            return base.RmiSend(remotes, rmiContext, msg__, RmiName_SearchLowRankPVPOpponentResult, Common.RmiID_SearchLowRankPVPOpponentResult);
+            return base.RmiSend(remotes, rmiContext, msg__, RmiName_SearchLowRankPVPOpponentResult, Common.SearchLowRankPVPOpponentResult);
         }
         /// <summary>
         /// Array form of SearchLowRankPVPOpponentResult. Its writes must stay in step with the
@@ -330,7 +330,7 @@ namespace PVPServerS2C {
                 int s1_item1, int s1_item2, int s2_item1, int s2_item2, int s3_item1, int s3_item2)
         {
             Nettention.Proud.Message msg__ = new Nettention.Proud.Message();
-            Nettention.Proud.RmiID rmiID__ = Common.RmiID_SearchLowRankPVPOpponentResult;
+            Nettention.Proud.RmiID rmiID__ = Common.SearchLowRankPVPOpponentResult;
             msg__.Write(rmiID__);
             Nettention.Proud.Marshaler.Write(msg__, result);
             Nettention.Proud.Marshaler.Write(msg__, usn);
@@ -358,7 +358,7 @@ namespace PVPServerS2C {
             Nettention.Proud.Marshaler.Write(msg__, s3_item1);
             Nettention.Proud.Marshaler.Write(msg__, s3_item2);
 
-            return base.RmiSend(remotes, rmiContext, msg__, RmiName_SearchLowRankPVPOpponentResult, Common.RmiID_SearchLowRankPVPOpponentResult);
+            return base.RmiSend(remotes, rmiContext, msg__, RmiName_SearchLowRankPVPOpponentResult, Common.SearchLowRankPVPOpponentResult);
         }
         /// <summary>
         /// Gives the base class the id list from Common. That list has to contain every RmiID used

@@ -1,0 +1,153 @@
+// The host: plays the engine's part for the game's scripts. It registers the scene map, loads the first scene
+// `logo`, runs frames in real time and stands in for the screen and the touch with typed lines:
+//   click <object>            NGUI's OnClick to that object (a path a/b/c picks among objects of one name)
+//   type <object> <text>      an input's text
+//   press <Component> k=v ... a button only a scene would hold: that component with its inspector values, clicked
+//   wait <seconds>            let the game run before the next line
+//   show                      the active labels and buttons, with their text
+//   quit
+using System;
+using System.Collections.Concurrent;
+using System.Diagnostics;
+using System.Reflection;
+using System.Threading;
+using StandIn;
+using UnityEngine;
+
+public static class Program
+{
+	const float FrameTime = 1f / 30f;
+
+	public static int Main(string[] args)
+	{
+		Engine.SceneLoader = (name, additive) =>
+		{
+			Console.WriteLine("[scene] " + name + (additive ? " (additive)" : ""));
+			Scenes.Load(name, additive);
+		};
+		Application.LoadLevel("logo");
+
+		BlockingCollection<string> lines = new BlockingCollection<string>();
+		new Thread(() =>
+		{
+			string line;
+			while ((line = Console.ReadLine()) != null)
+				lines.Add(line);
+			lines.Add("quit");
+		}) { IsBackground = true }.Start();
+
+		Stopwatch clock = Stopwatch.StartNew();
+		double next = 0, resume = 0;
+		while (true)
+		{
+			Engine.Step(FrameTime);
+			next += FrameTime;
+			string command;
+			if (clock.Elapsed.TotalSeconds >= resume && lines.TryTake(out command))
+			{
+				if (command.Trim() == "quit")
+					break;
+				resume = clock.Elapsed.TotalSeconds + Run(command.Trim());
+			}
+			double wait = next - clock.Elapsed.TotalSeconds;
+			if (wait > 0)
+				Thread.Sleep(TimeSpan.FromSeconds(wait));
+		}
+		return 0;
+	}
+
+	// Runs one typed line; returns the seconds to let the game run before the next one.
+	public static float Run(string command)
+	{
+		string[] words = command.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+		if (words.Length == 0)
+			return 0;
+		Console.WriteLine("> " + command);
+		switch (words[0])
+		{
+			case "wait":
+				return float.Parse(words[1]);
+			case "show":
+				Show();
+				return 0;
+			case "click":
+				GameObject target = Find(words[1]);
+				if (target == null)
+					Console.WriteLine("no active object " + words[1]);
+				else if (!UICamera.Click(target))
+					Console.WriteLine("the touch did not reach " + words[1]);
+				return 0;
+			case "type":
+				GameObject field = Find(words[1]);
+				UIInput input = field == null ? null : field.GetComponent<UIInput>();
+				if (input == null)
+					Console.WriteLine("no input " + words[1]);
+				else
+					input.text = words.Length > 2 ? words[2] : string.Empty;
+				return 0;
+			case "press":
+				Press(command.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
+				return 0;
+		}
+		Console.WriteLine("commands: click, type, press, wait, show, quit");
+		return 0;
+	}
+
+	// The active object of that name; "a/b" takes the one whose parent is named a.
+	public static GameObject Find(string path)
+	{
+		string[] names = path.Split('/');
+		foreach (GameObject go in (GameObject[])UnityEngine.Object.FindObjectsOfType(typeof(GameObject)))
+		{
+			Transform t = go.transform;
+			int i = names.Length - 1;
+			while (i >= 0 && t != null && t.name == names[i])
+			{
+				t = t.parent;
+				i--;
+			}
+			if (i < 0)
+				return go;
+		}
+		return null;
+	}
+
+	static void Show()
+	{
+		foreach (UILabel label in (UILabel[])UnityEngine.Object.FindObjectsOfType(typeof(UILabel)))
+			if (!string.IsNullOrEmpty(label.text))
+				Console.WriteLine("label  " + PathOf(label.transform) + ": " + label.text.Replace("\n", " / "));
+		foreach (UISysFontLabel label in (UISysFontLabel[])UnityEngine.Object.FindObjectsOfType(typeof(UISysFontLabel)))
+			if (!string.IsNullOrEmpty(label.Text))
+				Console.WriteLine("label  " + PathOf(label.transform) + ": " + label.Text);
+		foreach (MonoBehaviour behaviour in (MonoBehaviour[])UnityEngine.Object.FindObjectsOfType(typeof(MonoBehaviour)))
+			if (behaviour.GetType().GetMethod("OnClick", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+				Console.WriteLine("button " + PathOf(behaviour.transform) + " (" + behaviour.GetType().Name + ")");
+	}
+
+	static string PathOf(Transform t)
+	{
+		return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+	}
+
+	// press <Component> field=value ...: a button as a scene holds it, then its click.
+	static void Press(string[] words)
+	{
+		GameObject button = new GameObject(words[1]);
+		Component component = button.AddComponent(words[1]);
+		if (component == null)
+			return;
+		Type type = component.GetType();
+		for (int i = 2; i < words.Length; i++)
+		{
+			string[] pair = words[i].Split(new[] { '=' }, 2);
+			FieldInfo info = type.GetField(pair[0]);
+			if (info == null)
+				Console.WriteLine("no field " + pair[0]);
+			else
+				info.SetValue(component, info.FieldType.IsEnum ? Enum.Parse(info.FieldType, pair[1]) : Convert.ChangeType(pair[1], info.FieldType));
+		}
+		UICamera.Click(button);
+		UnityEngine.Object.Destroy(button);
+	}
+}

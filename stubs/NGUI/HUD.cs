@@ -1,0 +1,36 @@
+// Stands in for NGUI's HUD Text add-on: HUDText (floating texts), HUDRoot (their root object), UIFollowTarget.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class HUDText : MonoBehaviour
+{
+	// What has been shown, oldest first (nothing floats: the texts are only kept).
+	public List<string> texts = new List<string>();
+
+	public void Add(object value, Color color, float stayDuration)
+	{
+		texts.Add(value.ToString());
+	}
+}
+
+public class HUDRoot : MonoBehaviour
+{
+	public static GameObject go;
+
+	void Awake()
+	{
+		go = gameObject;
+	}
+
+	void OnDestroy()
+	{
+		if (go == gameObject)
+			go = null;
+	}
+}
+
+// Keeps a HUD widget over its target on screen; with no screen it only holds the target.
+public class UIFollowTarget : MonoBehaviour
+{
+	public Transform target;
+}

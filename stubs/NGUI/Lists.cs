@@ -1,0 +1,124 @@
+// Stands in for NGUI 2.x scroll lists: UIGrid (lays out its children; Clear, ClearImmediate, ScrollTo, AddFront,
+// MoveToFront and GetItemCount are the project's additions), UIDraggablePanel, UIDragPanelContents.
+using System.Collections.Generic;
+using UnityEngine;
+
+// The items are the grid's children, in child order. Cell i sits at column i % maxPerLine, row i / maxPerLine
+// (maxPerLine 0: all in one row), cellWidth/cellHeight apart.
+public class UIGrid : MonoBehaviour
+{
+	public int maxPerLine = 0;
+	public float cellWidth = 200f;
+	public float cellHeight = 200f;
+	// Set to lay the children out again in the next frame.
+	public bool repositionNow = false;
+
+	protected void Start()
+	{
+		Reposition();
+	}
+
+	protected void Update()
+	{
+		if (repositionNow)
+		{
+			repositionNow = false;
+			Reposition();
+		}
+	}
+
+	public void Reposition()
+	{
+		for (int i = 0; i < transform.childCount; i++)
+		{
+			Transform t = transform.GetChild(i);
+			int x = maxPerLine > 0 ? i % maxPerLine : i;
+			int y = maxPerLine > 0 ? i / maxPerLine : 0;
+			t.localPosition = new Vector3(x * cellWidth, -y * cellHeight, t.localPosition.z);
+		}
+	}
+
+	public int GetItemCount()
+	{
+		return transform.childCount;
+	}
+
+	// Destroys every item at the end of the frame (they still count until then).
+	public void Clear()
+	{
+		for (int i = transform.childCount - 1; i >= 0; i--)
+			Destroy(transform.GetChild(i).gameObject);
+	}
+
+	public void ClearImmediate()
+	{
+		for (int i = transform.childCount - 1; i >= 0; i--)
+			DestroyImmediate(transform.GetChild(i).gameObject);
+	}
+
+	// Scrolls the list to a fraction of its length (0 = top, 1 = bottom). Nothing is drawn, so nothing moves.
+	public void ScrollTo(float amount)
+	{
+	}
+
+	// A new item from prefab, made the first one.
+	public GameObject AddFront(GameObject prefab)
+	{
+		GameObject item = NGUITools.AddChild(gameObject, prefab);
+		MoveToFront(transform.childCount - 1);
+		return item;
+	}
+
+	// Makes the item at index the first one and returns it.
+	public GameObject MoveToFront(int index)
+	{
+		Transform item = transform.GetChild(index);
+		List<Transform> order = new List<Transform>();
+		order.Add(item);
+		for (int i = 0; i < transform.childCount; i++)
+		{
+			if (i != index)
+				order.Add(transform.GetChild(i));
+		}
+		SetOrder(order);
+		return item.gameObject;
+	}
+
+	// Puts the children in the given order: each is taken out and put back, which adds it after the others.
+	protected void SetOrder(List<Transform> order)
+	{
+		foreach (Transform t in order)
+		{
+			Vector3 pos = t.localPosition;
+			Quaternion rot = t.localRotation;
+			Vector3 scale = t.localScale;
+			t.parent = null;
+			t.parent = transform;
+			t.localPosition = pos;
+			t.localRotation = rot;
+			t.localScale = scale;
+		}
+	}
+}
+
+public class UIDraggablePanel : MonoBehaviour
+{
+	// True while a finger is down on the panel's contents.
+	public bool pressed;
+
+	// Scrolls back to the start. Nothing is drawn, so nothing moves.
+	public void ResetPosition()
+	{
+	}
+}
+
+// On a list item: a press on it is a press on the draggable panel above it.
+public class UIDragPanelContents : MonoBehaviour
+{
+	void OnPress(bool isPressed)
+	{
+		UIDraggablePanel panel = NGUITools.FindInParents<UIDraggablePanel>(gameObject);
+		if (panel != null)
+			panel.pressed = isPressed;
+	}
+}

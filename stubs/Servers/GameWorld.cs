@@ -1,0 +1,304 @@
+// Stand-in for the game's HTTP server: its in-memory state (players, their characters, items, friends,
+// missions, scores) and the few game data tables it reads from src/Resources/text/data (ids, shop, missions, levels).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+
+namespace StandIn
+{
+	/// <summary>Lives that come back one per ChargeSeconds up to max; charge_dt = when the next one comes (0 = full).</summary>
+	public class Lives
+	{
+		public const int ChargeSeconds = 600;
+		public int count, max;
+		long since;
+
+		public Lives(int max)
+		{
+			this.max = count = max;
+		}
+
+		public int Count(long now)
+		{
+			if (count < max)
+			{
+				long n = (now - since) / ChargeSeconds;
+				count = (int)Math.Min(max, count + n);
+				since += n * ChargeSeconds;
+			}
+			return count;
+		}
+
+		public long ChargeDt(long now)
+		{
+			return Count(now) >= max ? 0 : since + ChargeSeconds;
+		}
+
+		public bool Use(long now)
+		{
+			if (Count(now) <= 0)
+				return false;
+			if (count == max)
+				since = now;
+			count--;
+			return true;
+		}
+	}
+
+	public class OwnedChar
+	{
+		public int csn, ctype, level = 1, exp, enchant;
+		public long weapon_isn, armor_isn;
+
+		public object Json()
+		{
+			return GameRequest.J("csn", csn, "ctype", ctype, "level", level, "exp", exp, "enchant", enchant, "weapon_isn", weapon_isn, "armor_isn", armor_isn);
+		}
+	}
+
+	public class MissionState
+	{
+		public int id, acc_cnt;
+		public bool accomplished, rewarded;
+
+		public object Json()
+		{
+			return GameRequest.J("mission_id", id, "accomplish_yn", accomplished, "reward_yn", rewarded, "acc_cnt", acc_cnt);
+		}
+	}
+
+	/// <summary>A game between its start and its end request.</summary>
+	public class PlayedGame
+	{
+		public string key;
+		public int stage;
+		public string mode; // "stage", "survival", "pvp", "pvpnewbie", "boss"
+	}
+
+	public class Player
+	{
+		public long usn;
+		public string userid, nick, sid, img_url = "", channelkey = "";
+		public int coin = 3000, cash = 50, friendship, honor, recvCnt, inviteCnt, stage, attendanceCnt;
+		public Lives life = new Lives(5), survival = new Lives(5), pvp = new Lives(5), pvpNewbie = new Lives(5), boss = new Lives(3);
+		public int csn, slot2csn, slot3csn;
+		public List<OwnedChar> chars = new List<OwnedChar>();
+		public Dictionary<long, int> items = new Dictionary<long, int>(); // isn -> item id
+		public HashSet<int> history = new HashSet<int>();
+		public HashSet<string> tutorial = new HashSet<string>();
+		public List<MissionState> missions = new List<MissionState>();
+		public HashSet<long> friends = new HashSet<long>(), requests = new HashSet<long>(); // requests: usns I asked
+		public Dictionary<long, long> sendDt = new Dictionary<long, long>(), pickupDt = new Dictionary<long, long>();
+		public Dictionary<int, int> clearTimes = new Dictionary<int, int>();
+		public int survivalBest, survivalPlays, bossScore, bossPlays;
+		public int rating = 1000, pvpPlays, winCnt, winSt, newbieRating = 1000, newbiePlays, newbieWinCnt, newbieWinSt;
+		public bool messageBlocked, blockInfo, firstBuy = true;
+		public long expBoosterEnd, lastLogin, luckyDay = -1;
+		public PlayedGame game;
+		public List<int[]> drops = new List<int[]>(); // {kind 0 coin / 1 item / 2 character, value}
+
+		public OwnedChar Char(int csn)
+		{
+			return chars.FirstOrDefault(c => c.csn == csn);
+		}
+
+		public OwnedChar Main
+		{
+			get { return Char(csn) ?? chars.FirstOrDefault() ?? new OwnedChar(); }
+		}
+	}
+
+	public class ShopEntry
+	{
+		public int tab, id, price, pricetype, bonus_value, slot_type, character_id, count;
+		public string itemid = "";
+	}
+
+	public class MissionEntry
+	{
+		public int id, mission_type, cond1, reward_type, reward_qty;
+	}
+
+	public class GameWorld
+	{
+		public const int OneshotItemCoin = 400, RewardRetryCash = 10;
+		// REWARD_TYPE numbers the replies use (msg_type) and missionList.txt's reward_type: FRIENDPOINT 1, COIN 2, CASH 4,
+		// KEY 5, HONOR 7, CHARACTER_GACHA1..6 = 11..16 (RewardItemUI shows coin, cash and key with REWARD2, REWARD4, REWARD5).
+		public const int FriendPoint = 1, Coin = 2, Cash = 4, Key = 5, Honor = 7, CharacterGacha1 = 11;
+		// Mission kinds (missionList.txt mission_type): counted by these requests; cond1 = the count to reach.
+		public const int MissionStart = 1, MissionClear = 2, MissionSendPoint = 3, MissionAddFriend = 4, MissionInvite = 5;
+		public static readonly HashSet<string> NoSession = new HashSet<string> { "login", "withdrawcancel", "notice" };
+
+		public readonly List<Player> players = new List<Player>();
+		public readonly Random random = new Random();
+		long nextUsn = 1, nextIsn = 1;
+		int nextCsn = 1, nextSid = 1;
+
+		public List<int> characterIds = new List<int>();
+		public Dictionary<int, bool> equips = new Dictionary<int, bool>(); // item id -> is weapon
+		public Dictionary<int, int> equipPrices = new Dictionary<int, int>();
+		public List<ShopEntry> shop = new List<ShopEntry>();
+		public List<MissionEntry> missionTable = new List<MissionEntry>();
+		public List<int> levelExp = new List<int>(); // levelExp[i] = total exp at which level i + 1 starts
+
+		public GameWorld()
+		{
+			LoadTables(Path.Combine(Settings.Root, "src", "Resources", "text", "data"));
+			// Two other players, so that searches, ranks and random buddies have someone to show.
+			string[] nicks = { "Rival", "Hunter" };
+			for (int i = 0; i < nicks.Length; i++)
+			{
+				Player p = NewPlayer("bot" + (i + 1), nicks[i]);
+				p.survivalBest = 1000 * (i + 1);
+				p.bossScore = 500 * (i + 1);
+				p.rating = p.newbieRating = 1000 + 50 * (i + 1);
+				p.survivalPlays = p.bossPlays = p.pvpPlays = p.newbiePlays = 1;
+			}
+		}
+
+		void LoadTables(string dir)
+		{
+			foreach (JsonElement e in Rows(dir, "characterList.txt"))
+				characterIds.Add(e.GetProperty("id").GetInt32());
+			if (characterIds.Count == 0)
+				characterIds.AddRange(new[] { 1, 2, 3 });
+			foreach (JsonElement e in Rows(dir, "equipList.txt"))
+				if (e.TryGetProperty("cate1", out JsonElement cate1))
+				{
+					equips[e.GetProperty("id").GetInt32()] = cate1.GetInt32() == 1;
+					equipPrices[e.GetProperty("id").GetInt32()] = Int(e, "price");
+				}
+			foreach (JsonElement tab in Rows(dir, "shopItemList.txt"))
+				foreach (JsonElement e in tab.GetProperty("detail").EnumerateArray())
+					shop.Add(new ShopEntry { tab = Int(tab, "tab"), id = Int(e, "id"), price = Int(e, "price"), pricetype = Int(e, "pricetype"),
+						bonus_value = Int(e, "bonus_value"), slot_type = Int(e, "slot_type"), character_id = Int(e, "character_id"), count = Int(e, "count"),
+						itemid = e.TryGetProperty("itemid", out JsonElement itemid) ? itemid.ToString() : "" });
+			foreach (JsonElement e in Rows(dir, "missionList.txt"))
+				missionTable.Add(new MissionEntry { id = Int(e, "id"), mission_type = Int(e, "mission_type"), cond1 = Int(e, "cond1"),
+					reward_type = Int(e, "reward_type"), reward_qty = Int(e, "reward_qty") });
+			foreach (JsonElement e in Rows(dir, "levelUpGoldList.txt"))
+				levelExp.Add(Int(e, "exp"));
+			if (levelExp.Count == 0)
+				for (int level = 1; level <= 30; level++)
+					levelExp.Add((level - 1) * 100);
+		}
+
+		static IEnumerable<JsonElement> Rows(string dir, string file)
+		{
+			string path = Path.Combine(dir, file);
+			if (!File.Exists(path))
+				return new JsonElement[0];
+			return JsonDocument.Parse(File.ReadAllText(path)).RootElement.EnumerateArray().ToList();
+		}
+
+		static int Int(JsonElement e, string name)
+		{
+			JsonElement v;
+			if (!e.TryGetProperty(name, out v))
+				return 0;
+			int n;
+			return v.ValueKind == JsonValueKind.Number ? v.GetInt32() : int.TryParse(v.ToString(), out n) ? n : 0;
+		}
+
+		public Player BySid(string sid)
+		{
+			return sid.Length == 0 ? null : players.FirstOrDefault(p => p.sid == sid);
+		}
+
+		public Player ByUsn(long usn)
+		{
+			return players.FirstOrDefault(p => p.usn == usn);
+		}
+
+		public Player ByNick(string nick)
+		{
+			return players.FirstOrDefault(p => string.Equals(p.nick, nick, StringComparison.OrdinalIgnoreCase));
+		}
+
+		public Player ByUserid(string userid)
+		{
+			return players.FirstOrDefault(p => p.userid == userid);
+		}
+
+		/// <summary>A new player with a party of three characters and the missions of the mission table.</summary>
+		public Player NewPlayer(string userid, string nick)
+		{
+			Player p = new Player { usn = nextUsn++, userid = userid, nick = nick };
+			for (int i = 0; i < 3; i++)
+				AddChar(p, characterIds[i % characterIds.Count]);
+			p.csn = p.chars[0].csn;
+			p.slot2csn = p.chars[1].csn;
+			p.slot3csn = p.chars[2].csn;
+			foreach (MissionEntry m in missionTable)
+				p.missions.Add(new MissionState { id = m.id });
+			players.Add(p);
+			return p;
+		}
+
+		public string NewSid()
+		{
+			return "s" + (nextSid++) + "x" + random.Next(100000, 999999);
+		}
+
+		public OwnedChar AddChar(Player p, int ctype)
+		{
+			OwnedChar c = new OwnedChar { csn = nextCsn++, ctype = ctype };
+			p.chars.Add(c);
+			p.history.Add(ctype);
+			return c;
+		}
+
+		public long AddItem(Player p, int itemId)
+		{
+			long isn = nextIsn++;
+			p.items[isn] = itemId;
+			return isn;
+		}
+
+		public int RandomCharacter()
+		{
+			return characterIds[random.Next(characterIds.Count)];
+		}
+
+		public int MaxLevel
+		{
+			get { return levelExp.Count; }
+		}
+
+		public int LevelOf(int exp)
+		{
+			int level = 1;
+			while (level < levelExp.Count && exp >= levelExp[level])
+				level++;
+			return level;
+		}
+
+		/// <summary>Counts one action for the missions of that kind and returns the entries that changed.</summary>
+		public List<object> Progress(Player p, int kind)
+		{
+			List<object> changed = new List<object>();
+			foreach (MissionEntry m in missionTable.Where(m => m.mission_type == kind))
+			{
+				MissionState s = p.missions.First(x => x.id == m.id);
+				if (s.accomplished)
+					continue;
+				s.acc_cnt++;
+				s.accomplished = s.acc_cnt >= Math.Max(1, m.cond1);
+				changed.Add(s.Json());
+			}
+			return changed;
+		}
+
+		/// <summary>Adds a reward of a REWARD_TYPE kind (coin, cash, key, friend points, honor).</summary>
+		public void Give(Player p, int type, int qty, long now)
+		{
+			if (type == Coin) p.coin += qty;
+			else if (type == Cash) p.cash += qty;
+			else if (type == Key) p.life.count = p.life.Count(now) + qty;
+			else if (type == FriendPoint) p.friendship += qty;
+			else if (type == Honor) p.honor += qty;
+		}
+	}
+}

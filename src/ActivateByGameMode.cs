@@ -18,7 +18,7 @@ public class ActivateByGameMode : MonoBehaviour
 
         switch(SharedData.GetGameMode())
         {
-        case GameMode.Stage:
+        case GameMode.Normal:
         // Hell mode shares the stage mode objects.
         case GameMode.Hell:
             for(int i = 0; i < stageModeObject.Length; ++i)

@@ -116,6 +116,23 @@ public class AssetBundleManager : SingletonMono<AssetBundleManager>
     {
         return false;
     }
+
+    // The stage-level scenes come with the game (no level bundles to open): the listener hears success
+    // (an empty error) at once.
+    public void LoadDynamicAssetBundles(string levelName, GameObject listener, string methodName)
+    {
+        listener.SendMessage(methodName, string.Empty);
+    }
+
+    public void UnloadDynamicAssetBundles()
+    {
+        CloseAssetBundleAll(false);
+    }
+
+    public void Unload()
+    {
+        CloseAssetBundleAll();
+    }
     #endregion
 
     #region PROCESS

@@ -9,7 +9,7 @@ public class BonusScoreText : MonoBehaviour {
     public void Init(GameObject prefab) {
 
         // In the lobby HUD there is no floating score, so the component removes itself.
-        if(HUDRoot.go == LobbyHUD.root) {
+        if(null == HUDRoot.go) {
 			Destroy(this);
 			return;
 		}

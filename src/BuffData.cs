@@ -7,7 +7,7 @@ public class BuffData2 : System.ICloneable
 	/// <summary>
 	/// Plain serializable buff values. BuffData keeps the same values in ProtectedValue storage.
 	/// </summary>
-	public BuffType	type = BuffType.NONE;	//버프타입 (defines.h)
+	public BuffType	type = BuffType.None;	//버프타입 (defines.h)
 	public float	time;					//버프시간
 	public float	tick;					//틱타임 0이면 한번만 적용한다
 	public float	param1;					//매개변수 (사용하지 않을꺼 같음)

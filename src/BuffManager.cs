@@ -90,7 +90,7 @@ public partial class BuffManager : MonoBehaviour
 								for (int i = 0; i < 2; i++)
 								{
 									AI ai = LevelManager.instance.GetDeckPlayerAI(i);
-									if (ai == PlayerControl.instance.currentAI)
+									if (ai == LevelManager.instance.GetMyPlayerAI())
 										continue;
 
 									ai.AddHP(buffData.param1, true);
@@ -601,7 +601,7 @@ public partial class BuffManager : MonoBehaviour
 						for (int i = 0; i < 2; i++)
 						{
 							AI ai = LevelManager.instance.GetDeckPlayerAI(i);
-							if (ai == PlayerControl.instance.currentAI)
+							if (ai == LevelManager.instance.GetMyPlayerAI())
 								continue;
 
 							ai.AddHP(buffData.param1, true);

@@ -32,11 +32,11 @@ public class CharacterBuyPopupUI : MonoBehaviour {
 		rootCamera.gameObject.SetActive(true);
 		
 		CommonUtil.SetCharacterTexture(texture, id);
-		nameLabel.text = "LV1[FFFFFF] " +  DataTable.GetCharacterName(id);
+		nameLabel.text = "LV1[FFFFFF] " +  A.f.bbg(id);
 		
-		atkTypeLabel.text = Localization.Localize("ATKTYPE" + (int)DataTable.GetCharacterAttackType(id));
+		atkTypeLabel.text = Localization.Localize("ATKTYPE" + (int)A.f.GetAttackType(id));
 		
-		gradeGauge.SetCount(DataTable.GetCharacterStar(id));
+		gradeGauge.SetCount(A.f.mu(id));
 		
 		skillIcons.UpdateUI(id);
 

@@ -30,8 +30,8 @@ public class ChatCharacter : MonoBehaviour
 	public float SetCharacter(int character)
 	{
 		character_ = character;
-		nameLabel.text = CharacterManager.GetCharacterName(character);
-		gradeLabel.text = GetGradeText(CharacterManager.GetCharacterGrade(character));
+		nameLabel.text = A.f.bbg(character);
+		gradeLabel.text = GetGradeText(A.f.mu(character));
 		return 183f;
 	}
 

@@ -159,7 +159,7 @@ public class ChatListItem : MonoBehaviour
 			xOffset_				+= tag.SetCharacter(int.Parse(id));
 		}
 		else
-			AddLabel("[FF6000]" + CharacterManager.GetCharacterName(int.Parse(id)));
+			AddLabel("[FF6000]" + A.f.bbg(int.Parse(id)));
 	}
 
 	GameObject CreateObject(GameObject prefab)

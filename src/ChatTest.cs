@@ -6,8 +6,8 @@ using System.Threading;
 using System.Text;
 public class ChatTest : MonoBehaviour
 {
-	const string ip = "203.0.113.10";
-	const int port = 9000;
+	static string ip { get { return StandIn.Settings.Get("host"); } }
+	static int port { get { return StandIn.Settings.GetInt("chat_test_port"); } }
 	const float TIMEOUT_DELAY = 10.0f;
 	const float RETRY_DELAY = 3.0f;
 	const float PINGCHECK_DELAY = 5.0f;

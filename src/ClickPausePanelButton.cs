@@ -93,7 +93,7 @@ public class ClickPausePanelButton : MonoBehaviour {
 		long lifecharge = 0;
 		int getItemId = 0;
 		int resultCoin = 0;
-		CharacterData data = CharacterDefaults.emptyData;
+		CharacterData data = null;
 		JsonReader reader = new JsonReader(text);
 		while (reader.Read())
 		{
@@ -159,7 +159,7 @@ public class ClickPausePanelButton : MonoBehaviour {
 						// The flag is set before the character is added, and only when
 						// new_char_hist was true.
 						if(isNewCharacterHistory) {
-							GameUtility.SetFlag(data.character, true);
+							A.f.mr(data.character, true);
 						}
 						UserManager.instance.AddCharacter(data);
 						// Only one new character object is read.
@@ -203,7 +203,7 @@ public class ClickPausePanelButton : MonoBehaviour {
 			}
 			else if (JsonUtil.IsPropertyName(reader, "maxlv_list"))
 			{
-				GameUtility.SetMaxLvOpenList(reader);
+				A.f.SetMaxLvOpenList(reader);
 			}
 		}
 

@@ -34,7 +34,7 @@ public class Die : State
                 StartCoroutine("HideRoutine");
         }
 
-        if (SharedData.GetGameMode() == GameMode.Daily || SharedData.GetGameMode() == GameMode.Hell)
+        if (SharedData.GetGameMode() == GameMode.Normal || SharedData.GetGameMode() == GameMode.Hell)
         {
             if (_ai.characterId == 2005) // kyle
             {
@@ -82,7 +82,7 @@ public class Die : State
         // 마지막 몬스터의 마지막 보스까지 다 죽었는지 체크한다.
         yield return new WaitForSeconds(0.7f);
 
-        if (SharedData.GetGameMode() == GameMode.Daily || SharedData.GetGameMode() == GameMode.Hell)
+        if (SharedData.GetGameMode() == GameMode.Normal || SharedData.GetGameMode() == GameMode.Hell)
         {
             // Killing the last key boss on the final level ends the routine here, skipping the
             // blink and DestroyCharacter.

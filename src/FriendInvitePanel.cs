@@ -67,8 +67,8 @@ public class FriendInvitePanel : MonoBehaviour {
 
 	void UpdateRewardCharacter()
 	{
-		int grade = CommonData.instance.GetGradeByUsn(_rewardCharacterId);
-		string name = CommonData.instance.GetNameByUsn(_rewardCharacterId);
+		int grade = A.f.mu(_rewardCharacterId);
+		string name = A.f.bbg(_rewardCharacterId);
 		
 		string frm = Localization.Localize("FRIEND42");
 		

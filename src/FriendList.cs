@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using PCK;
 
 /// <summary>
 /// Helper friend picker for a dungeon run. Ready friends are listed first, sorted by level or by
@@ -152,8 +151,8 @@ public class FriendList : MonoBehaviour
         }
         if (ap.pickup_timer.remainTime > 0 && bp.pickup_timer.remainTime <= 0) return 1;
         
-        int agrade = PCK.General.CharacterManager.GetCharacterGrade(ap.character);
-        int bgrade = PCK.General.CharacterManager.GetCharacterGrade(bp.character);
+        int agrade = A.f.mu(ap.character);
+        int bgrade = A.f.mu(bp.character);
         
         if(agrade > bgrade)
             return -1;
@@ -183,8 +182,8 @@ public class FriendList : MonoBehaviour
         }
         if (ap.pickup_timer.remainTime > 0 && bp.pickup_timer.remainTime <= 0) return 1;
         
-        int agrade = PCK.General.CharacterManager.GetCharacterGrade(ap.character);
-        int bgrade = PCK.General.CharacterManager.GetCharacterGrade(bp.character);
+        int agrade = A.f.mu(ap.character);
+        int bgrade = A.f.mu(bp.character);
         
         if(ap.level > bp.level)
             return -1;

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using PCK;
-using PCK.General;
 using System.Collections.Generic;
 
 /// <summary>
@@ -54,9 +52,9 @@ public class FriendListSlot : MonoBehaviour
         nameLabel.Text = nick;
         // The colour tag applies to the LV text only. [-] restores the label colour for the
         // character name.
-        levelLabel.text = "[EEAC4D]LV" + userData_.level + " [-]" + CharacterManager.GetNamingByCharacterId(userData_.character);
+        levelLabel.text = "[EEAC4D]LV" + userData_.level + " [-]" + A.f.bbg(userData_.character);
 
-        gradeGauge.SetCount(PCK.General.CharacterManager.GetCharacterGrade(userData_.character));
+        gradeGauge.SetCount(A.f.mu(userData_.character));
         sprite.spriteName = userData_.character.ToString();
             
         onSelectFriend();

@@ -72,7 +72,7 @@ public class LevelBase : MonoBehaviour
 		}
 		else
 		{
-			if ( SharedData.GetGameMode() == GameMode.Adventure ||
+			if ( SharedData.GetGameMode() == GameMode.Normal ||
 				 SharedData.GetGameMode() == GameMode.Hell )
 			{
 				LevelManager mgr = gameObject.AddComponent<LevelManager>();

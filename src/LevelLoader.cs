@@ -35,7 +35,7 @@ public class LevelLoader : MonoBehaviour {
 			if (SharedData.IsTutorial()) {
 				StartCoroutine("LoadLevelAsync", levelName);
 			} else {
-				SingletonMono<AssetBundleMgr>.Instance.LoadDynamicAssetBundles(
+				SingletonMono<AssetBundleManager>.Instance.LoadDynamicAssetBundles(
 					levelName, gameObject, "onAssetBundleLoaded");
 			}
 		} else {
@@ -75,7 +75,7 @@ public class LevelLoader : MonoBehaviour {
 
 			AsyncOperation async = Application.LoadLevelAsync(levelName);
 			yield return async;
-			SingletonMono<AssetBundleMgr>.Instance.UnloadDynamicAssetBundles();
+			SingletonMono<AssetBundleManager>.Instance.UnloadDynamicAssetBundles();
 
 			if (SharedData.GetGameMode() != GameMode.PvP) {
 				CreatePlayers();
@@ -99,7 +99,7 @@ public class LevelLoader : MonoBehaviour {
 		// name already begins with "ai/", so the loads below resolve to "ai/ai/<name>_AI.prefab",
 		// matching CreateMob's path.
 		string name = "ai/"+
-			SharedData.GetNameByCharacterId(characterId);
+			A.f.GetNameByCharacterId(characterId);
 		
 		GameObject prefab;
 		Vector3 position;
@@ -117,7 +117,7 @@ public class LevelLoader : MonoBehaviour {
 		}
 
 		GameObject player = 
-			SharedData.LoadPlayerPrefab(characterId, position, 
+			A.f.LoadPlayerPrefab(characterId, position, 
 			                            startPoint.transform.rotation);
 
 		player.tag = "Player";
@@ -199,7 +199,7 @@ public class LevelLoader : MonoBehaviour {
 		}
 		
 		string name = "ai/"+
-			SharedData.GetNameByCharacterId(characterId);
+			A.f.GetNameByCharacterId(characterId);
 		
 		GameObject prefab;
 		Vector3 position;
@@ -211,7 +211,7 @@ public class LevelLoader : MonoBehaviour {
 		}
 		
 		GameObject player = 
-			SharedData.LoadPlayerPrefab(characterId, position, 
+			A.f.LoadPlayerPrefab(characterId, position, 
 			                            startPoint.transform.rotation);
 		
 		player.tag = "Player";
@@ -261,7 +261,7 @@ public class LevelLoader : MonoBehaviour {
 		}
 		
 		string name = "ai/"+
-			SharedData.GetNameByCharacterId(characterId);
+			A.f.GetNameByCharacterId(characterId);
 		
 		GameObject prefab;
 		Vector3 position;
@@ -273,7 +273,7 @@ public class LevelLoader : MonoBehaviour {
 		}
 		
 		GameObject player = 
-			SharedData.LoadPlayerPrefab(characterId, position, 
+			A.f.LoadPlayerPrefab(characterId, position, 
 			                            startPoint.transform.rotation);
 
 		player.tag = "Enemy";
@@ -454,11 +454,11 @@ public class LevelLoader : MonoBehaviour {
 		GameObject mob;
 
 		if (startPoint != null) {
-			mob = SharedData.LoadPlayerPrefab(
+			mob = A.f.LoadPlayerPrefab(
 				characterId, startPoint.transform.position, 
 				startPoint.transform.rotation);
 		} else {
-			mob = SharedData.LoadPlayerPrefab(
+			mob = A.f.LoadPlayerPrefab(
 				characterId, Vector3.zero, Quaternion.identity);
 		}
 
@@ -479,9 +479,9 @@ public class LevelLoader : MonoBehaviour {
 		// attached at the mob's local origin.
 		if (null == ai) {
 			Object prefab = AssetBundleLoader.Load(
-				"ai/ai/"+SharedData.GetNameByCharacterId(characterId)+"_MobAI.prefab", typeof(GameObject));
+				"ai/ai/"+A.f.GetNameByCharacterId(characterId)+"_MobAI.prefab", typeof(GameObject));
 			if (null == prefab) {
-				DebugLog.Print("prefab is null : "+SharedData.GetNameByCharacterId(characterId));
+				DebugLog.Print("prefab is null : "+A.f.GetNameByCharacterId(characterId));
 			}
 			GameObject obj = Instantiate(prefab, Vector3.zero, Quaternion.identity)
 				as GameObject;
@@ -536,6 +536,14 @@ public class LevelLoader : MonoBehaviour {
 	}
 
 	/// <summary>
+	/// Flying monsters are placed on the ground by a ray and walk without a NavMeshAgent. No monster data marks
+	/// one as flying, so none is.
+	/// </summary>
+	public static bool IsFlyingMob(int mobId) {
+		return false;
+	}
+
+	/// <summary>
 	/// Handles monsters placed in the scene by tag. Every one gets the animation listener. Only
 	/// those without an AI get "ai/ai/&lt;object name&gt;_MobAI.prefab" and a NavMeshAgent here.
 	/// </summary>
@@ -577,12 +585,12 @@ public class LevelLoader : MonoBehaviour {
 	                                         CharacterType characterType,
 										     bool isEnemy = false) {
 		CharacterStatus status = obj.AddComponent<CharacterStatus>();
-		if (SharedData.IsTutorialMonster(character)) {
+		if (A.f.IsTutorialMonster(character)) {
 			// Integer Random.Range excludes the max, so tutorial monsters get 1 to 4 HP.
 			status.maxhp = Random.Range(1, 5);
 			status.hp = status.maxhp;
 		} else {
-			SharedData.SetStatus(csn, character, level, characterType, ref status, isEnemy);
+			A.f.SetCharacterStatus(csn, character, level, characterType, ref status, isEnemy);
 		}
 		return status;
 	}

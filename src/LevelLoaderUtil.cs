@@ -22,9 +22,9 @@ public class LevelLoaderUtil {
 							continue;
 						}
 					}
-					if(SingletonMono<AssetBundleMgr>.IsCreated())
+					if(SingletonMono<AssetBundleManager>.IsCreated())
 					{
-						if(obj == AssetBundleMgr.Instance.gameObject)
+						if(obj == AssetBundleManager.Instance.gameObject)
 						{
 							continue;
 						}
@@ -63,9 +63,9 @@ public class LevelLoaderUtil {
 		{
 			GameObject.Destroy(ChatUI.instance.gameObject);
 		}
-		if(SingletonMono<AssetBundleMgr>.IsCreated())
+		if(SingletonMono<AssetBundleManager>.IsCreated())
 		{
-			GameObject.Destroy(AssetBundleMgr.Instance.gameObject);
+			GameObject.Destroy(AssetBundleManager.Instance.gameObject);
 		}
 		LoadLevel("logo");
 	}

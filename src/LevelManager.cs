@@ -158,7 +158,7 @@ public class LevelManager : MonoBehaviour {
 
         //bgm
 
-        if (SharedData.GetGameMode() == GameMode.Story) {
+        if (SharedData.GetGameMode() == GameMode.Normal) {
             // Story defaults: the first level gets nature music and the last gets boss music. The
             // theme switch then replaces only the first, except Event, which replaces both. With a
             // single level, index 0 and Count-1 are the same entry, so the theme clip wins.
@@ -241,7 +241,7 @@ public class LevelManager : MonoBehaviour {
         if (LevelRoundData.instance.IsAllKeyMonsterDead()) {
             // Story and Hell open the door as soon as key monsters die; other modes also wait for
             // mob regeneration to end.
-            if (SharedData.GetGameMode() == GameMode.Story ||
+            if (SharedData.GetGameMode() == GameMode.Normal ||
                 SharedData.GetGameMode() == GameMode.Hell || 
                 LevelRoundData.instance.IsMobRegenEnded()) {
 
@@ -271,7 +271,7 @@ public class LevelManager : MonoBehaviour {
 
                     updateEnabled_ = false;
                     controlEnabled_ = false;
-                    LevelUIManager.instance.SetMoveTarget(null);
+                    LevelUIManager.instance.SetMoveTarget(kMoveTargetType.none);
                     LevelUIManager.instance.SetMonsterTarget(null);
                     AudioManager.PlaySFX("Stage_Clear_start", 0f);
                     PlayerTargetCamera.instance.ZoomIn();
@@ -550,7 +550,7 @@ public class LevelManager : MonoBehaviour {
             LevelRoundData.instance.CreateCache();
         }
 
-        if (SharedData.GetGameMode() == GameMode.Story || SharedData.GetGameMode() == GameMode.Hell) {
+        if (SharedData.GetGameMode() == GameMode.Normal || SharedData.GetGameMode() == GameMode.Hell) {
             LevelRoundData.instance.StartMobRegen();
         }
         PlayBGM();
@@ -656,7 +656,7 @@ public class LevelManager : MonoBehaviour {
         // Zero damage multiplier: the burst only knocks back, with force 100.
         hitData.damageMul = 0;
         hitData.hitType = HitType.KnockBack;
-        hitData.hitSound = "";
+        hitData.hitSound = null;
         hitData.isCritical = false;
         hitData.projectile = false;
         hitData.skillIndex = 0;
@@ -816,7 +816,7 @@ public class LevelManager : MonoBehaviour {
 
         // Story and Hell stop at their last level. Other modes continue into the next stage file
         // via OnFadeOutComplete.
-        if ((SharedData.GetGameMode() == GameMode.Story || SharedData.GetGameMode() == GameMode.Hell)
+        if ((SharedData.GetGameMode() == GameMode.Normal || SharedData.GetGameMode() == GameMode.Hell)
             && currentLevel >= levelList.Length - 1) {
             return;
         }
@@ -835,7 +835,7 @@ public class LevelManager : MonoBehaviour {
             ExitGame("lobby_main");
         }
         else {
-            if (SharedData.GetGameMode() == GameMode.Story || SharedData.GetGameMode() == GameMode.Hell) {
+            if (SharedData.GetGameMode() == GameMode.Normal || SharedData.GetGameMode() == GameMode.Hell) {
                 EnableLevel(currentLevel + 1);
             }
             else {
@@ -994,6 +994,11 @@ public class LevelManager : MonoBehaviour {
     /*
      * 메서드
      */
+    // True when exp reaches a level above prevLevel.
+    public static bool IsLevelUp(int prevLevel, int exp) {
+        return A.f.GetLevelFromExp(exp) > prevLevel;
+    }
+
     public static void LevelUpPlayer(int mycsn, int ctype, int level) {
         // The current hero is matched by csn; deck members are matched by character id.
         if (SharedData.myCsn == mycsn) {

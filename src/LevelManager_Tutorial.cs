@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using UICommon;
 
 /// <summary>
 /// Drives the tutorial by numbered steps. TutorialUI reports when each step starts and ends, and
@@ -253,7 +252,7 @@ public class LevelManager_Tutorial : LevelManager
                 break;
 
             case STEP.SUCCESS_2:
-                TutorialManager.instance.PlayTutorial(TUTORIAL_STEP.STAGE, null, TUTORIAL_EXIT.NONE);
+                UserManager.instance.SetTutorial(TUTORIAL_STEP.STAGE, null, string.Empty);
                 LevelManager.instance.ExitGame();
                 break;
 
@@ -283,7 +282,7 @@ public class LevelManager_Tutorial : LevelManager
             // isHPwarning_ keeps prompt 17 to a single showing while HP stays low.
             if (GetMyPlayerAI().IsHPWarning(5) && !isHPwarning_)
             {
-                TutorialUI.Show(17, TutorialManager.Root);
+                TutorialUI.Show(17, gameObject);
 
                 isHPwarning_ = true;
             }
@@ -403,14 +402,14 @@ public class LevelManager_Tutorial : LevelManager
     IEnumerator WaitRoutine(int step)
     {
         yield return new WaitForSeconds(1.1f);
-        TutorialUI.Show(step, TutorialManager.Root);
+        TutorialUI.Show(step, gameObject);
     }
 
     IEnumerator WaitRoutineDelay(float delay)
     {
         yield return new WaitForSeconds(delay);
         // Reads tutorialStep_ when the delay ends, not when it starts.
-        TutorialUI.Show(tutorialStep_ + 1, TutorialManager.Root);
+        TutorialUI.Show(tutorialStep_ + 1, gameObject);
     }
 
     IEnumerator NextLevelRoutine()

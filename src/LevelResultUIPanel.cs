@@ -89,7 +89,7 @@ public class LevelResultUIPanel : MonoBehaviour
                     .Append("&chestopencnt=").Append(LevelScoreData.instance.chestOpenCount)
                     .Append("&tagcnt=").Append(LevelScoreData.instance.tagCount);
 
-        if (SharedData.GetGameMode() == GameMode.Stage || SharedData.GetGameMode() == GameMode.Hell)
+        if (SharedData.GetGameMode() == GameMode.Normal || SharedData.GetGameMode() == GameMode.Hell)
         {
             sb.Append("&exp=").Append(SharedData.stageExp);
             sb.Append("&autoplay=").Append(LevelScoreData.instance.autoPlayUsed == true ? "1" : "0");
@@ -670,7 +670,7 @@ public class LevelResultUIPanel : MonoBehaviour
         {
             if (ui.name.Contains("game_clear"))
             {
-                if (SharedData.GetGameMode() == GameMode.Stage || SharedData.GetGameMode() == GameMode.Hell)
+                if (SharedData.GetGameMode() == GameMode.Normal || SharedData.GetGameMode() == GameMode.Hell)
                 {
                     if (LevelScoreData.instance.isCleared)
                     {

@@ -60,6 +60,27 @@ public class LevelRoundData : MonoBehaviour
 	}
 	
 	/// <summary>
+	/// Made when a level has loaded (not in PvP): the round lists are reset, every monster of the level's
+	/// rounds is made ahead, hidden, in mobCache_ by mob id (CreateMob takes them from there), and round 0's
+	/// first monsters are placed.
+	/// </summary>
+	public void CreateCache()
+	{
+		Reset();
+		foreach (RoundData roundData in roundDataList[currentLevel])
+		{
+			foreach (MobRegenData regenData in roundData.regenData)
+			{
+				if (A.f.IsBoxType(regenData.mob)) { continue; };
+				GameObject mob = LevelLoader.instance.CreateMob(regenData.mob, regenData.level, null);
+				mob.SetActive(false);
+				mobCache_.Add(regenData.mob, mob);
+			}
+		}
+		PreloadMobs();
+	}
+	
+	/// <summary>
 	/// Reads one "round" value: an array of objects, each of which may hold a "mobs" array and
 	/// hazard arrays such as "meteors" or "flame_loop". startLoopCount tracks array nesting so the
 	/// loop stops when the round's own array closes. loopCount tracks object nesting, and each
@@ -495,7 +516,7 @@ public class LevelRoundData : MonoBehaviour
 				{
 					LevelLoader.AttachNavMeshAgent(mob);
 				}
-				if (!LevelLoader.IsBoxType(regenData.mob))
+				if (!A.f.IsBoxType(regenData.mob))
 				{
 					AI ai = mob.GetComponentInChildren<AI>();
 					ai.Reset(regenData.level, CharacterType.Monster, regenData.bonus);
@@ -534,7 +555,7 @@ public class LevelRoundData : MonoBehaviour
 			// no trigger, not a box. StartMobRegen hands them over to roundMobList_.
 			if (null != regenData.regenDelay && 0 != regenData.regenDelay.Length) { continue; };
 			if (-1 != regenData.trigger) { continue; };
-			if (LevelLoader.IsBoxType(regenData.mob)) { continue; };
+			if (A.f.IsBoxType(regenData.mob)) { continue; };
 			int[] points = GetPatrolPoints(regenData.regenPoint);
 			GameObject point = GetRegenPoint(points[0]);
 			GameObject go = CreateMob(regenData, point);
@@ -579,7 +600,7 @@ public class LevelRoundData : MonoBehaviour
 		{
 			int[] patrolPoints = GetPatrolPoints(regenData.regenPoint);
 			GameObject point = GetRegenPoint(patrolPoints[0]);
-			if (LevelLoader.IsBoxType(regenData.mob))
+			if (A.f.IsBoxType(regenData.mob))
 			{
 				GameObject box = CreateBox(point);
 			}

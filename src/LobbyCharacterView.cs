@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Shared;
 
 [System.Serializable]
 public class CharacterViewData
@@ -133,19 +132,19 @@ public class LobbyCharacterView : MonoBehaviour
             return;
         }
 
-        LoadCharacter(viewData, CDefine.GetCharacterImageData(character));
+        LoadCharacter(viewData, A.f.GetCharacterImageData(character));
     }
 
     void onAssetBundleLoaded(string error)
     {
-        SingletonMono<AssetBundleMgr>.Instance.Unload();
+        SingletonMono<AssetBundleManager>.Instance.Unload();
         ProgressUI.instance.Hide();
     }
 
     void LoadAsync(CharacterViewData viewData)
     {
         ++viewData.loadCount;
-        string key = CDefine.GetResKey(viewData.currentId_);
+        string key = A.f.GetNameByCharacterId(viewData.currentId_);
         AssetBundleLoader.LoadAsync("ai/" + key + ".prefab", typeof(GameObject),
             gameObject, "onCharacterLoaded", viewData);
     }
@@ -159,7 +158,7 @@ public class LobbyCharacterView : MonoBehaviour
         viewData.characterObj_ = Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
         viewData.characterObj_.transform.parent = transform;
 
-        string key = CDefine.GetResKey(viewData.currentId_);
+        string key = A.f.GetNameByCharacterId(viewData.currentId_);
         // Height and scale come from the separate "_AI" prefab, not the display prefab. A height
         // of zero or less is measured from the instance instead.
         prefab = AssetBundleLoader.Load("ai/ai/" + key + "_AI.prefab", typeof(GameObject)) as GameObject;
@@ -274,7 +273,7 @@ public class LobbyCharacterView : MonoBehaviour
         list.Add(dataList[0].characterObj_);
         foreach (var character in characterIds)
         {
-            GameObject prefab = CDefine.GetCharacterImageData(character);
+            GameObject prefab = A.f.GetCharacterImageData(character);
             if (null == prefab)
             {
                 continue;
@@ -282,7 +281,7 @@ public class LobbyCharacterView : MonoBehaviour
             GameObject todo = Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
             todo.transform.parent = transform;
 
-            string key = CDefine.GetResKey(character);
+            string key = A.f.GetNameByCharacterId(character);
             prefab = AssetBundleLoader.Load("ai/ai/" + key + "_AI.prefab", typeof(GameObject)) as GameObject;
             if (null == prefab)
             {
@@ -333,7 +332,7 @@ public class LobbyCharacterView : MonoBehaviour
         // random ids are removed.
         if (characterIds.Count < 8)
         {
-            characterIds.AddRange(CDefine.GetCharacterIdList(8 - characterIds.Count));
+            characterIds.AddRange(A.f.GetCharacterIdList(8 - characterIds.Count));
         }
         else
         {
@@ -349,7 +348,7 @@ public class LobbyCharacterView : MonoBehaviour
     {
         // Promoted characters are never cached. Other ids are added once each. The cache is
         // static, so it is shared by all views until ClearCache.
-        if (CDefine.IsCharacterInPromotion(character))
+        if (A.f.IsCharacterInPromotion(character))
         {
             return;
         }

@@ -177,7 +177,7 @@ public class LobbyMain : MonoBehaviour {
 
 		// Drops a preselected one-shot item the player can no longer pay for.
 		if (SharedData.GetOneshotItemPrice() > UserManager.instance.myUser.coin) {
-			SharedData.itemInfo = ItemInfo.NONE;
+			SharedData.itemInfo = 0;
 		}
 
 		if (!SharedData.isEnteredFromTitle) {
@@ -382,10 +382,10 @@ public class LobbyMain : MonoBehaviour {
 			CharacterData data = UserManager.instance.GetSlotCharacterData(typeIndex + 1);
 			if (data != null) {
 
-				characterView.LoadCharacter(typeIndex + 1, data.code, false);
-				nameLabel[typeIndex].text = "[EEAC4D]LV" + data.level + " [FFFFFF]" + Global.GetCharacterName(data.character);
+				characterView.LoadCharacter(typeIndex + 1, data.character, false);
+				nameLabel[typeIndex].text = "[EEAC4D]LV" + data.level + " [FFFFFF]" + A.f.bbg(data.character);
 
-				gradeGauges[typeIndex].SetCount(Global.GetCharacterMaxGradeBar(data.character));
+				gradeGauges[typeIndex].SetCount(A.f.mu(data.character));
 			}
 			else {
 				characterView.LoadCharacter(typeIndex + 1, 0, false);

@@ -1,6 +1,4 @@
 using UnityEngine;
-using PCK;
-using PCK.General;
 
 /// <summary>
 /// Detail panel for one owned character, used in the Manage and UserInfo scenes.
@@ -30,7 +28,7 @@ public class MyCharacterInfo : MonoBehaviour
 
     public LobbyCharacterView characterView;
 
-    public MyTeamPanel teamPanel;
+    public MyPartyPanel teamPanel;
 
     private bool update_ = false;
     private int slotIndex_ = 0;
@@ -124,9 +122,9 @@ public class MyCharacterInfo : MonoBehaviour
     protected void UpdateUI()
     {
         // 이름
-        nameLabel.text = "[EEAC4D]LV" + data_.level + "[FFFFFF] " + CharacterManager.GetNamingByCharacterId(data_.character);
+        nameLabel.text = "[EEAC4D]LV" + data_.level + "[FFFFFF] " + A.f.bbg(data_.character);
 
-        int grade = PCK.General.CharacterManager.GetCharacterGrade(data_.character);
+        int grade = A.f.mu(data_.character);
         gradeGauge.SetCount(grade);
 
         if (null != enchantLabel) {
@@ -134,13 +132,13 @@ public class MyCharacterInfo : MonoBehaviour
         }
 
         // The key is ATKTYPE plus the enum number, e.g. ATKTYPE2.
-        atkTypeLabel.text = Localization.Localize("ATKTYPE" + (int)PCK.General.CharacterManager.GetAttackType(data_.character));
+        atkTypeLabel.text = Localization.Localize("ATKTYPE" + (int)A.f.GetAttackType(data_.character));
 
         UpdateStatus();
 
         if (null != expGauge) {
             // At the level cap the gauge is full and shows MAX.
-            if (data_.level == CharacterManager.maxLevelCap) {
+            if (data_.level == A.f.maxLevelCap) {
                 expGauge.sliderValue = 1.0f;
                 expLabel.text = "MAX";
             }
@@ -150,9 +148,9 @@ public class MyCharacterInfo : MonoBehaviour
                 // "25%". Level 1 starts from 0.
                 int prevNeedExp = 0;
                 if (data_.level > 1) {
-                    prevNeedExp = CharacterManager.GetCharacterExp(data_.level - 1);
+                    prevNeedExp = A.f.GetCharacterExp(data_.level - 1);
                 }
-                int currNeedExp = CharacterManager.GetCharacterExp(data_.level);
+                int currNeedExp = A.f.GetCharacterExp(data_.level);
                 float expRatio = (float)(data_.exp - prevNeedExp) / (float)(currNeedExp - prevNeedExp);
                 expGauge.sliderValue = expRatio;
 
@@ -165,7 +163,7 @@ public class MyCharacterInfo : MonoBehaviour
         }
 
         if (null != maxLevelSprite) {
-            maxLevelSprite.gameObject.SetActive(CharacterManager.IsMaxPromotionCharacter(data.character));
+            maxLevelSprite.gameObject.SetActive(A.f.IsMaxPromotionCharacter(data.character));
         }
 
         if (ultimateEnchantBtn != null) {
@@ -176,7 +174,7 @@ public class MyCharacterInfo : MonoBehaviour
         skillIcons.UpdateUI(data_.character);
         characterView.LoadCharacter(1, data_.character, true);
 
-        int grade2 = PCK.General.CharacterManager.GetCharacterGrade(data_.character);
+        int grade2 = A.f.mu(data_.character);
         // Grades 6 and 5 get effect backgrounds. All other grades use the plain one.
         if (grade2 == 6) {
             characterBgSprit.spriteName = "bg_characterfx_1";
@@ -193,7 +191,7 @@ public class MyCharacterInfo : MonoBehaviour
 
     private void UpdateStatus() {
         // Stats come from csn, character id and level. Equipment is redrawn on every stat refresh.
-        sStatusData status = PCK.General.CharacterManager.GetStatus(data_.csn, data_.character, data_.level, CharacterType.Player, false);
+        sStatusData status = A.f.GetStatus(data_.csn, data_.character, data_.level, CharacterType.Player, false);
 
         hpLabel.text = status.hp.ToString();
         atkLabel.text = status.atk.ToString();
@@ -252,7 +250,7 @@ public class MyCharacterInfo : MonoBehaviour
     {
         // Past the cap, an error shows. Otherwise the price, based on the current level, is
         // confirmed first.
-        if (data_.level >= CharacterManager.maxLevelCap) {
+        if (data_.level >= A.f.maxLevelCap) {
             PopupUI.instance.ShowOk(Localization.Localize("ERROR12"));
         }
         else {

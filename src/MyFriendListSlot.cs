@@ -369,7 +369,7 @@ public class MyFriendListSlot : MonoBehaviour
         {
             AndroidManager.instance.KakaoSendMessage(userData_,
                 string.Format(Localization.Localize("FRIEND24"), UserManager.instance.myUser.kakaoUserData.name),
-                A.gc.aul);
+                GiftManager.instance.gameObject);
         }
         
         AudioManager.PlaySFX( "Heart_send", 0f );

@@ -27,10 +27,10 @@ public class PVPSkillIcons : MonoBehaviour
     {
         count_ = 0;
 
-        GameObject obj = CharacterDataList.instance.GetCharacter(character);
+        GameObject obj = A.f.GetCharacterImageData(character);
         SkillManager[] skillManager = obj.GetComponentsInChildren<SkillManager>(true);
 
-        for (int i = 0; i < skillManager[0].skillList.Count; ++i)
+        for (int i = 0; i < skillManager[0].skillList.Length; ++i)
         {
             if (skillManager[0].skillList[i].aniName.Contains("skill") == false)
                 continue;

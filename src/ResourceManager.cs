@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using UnityEngine;
-using ToKenResource;
 
 /// <summary>
 /// Asset bundle resource manager

@@ -209,7 +209,7 @@ public class SharedData
 	{
 		if (IsTutorial() || IsEventStage() || (10000 <= stageIndex && 60000 > stageIndex))
 		{
-			return GameMode.Stage;
+			return GameMode.Normal;
 		}
 		else if (70000 <= stageIndex)
 		{

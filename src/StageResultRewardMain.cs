@@ -339,7 +339,7 @@ public class StageResultRewardMain : MonoBehaviour
 		retryObject.SetActive(false);
 		nextButton.SetActive(false);
 
-		TutorialUI.Show(TutorialStepUIInfo.NEXT, TutorialDefaults.noTarget);
+		TutorialUI.Show(TutorialStepUIInfo.NEXT, LevelManager.instance.gameObject);
 	}
 
 	private void onFailGetItem(string error)
@@ -477,7 +477,7 @@ public class StageResultRewardMain : MonoBehaviour
 						// new_char_hist may come after ctype.
 						if (newCharacter)
 						{
-							UtilCharacter.SetCheckCharacter(receivedCharacter.character, true);
+							A.f.mr(receivedCharacter.character, true);
 						}
 						break;
 					}

@@ -63,7 +63,7 @@ public class TitleMain : MonoBehaviour
 
 		SharedData.prevItemInfo = 0;
 
-		EffectUnit.ClearCache();
+		LobbyCharacterView.ClearCache();
 		
 		MissionManager.Reset();
 

@@ -104,4 +104,32 @@ public class CoreTests
 		Assert.Equal(string.Empty, TimerManager.GetShortKoreanTimeString(0));
 		Assert.Equal("2시간", TimerManager.GetShortKoreanTimeString(7200));
 	}
+
+	[Fact]
+	public void ValueContainerReturnsWhatWasSet()
+	{
+		// As SharedData and the screens hold their numbers: ints (also negative), longs, floats, bools.
+		A.SAEAStandardDataContainer<int> stageIndex = new A.SAEAStandardDataContainer<int>(-1);
+		Assert.Equal(-1, stageIndex.GetValue());
+		Assert.True(stageIndex.SetValue(10105));
+		Assert.Equal(10105, stageIndex.GetValue());
+
+		A.SAEAStandardDataContainer<long> friendUsn = new A.SAEAStandardDataContainer<long>(-1);
+		friendUsn.SetValue(12345678901L);
+		Assert.Equal(12345678901L, friendUsn.GetValue());
+
+		A.SAEAStandardDataContainer<float> elapsedTime = new A.SAEAStandardDataContainer<float>(0f);
+		elapsedTime.SetValue(12.5f);
+		Assert.Equal(12.5f, elapsedTime.GetValue());
+
+		A.SAEAStandardDataContainer<bool> autoPlay = new A.SAEAStandardDataContainer<bool>(false);
+		autoPlay.SetValue(true);
+		Assert.True(autoPlay.GetValue());
+	}
+
+	[Fact]
+	public void ValueContainerReadsZeroBeforeAnySet()
+	{
+		Assert.Equal(0, new A.SAEAStandardDataContainer<int>().GetValue());
+	}
 }

@@ -20,7 +20,7 @@ namespace A
 	    private System.Collections.Hashtable ml;
 	    private System.Collections.Hashtable mm;
 	    private System.Collections.Hashtable mn;
-	    private A.sStatusRate mo;
+	    private sStatusRate mo;
 	    private bool mp;
 		
 		private sealed class h
@@ -49,7 +49,7 @@ namespace A
 	        ml = new System.Collections.Hashtable();
 	        mm = new System.Collections.Hashtable();
 	        mn = new System.Collections.Hashtable();
-	        A.sStatusRate statusRate = default(A.sStatusRate);
+	        sStatusRate statusRate = default(sStatusRate);
 	        A.hi.avq(ref statusRate);
 	        this.mo = statusRate;
 	        // Called after mo is filled through A.hi.avq. The four status files each load with

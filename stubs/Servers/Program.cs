@@ -16,6 +16,7 @@ public static class Program
 		PvpServer pvp = new PvpServer { FindUser = http.FindUser };
 		pvp.Start(Settings.GetInt("pvp_port"));
 		Console.WriteLine("PvP server on 127.0.0.1:" + pvp.Port);
+		Console.WriteLine("chat test server on 127.0.0.1:" + new ChatTestServer { FindUser = http.FindUser }.Start(Settings.GetInt("chat_test_port")));
 		Thread.Sleep(Timeout.Infinite);
 	}
 }

@@ -72,10 +72,14 @@ namespace UnityEngine
 		public static Object Load(string path, Type type)
 		{
 			Func<GameObject> build;
+			Object found;
 			if (Engine.Prefabs.TryGetValue(path, out build))
-				return Runtime.Template(path, build);
-			string file = FindFile(path);
-			Object found = file == null ? Placeholder(Path.GetFileName(path), type, false) : FromFile(file);
+				found = Runtime.Template(path, build);
+			else
+			{
+				string file = FindFile(path);
+				found = file == null ? Placeholder(Path.GetFileName(path), type, false) : FromFile(file);
+			}
 			return type.IsInstanceOfType(found) ? found : null;
 		}
 

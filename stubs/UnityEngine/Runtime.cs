@@ -354,7 +354,10 @@ namespace UnityEngine
 				return;
 			GameObject go = o as GameObject;
 			Component c = o as Component;
-			if (!ReferenceEquals(go, null))
+			GameObject owner = GameObjectOf(o);
+			if (!ReferenceEquals(owner, null) && !owner.inScene)
+				Debug.LogError("Destroying assets is not permitted to avoid data loss.");
+			else if (!ReferenceEquals(go, null))
 				DestroyObject(go);
 			else if (c is Transform)
 				Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");

@@ -1,0 +1,9 @@
+/// <summary>
+/// A character's base status at one level (A.f.GetStatus).
+/// </summary>
+public struct sStatusData
+{
+	public int hp;
+	public int atk;
+	public int def;
+}

@@ -213,7 +213,7 @@ public class GamesMain : MonoBehaviour
             case GAME_MODE.PVPNEWBIE:
                 SharedData.stageIndex = 100;
 
-                packetName = "getpvpnewbierank";
+                packetName = "getpvpnewbieranklist";
 
                 ServerInfo.SendUpdatePVPInfo(gameObject, "onServerInfo");
 

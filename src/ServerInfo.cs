@@ -247,3 +247,11 @@ public class ServerInfo
 		return "version.txt?p=" + System.DateTime.Now.Ticks;
 	}
 }
+
+public struct sChatServerInfo
+{
+	public int min_channel;
+	public int max_channel;
+	public string server_ip;
+	public int server_port;
+}

@@ -22,7 +22,7 @@ public class TutorialUI : MonoBehaviour
 	private int rewardItem_;
 
 	/// <summary>
-	/// The prompt of the current scene, made from its prefab the first time a scene asks.
+	/// The prompt of the current scene (lobby_main and sceneBase hold one), else one made from its prefab.
 	/// </summary>
 	public static TutorialUI instance
 	{
@@ -40,6 +40,14 @@ public class TutorialUI : MonoBehaviour
 			}
 			return instance_;
 		}
+	}
+
+	// Nothing shows until a step does.
+	void Awake()
+	{
+		descBox.SetActive(false);
+		arrow.SetActive(false);
+		customPage.SetActive(false);
 	}
 
 	public static void Show(int step, GameObject listener)

@@ -78,7 +78,7 @@ public class AttendancePopupUI : MonoBehaviour {
         }
         else
         {
-            PopupUI.instance.ShowReviewEvent(LobbyMain.instance.gameObject, "MoveToReview");
+            PopupUI.instance.ShowReviewEvent(LobbyMain.instance.gameObject, "MoveToReview", string.Empty);
         }
     }
 

@@ -129,6 +129,13 @@ public static partial class CommonUtil
 		return new Vector2(size.x * scale.x, size.y * scale.y);
 	}
 
+	// A system-font label is sized to its printed text, like every widget, by its scale.
+	public static Vector2 CalculatePrintedSize(UISysFontLabel label)
+	{
+		Vector3 scale = label.transform.localScale;
+		return new Vector2(scale.x, scale.y);
+	}
+
 	public static void SetLocalPositionX(GameObject go, float x)
 	{
 		Vector3 position = go.transform.localPosition;

@@ -18,7 +18,7 @@ public class GameOptionTooltip : MonoBehaviour
 		// world
 		pos = transform.parent.parent.TransformPoint(pos);
 		
-		TooltipUI.Show(Localization.Localize("OPTION" + index), string.Empty, pos.x, pos.y);
+		TooltipUI.Show(Localization.Localize("OPTION" + index), string.Empty, pos.x, pos.y, 0, TextAnchor.UpperLeft);
 	}
 
 	void OnPress(bool pressed)

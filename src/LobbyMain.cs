@@ -330,9 +330,9 @@ public class LobbyMain : MonoBehaviour {
 						break;
 					}
 					else if (JsonUtil.IsObjectEndToken(reader)) {
-						Global.AddCharacterHistoryData(_currentType);
+						A.f.mr(_currentType, false);
 						if (isMax) {
-							Global.SetMaxGradeCharacterHistory(_currentType);
+							A.f.maxGradeHistory.Add(_currentType);
 						}
 					}
 					else if (JsonUtil.IsPropertyToken(reader)) {

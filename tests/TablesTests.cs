@@ -25,7 +25,7 @@ public class TablesTests
 	[Fact]
 	public void LevelFollowsTheCumulativeExp()
 	{
-		// levelUpGoldList.txt: level 1 ends at 100 exp, 2 at 250, 3 at 450, 4 at 700; 5 is the cap.
+		// levelUpGoldList.txt: level 2 starts at 100 exp, 3 at 250, 4 at 450, 5 (the cap) at 700.
 		Assert.Equal(1, A.f.GetLevelFromExp(0));
 		Assert.Equal(1, A.f.GetLevelFromExp(99));
 		Assert.Equal(2, A.f.GetLevelFromExp(100));

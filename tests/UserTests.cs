@@ -79,4 +79,38 @@ public class UserTests : IDisposable
 		Assert.Same(friend, UserManager.instance.GetFriend(friend.usn));
 		Assert.Equal("1003", Assert.Single(UserManager.instance.oz).userid);
 	}
+
+	[Fact]
+	public void ATutorialStepIsCompletedThroughTheServer()
+	{
+		SignIn("1001", "Tester");
+		Assert.False(UserManager.instance.IsTutorialCompleted(TUTORIAL_STEP.EQUIP));
+
+		GameObject receiver = new GameObject("receiver", typeof(Receiver));
+		UserManager.instance.SetTutorial(TUTORIAL_STEP.EQUIP, receiver, "onDone");
+		Assert.True(UserManager.instance.IsTutorialCompleted(TUTORIAL_STEP.EQUIP));
+		ServerInfo.url = url;
+		for (int i = 0; i < 500 && receiver.GetComponent<Receiver>().text == null; i++)
+		{
+			Engine.Step(0.02f);
+			System.Threading.Thread.Sleep(5);
+		}
+		Assert.Contains("coin", receiver.GetComponent<Receiver>().text);
+
+		// The server keeps it: a new login still has it.
+		UserManager.instance.Clear();
+		SignIn("1001", "Tester");
+		Assert.True(UserManager.instance.IsTutorialCompleted(TUTORIAL_STEP.EQUIP));
+		Assert.False(UserManager.instance.IsTutorialCompleted(TUTORIAL_STEP.ENCHANT));
+	}
+
+	public class Receiver : MonoBehaviour
+	{
+		public string text;
+
+		void onDone(string reply)
+		{
+			text = reply;
+		}
+	}
 }

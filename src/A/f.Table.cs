@@ -10,7 +10,8 @@ namespace A
 	/// characterList.txt {id, name, res (resource key), grade (1..6; 0 = monster or box), atktype,
 	/// score, coin, theme, box, tutorial, promotion, pong}; one status file per attack type
 	/// {level, hp, atk, def}; levelUpGoldList.txt {level, exp, gold, mobexp}, where exp is the
-	/// cumulative exp at which the level ends and mobexp the exp a monster of that level gives;
+	/// cumulative exp at which the level starts (level 1: 0) and mobexp the exp a monster of that
+	/// level gives;
 	/// TB_M_CHAR_SELL_PRICE.txt {grade, price}.
 	/// Tables: mh id -> h, mi AttackType -> status list (index level - 1), mj level -> LevelRow,
 	/// mk grade -> sell price, mm ids whose max level is opened, mn id -> {score, coin, theme}.
@@ -290,6 +291,9 @@ namespace A
 			FeatureSettingManager.instance.SetNewHistory(character, isNew);
 		}
 
+		// The characters of the history that reached their top grade.
+		public static HashSet<int> maxGradeHistory = new HashSet<int>();
+
 		public static AttackType GetAttackType(int character)
 		{
 			h data = Get(character);
@@ -329,7 +333,8 @@ namespace A
 		}
 
 		/// <summary>
-		/// The cumulative exp at which level ends (level 0 and below: 0).
+		/// The cumulative exp at which level ends, i.e. where the next level starts (level 0 and
+		/// below: 0; the cap level: where it starts).
 		/// </summary>
 		public static int GetCharacterExp(int level)
 		{
@@ -337,7 +342,7 @@ namespace A
 			{
 				return 0;
 			}
-			LevelRow row = GetLevelRow(level);
+			LevelRow row = GetLevelRow(level + 1);
 			return null == row ? 0 : row.exp;
 		}
 

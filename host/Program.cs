@@ -20,6 +20,8 @@ public static class Program
 
 	public static int Main(string[] args)
 	{
+		StandIn.Activity.Install();
+		Prefabs.Register();
 		Engine.SceneLoader = (name, additive) =>
 		{
 			Console.WriteLine("[scene] " + name + (additive ? " (additive)" : ""));

@@ -1,3 +1,7 @@
+using System;
+using System.Net.Http;
+using StandIn;
+using UnityEngine;
 using Xunit;
 
 // The character table as the screens read it, over the data files shipped in src/Resources/text/data.
@@ -6,7 +10,7 @@ public class TablesTests
 {
 	public TablesTests()
 	{
-		StandIn.Engine.Reset();
+		Engine.Reset();
 	}
 
 	[Fact]
@@ -45,5 +49,56 @@ public class TablesTests
 		Assert.Equal(3, A.f.mu(3));
 		Assert.Equal(500, A.f.GetSellPrice(3));
 		Assert.Equal(0, A.f.GetSellPrice(999));
+	}
+
+	// The cash shop popup as the stage result opens it (ShopPopupUI.instance.Show()): it asks the game server stand-in
+	// for the shop events, then lists tab 5 of shopItemList.txt (USD prices are in cents).
+	[Fact]
+	public void CashShopListsTabFiveOfTheDataFile()
+	{
+		GameServer server = new GameServer();
+		ServerInfo.url = "http://127.0.0.1:" + server.Start(0) + "/";
+		try
+		{
+			string login = new HttpClient().GetStringAsync(ServerInfo.url + "login?userid=2001&img_url=&channelkey=2001&nick=Shopper&ver=1.00&platform=Android&isguest=true").Result;
+			UserManager.instance.Clear();
+			UserManager.instance.ParseLogin(Uri.UnescapeDataString(login));
+			// The scene's overlays: the loading overlay (its camera) and the popup with its grid and slot prefab.
+			Engine.Build("camera", typeof(UICamera)).transform.parent = Engine.Build("ProgressUI", typeof(ProgressUI)).transform;
+			GameObject popup = Engine.Build("ShopPopupUI", typeof(ShopPopupUI));
+			GameObject grid = Engine.Build("grid", typeof(UIGrid));
+			grid.transform.parent = popup.transform;
+			popup.GetComponent<ShopPopupUI>().prefab = SlotTemplate();
+
+			ShopPopupUI.instance.Show();
+			ShopItemSlot[] slots = new ShopItemSlot[0];
+			for (int i = 0; i < 200 && slots.Length == 0; ++i)
+			{
+				System.Threading.Thread.Sleep(10);
+				Engine.Step(0.02f);
+				slots = grid.GetComponentsInChildren<ShopItemSlot>(true);
+			}
+
+			Assert.Equal(new[] { "Crystal x10", "Crystal x60" }, Array.ConvertAll(slots, s => s.nameLabel.text));
+			Assert.Equal(new[] { "0.99", "4.99" }, Array.ConvertAll(slots, s => s.priceLabel.text));
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	// A shop slot as its prefab is made: a name label per slot type and the bonus label in its own holder.
+	static GameObject SlotTemplate()
+	{
+		GameObject slot = Engine.Build("ShopItemSlot", typeof(ShopItemSlot));
+		ShopItemSlot s = slot.GetComponent<ShopItemSlot>();
+		s.slotTypeObj = new[] { Engine.Build("normal", typeof(UILabel)), Engine.Build("card", typeof(UILabel)) };
+		foreach (GameObject o in s.slotTypeObj)
+			o.transform.parent = slot.transform;
+		GameObject bonus = new GameObject("bonus");
+		bonus.transform.parent = slot.transform;
+		s.bonusLabel.transform.parent = bonus.transform;
+		return slot;
 	}
 }

@@ -86,16 +86,17 @@ public class UserTests : IDisposable
 		SignIn("1001", "Tester");
 		Assert.False(UserManager.instance.IsTutorialCompleted(TUTORIAL_STEP.EQUIP));
 
-		GameObject receiver = new GameObject("receiver", typeof(Receiver));
-		UserManager.instance.SetTutorial(TUTORIAL_STEP.EQUIP, receiver, "onDone");
-		Assert.True(UserManager.instance.IsTutorialCompleted(TUTORIAL_STEP.EQUIP));
 		ServerInfo.url = url;
-		for (int i = 0; i < 500 && receiver.GetComponent<Receiver>().text == null; i++)
+		Prefabs.Register();
+		Receiver receiver = new GameObject("receiver").AddComponent<Receiver>();
+		UserManager.instance.SetTutorial(TUTORIAL_STEP.EQUIP, receiver.gameObject, "onDone");
+		Assert.True(UserManager.instance.IsTutorialCompleted(TUTORIAL_STEP.EQUIP));
+		for (int i = 0; i < 500 && receiver.text == null; i++)
 		{
 			Engine.Step(0.02f);
 			System.Threading.Thread.Sleep(5);
 		}
-		Assert.Contains("coin", receiver.GetComponent<Receiver>().text);
+		Assert.Contains("coin", receiver.text);
 
 		// The server keeps it: a new login still has it.
 		UserManager.instance.Clear();

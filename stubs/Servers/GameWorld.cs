@@ -125,8 +125,8 @@ namespace StandIn
 	{
 		public const int OneshotItemCoin = 400, RewardRetryCash = 10;
 		// REWARD_TYPE numbers the replies use (msg_type) and missionList.txt's reward_type: FRIENDPOINT 1, COIN 2, CASH 4,
-		// KEY 5, HONOR 7, CHARACTER_GACHA1..6 = 11..16 (RewardItemUI shows coin, cash and key with REWARD2, REWARD4, REWARD5).
-		public const int FriendPoint = 1, Coin = 2, Cash = 4, Key = 5, Honor = 7, CharacterGacha1 = 11;
+		// KEY 5, HONOR 7, CHARACTER_GACHA1..6 = 21..26 (RewardItemUI shows coin, cash and key with REWARD2, REWARD4, REWARD5).
+		public const int FriendPoint = 1, Coin = 2, Cash = 4, Key = 5, Honor = 7, CharacterGacha1 = 21;
 		// Mission kinds (missionList.txt mission_type): counted by these requests; cond1 = the count to reach.
 		public const int MissionStart = 1, MissionClear = 2, MissionSendPoint = 3, MissionAddFriend = 4, MissionInvite = 5;
 		public static readonly HashSet<string> NoSession = new HashSet<string> { "login", "withdrawcancel", "notice" };

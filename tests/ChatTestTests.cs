@@ -1,0 +1,126 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using StandIn;
+using UnityEngine;
+using Xunit;
+
+// ChatTest, the older chat client on its own packet protocol over a raw socket.
+[Collection("Engine")]
+public class ChatTestTests : IDisposable
+{
+	public ChatTestTests()
+	{
+		Engine.Reset();
+		Settings.Set("host", "127.0.0.1");
+	}
+
+	public void Dispose()
+	{
+		Engine.Reset();
+	}
+
+	// ChatTest with what a scene would give it: a chat list (a grid of chat lines in a draggable panel), a preview, a channel label.
+	static ChatTest Client()
+	{
+		GameObject root = new GameObject("ChatTest");
+		root.AddComponent<UIDraggablePanel>();
+		GameObject list = new GameObject("chatList");
+		list.transform.parent = root.transform;
+		list.AddComponent<UIGrid>();
+		ChatTest chat = root.AddComponent<ChatTest>();
+		chat.chatList = list.AddComponent<ChatList>();
+		chat.chatList.prefab = Line();
+		chat.chatPreview = Engine.Build("chatPreview", typeof(ChatPreview)).GetComponent<ChatPreview>();
+		chat.chatPreview.chatListItem = Line().GetComponent<ChatListItem>();
+		chat.channelLabel = new GameObject("channelLabel").AddComponent<UILabel>();
+		return chat;
+	}
+
+	static GameObject Line()
+	{
+		GameObject line = Engine.Build("line", typeof(ChatListItem));
+		ChatListItem item = line.GetComponent<ChatListItem>();
+		item.labelPrefab = new GameObject("label");
+		item.labelPrefab.AddComponent<UILabel>().font = new GameObject("font").AddComponent<UIFont>();
+		item.idPrefab = Engine.Build("id", typeof(ChatId), typeof(BoxCollider));
+		return line;
+	}
+
+	// Runs frames until the condition holds (the socket answers on its own threads).
+	static void StepUntil(Func<bool> done)
+	{
+		for (int i = 0; i < 300 && !done(); i++)
+		{
+			Thread.Sleep(10);
+			Engine.Step(0.01f);
+		}
+		Assert.True(done());
+	}
+
+	static string Shown(ChatTest chat)
+	{
+		StringBuilder text = new StringBuilder();
+		foreach (UILabel label in chat.chatList.GetComponentsInChildren<UILabel>(true))
+			text.Append(label.text).Append('|');
+		foreach (UISysFontLabel label in chat.chatList.GetComponentsInChildren<UISysFontLabel>(true))
+			text.Append(label.Text).Append('|');
+		return text.ToString();
+	}
+
+	[Fact]
+	public void LogsInJoinsARoomAndGetsItsLineBack()
+	{
+		ChatTestServer server = new ChatTestServer { FindUser = sid => sid == "sid-1" ? (7, "Ann") : null };
+		Settings.Set("chat_test_port", server.Start(0).ToString());
+		UserManager.instance.myUser.sid = "sid-1";
+		try
+		{
+			ChatTest chat = Client();
+			StepUntil(() => chat.channelLabel.text == "Channel 1");
+			chat.SendChat("hello there");
+			StepUntil(() => Shown(chat).Contains(" hello there|"));
+			Assert.Contains("Ann|", Shown(chat));
+		}
+		finally
+		{
+			server.Stop();
+			UserManager.instance.myUser.sid = null;
+		}
+	}
+
+	[Fact]
+	public void ReadsABodyThatComesAfterItsHeaderAndTwoPacketsInOneRead()
+	{
+		TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+		listener.Start();
+		Settings.Set("chat_test_port", ((IPEndPoint)listener.LocalEndpoint).Port.ToString());
+		try
+		{
+			ChatTest chat = Client();
+			Engine.Step(0.01f);
+			using (TcpClient peer = listener.AcceptTcpClient())
+			{
+				NetworkStream stream = peer.GetStream();
+				Write(stream, "    5   5");
+				Thread.Sleep(100);
+				Write(stream, "   31" + "   17   4   7   3Bob   2hi");
+				StepUntil(() => Shown(chat).Contains(" hi|"));
+				Assert.Equal("Channel 3", chat.channelLabel.text);
+				Assert.Contains("Bob|", Shown(chat));
+			}
+		}
+		finally
+		{
+			listener.Stop();
+		}
+	}
+
+	static void Write(NetworkStream stream, string text)
+	{
+		byte[] data = Encoding.UTF8.GetBytes(text);
+		stream.Write(data, 0, data.Length);
+	}
+}

@@ -1,8 +1,10 @@
 // The prefab map: every prefab path the game's code loads (AssetBundleLoader.Load, which falls back to
 // Resources.Load, and Resources.Load itself), built as the prefab holds it: the component the code looks for, its
 // wired fields (Engine.Build) and the inspector values the code needs (buttons' messages, arrays it indexes,
-// children placed under the camera that shows them).
+// children placed under the camera that shows them). The paths are the code's own, extension included.
 using System;
+using System.Collections.Generic;
+using LitJson;
 using StandIn;
 using UnityEngine;
 
@@ -10,11 +12,51 @@ public static class Prefabs
 {
 	public static void Register()
 	{
+		// The UI singletons.
 		Engine.Prefabs["ui/PopupUI.prefab"] = Popup;
 		Engine.Prefabs["ui/ProgressUI.prefab"] = Progress;
 		Engine.Prefabs["ui/ConfigUI.prefab"] = Config;
 		Engine.Prefabs["ui/TutorialUI.prefab"] = () => Engine.Build("TutorialUI", typeof(TutorialUI));
+		Engine.Prefabs["ui/ChatUI.prefab"] = Chat;
+		Engine.Prefabs["ui/AttendancePopupUI.prefab"] = Attendance;
+		Engine.Prefabs["ui/MissionAlarmUI.prefab"] = MissionParts.Alarm;
+		Engine.Prefabs["ui/RewardItemUI.prefab"] = RewardItem;
+		Engine.Prefabs["ui/RewardCharacterUI.prefab"] = RewardCharacter;
+		Engine.Prefabs["ui/MaxLevelPopupUI.prefab"] = () => Dialog("MaxLevelPopupUI", typeof(MaxLevelPopupUI), "ClickClose");
+		Engine.Prefabs["ui/PongPopupUI.prefab"] = () => Dialog("PongPopupUI", typeof(PongPopupUI), "Hide", "ClickLaunch");
+		Engine.Prefabs["ui/FriendInfoPopup.prefab"] = FriendInfo;
+		Engine.Prefabs["ui/EquipmentSell.prefab"] = EquipmentSellPopup;
+		Engine.Prefabs["ui/TooltipUI.prefab"] = Tooltip;
+		Engine.Prefabs["ui/ShopPopupUI.prefab"] = ShopPopup;
+		Engine.Prefabs["ui/CharacterBuyPopupUI.prefab"] = CharacterBuy;
+
+		// The battle's pieces: shared effects and passives, the camera zoom, the gimmicks, the marks over the characters.
+		Engine.Prefabs["ai/common_effect"] = () => Engine.Build("common_effect", typeof(CommonEffect));
+		Engine.Prefabs["etc/common_passive"] = () => Engine.Build("common_passive", typeof(CommonPassive));
+		Engine.Prefabs["etc/CameraZoom.prefab"] = () => Engine.Build("CameraZoom", typeof(PlayerTargetCamera));
+		Engine.Prefabs["etc/Meteor.prefab"] = () => Engine.Build("Meteor", typeof(Meteor));
+		Engine.Prefabs["etc/WaterSpout.prefab"] = () => Engine.Build("WaterSpout", typeof(Waterspout));
+		Engine.Prefabs["etc/SlowPool.prefab"] = () => Engine.Build("SlowPool", typeof(SlowPool));
+		Engine.Prefabs["etc/PoisonPool.prefab"] = () => Engine.Build("PoisonPool", typeof(PoisonPool));
+		Engine.Prefabs["etc/Flame.prefab"] = () => Engine.Build("Flame", typeof(Flame));
+		Engine.Prefabs["ui/TextPivot.prefab"] = () => Pivot("TextPivot", typeof(DamageText));
+		Engine.Prefabs["ui/LabelPivot.prefab"] = () => Pivot("LabelPivot", typeof(BonusScoreText));
+		Engine.Prefabs["ui/HPBarPivot.prefab"] = () => Pivot("HPBarPivot", typeof(HPBar));
+		Engine.Prefabs["ui/ProfilePivot.prefab"] = () => Pivot("ProfilePivot", typeof(ProfileImage));
+		Engine.Prefabs["ui/ProfileTexture.prefab"] = () => Engine.Build("ProfileTexture", typeof(UITexture));
+		Engine.Prefabs["ui/DamageText.prefab"] = () => Engine.Build("DamageText", typeof(HUDText));
+		Engine.Prefabs["ui/ScoreText.prefab"] = () => Engine.Build("ScoreText", typeof(HUDText));
+		Engine.Prefabs["ui/CoinText.prefab"] = () => Engine.Build("CoinText", typeof(HUDText));
+		Engine.Prefabs["ui/ScoreLabel.prefab"] = () => Engine.Build("ScoreLabel", typeof(UILabel));
+		Engine.Prefabs["ui/MonsterHPBar.prefab"] = () => Engine.Build("MonsterHPBar", typeof(UISlider));
+
+		// The characters of the character table: the model and its AI parts.
+		TextAsset table = Resources.Load("text/data/characterList.txt", typeof(TextAsset)) as TextAsset;
+		foreach (JsonData row in JsonMapper.ToObject(table.text))
+			Character((string)row["res"], (int)row["id"]);
 	}
+
+	// ---- the UI singletons
 
 	// The dialog: its label and buttons are shown by its camera; each button sends its onPress* to the dialog
 	// (the extra buttons take the cancel path). The cancel button sits right of the centre: OK goes left of it.
@@ -51,22 +93,348 @@ public static class Prefabs
 		GameObject view = config.rootCamera.gameObject;
 		Under(view, config.gameOptionPanel);
 		Under(view, config.soundOptionPanel);
-		Under(view, config.infoPanel);
-		Radio(view, "tab", 3, go, "OnSelectTab");
-		GameOptionPanel game = config.gameOptionPanel.AddComponent<GameOptionPanel>();
-		game.frameBoxes = Radio(config.gameOptionPanel, "frame", 3, config.gameOptionPanel, "OnSelectFrame");
-		game.qualityBoxes = Radio(config.gameOptionPanel, "quality", 3, config.gameOptionPanel, "OnSelectQuality");
-		game.vibrationBoxes = Radio(config.gameOptionPanel, "vibration", 2, config.gameOptionPanel, "OnSelectVibration");
-		game.autoScreenOffBoxes = Radio(config.gameOptionPanel, "autoScreenOff", 2, config.gameOptionPanel, "OnSelectAutoScreenOff");
-		game.pictureBoxes = Radio(config.gameOptionPanel, "picture", 2, config.gameOptionPanel, "OnSelectShowPicture");
-		game.autoCounterAttackBoxes = Radio(config.gameOptionPanel, "autoCounterAttack", 2, config.gameOptionPanel, "OnSelectAutoCounterAttack");
-		game.kakaoMsgBoxes = Radio(config.gameOptionPanel, "kakaoMsg", 2, config.gameOptionPanel, "OnSelectKakaoMessage");
-		SoundOptionPanel sound = config.soundOptionPanel.AddComponent<SoundOptionPanel>();
-		sound.bgmBoxes = Radio(config.soundOptionPanel, "bgm", 2, config.soundOptionPanel, "OnSelectBGM");
-		sound.sfxBoxes = Radio(config.soundOptionPanel, "sfx", 2, config.soundOptionPanel, "OnSelectSFX");
-		GameObject close = Child(view, "closeButton");
-		close.AddComponent<ClickToOpenPanel>().closeObjectList = new GameObject[] { go };
+		Drop(config.infoPanel);
+		config.infoPanel = Info(Part(view, "infoPanel", typeof(GameInfoPanel)));
+		// The first tab is open: its checkbox checked, the other tabs' panels hidden.
+		Radio(view, "tab", 3, go, "OnSelectTab")[0].isChecked = true;
+		config.soundOptionPanel.SetActive(false);
+		config.infoPanel.SetActive(false);
+		GameObject game = config.gameOptionPanel;
+		GameOptionPanel options = game.AddComponent<GameOptionPanel>();
+		options.frameBoxes = Radio(game, "frame", 3, game, "OnSelectFrame");
+		options.qualityBoxes = Radio(game, "quality", 3, game, "OnSelectQuality");
+		options.vibrationBoxes = Tip(Radio(game, "vibration", 2, game, "OnSelectVibration"), 3);
+		options.autoScreenOffBoxes = Radio(game, "autoScreenOff", 2, game, "OnSelectAutoScreenOff");
+		options.pictureBoxes = Radio(game, "picture", 2, game, "OnSelectShowPicture");
+		options.autoCounterAttackBoxes = Radio(game, "autoCounterAttack", 2, game, "OnSelectAutoCounterAttack");
+		options.kakaoMsgBoxes = Tip(Radio(game, "kakaoMsg", 2, game, "OnSelectKakaoMessage"), 4);
+		GameObject sound = config.soundOptionPanel;
+		SoundOptionPanel volumes = sound.AddComponent<SoundOptionPanel>();
+		volumes.bgmBoxes = Tip(Radio(sound, "bgm", 2, sound, "OnSelectBGM"), 2);
+		volumes.sfxBoxes = Tip(Radio(sound, "sfx", 2, sound, "OnSelectSFX"), 1);
+		Child(view, "closeButton").AddComponent<ClickToOpenPanel>().closeObjectList = new GameObject[] { go };
 		return go;
+	}
+
+	// The settings' info tab: each button sends its Click* to the panel: the info pages (the guide in the web view on
+	// its own camera, hidden until opened, with its close button), the coupon, the account id's copy, the logout.
+	static GameObject Info(GameObject go)
+	{
+		GameInfoPanel info = go.GetComponent<GameInfoPanel>();
+		GameObject guide = info.guidePanel.gameObject;
+		Button(go, info.guideButton.gameObject, "ClickGuide", go);
+		Button(go, info.csButton.gameObject, "ClickCS", go);
+		Button(go, info.policyButton.gameObject, "ClickPolicy", go);
+		Button(go, info.couponButton.gameObject, "ClickCoupon", go);
+		Button(info.accountInfo, Child(info.accountInfo, "copyButton"), "ClickCopy", go);
+		Button(go, Child(go, "logoutButton"), "ClickLogout", go);
+		Under(guide, info.webView.gameObject);
+		Button(guide, Child(guide, "closeGuideButton"), "CloseGuide", go);
+		guide.SetActive(false);
+		return go;
+	}
+
+	// The chat: ChatClient beside ChatUI; the input and the list panels and the preview under the chat's camera
+	// (the list a grid of chat lines in a draggable panel); the character info on its own camera, hidden.
+	static GameObject Chat()
+	{
+		GameObject go = Engine.Build("ChatUI", typeof(ChatUI), typeof(ChatClient));
+		ChatUI chat = go.GetComponent<ChatUI>();
+		ChatClient client = go.GetComponent<ChatClient>();
+		GameObject view = chat.rootCamera.gameObject;
+		Under(view, chat.inputPanel.gameObject);
+		Under(view, chat.listPanel.gameObject);
+		Under(view, client.chatPreview.gameObject);
+		Under(view, client.channelLabel.gameObject);
+		GameObject input = Child(chat.inputPanel.gameObject, "input");
+		input.AddComponent<UIInput>();
+		input.AddComponent<ChatInput>().chatclient = client;
+		chat.listPanel.gameObject.AddComponent<UIDraggablePanel>();
+		Under(chat.listPanel.gameObject, client.chatList.gameObject);
+		client.chatList.gameObject.AddComponent<UIGrid>();
+		Drop(client.chatList.prefab);
+		client.chatList.prefab = ChatLine();
+		Drop(client.chatList.rootCamera.gameObject);
+		client.chatList.rootCamera = chat.rootCamera;
+		Drop(client.chatPreview.chatListItem.gameObject);
+		client.chatPreview.chatListItem = ChatLine().GetComponent<ChatListItem>();
+		client.chatPreview.chatListItem.transform.parent = client.chatPreview.transform;
+		Drop(chat.characterInfoCamera.gameObject);
+		GameObject info = Engine.Build("characterInfoCamera", typeof(UICamera), typeof(MyCharacterInfo));
+		Under(go, info);
+		chat.characterInfoCamera = info.GetComponent<UICamera>();
+		CharacterInfo(info.GetComponent<MyCharacterInfo>());
+		Button(info, Child(info, "closeButton"), "HideCharacterInfo", go);
+		info.SetActive(false);
+		return go;
+	}
+
+	// A chat line: its text label and the sender's id (a touch opens the sender's info).
+	static GameObject ChatLine()
+	{
+		GameObject line = Engine.Build("line", typeof(ChatListItem));
+		ChatListItem item = line.GetComponent<ChatListItem>();
+		Drop(item.labelPrefab);
+		item.labelPrefab = new GameObject("label");
+		item.labelPrefab.AddComponent<UILabel>().font = new GameObject("font").AddComponent<UIFont>();
+		Drop(item.idPrefab);
+		item.idPrefab = Engine.Build("id", typeof(ChatId), typeof(BoxCollider));
+		return line;
+	}
+
+	// A character's info as MyCharacterInfo shows it: one model slot and the skill icons.
+	static void CharacterInfo(MyCharacterInfo info)
+	{
+		info.characterView.dataList = new CharacterViewData[] { new CharacterViewData() };
+		SkillIcons(info.skillIcons);
+	}
+
+	static void SkillIcons(MyCharacterSkillIcons icons)
+	{
+		Drop(icons.prefab);
+		icons.prefab = Engine.Build("skillIcon", typeof(MyCharacterSkillIcon));
+	}
+
+	// The attendance stamp card: a slot per day; the close button hides it.
+	static GameObject Attendance()
+	{
+		GameObject go = Dialog("AttendancePopupUI", typeof(AttendancePopupUI), "Hide");
+		GameObject view = go.GetComponent<AttendancePopupUI>().rootCamera.gameObject;
+		for (int day = 1; day <= 7; day++)
+			Part(view, "day" + day, typeof(AttendanceDailySlot)).GetComponent<AttendanceDailySlot>().day = day;
+		return go;
+	}
+
+	// The reward: an icon and its texts, four item slots for a list of rewards, the close button.
+	static GameObject RewardItem()
+	{
+		GameObject go = Engine.Build("RewardItemUI", typeof(RewardItemUI));
+		RewardItemUI reward = go.GetComponent<RewardItemUI>();
+		GameObject view = reward.rootCamera.gameObject;
+		foreach (Component c in new Component[] { reward.titleLabel, reward.countLabel, reward.descLabel, reward.iconTexture })
+			Under(view, c.gameObject);
+		Button(view, reward.closeButton.gameObject, "OnClose", go);
+		reward.itemSlots = Children<RewardItemSlot>(view, "item", 4);
+		return go;
+	}
+
+	// The character reward and the gacha: the normal panel, the gacha panel (three spinning slots, the model, the
+	// three grade backgrounds) and the buttons: OK and close end it, buy spins, rebuy (beside the discount) buys again.
+	static GameObject RewardCharacter()
+	{
+		GameObject go = Engine.Build("RewardCharacterUI", typeof(RewardCharacterUI));
+		RewardCharacterUI reward = go.GetComponent<RewardCharacterUI>();
+		GameObject view = reward.rootCamera.gameObject;
+		foreach (GameObject o in new GameObject[] { reward.normalPanel, reward.gachaPanel, reward.discountObj, reward.whitePanel, reward.priceInfo.gameObject })
+			Under(view, o);
+		reward.priceInfo.priceLabel.font = new GameObject("font").AddComponent<UIFont>();
+		foreach (Component c in new Component[] { reward.titleLabel, reward.nameLabel, reward.iconTexture, reward.gradeGauge })
+			Under(reward.normalPanel, c.gameObject);
+		foreach (Component c in new Component[] { reward.gachaCharacterView, reward.gachaGradeGauge, reward.gachaNameLabel, reward.gachaTitleLabel,
+			reward.gachaResultTexture, reward.gachaDesc, reward.readyEffectComponent, reward.resultEffectComponent })
+			Under(reward.gachaPanel, c.gameObject);
+		reward.gachaCharacterView.dataList = new CharacterViewData[] { new CharacterViewData() };
+		reward.gachaSlots = Children<CharacterSlotBase>(reward.gachaPanel, "slot", 3);
+		reward.successBG = new GameObject[] { Child(reward.gachaPanel, "success0"), Child(reward.gachaPanel, "success1"), Child(reward.gachaPanel, "success2") };
+		Button(view, reward.okButton.gameObject, "OnClose", go);
+		Button(view, reward.closeButton.gameObject, "OnClose", go);
+		Button(view, reward.buyButton.gameObject, "ClickGacha", go);
+		Button(reward.discountObj, Child(reward.discountObj, "rebuyButton"), "ClickRebuy", go);
+		return go;
+	}
+
+	// A user found by the chat or the search: the character slot, the text, and the buttons to the user's info,
+	// to ask friendship, and to close.
+	static GameObject FriendInfo()
+	{
+		GameObject go = Dialog("FriendInfoPopup", typeof(FriendInfoPopup), "Hide", "SwitchScene", "AddFriend");
+		FriendInfoPopup popup = go.GetComponent<FriendInfoPopup>();
+		GameObject view = popup.rootCamera.gameObject;
+		Under(view, popup.msgLabel.gameObject);
+		Part(view, "slot", typeof(CharacterSlotBase));
+		return go;
+	}
+
+	// The equipment-full notice: OK (before a stage) or to the manage screen (in the shop), both onPressOk.
+	static GameObject EquipmentSellPopup()
+	{
+		GameObject go = Dialog("EquipmentSell", typeof(EquipmentSell), "Hide");
+		EquipmentSell popup = go.GetComponent<EquipmentSell>();
+		GameObject view = popup.rootCamera.gameObject;
+		Under(view, popup.msgLabel.gameObject);
+		Button(view, popup.okButton.gameObject, "onPressOk", go);
+		Button(view, popup.manageButton.gameObject, "onPressOk", go);
+		return go;
+	}
+
+	// The cash shop popup: a grid of shop slots under its camera, the cash label, the close button.
+	static GameObject ShopPopup()
+	{
+		GameObject go = Dialog("ShopPopupUI", typeof(ShopPopupUI), "Hide");
+		ShopPopupUI shop = go.GetComponent<ShopPopupUI>();
+		GameObject view = go.GetComponentsInChildren<UICamera>(true)[0].gameObject;
+		Under(view, shop.cashLabel.gameObject);
+		Part(view, "grid", typeof(UIGrid));
+		Drop(shop.prefab);
+		shop.prefab = ShopSlot();
+		return go;
+	}
+
+	// A shop slot (ShopPopupUI's and the shop's list): a name label per slot type, the bonus label in its own holder,
+	// the discount (its mark, the new price, the line over the old price, which is measured), a sprite per price type,
+	// and the buy button (Buy to the slot).
+	public static GameObject ShopSlot()
+	{
+		GameObject slot = Engine.Build("ShopItemSlot", typeof(ShopItemSlot));
+		ShopItemSlot s = slot.GetComponent<ShopItemSlot>();
+		s.slotTypeObj = new GameObject[] { Part(slot, "normal", typeof(UILabel)), Part(slot, "card", typeof(UILabel)) };
+		s.bonusLabel.transform.parent = Child(slot, "bonus").transform;
+		s.discount = new GameObject[] { Child(slot, "sale"), Part(slot, "salePrice", typeof(UILabel)), Part(slot, "saleLine", typeof(UISprite)) };
+		s.priceLabel.font = new GameObject("font").AddComponent<UIFont>();
+		s.priceTypeSprites = Children<UISprite>(slot, "priceType", 5);
+		Button(slot, Child(slot, "buyButton"), "Buy", slot);
+		return slot;
+	}
+
+	// A character for sale: its picture, name, attack type, grade, skills and text, OK (buy) and cancel.
+	static GameObject CharacterBuy()
+	{
+		GameObject go = Dialog("CharacterBuyPopupUI", typeof(CharacterBuyPopupUI), "Hide", "onPressOk");
+		CharacterBuyPopupUI popup = go.GetComponent<CharacterBuyPopupUI>();
+		GameObject view = popup.rootCamera.gameObject;
+		foreach (Component c in new Component[] { popup.texture, popup.nameLabel, popup.atkTypeLabel, popup.msgLabel, popup.gradeGauge, popup.skillIcons })
+			Under(view, c.gameObject);
+		SkillIcons(popup.skillIcons);
+		return go;
+	}
+
+	// A popup with a UICamera field named rootCamera (or, without one, a camera child) holding buttons that send
+	// these methods to the popup: the first one is the close button.
+	static GameObject Dialog(string name, Type type, params string[] methods)
+	{
+		GameObject go = Engine.Build(name, type);
+		UICamera[] cameras = go.GetComponentsInChildren<UICamera>(true);
+		GameObject view = cameras.Length > 0 ? cameras[0].gameObject : Part(go, "rootCamera", typeof(UICamera));
+		for (int i = 0; i < methods.Length; i++)
+			Button(view, Child(view, i == 0 ? "closeButton" : methods[i] + "Button"), methods[i], go);
+		return go;
+	}
+
+	// ---- the battle's pieces
+
+	// A mark over a character: the pivot that follows it, the script on its child.
+	static GameObject Pivot(string name, Type script)
+	{
+		GameObject pivot = new GameObject(name);
+		Part(pivot, script.Name, script);
+		return pivot;
+	}
+
+	// A character: the model ("ai/<res>.prefab": clips, sound, the animation controller) and its AI parts
+	// ("ai/ai/<res>_AI|_PartyAI|_MobAI.prefab": the AI with its states, speeds, clips and skills). Heroes (ids
+	// below 100) move freely and follow as party members; the others patrol and chase; the box (2xx) only takes
+	// hits and breaks.
+	static void Character(string res, int id)
+	{
+		Engine.Prefabs["ai/" + res + ".prefab"] = () =>
+		{
+			GameObject model = new GameObject(res);
+			model.AddComponent<Animation>();
+			model.AddComponent<AudioSource>();
+			model.AddComponent<AnimationController>();
+			// The skills the character screens show (MyCharacterSkillIcons reads the model's): the AI's, kept inactive.
+			GameObject skills = new GameObject("skills");
+			skills.transform.parent = model.transform;
+			skills.SetActive(false);
+			skills.AddComponent<SkillManager>().skillList = (Resources.Load("ai/ai/" + res + "_AI.prefab", typeof(GameObject)) as GameObject).GetComponent<SkillManager>().skillList;
+			return model;
+		};
+		bool hero = id < 100, box = id >= 200 && id < 300;
+		Engine.Prefabs["ai/ai/" + res + "_AI.prefab"] = () => AIPart(res + "_AI", hero ? Data("FreeMove", "FreeMove", 3f, 6f, 5f) : Data("Patrol", "ChaseAttack", 2f, 3f, 0f), hero);
+		Engine.Prefabs["ai/ai/" + res + "_PartyAI.prefab"] = () => AIPart(res + "_PartyAI", Data("Follow", "ChaseAttack", 3f, 6f, 5f), hero);
+		Engine.Prefabs["ai/ai/" + res + "_MobAI.prefab"] = () =>
+		{
+			AIData data = Data("Patrol", box ? "Patrol" : "ChaseAttack", box ? 0f : 2f, box ? 0f : 3f, 0f);
+			if (box)
+			{
+				data.hitScript = "BoxHit";
+				data.dieScript = "BoxDie";
+			}
+			return AIPart(res + "_MobAI", data, false);
+		};
+	}
+
+	static GameObject AIPart(string name, AIData data, bool hero)
+	{
+		GameObject go = new GameObject(name);
+		AI ai = go.AddComponent<AI>();
+		ai.data = data;
+		ai.aniData = new AnimationData[] { Clip("idle", 1f), Clip("walk", 1f), Clip("hit", 0.3f), Clip("die", 0.5f), Clip("attack01", 0.6f, 0.3f), Clip("skill01", 0.8f, 0.4f) };
+		ai._immuneList = new BuffType[0];
+		ai.linkedObjects = new GameObject[0];
+		ai.damageTextPrefab = Resources.Load("ui/DamageText.prefab", typeof(GameObject)) as GameObject;
+		ai.hpBarPrefab = Resources.Load("ui/MonsterHPBar.prefab", typeof(GameObject)) as GameObject;
+		SkillManager skills = go.AddComponent<SkillManager>();
+		skills.skillList = hero ? new SkillData[] { Skill("attack01", 1.5f, 1f, 0f), Skill("skill01", 3f, 2f, 5f) } : new SkillData[] { Skill("attack01", 1.5f, 0.5f, 0f) };
+		if (hero)
+			skills.skillList[1].skillIcon = Resources.Load("ui/skillIcons/1.png", typeof(Texture)) as Texture;
+		skills.passiveSkillList = new PassiveSkillData[0];
+		go.AddComponent<ProjectileManager>();
+		go.AddComponent<EffectController>().effectList = new EffectData[0];
+		go.AddComponent<SoundController>().soundList = new SoundData[0];
+		return go;
+	}
+
+	static AIData Data(string idle, string targeted, float walkSpeed, float dashSpeed, float dashRange)
+	{
+		AIData data = new AIData();
+		data.idleScript = idle;
+		data.targetedScript = targeted;
+		data.hitScript = "Hit";
+		data.dieScript = "Die";
+		data.walkSpeed = walkSpeed;
+		data.dashSpeed = dashSpeed;
+		data.dashRange = dashRange;
+		return data;
+	}
+
+	// A clip of that length; an attack or skill clip hits at its skill signal.
+	static AnimationData Clip(string name, float length, float skillSignal = -1f)
+	{
+		AnimationData clip = new AnimationData();
+		clip.aniName = name;
+		clip.length = length;
+		if (skillSignal >= 0f)
+		{
+			AnimationSignal signal = new AnimationSignal();
+			signal.time = skillSignal;
+			signal.type = SignalType.Skill;
+			clip.signals = new AnimationSignal[] { signal };
+		}
+		return clip;
+	}
+
+	static SkillData Skill(string aniName, float range, float damageMul, float coolTime)
+	{
+		SkillData skill = new SkillData();
+		skill.aniName = aniName;
+		skill.range = range;
+		skill.damageMul = damageMul;
+		skill.coolTime = coolTime;
+		skill.buffData = new BuffData2();
+		skill.buffData2 = new BuffData2();
+		skill.normalHit = new HitData();
+		skill.criticalHit = new HitData();
+		return skill;
+	}
+
+	// ---- helpers
+
+	// An option's help icon in its radio group: its tooltip is the text OPTION<index>.
+	static UICheckbox[] Tip(UICheckbox[] boxes, int index)
+	{
+		Child(boxes[0].transform.parent.gameObject, "tip").AddComponent<GameOptionTooltip>().index = index;
+		return boxes;
 	}
 
 	// A radio group: checkbox i sends method(i + 1) to listener when it is checked.
@@ -102,10 +470,41 @@ public static class Prefabs
 		child.transform.parent = parent.transform;
 	}
 
+	// The tooltip: its labels are printed in a font (it sizes its frame to their printed text).
+	static GameObject Tooltip()
+	{
+		GameObject go = Engine.Build("TooltipUI", typeof(TooltipUI));
+		foreach (UILabel label in go.GetComponentsInChildren<UILabel>(true))
+			label.font = new GameObject("font").AddComponent<UIFont>();
+		return go;
+	}
+
+	// A wired child the prefab does not hold: out of the hierarchy (the template is never in the scene).
+	static void Drop(GameObject wired)
+	{
+		wired.transform.parent = null;
+	}
+
 	static GameObject Child(GameObject parent, string name)
 	{
 		GameObject go = new GameObject(name);
 		go.transform.parent = parent.transform;
 		return go;
+	}
+
+	// A child as the prefab wires it.
+	static GameObject Part(GameObject parent, string name, params Type[] components)
+	{
+		GameObject go = Engine.Build(name, components);
+		go.transform.parent = parent.transform;
+		return go;
+	}
+
+	static T[] Children<T>(GameObject parent, string name, int count) where T : Component
+	{
+		T[] list = new T[count];
+		for (int i = 0; i < count; i++)
+			list[i] = Part(parent, name + i, typeof(T)).GetComponent<T>();
+		return list;
 	}
 }

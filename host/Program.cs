@@ -4,7 +4,7 @@
 //   type <object> <text>      an input's text
 //   press <Component> k=v ... a button only a scene would hold: that component with its inspector values, clicked
 //   wait <seconds>            let the game run before the next line
-//   show                      the active labels and buttons, with their text
+//   show                      the active labels and buttons (checkboxes: checked or not), with their text
 //   quit
 using System;
 using System.Collections.Concurrent;
@@ -124,7 +124,7 @@ public static class Program
 				Console.WriteLine("label  " + PathOf(label.transform) + ": " + label.Text);
 		foreach (MonoBehaviour behaviour in (MonoBehaviour[])UnityEngine.Object.FindObjectsOfType(typeof(MonoBehaviour)))
 			if (behaviour.GetType().GetMethod("OnClick", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
-				Console.WriteLine("button " + PathOf(behaviour.transform) + " (" + behaviour.GetType().Name + ")");
+				Console.WriteLine("button " + PathOf(behaviour.transform) + " (" + behaviour.GetType().Name + (behaviour is UICheckbox && ((UICheckbox)behaviour).isChecked ? ", checked" : "") + ")");
 	}
 
 	static string PathOf(Transform t)

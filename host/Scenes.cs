@@ -40,7 +40,7 @@ public static class Scenes
 			Screen(LobbyScene.Ready, Make("ReadyMain", null, typeof(ReadyMain)));
 			break;
 		case "lobby_shop":
-			Screen(LobbyScene.Shop, Engine.Build("ShopMain", typeof(ShopMain)));
+			Screen(LobbyScene.Shop, Make("ShopMain", ShopParts.Main, typeof(ShopMain)));
 			break;
 		case "lobby_enchant":
 			Screen(LobbyScene.Enchant, Engine.Build("EnchantMain", typeof(EnchantMain)));
@@ -105,8 +105,10 @@ public static class Scenes
 			main.characterView.dataList = new CharacterViewData[] { new CharacterViewData(), new CharacterViewData(), new CharacterViewData() };
 			// The event counter's frame is what UpdateUI hides.
 			main.eventStageLabel.transform.parent = Child(main.gameObject, "eventStage").transform;
+			LobbyParts.Main(main);
+			MissionParts.Main(main);
 		}, typeof(Camera), typeof(UICamera), typeof(LobbySceneBase));
-		Engine.Build("TutorialUI", typeof(TutorialUI));
+		Tutorial();
 	}
 
 	// sceneBase and sceneBase_pvp: the level's cameras, UI and loaders, and the base last: its Awake keeps every
@@ -114,7 +116,7 @@ public static class Scenes
 	static void Base(Type levelBase)
 	{
 		Make("UICamera", go => go.layer = 10, typeof(Camera), typeof(UICamera));
-		Engine.Build("TutorialUI", typeof(TutorialUI));
+		Tutorial();
 		Engine.Build("HUDRoot", typeof(HUDRoot));
 		Make("HUDManager", go =>
 		{
@@ -181,6 +183,16 @@ public static class Scenes
 		go.transform.position = new Vector3((number % 2 == 0 ? 2f : -2f) * ((number + 1) / 2), 0f, 6f + 2f * number);
 	}
 
+	// The tutorial prompt of a scene: its text inside its box.
+	static void Tutorial()
+	{
+		Make("TutorialUI", go =>
+		{
+			TutorialUI tutorial = go.GetComponent<TutorialUI>();
+			tutorial.descLabel.transform.parent = tutorial.descBox.transform;
+		}, typeof(TutorialUI));
+	}
+
 	// GamesMain's per-mode title and panel (with its labels), in GAME_MODE order, and its reward list.
 	static void GamesScreen(GameObject go)
 	{
@@ -191,17 +203,74 @@ public static class Scenes
 		Part(games.rewardList, "rewards", typeof(GamesReward));
 	}
 
-	// The friend list is a grid in a clipping panel.
+	// The friend screen. The list's object is a grid in a clipping panel holding only its rows: the other parts it
+	// names are beside it. The tabs are Checkbox1..4 (the names FriendMain's tutorial looks for: 1 the Kakao
+	// invitations, 2 the Kakao friends, 3 the friends, 4 the requests); a tab opens when it gets checked. The requests
+	// tab holds the search field, its button and the players found or recommended. The rows are prefabs.
 	static void FriendScreen(GameObject go)
 	{
-		GameObject list = go.GetComponent<FriendMain>().friendList.gameObject;
-		list.AddComponent<UIPanel>();
-		list.AddComponent<UICustomGrid>();
+		FriendMain main = go.GetComponent<FriendMain>();
+		MyFriendList list = main.friendList;
+		Transform[] parts = new Transform[list.transform.childCount];
+		for (int i = 0; i < parts.Length; i++)
+			parts[i] = list.transform.GetChild(i);
+		foreach (Transform part in parts)
+			part.parent = go.transform;
+		list.gameObject.AddComponent<UIPanel>();
+		list.gameObject.AddComponent<UICustomGrid>();
+		list.friendPrefab = list.acceptPrefab = list.kakaoPrefab = Prefab("MyFriendListSlot", FriendSlot, typeof(MyFriendListSlot));
+		list.invitePrefab = Prefab("KakaoFriendListSlot", row => Click(row.GetComponent<KakaoFriendListSlot>().inviteBtn.gameObject, "ClickInvite"),
+			typeof(KakaoFriendListSlot));
+		list.gameFriendInvitePrefab = Prefab("GameFriendInviteListSlot", row =>
+		{
+			Click(row.GetComponent<GameFriendInviteListSlot>().addBtn.gameObject, "ClickAdd");
+			Click(row.GetComponent<GameFriendInviteListSlot>().visitBtn.gameObject, "ClickVisit");
+		}, typeof(GameFriendInviteListSlot));
+
+		GameObject tabs = Child(go, "tabs");
+		list.kakaoInviteCheck.transform.parent = list.inviteCheck.transform.parent = null;
+		list.kakaoInviteCheck = Tab(tabs, 1, FRIEND_TAB.INVITE);
+		Tab(tabs, 2, FRIEND_TAB.KAKAOFRIEND);
+		Tab(tabs, 3, FRIEND_TAB.FRIEND);
+		list.inviteCheck = Tab(tabs, 4, FRIEND_TAB.REQUESTED);
+
+		list.invitePanel.transform.parent = null;
+		list.invitePanel = Part(go, "invitePanel", typeof(FriendInvitePanel));
+		FriendInvitePanel invite = list.invitePanel.GetComponent<FriendInvitePanel>();
+		invite.rewardObjects = Objects(Children<UISprite>(list.invitePanel, "reward", 4));
+		invite._rewardCharacterId = 6;
+		list.inputText.transform.parent = list.randomUserList.transform.parent = list.acceptPanel.transform;
+		Click(Child(list.acceptPanel, "searchButton"), "OnSubmit").targetObject = list.gameObject;
+		Part(main.friendPointLabel.gameObject, "friendPointTip", typeof(ShowFriendPointTip));
+	}
+
+	// A friend's row: its buttons send their Click* to it; the cooldown shows in a label of its own.
+	static void FriendSlot(GameObject go)
+	{
+		MyFriendListSlot slot = go.GetComponent<MyFriendListSlot>();
+		Click(slot.visitBtn.gameObject, "ClickVisit");
+		Click(slot.acceptBtn.gameObject, "ClickAccept");
+		Click(slot.sendBtn.gameObject, "ClickSend");
+		Click(slot.sendAndRecvBtn.gameObject, "ClickRecvAndSend");
+		Click(slot.recvBtn.gameObject, "ClickRecv");
+		Click(Child(go, "deleteBtn"), "ClickDelete");
+		Part(slot.timeObjectPoint, "time", typeof(UILabel));
+	}
+
+	// A friend screen tab: checked, it opens its tab.
+	static UICustomCheckbox Tab(GameObject tabs, int number, FRIEND_TAB tab)
+	{
+		GameObject go = Part(tabs, "Checkbox" + number, typeof(UICustomCheckbox), typeof(OpenFriendTab));
+		go.GetComponent<OpenFriendTab>().friendTab = tab;
+		go.GetComponent<OpenFriendTab>().eventMethodName = "OnActivate";
+		go.GetComponent<UICustomCheckbox>().radioButtonRoot = tabs.transform;
+		return go.GetComponent<UICustomCheckbox>();
 	}
 
 	// A lobby screen is shown only when it is the current one.
 	static GameObject Screen(LobbyScene scene, GameObject go)
 	{
+		LobbyParts.Screen(go);
 		if (!LobbySceneBase.IsCurrentScene(scene))
 			go.SetActive(false);
 		return go;
@@ -223,6 +292,20 @@ public static class Scenes
 		GameObject go = (GameObject)Object.Instantiate(Resources.Load(key, typeof(GameObject)));
 		go.name = name;
 		return go;
+	}
+
+	// A prefab the scene refers to: its template (not in the scene), built once with its inspector values.
+	static GameObject Prefab(string name, Action<GameObject> inspector, params Type[] components)
+	{
+		string key = "scene/" + name;
+		if (!Engine.Prefabs.ContainsKey(key))
+			Engine.Prefabs[key] = () =>
+			{
+				GameObject template = Engine.Build(name, components);
+				inspector(template);
+				return template;
+			};
+		return (GameObject)Resources.Load(key, typeof(GameObject));
 	}
 
 	// An object reference the scene leaves empty: the wired child goes.

@@ -221,4 +221,39 @@ public class MissionList : MonoBehaviour
         url += "&id=" + mission_id;
         WWWUtil.instance.Get(url, gameObject, "onSuccessReward", "LoadTitle");
     }
+
+    /// <summary>
+    /// The reward reply carries the user's new totals and the claimed missions (reward_yn), so the
+    /// currencies and the rows redraw from it.
+    /// </summary>
+    private void onSuccessReward(string text)
+    {
+        LitJson.JsonReader reader = new LitJson.JsonReader(text);
+        while (reader.Read())
+        {
+            if (JsonUtil.IsPropertyName(reader, "coin"))
+            {
+                UserManager.instance.myUser.coin = JsonUtil.GetValueInt(reader);
+            }
+            else if (JsonUtil.IsPropertyName(reader, "cash"))
+            {
+                UserManager.instance.myUser.cash = JsonUtil.GetValueInt(reader);
+            }
+            else if (JsonUtil.IsPropertyName(reader, "life"))
+            {
+                UserManager.instance.myUser.life = JsonUtil.GetValueInt(reader);
+            }
+            else if (JsonUtil.IsPropertyName(reader, "friendship_pnt"))
+            {
+                UserManager.instance.myUser.friendship = JsonUtil.GetValueInt(reader);
+            }
+            else if (JsonUtil.IsPropertyName(reader, "mission_list"))
+            {
+                MissionManager.UpdateMissionList(reader, false, false);
+            }
+        }
+
+        SingletonMono<EventManager>.Instance.dispatchEvent(new CustomEventObj(CustomEventObj.UI_UPDATE));
+        UpdateUI();
+    }
 }

@@ -313,7 +313,7 @@ public class ShopBuyEvent : MonoBehaviour
 	{
 		if(!enable)
 		{
-			this.cameraList_.Clear();
+			if(false == this.gameObject.activeSelf) this.cameraList_.Clear();	// a popup after another keeps the cameras the first one turned off
 			
 			UICamera[] cameras = UnityEngine.Object.FindObjectsOfType(typeof(UICamera)) as UICamera[];
 			

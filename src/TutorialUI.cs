@@ -1,15 +1,19 @@
+using System.Collections;
 using LitJson;
 using UnityEngine;
 
 /// <summary>
 /// The tutorial prompt: one page per step of text/data/tutorial.txt (text "TUTORIAL&lt;step&gt;"), with an arrow.
-/// The listener gets OnStepStart(TutorialData) when a page shows and OnStepEnd(TutorialData) when the player taps
-/// it. A page that asks for no action then shows its next page to the same listener; action pages leave the
+/// The listener gets OnStepStart(TutorialData) once a page has appeared and OnStepEnd(TutorialData) when the player
+/// taps it. A page that asks for no action then shows its next page to the same listener; action pages leave the
 /// next one to the listener.
 /// </summary>
 public class TutorialUI : MonoBehaviour
 {
 	private static TutorialUI instance_;
+
+	// The time a page takes to appear, in real time (a paused game still shows it); its step starts then.
+	private const float APPEAR_TIME = 0.5f;
 
 	public UILabel descLabel;
 	public GameObject descBox;
@@ -114,7 +118,7 @@ public class TutorialUI : MonoBehaviour
 		TutorialData data = LoadData(step);
 		current_ = data;
 		listener_ = listener;
-		inputLock_ = false;
+		inputLock_ = true;
 		if (data.reward > 0)
 			rewardItem_ = data.reward;
 
@@ -123,6 +127,20 @@ public class TutorialUI : MonoBehaviour
 		arrow.SetActive(false);
 		customPage.SetActive(false);
 
+		StopCoroutine("StartStep");
+		StartCoroutine("StartStep", data);
+	}
+
+	// Taps count once the page is up.
+	IEnumerator StartStep(TutorialData data)
+	{
+		float shown = Time.realtimeSinceStartup;
+		while (Time.realtimeSinceStartup < shown + APPEAR_TIME)
+			yield return null;
+		if (current_ != data)
+			yield break;
+
+		inputLock_ = false;
 		listener_.SendMessage("OnStepStart", data, SendMessageOptions.DontRequireReceiver);
 	}
 

@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Net.Http;
 using System.Threading;
+using LitJson;
 using StandIn;
 using UnityEngine;
 using Xunit;
@@ -20,24 +23,43 @@ public class ScenesTestPatchListener : MonoBehaviour
 	private void OnPatchFailed() { calls.Add("failed"); done = true; }
 }
 
+// A screen's own OnBack receiver (FriendMain, ReadyMain, GamesMain ... have one).
+public class ScenesTestBack : MonoBehaviour
+{
+	public int backs;
+
+	private void OnBack()
+	{
+		backs++;
+	}
+}
+
 // Patching and asset loading, and the lobby's screens through the host's scene map.
 [Collection("Engine")]
 public class ScenesTests : IDisposable
 {
 	readonly GameServer server = new GameServer();
-	readonly int port;
+	readonly string url;
+	readonly string prefs = Path.GetTempFileName();
 
 	public ScenesTests()
 	{
 		Engine.Reset();
-		port = server.Start(0);
-		PatchSystem.url = "http://127.0.0.1:" + port + "/patch/";
+		File.Delete(prefs);
+		Engine.PrefsPath = prefs;
+		url = "http://127.0.0.1:" + server.Start(0) + "/";
+		PatchSystem.url = url + "patch/";
+		ServerInfo.url = url;
+		Activity.Install();
+		Prefabs.Register();
+		Engine.SceneLoader = Scenes.Load;
 	}
 
 	public void Dispose()
 	{
 		server.Stop();
 		Engine.Reset();
+		File.Delete(prefs);
 	}
 
 	List<string> Patch()
@@ -56,9 +78,9 @@ public class ScenesTests : IDisposable
 	public void PatchDownloadsTheListedFilesItDoesNotHoldAndTheLoaderReadsThem()
 	{
 		// The current version lists text/data/tutorial.txt (src/Resources/AssetBundleVersion.xml).
-		if (!AssetBundleLoader.HasBundle("text/data/tutorial.txt", 1))
+		if (!AssetBundleLoader.HasBundle("text/data/tutorial.txt", 2))
 			Assert.Equal("started 1, download 1, progress 1, downloaded 1, ended", string.Join(", ", Patch()));
-		Assert.True(AssetBundleLoader.HasBundle("text/data/tutorial.txt", 1));
+		Assert.True(AssetBundleLoader.HasBundle("text/data/tutorial.txt", 2));
 		TextAsset tutorial = AssetBundleLoader.Load("text/data/tutorial.txt", typeof(TextAsset)) as TextAsset;
 		Assert.StartsWith("[", tutorial.text.Trim());
 
@@ -70,5 +92,50 @@ public class ScenesTests : IDisposable
 	{
 		server.Stop();
 		Assert.Equal("failed", string.Join(", ", Patch()));
+	}
+
+	[Fact]
+	public void LobbySwitchesScreensAndGoesBack()
+	{
+		UserManager.instance.Clear();
+		UserManager.instance.ParseLogin(Uri.UnescapeDataString(new HttpClient().GetStringAsync(url
+			+ "login?userid=3001&img_url=&channelkey=3001&nick=Switcher&ver=1.00&platform=Android&isguest=true").Result));
+		Application.LoadLevel("lobby_main");
+		Engine.Step(0.05f);
+		Engine.Step(0.05f);
+
+		LobbySceneBase lobby = LobbySceneBase.instance;
+		Assert.True(LobbySceneBase.IsCurrentScene(LobbyScene.Main));
+		Assert.True(lobby.lobbyMain.activeSelf);
+		Assert.False(lobby.shopMain.activeSelf);
+		Assert.False(lobby.friendMain.activeSelf);
+		ScenesTestBack shopBack = lobby.shopMain.AddComponent<ScenesTestBack>();
+		ScenesTestBack friendBack = lobby.friendMain.AddComponent<ScenesTestBack>();
+
+		lobby.SwitchScene(LobbyScene.Shop);
+		lobby.SwitchScene(LobbyScene.Friend);
+		Assert.True(lobby.friendMain.activeSelf);
+		Assert.False(lobby.shopMain.activeSelf);
+		Assert.False(lobby.lobbyMain.activeSelf);
+
+		// Back presses closer than 0.3 s apart are ignored.
+		Thread.Sleep(350);
+		lobby.SwitchToPrevScene();
+		Assert.True(LobbySceneBase.IsCurrentScene(LobbyScene.Shop));
+		Assert.Equal(1, friendBack.backs);
+		Assert.True(lobby.shopMain.activeSelf);
+		Assert.False(lobby.friendMain.activeSelf);
+
+		Thread.Sleep(350);
+		lobby.SwitchToPrevScene();
+		Assert.True(LobbySceneBase.IsCurrentScene(LobbyScene.Main));
+		Assert.Equal(1, shopBack.backs);
+		Assert.True(lobby.lobbyMain.activeSelf);
+		Assert.False(lobby.shopMain.activeSelf);
+
+		// Nothing is left to go back to.
+		Thread.Sleep(350);
+		lobby.SwitchToPrevScene();
+		Assert.True(LobbySceneBase.IsCurrentScene(LobbyScene.Main));
 	}
 }

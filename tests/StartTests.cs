@@ -1,37 +1,41 @@
 using System;
 using System.IO;
+using System.Net.Http;
 using System.Threading;
 using StandIn;
 using UnityEngine;
 using Xunit;
 
-// The start path as the host runs it (scene map, prefab map, the activity, the typed lines), against the stand-in
-// servers on free ports; and the nickname rules of the title.
-[Collection("Engine")]
-public class StartTests : IDisposable
+// The game as the host runs it, for tests: the scene map, the prefab map and the activity, the stand-in servers
+// (game, chat, PvP) on free ports, PlayerPrefs in a temp file; the host's typed lines (click, type) and frame steps.
+// A test makes one (using), then ToLobby(nick), or Start() and the title's own buttons.
+public class GameRun : IDisposable
 {
-	readonly GameServer server = new GameServer();
-	readonly ChatServer chat = new ChatServer();
+	public readonly GameServer server = new GameServer();
+	public readonly ChatServer chat = new ChatServer();
+	public readonly PvpServer pvp = new PvpServer();
+	public readonly string url;
+	public string scene;
 	readonly string prefs = Path.GetTempFileName();
-	string scene;
 
-	public StartTests()
+	public GameRun()
 	{
 		Engine.Reset();
 		File.Delete(prefs);
 		Engine.PrefsPath = prefs;
-		int port = server.Start(0);
-		chat.FindUser = server.FindUser;
+		Time.timeScale = 1f;
+		url = "http://127.0.0.1:" + server.Start(0) + "/";
+		chat.FindUser = pvp.FindUser = server.FindUser;
 		chat.Start(0);
+		pvp.Start(0);
 		Settings.Set("chat_port", chat.Port.ToString());
-		PatchSystem.url = "http://127.0.0.1:" + port + "/patch/";
+		Settings.Set("pvp_port", pvp.Port.ToString());
+		PatchSystem.url = url + "patch/";
 		Activity.Install();
-		Settings.Set("service_target", "TEST");
 		Prefabs.Register();
 		Engine.SceneLoader = (name, additive) =>
 		{
 			scene = name;
-			Console.WriteLine("[scene] " + name + " stage done " + UserManager.instance.IsTutorialCompleted(TUTORIAL_STEP.STAGE) + " nick " + UserManager.instance.myUser.nick + " t=" + Time.time);
 			Scenes.Load(name, additive);
 		};
 	}
@@ -41,22 +45,25 @@ public class StartTests : IDisposable
 		Engine.Reset();
 		server.Stop();
 		chat.Stop();
+		pvp.Stop();
 		File.Delete(prefs);
+		Localization.textFromWeb = null;
+		Localization.Reload();
 	}
 
-	// Frames (and real time for the replies) until the condition holds.
-	void Until(Func<bool> done)
+	// Frames (and real time for the servers' replies) until the condition holds.
+	public void Until(Func<bool> done)
 	{
-		for (int i = 0; i < 2000 && !done(); i++)
+		for (int i = 0; i < 3000 && !done(); i++)
 		{
 			Engine.Step(0.05f);
 			Thread.Sleep(2);
 		}
-		Assert.True(done(), "in scene " + scene);
+		Assert.True(done(), "still in scene " + scene);
 	}
 
 	// The active object of that name ("a/b": b under a), as the host's typed lines find it.
-	static GameObject Find(string path)
+	public static GameObject Find(string path)
 	{
 		string[] names = path.Split('/');
 		foreach (GameObject go in (GameObject[])UnityEngine.Object.FindObjectsOfType(typeof(GameObject)))
@@ -65,50 +72,106 @@ public class StartTests : IDisposable
 		return null;
 	}
 
-	static bool Shown(string name)
+	public static bool Shown(string path)
 	{
-		return Find(name) != null;
+		return Find(path) != null;
 	}
 
-	static void Click(string name)
+	public static void Click(string path)
 	{
-		Assert.True(UICamera.Click(Find(name)), name);
+		Assert.True(UICamera.Click(Find(path)), path);
 	}
 
-	static void Type(string name, string text)
+	public static void Type(string path, string text)
 	{
-		Find(name).GetComponent<UIInput>().text = text;
+		Find(path).GetComponent<UIInput>().text = text;
+	}
+
+	// A game request as the server's public API takes it (a GET with the query as it is); the reply text.
+	public string Ask(string request)
+	{
+		using (HttpClient http = new HttpClient())
+			return Uri.UnescapeDataString(http.GetStringAsync(url + request).Result);
+	}
+
+	// From the logo to the title's connect button: the terms and the sign-in button the first time.
+	public void Start()
+	{
+		Application.LoadLevel("logo");
+		Until(() => scene == "title");
+		Engine.Step(0.05f);
+		Until(() => Shown("eulaPanel/agree") || Shown("touchObj"));
+		if (Shown("eulaPanel/agree"))
+		{
+			Click("eulaPanel/agree");
+			Click("kakaoLoginButton");
+		}
+		Until(() => Shown("touchObj"));
+	}
+
+	// The signed-in user (settings' "user") as a returning player named nick who has played the tutorial stage,
+	// in lobby_main.
+	public void ToLobby(string nick)
+	{
+		string userid = LitJson.JsonMapper.ToObject(Settings.Get("user"))["userid"].ToString();
+		string login = Ask("login?userid=" + userid + "&img_url=&channelkey=" + userid + "&nick=" + nick + "&ver=1.0.0&platform=Android&isguest=true");
+		Ask("settutorial?sid=" + LitJson.JsonMapper.ToObject(login)["sid"] + "&step=STAGE");
+		Start();
+		Click("touchObj");
+		Until(() => LobbyMain.instance != null && LobbyMain.instance.nickLabel.Text == nick);
+	}
+}
+
+// The start path through the title as the host joins it, and the title's nickname rules.
+[Collection("Engine")]
+public class StartTests
+{
+	[Fact]
+	public void AReturningUserSignsInAndReachesTheLobbyWithItsNameAndCurrencies()
+	{
+		using (GameRun game = new GameRun())
+		{
+			game.ToLobby("Hero");
+			UserData me = UserManager.instance.myUser;
+			Assert.Equal(3000, me.coin);
+			game.Until(() => LobbyMain.instance.coinLabel.text == "3,000" && LobbyMain.instance.cashLabel.text == me.cash.ToString());
+		}
 	}
 
 	[Fact]
-	public void ANewUserNamesItselfAndGoesToTheTutorialStageAReturningOneToTheLobby()
+	public void ANewUserNamesItselfByTheRulesAndStartsInTheTutorialStage()
 	{
-		Application.LoadLevel("logo");
-		Until(() => Shown("eulaPanel/agree"));
-		Click("agree");
-		Until(() => Shown("kakaoLoginButton"));
-		Click("kakaoLoginButton");
-		Until(() => Shown("touchObj"));
-		Click("button");
-		Until(() => Shown("nicknamePanel/create"));
-		Type("nicknameInput", "Hero");
-		Click("create");
-		Click("okButton");
-		Until(() => scene == "sceneBase");
-		Assert.Equal(0, SharedData.stageIndex);
-		Until(() => Shown("TutorialUI/descBox"));
-		Assert.Equal("Hero", UserManager.instance.myUser.nick);
+		using (GameRun game = new GameRun())
+		{
+			game.Start();
+			GameRun.Click("touchObj");
+			game.Until(() => GameRun.Shown("nicknamePanel/create"));
+			Localization.textFromWeb += "\nTITLE12 = \uac00";
+			Localization.Reload();
 
-		// The tutorial's end (LevelManager_Tutorial, its last step) marks the step and goes to the lobby.
-		UserManager.instance.SetTutorial(TUTORIAL_STEP.STAGE, null, string.Empty);
-		LevelManager.instance.ExitGame();
-		Until(() => scene == "lobby_main" && LobbyMain.instance != null);
+			// Blank: ignored without a word.
+			GameRun.Type("nicknameInput", "  ");
+			GameRun.Click("create");
+			Assert.False(GameRun.Shown("okButton"));
+			// Each refusal with its TITLE message.
+			foreach (string[] refusal in new[] { new[] { "xBadWordx", "TITLE7" }, new[] { "ab!", "TITLE8" }, new[] { "a", "TITLE9" },
+				new[] { "abcdefghijklmno", "TITLE9" }, new[] { "ab\uac00", "TITLE11" } })
+			{
+				GameRun.Type("nicknameInput", refusal[0]);
+				GameRun.Click("create");
+				Assert.Equal(Localization.Localize(refusal[1]), PopupUI.instance.msgLabel.Text);
+				GameRun.Click("okButton");
+				Assert.False(GameRun.Shown("okButton"));
+			}
 
-		// Back at the title, the kept sign-in goes on by itself: the returning user goes to the lobby.
-		LevelLoaderUtil.LoadTitleLevel();
-		Until(() => Shown("touchObj"));
-		Click("touchObj");
-		Until(() => scene == "lobby_main" && LobbyMain.instance != null && LobbyMain.instance.nickLabel.Text == "Hero");
-		Until(() => LobbyMain.instance.coinLabel.text == string.Format("{0:#,###0}", UserManager.instance.myUser.coin));
+			// An accepted name is confirmed, then sent: the new user goes to stage 0.
+			GameRun.Type("nicknameInput", " Hero ");
+			GameRun.Click("create");
+			Assert.Equal(string.Format(Localization.Localize("TITLE10"), "Hero"), PopupUI.instance.msgLabel.Text);
+			GameRun.Click("okButton");
+			game.Until(() => game.scene == "sceneBase");
+			Assert.Equal(0, SharedData.stageIndex);
+			Assert.Equal("Hero", UserManager.instance.myUser.nick);
+		}
 	}
 }

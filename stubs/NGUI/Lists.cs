@@ -106,9 +106,31 @@ public class UIDraggablePanel : MonoBehaviour
 	// True while a finger is down on the panel's contents.
 	public bool pressed;
 
+	HashSet<Transform> shown_ = new HashSet<Transform>();
+
 	// Scrolls back to the start. Nothing is drawn, so nothing moves.
 	public void ResetPosition()
 	{
+	}
+
+	// The rows of the lists in this panel (the children of its grids) come into view: nothing is drawn, so the view
+	// holds them all. Each row is told OnVisible(true) once, in the frame it first shows (the rows fill their labels).
+	protected void LateUpdate()
+	{
+		HashSet<Transform> shown = new HashSet<Transform>();
+		foreach (UIGrid grid in GetComponentsInChildren<UIGrid>())
+		{
+			for (int i = 0; i < grid.transform.childCount; i++)
+			{
+				Transform row = grid.transform.GetChild(i);
+				if (!row.gameObject.activeInHierarchy)
+					continue;
+				shown.Add(row);
+				if (!shown_.Contains(row))
+					row.SendMessage("OnVisible", true, SendMessageOptions.DontRequireReceiver);
+			}
+		}
+		shown_ = shown;
 	}
 }
 

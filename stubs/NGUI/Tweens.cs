@@ -7,15 +7,19 @@ public class UITweener : MonoBehaviour
 	public delegate void OnFinished(UITweener tween);
 
 	public OnFinished onFinished;
+	// The prefab's "when finished" message: callWhenFinished sent to eventReceiver.
+	public GameObject eventReceiver;
+	public string callWhenFinished;
 	public float duration = 1f;
 	public float delay = 0f;
 
 	float time_;
 	bool forward_ = true;
 
-	// Back to the start (of the current direction), to be played again.
+	// Back to the start (of the current direction), playing again.
 	public void Reset()
 	{
+		enabled = true;
 		time_ = 0f;
 		Sample(forward_ ? 0f : 1f);
 	}
@@ -39,6 +43,8 @@ public class UITweener : MonoBehaviour
 		enabled = false;
 		if (onFinished != null)
 			onFinished(this);
+		if (eventReceiver != null && !string.IsNullOrEmpty(callWhenFinished))
+			eventReceiver.SendMessage(callWhenFinished, SendMessageOptions.DontRequireReceiver);
 	}
 
 	// Puts the tweened value at factor (0 = from, 1 = to). Not abstract, so a scene field of this type can be filled.

@@ -16,7 +16,7 @@ namespace StandIn
 			t["friendlist"] = FriendList;
 			t["withdrawcancel"] = r => J();
 			t["checksid"] = r => J();
-			t["writereview"] = r => J();
+			t["writereview"] = r => { r.world.Send(r.player, GameWorld.Cash, 5, r.now + GameWorld.MessageDays * 86400); return J(); }; // the review's thanks
 			t["blockmessage"] = r => { r.player.messageBlocked = r.Int("block") == 1; return J(); };
 			t["blockmyinfo"] = r => { r.player.blockInfo = r.Int("block") == 1; return J(); };
 			t["getmissionlist"] = r => J("missionlist", r.player.missions.Select(m => m.Json()).ToList());
@@ -59,9 +59,9 @@ namespace StandIn
 				"pvp_life", p.pvp.Count(now), "max_pvp_life", p.pvp.max, "pvp_charge_dt", p.pvp.ChargeDt(now),
 				"pvp_newbie_life", p.pvpNewbie.Count(now), "max_pvp_newbie_life", p.pvpNewbie.max, "pvp_newbie_charge_dt", p.pvpNewbie.ChargeDt(now),
 				"boss_life", p.boss.Count(now), "max_boss_life", p.boss.max, "boss_id", 8000,
-				"stage", p.stage, "unread_msg_cnt", 0, "invite_cnt", p.inviteCnt,
+				"stage", p.stage, "unread_msg_cnt", p.inbox.Count(m => m.expire_dt > now), "invite_cnt", p.inviteCnt,
 				"attendance_new", attendanceNew, "attendance_cnt", p.attendanceCnt, "event_play_limit", 0, "event_play_cnt", 0,
-				"first_buy_event", p.firstBuy, "enabled_gift_cash", false, "service_mode", 1, "pvp_newbie", false,
+				"first_buy_event", p.firstBuy, "enabled_gift_cash", true, "service_mode", 1, "pvp_newbie", false,
 				"message_blocked", p.messageBlocked, "block_info", p.blockInfo, "exp_booster_end_dt", p.expBoosterEnd,
 				"randomitemid", 0, "pvprandomitemid", 0, "bossrandomitemid", 0,
 				"csn", p.csn, "slot2csn", p.slot2csn, "slot3csn", p.slot3csn,

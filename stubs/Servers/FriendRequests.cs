@@ -8,19 +8,24 @@ namespace StandIn
 {
 	public static class FriendRequests
 	{
+		// The limits the client has messages for: friends (its invite tab takes 50 game friends as full), requests
+		// waiting for an answer, removals and Kakao invitations a day, one invitation a month to the same person;
+		// and the friend points' cooldown (the version file's friendpointCooltime).
+		public const int MaxFriends = 50, MaxRequests = 30, DeletesADay = 5, InvitesADay = 20, Month = 30 * 86400, PointCooltime = 86400;
+
 		public static void Add(Dictionary<string, Handler> t)
 		{
 			t["searchuser"] = SearchUser;
 			t["getrandombuddy"] = RandomBuddy;
 			t["addfriend"] = AddFriend;
 			t["acceptfriend"] = AcceptFriend;
-			t["deletefriend"] = r => { r.player.friends.Remove(r.Long("fusn")); Other(r).friends.Remove(r.player.usn); return J(); };
+			t["deletefriend"] = DeleteFriend;
 			t["canceladdfriend"] = r => { r.player.requests.Remove(r.Long("fusn")); return J(); };
 			t["refusefriend"] = r => { Other(r).requests.Remove(r.player.usn); return J(); };
 			t["sendfriendshippnt"] = SendPoint;
 			t["getfriendshippnt"] = r => { r.player.friendship += 10 * r.player.recvCnt; r.player.recvCnt = 0; return J("friendship_pnt", r.player.friendship); };
 			t["getkakaoinvitecnt"] = r => J("cnt", r.player.inviteCnt);
-			t["invitekakao"] = r => { r.player.inviteCnt++; return J("mission_list", r.world.Progress(r.player, GameWorld.MissionInvite), "invite_cnt", r.player.inviteCnt); };
+			t["invitekakao"] = InviteKakao;
 			t["getrandomuser"] = RandomUser;
 		}
 
@@ -59,6 +64,10 @@ namespace StandIn
 				return Error("already-friend");
 			if (me.requests.Contains(f.usn))
 				return Error("already-request");
+			if (me.friends.Count >= MaxFriends)
+				return Error("max-friend");
+			if (f.friends.Count >= MaxFriends)
+				return Error("friend-cannot-recv");
 			int ret = 1;
 			if (f.requests.Remove(me.usn))
 			{
@@ -66,6 +75,8 @@ namespace StandIn
 				f.friends.Add(me.usn);
 				ret = 0;
 			}
+			else if (me.requests.Count >= MaxRequests)
+				return Error("max-request");
 			else
 				me.requests.Add(f.usn);
 			return J("ret", ret, "exp", f.Main.exp, "mission_list", r.world.Progress(me, GameWorld.MissionAddFriend));
@@ -75,20 +86,57 @@ namespace StandIn
 		static object AcceptFriend(GameRequest r)
 		{
 			Player me = r.player, f = Other(r);
-			if (!f.requests.Remove(me.usn))
+			if (me.friends.Count >= MaxFriends)
+				return Error("max-friend");
+			if (f.friends.Count >= MaxFriends || !f.requests.Remove(me.usn))
 				return Error("friend-cannot-recv");
 			me.friends.Add(f.usn);
 			f.friends.Add(me.usn);
 			return J();
 		}
 
-		/// <summary>sendfriendshippnt?sid&fusn: the friend gets 10 points to pick up in the lobby.</summary>
+		/// <summary>sendfriendshippnt?sid&fusn: the friend gets 10 points to pick up in the lobby, once a cooldown.</summary>
 		static object SendPoint(GameRequest r)
 		{
 			Player f = Other(r);
+			long sent;
+			if (r.player.sendDt.TryGetValue(f.usn, out sent) && r.now - sent < PointCooltime)
+				return Error("cooltime");
 			f.recvCnt++;
 			r.player.sendDt[f.usn] = r.now;
 			return J("block-message?", f.messageBlocked, "mission_list", r.world.Progress(r.player, GameWorld.MissionSendPoint));
+		}
+
+		/// <summary>deletefriend?sid&fusn: a few removals a day.</summary>
+		static object DeleteFriend(GameRequest r)
+		{
+			Player me = r.player;
+			if (me.deleteDay != r.now / 86400)
+			{
+				me.deleteDay = r.now / 86400;
+				me.deleteCnt = 0;
+			}
+			if (me.deleteCnt >= DeletesADay)
+				return Error("delete-count-over");
+			me.deleteCnt++;
+			me.friends.Remove(r.Long("fusn"));
+			Other(r).friends.Remove(me.usn);
+			return J();
+		}
+
+		/// <summary>invitekakao?sid&fid: counts an invitation sent (the rewards go by the count); a few a day, one a
+		/// month to the same person.</summary>
+		static object InviteKakao(GameRequest r)
+		{
+			Player me = r.player;
+			long last;
+			if (me.invited.TryGetValue(r.Get("fid"), out last) && r.now - last < Month)
+				return Error("monthly-limit-same-user");
+			if (me.invited.Values.Count(t => t / 86400 == r.now / 86400) >= InvitesADay)
+				return Error("daily-limit");
+			me.invited[r.Get("fid")] = r.now;
+			me.inviteCnt++;
+			return J("mission_list", r.world.Progress(me, GameWorld.MissionInvite), "invite_cnt", me.inviteCnt);
 		}
 
 		static object RandomUser(GameRequest r)

@@ -17,7 +17,7 @@ namespace StandIn
 	public class GameServer
 	{
 		TcpListener listener;
-		readonly GameWorld world = new GameWorld();
+		public readonly GameWorld world = new GameWorld();
 		readonly Dictionary<string, Handler> handlers = new Dictionary<string, Handler>();
 		public int Port { get; private set; }
 
@@ -31,6 +31,7 @@ namespace StandIn
 			CharacterRequests.Add(handlers);
 			FriendRequests.Add(handlers);
 			PlayRequests.Add(handlers);
+			MessageRequests.Add(handlers);
 		}
 
 		/// <summary>Listens on 127.0.0.1:port (0 = a free port) and returns the bound port.</summary>
@@ -180,7 +181,7 @@ namespace StandIn
 					"pvp", host + ":" + Settings.Get("pvp_port"), "log", "",
 					"chat", new object[] { GameRequest.J("min_ch", 1, "max_ch", 1000, "ip", host, "port", Settings.GetInt("chat_port")) }) },
 				"common_data", new object[] { GameRequest.J("oneshotItemCoin", GameWorld.OneshotItemCoin, "randomItemCoin", 1000,
-					"rewardRetryCash", GameWorld.RewardRetryCash, "friendpointCooltime", 86400,
+					"rewardRetryCash", GameWorld.RewardRetryCash, "friendpointCooltime", FriendRequests.PointCooltime,
 					"randomLevelupCash1", 30, "randomLevelupCash2", 50, "randomLevelupCash3", 70) }));
 		}
 

@@ -69,6 +69,20 @@ namespace StandIn
 		}
 	}
 
+	/// <summary>A message in a player's message box: a reward (msg_type a REWARD_TYPE, qty) until it is read or expires.</summary>
+	public class Message
+	{
+		public long sn, send_usn, expire_dt;
+		public int send_type = 1, msg_type, qty, send_ctype; // send_type 1 = ADMIN (MESSAGE_TYPE)
+		public string send_nick = "";
+
+		public object Json()
+		{
+			return GameRequest.J("sn", sn, "send_type", send_type, "msg_type", msg_type, "send_ctype", send_ctype, "char_id", 0, "msg_value", 0,
+				"qty", qty, "send_usn", send_usn, "send_nick", send_nick, "expire_dt", expire_dt);
+		}
+	}
+
 	/// <summary>A game between its start and its end request.</summary>
 	public class PlayedGame
 	{
@@ -91,6 +105,9 @@ namespace StandIn
 		public List<MissionState> missions = new List<MissionState>();
 		public HashSet<long> friends = new HashSet<long>(), requests = new HashSet<long>(); // requests: usns I asked
 		public Dictionary<long, long> sendDt = new Dictionary<long, long>(), pickupDt = new Dictionary<long, long>();
+		public Dictionary<string, long> invited = new Dictionary<string, long>(); // Kakao id -> when I invited them
+		public long deleteDay; // the day (now / 86400) of deleteCnt
+		public int deleteCnt;
 		public Dictionary<int, int> clearTimes = new Dictionary<int, int>();
 		public int survivalBest, survivalPlays, bossScore, bossPlays;
 		public int rating = 1000, pvpPlays, winCnt, winSt, newbieRating = 1000, newbiePlays, newbieWinCnt, newbieWinSt;
@@ -98,6 +115,7 @@ namespace StandIn
 		public long expBoosterEnd, lastLogin, luckyDay = -1;
 		public PlayedGame game;
 		public List<int[]> drops = new List<int[]>(); // {kind 0 coin / 1 item / 2 character, value}
+		public List<Message> inbox = new List<Message>();
 
 		public OwnedChar Char(int csn)
 		{
@@ -113,6 +131,7 @@ namespace StandIn
 	public class ShopEntry
 	{
 		public int tab, id, price, pricetype, bonus_value, slot_type, character_id, count;
+		public int sale_price, sale_bonus; // a sale the server runs: the discounted price, the bonus (booster seconds, extra coins or keys); 0 = none
 		public string itemid = "";
 	}
 
@@ -123,7 +142,7 @@ namespace StandIn
 
 	public class GameWorld
 	{
-		public const int OneshotItemCoin = 400, RewardRetryCash = 10;
+		public const int OneshotItemCoin = 400, RewardRetryCash = 10, MessageDays = 7;
 		// REWARD_TYPE numbers the replies use (msg_type) and missionList.txt's reward_type: FRIENDPOINT 1, COIN 2, CASH 4,
 		// KEY 5, HONOR 7, CHARACTER_GACHA1..6 = 21..26 (RewardItemUI shows coin, cash and key with REWARD2, REWARD4, REWARD5).
 		public const int FriendPoint = 1, Coin = 2, Cash = 4, Key = 5, Honor = 7, CharacterGacha1 = 21;
@@ -133,10 +152,11 @@ namespace StandIn
 
 		public readonly List<Player> players = new List<Player>();
 		public readonly Random random = new Random();
-		long nextUsn = 1, nextIsn = 1;
+		long nextUsn = 1, nextIsn = 1, nextSn = 1;
 		int nextCsn = 1, nextSid = 1;
 
 		public List<int> characterIds = new List<int>();
+		public Dictionary<int, int> grades = new Dictionary<int, int>(); // character id -> grade (0: a monster)
 		public Dictionary<int, bool> equips = new Dictionary<int, bool>(); // item id -> is weapon
 		public Dictionary<int, int> equipPrices = new Dictionary<int, int>();
 		public List<ShopEntry> shop = new List<ShopEntry>();
@@ -146,6 +166,8 @@ namespace StandIn
 		public GameWorld()
 		{
 			LoadTables(Path.Combine(Settings.Root, "src", "Resources", "text", "data"));
+			// The premium gacha's rebuy at a discount (RewardCharacterUI's rebuy button: category 1, index 5), not listed in the shop.
+			shop.Add(new ShopEntry { tab = 1, id = 5, price = 25, pricetype = 2 });
 			// Two other players, so that searches, ranks and random buddies have someone to show.
 			string[] nicks = { "Rival", "Hunter" };
 			for (int i = 0; i < nicks.Length; i++)
@@ -162,6 +184,8 @@ namespace StandIn
 		{
 			foreach (JsonElement e in Rows(dir, "characterList.txt"))
 				characterIds.Add(e.GetProperty("id").GetInt32());
+			foreach (JsonElement e in Rows(dir, "characterList.txt"))
+				grades[e.GetProperty("id").GetInt32()] = Int(e, "grade");
 			if (characterIds.Count == 0)
 				characterIds.AddRange(new[] { 1, 2, 3 });
 			foreach (JsonElement e in Rows(dir, "equipList.txt"))
@@ -233,8 +257,16 @@ namespace StandIn
 			p.slot3csn = p.chars[2].csn;
 			foreach (MissionEntry m in missionTable)
 				p.missions.Add(new MissionState { id = m.id });
+			// A welcome gift waits in the message box for a week.
+			Send(p, Coin, 1000, DateTimeOffset.UtcNow.ToUnixTimeSeconds() + MessageDays * 86400);
 			players.Add(p);
 			return p;
+		}
+
+		/// <summary>Puts a reward from the game (ADMIN) into the player's message box.</summary>
+		public void Send(Player p, int type, int qty, long expire)
+		{
+			p.inbox.Add(new Message { sn = nextSn++, msg_type = type, qty = qty, send_nick = "Admin", expire_dt = expire });
 		}
 
 		public string NewSid()
@@ -260,6 +292,13 @@ namespace StandIn
 		public int RandomCharacter()
 		{
 			return characterIds[random.Next(characterIds.Count)];
+		}
+
+		/// <summary>A random playable character of a grade from min to max (the table's ids when there is none).</summary>
+		public int RandomCharacter(int min, int max)
+		{
+			List<int> pool = characterIds.Where(id => grades.ContainsKey(id) && grades[id] >= min && grades[id] <= max).ToList();
+			return pool.Count == 0 ? RandomCharacter() : pool[random.Next(pool.Count)];
 		}
 
 		public int MaxLevel

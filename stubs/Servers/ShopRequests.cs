@@ -12,7 +12,7 @@ namespace StandIn
 	{
 		public static void Add(Dictionary<string, Handler> t)
 		{
-			t["getshopevent"] = r => J("bonus_list", new object[0], "discount_list", new object[0], "buy_event_list", new object[0],
+			t["getshopevent"] = r => J("bonus_list", Sales(r.world, s => s.sale_bonus, "bonus_value"), "discount_list", Sales(r.world, s => s.sale_price, "price"), "buy_event_list", BuyEvents(r.world),
 				"first_buy_event", r.player.firstBuy, "luckybox", r.player.luckyDay != r.now / 86400);
 			t["buyitem"] = BuyItem;
 			t["buyluckybox"] = BuyLuckyBox;
@@ -22,15 +22,29 @@ namespace StandIn
 			t["billingcancel"] = r => J();
 		}
 
-		/// <summary>Takes the price (pricetype 1 coin, 2 cash, 3 friend points); null when it is paid, else the error reply.</summary>
+		/// <summary>The store products on a bonus: the first one once (the lobby's buy offer), the others up to three times
+		/// (the special shop).</summary>
+		static List<object> BuyEvents(GameWorld w)
+		{
+			return w.shop.Where(s => s.itemid.Length > 0).Select((s, i) => (object)J("item_id", s.itemid, "max_recv_cnt", i == 0 ? 1 : 3)).ToList();
+		}
+
+		/// <summary>The shop's sales (a bonus or a discounted price, 0 = none) as getshopevent lists them: by category (the tab) and goods_index (the id).</summary>
+		static List<object> Sales(GameWorld w, Func<ShopEntry, int> value, string name)
+		{
+			return w.shop.Where(s => value(s) > 0).Select(s => (object)J("category", s.tab, "goods_index", s.id, name, value(s))).ToList();
+		}
+
+		/// <summary>Takes the price (pricetype 1 coin, 2 cash, 3 friend points; the discounted price while there is one); null when it is paid, else the error reply.</summary>
 		static object Pay(Player p, ShopEntry e)
 		{
-			if (e.pricetype == 1 && p.coin < e.price) return Error("not-enough-coin");
-			if (e.pricetype == 2 && p.cash < e.price) return Error("not-enough-cash");
-			if (e.pricetype == 3 && p.friendship < e.price) return Error("not-enough-friendship-pnt");
-			if (e.pricetype == 1) p.coin -= e.price;
-			if (e.pricetype == 2) p.cash -= e.price;
-			if (e.pricetype == 3) p.friendship -= e.price;
+			int price = e.sale_price > 0 ? e.sale_price : e.price;
+			if (e.pricetype == 1 && p.coin < price) return Error("not-enough-coin");
+			if (e.pricetype == 2 && p.cash < price) return Error("not-enough-cash");
+			if (e.pricetype == 3 && p.friendship < price) return Error("not-enough-friendship-pnt");
+			if (e.pricetype == 1) p.coin -= price;
+			if (e.pricetype == 2) p.cash -= price;
+			if (e.pricetype == 3) p.friendship -= price;
 			return null;
 		}
 
@@ -48,17 +62,18 @@ namespace StandIn
 			List<object> gacha = new List<object>();
 			if (e.tab == 1 || e.slot_type == 1)
 			{
-				int ctype = e.slot_type == 1 && e.character_id != 0 ? e.character_id : r.world.RandomCharacter();
+				// The gacha's grades as the client spins them: the normal gacha (id 2) 1 to 4, the premium one (and its rebuy) 2 to 6.
+				int ctype = e.slot_type == 1 && e.character_id != 0 ? e.character_id : e.id == 2 ? r.world.RandomCharacter(1, 4) : r.world.RandomCharacter(2, 6);
 				bool isNew = !p.history.Contains(ctype);
 				OwnedChar c = r.world.AddChar(p, ctype);
 				gacha.Add(J("character", J("csn", c.csn, "ctype", c.ctype, "new_char_hist", isNew)));
 			}
 			else if (e.tab == 2)
-				p.expBoosterEnd = Math.Max(p.expBoosterEnd, r.now) + (e.bonus_value > 0 ? e.bonus_value : 3600);
+				p.expBoosterEnd = Math.Max(p.expBoosterEnd, r.now) + (e.sale_bonus > 0 ? e.sale_bonus : e.bonus_value > 0 ? e.bonus_value : 3600);
 			else if (e.tab == 3)
-				p.coin += e.count > 0 ? e.count : 1000;
+				p.coin += (e.count > 0 ? e.count : 1000) + e.sale_bonus;
 			else if (e.tab == 4)
-				p.life.count = p.life.Count(r.now) + (e.count > 0 ? e.count : 1);
+				p.life.count = p.life.Count(r.now) + (e.count > 0 ? e.count : 1) + e.sale_bonus;
 			return J("gacha_list", gacha, "exp_booster_end_dt", p.expBoosterEnd, "coin", p.coin, "cash", p.cash,
 				"life", p.life.Count(r.now), "friendship_pnt", p.friendship, "now", r.now, "charge_dt", p.life.ChargeDt(r.now));
 		}

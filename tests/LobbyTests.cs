@@ -1,0 +1,250 @@
+using System;
+using System.IO;
+using System.Net.Http;
+using System.Threading;
+using LitJson;
+using StandIn;
+using UnityEngine;
+using Xunit;
+
+// The lobby's Main screen through the host's scene map (LobbySceneBase, LobbyMain) against the stand-in servers.
+[Collection("Engine")]
+public class LobbyTests : IDisposable
+{
+	internal readonly GameServer server = new GameServer();
+	readonly ChatServer chat = new ChatServer();
+	readonly HttpClient http = new HttpClient();
+	readonly string prefs = Path.GetTempFileName();
+	readonly string url;
+
+	public LobbyTests()
+	{
+		Engine.Reset();
+		File.Delete(prefs);
+		Engine.PrefsPath = prefs;
+		url = "http://127.0.0.1:" + server.Start(0) + "/";
+		chat.FindUser = server.FindUser;
+		chat.Start(0);
+		Settings.Set("chat_port", chat.Port.ToString());
+		PatchSystem.url = url + "patch/";
+		ServerInfo.url = url;
+		Activity.Install();
+		Prefabs.Register();
+		Engine.SceneLoader = Scenes.Load;
+		UserManager.instance.Clear();
+	}
+
+	public void Dispose()
+	{
+		Engine.Reset();
+		server.Stop();
+		chat.Stop();
+		File.Delete(prefs);
+	}
+
+	// A game request sent plainly (GET): the stand-in answers with the URL-escaped reply text.
+	internal string Ask(string request)
+	{
+		return Uri.UnescapeDataString(http.GetStringAsync(url + request).Result);
+	}
+
+	// Signs in as the title does (the Kakao account, then login) and returns the session id.
+	string SignIn(string userid, string nick)
+	{
+		UserManager.instance.ParseLocalUser(new JsonReader("{\"userid\":\"" + userid + "\",\"name\":\"" + nick + "\",\"profile_image_url\":\"\",\"channelkey\":\"" + userid + "\"}"), true);
+		UserManager.instance.ParseLogin(Ask("login?userid=" + userid + "&img_url=&channelkey=" + userid + "&nick=" + nick + "&ver=1.00&platform=Android&isguest=true"));
+		return UserManager.instance.myUser.sid;
+	}
+
+	internal void Until(Func<bool> done)
+	{
+		for (int i = 0; i < 1000 && !done(); i++)
+		{
+			Engine.Step(0.05f);
+			Thread.Sleep(2);
+		}
+		Assert.True(done());
+	}
+
+	// The active object of that name ("a/b/c": c under b under a), as the host's typed lines find it.
+	internal static GameObject Find(string path)
+	{
+		string[] names = path.Split('/');
+		foreach (GameObject go in (GameObject[])UnityEngine.Object.FindObjectsOfType(typeof(GameObject)))
+		{
+			Transform t = go.transform;
+			int i = names.Length - 1;
+			while (i >= 0 && t != null && t.name == names[i])
+			{
+				t = t.parent;
+				i--;
+			}
+			if (i < 0)
+				return go;
+		}
+		return null;
+	}
+
+	internal static void Click(string path)
+	{
+		Assert.True(UICamera.Click(Find(path)), path);
+	}
+
+	// The lobby_main scene as the title loads it, until the Main screen shows the user.
+	internal LobbyMain EnterLobby()
+	{
+		Application.LoadLevel("lobby_main");
+		Until(() => LobbyMain.instance != null && LobbyMain.instance.nickLabel.Text == UserManager.instance.myUser.nick);
+		return LobbyMain.instance;
+	}
+
+	// A returning user whose tutorials are done, with friend points a friend sent (today's second sign-in).
+	internal void SignInReturning(string userid, string nick)
+	{
+		string sid = SignIn(userid, nick);
+		Ask("settutorial?sid=" + sid + "&step=STAGE");
+		Ask("settutorial?sid=" + sid + "&step=DUNGEON");
+		string friend = JsonMapper.ToObject(Ask("login?userid=9" + userid + "&img_url=&channelkey=&nick=F" + nick + "&ver=1.00&platform=Android&isguest=true"))["sid"].ToString();
+		Ask("sendfriendshippnt?sid=" + friend + "&fusn=" + UserManager.instance.myUser.usn);
+		UserManager.instance.Clear();
+		SignIn(userid, nick);
+	}
+
+	[Fact]
+	public void TheLobbyShowsTheServersValuesPicksUpFriendPointsReceivesAMessageAndSwitchesScreens()
+	{
+		SignInReturning("2001", "Lobbyist");
+		SharedData.isEnteredFromTitle = true;
+		LobbyMain main = EnterLobby();
+		Assert.Equal("3,000", main.coinLabel.text);
+		Assert.Equal("50", main.cashLabel.text);
+		Assert.Equal("0/1000", main.friendPointLabel.text);
+		Until(() => main.keyLabel.text == "MAX");
+
+		// Mission list, event reward, history; no new attendance today: the friend points are offered at once.
+		Until(() => main.friendShipRewardPanel.activeSelf);
+		Assert.False(Find("AttendancePopupUI") != null);
+		Click("pickupButton");
+		Until(() => main.friendPointLabel.text == "10/1000");
+
+		// Then the shop events: the buy offer (closing it asks first), then the special shop.
+		Until(() => main.shopBuyEvent.buyBtn.gameObject.activeInHierarchy && !ProgressUI.IsVisible());
+		Click("closeBtn");
+		Click("okButton");
+		Assert.True(main.shopBuyEvent.shopBtn.gameObject.activeInHierarchy);
+		Click("closeBtn");
+		Assert.False(main.shopBuyEvent.gameObject.activeSelf);
+
+		// The message box: the welcome gift, read: its coins arrive and it leaves the box.
+		Assert.NotNull(Find("messageButton/newIcon/new"));
+		Click("messageButton");
+		GameObject box = Find("messageList");
+		Until(() => box.GetComponentInChildren<MessageListSlot>() != null);
+		MessageListSlot message = box.GetComponentInChildren<MessageListSlot>();
+		Assert.Equal("Admin: Coins x1000", message.descLabel.text);
+		Assert.NotEqual(string.Empty, message.timeLabel.text);
+		Click("readButton");
+		Until(() => main.coinLabel.text == "4,000" && box.GetComponentInChildren<MessageListSlot>() == null);
+		Assert.Null(Find("messageButton/newIcon/new"));
+		Click("messageBox/closeButton");
+
+		// To the shop and back; the search for a player leaves its user's info, then Games, GameMode, Main.
+		Click("shopButton");
+		Assert.True(LobbySceneBase.IsCurrentScene(LobbyScene.Shop) && !main.gameObject.activeSelf);
+		Until(() => Time.realtimeSinceStartup > 0.3f); // Back is not taken within 0.3 s of the last one (or of the start)
+		Click("backButton");
+		Assert.True(LobbySceneBase.IsCurrentScene(LobbyScene.Main) && main.gameObject.activeSelf);
+		// A guest is refused the friends (and the shop) with a notice.
+		UserManager.instance.myUser.isGuest = true;
+		Click("friendButton");
+		Assert.True(LobbySceneBase.IsCurrentScene(LobbyScene.Main));
+		Assert.Equal(Localization.Localize("ERROR19"), PopupUI.instance.msgLabel.Text);
+		Click("okButton");
+		UserManager.instance.myUser.isGuest = false;
+
+		UserManager.instance.remote_userinfo.nick = "Rival";
+		main.SearchUser();
+		Until(() => LobbySceneBase.IsCurrentScene(LobbyScene.UserInfo));
+		Assert.Equal("Rival", UserInfoMain.instance.userData.nick);
+		float back = Time.realtimeSinceStartup;
+		Until(() => Time.realtimeSinceStartup > back + 0.3f);
+		Click("backButton");
+		Assert.True(LobbySceneBase.IsCurrentScene(LobbyScene.Games));
+	}
+
+	[Fact]
+	public void ShopEventsShowOneAtATimeTheFirstBuyAndTheBuyOfferBeforeTheSpecialShopOnceADay()
+	{
+		SignInReturning("2004", "Shopper");
+		SharedData.isEnteredFromTitle = false;
+		ShopBuyEvent events = EnterLobby().shopBuyEvent;
+		string reply = "{\"buy_event_list\":[{\"item_id\":\"1002\",\"max_recv_cnt\":3},{\"item_id\":\"1001\",\"max_recv_cnt\":1}],\"first_buy_event\":true}";
+
+		events.Show(reply);
+		Assert.Equal("buy offer", Shown(events));
+		events.ShowFirstBuy();
+		Assert.Equal("first buy", Shown(events));
+		Click("okBtn");
+		Assert.Equal("special shop", Shown(events));
+		Click("closeBtn");
+		Assert.Equal("none", Shown(events));
+
+		// Seen today: not again. The lobby takes touches again.
+		events.Show(reply);
+		Assert.Equal("none", Shown(events));
+		Click("shopButton");
+		Assert.True(LobbySceneBase.IsCurrentScene(LobbyScene.Shop));
+	}
+
+	[Fact]
+	public void OnResumeTheSessionIsCheckedAndAnEndedOneLeadsToTheTitle()
+	{
+		SignInReturning("2005", "Sleeper");
+		SharedData.isEnteredFromTitle = false;
+		EnterLobby();
+		string scene = null;
+		Engine.SceneLoader = (name, additive) => scene = name;
+		GameObject timeout = Find("TimeoutObject");
+
+		// The engine's resume: the session is still good, nothing happens.
+		timeout.SendMessage("OnApplicationPause", false);
+		for (int i = 0; i < 20; i++) { Engine.Step(0.05f); Thread.Sleep(5); }
+		Assert.Null(Find("PopupUI(Clone)/rootCamera"));
+
+		// The same account signs in elsewhere: this session has ended, the resume goes to the title.
+		Ask("login?userid=2005&img_url=&channelkey=2005&ver=1.00&platform=Android&isguest=true");
+		timeout.SendMessage("OnApplicationPause", false);
+		Until(() => Find("PopupUI(Clone)/rootCamera") != null);
+		Assert.Equal(Localization.Localize("ERROR2"), PopupUI.instance.msgLabel.Text);
+		Click("okButton");
+		Until(() => scene == "logo");
+	}
+
+	static string Shown(ShopBuyEvent events)
+	{
+		if (!events.gameObject.activeSelf)
+			return "none";
+		return events.okBtn.gameObject.activeSelf ? "first buy" : events.buyBtn.gameObject.activeSelf ? "buy offer" : events.shopBtn.gameObject.activeSelf ? "special shop" : "?";
+	}
+
+	[Fact]
+	public void TheAttendanceCardIsShownOnlyForANewAttendanceAndTheLobbyGoesOnWhenItCloses()
+	{
+		// Today's first sign-in: a new attendance (day 1). The lobby's tutorial waits for the card.
+		SignIn("2003", "Newcomer");
+		Assert.Equal(1, UserManager.instance.myUser.attendance_new);
+		SharedData.isEnteredFromTitle = true;
+		EnterLobby();
+		Until(() => Find("day1/sprReceive") != null);
+		Assert.Null(Find("day2/sprReceive"));
+		Assert.False(TutorialUI.instance.descBox.activeInHierarchy);
+		Click("AttendancePopupUI(Clone)/rootCamera/closeButton");
+		Until(() => TutorialUI.instance.descBox.activeInHierarchy);
+		Assert.Null(Find("AttendancePopupUI(Clone)"));
+
+		// Shown once: no new attendance now, so no card, and what follows it (the rewards, then the shop events) runs at once.
+		AttendancePopupUI.instance.Show(1);
+		Assert.Null(Find("AttendancePopupUI(Clone)"));
+		Until(() => LobbyMain.instance.shopBuyEvent.buyBtn.gameObject.activeInHierarchy);
+	}
+}

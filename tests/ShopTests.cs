@@ -1,0 +1,170 @@
+using System;
+using System.Linq;
+using StandIn;
+using UnityEngine;
+using Xunit;
+
+// The shop through the host's scene map (lobby_shop: ShopMain, ShopItemList building its ShopItemSlots) in the lobby,
+// against the stand-in servers, on the lobby's fixture (a returning user: 3000 coins, 50 gems, 3 characters).
+[Collection("Engine")]
+public class ShopTests : IDisposable
+{
+	readonly LobbyTests lobby = new LobbyTests();
+	ShopItemList list;
+
+	public void Dispose()
+	{
+		lobby.Dispose();
+	}
+
+	// Into the lobby from the title; the shop-event popups of the given kinds were already seen today.
+	void EnterLobby(params string[] seenToday)
+	{
+		lobby.SignInReturning("3001", "Shopper");
+		SharedData.isEnteredFromTitle = true;
+		foreach (string key in seenToday)
+			PlayerPrefs.SetString(key, DateTime.Today.Ticks.ToString());
+		lobby.EnterLobby();
+	}
+
+	// The shop opened on a tab as OpenShopTab does, or a tab clicked; until the list shows these items.
+	void Open(SHOP_TAB tab, string items, bool click = false)
+	{
+		if (click)
+			LobbyTests.Click("tabs/tab" + (int)tab);
+		else
+		{
+			GameObject button = new GameObject("shopButton");
+			button.AddComponent<OpenShopTab>().shopTab = tab;
+			UICamera.Click(button);
+		}
+		list = (ShopItemList)UnityEngine.Object.FindObjectOfType(typeof(ShopItemList));
+		lobby.Until(() => string.Join(", ", Slots().Select(s => s.nameLabel.text)) == items);
+	}
+
+	ShopItemSlot[] Slots()
+	{
+		return list.GetComponentsInChildren<ShopItemSlot>();
+	}
+
+	// The slot of that item, after its buy button is clicked.
+	ShopItemSlot Buy(string name)
+	{
+		ShopItemSlot slot = Slots().First(s => s.nameLabel.text == name);
+		Assert.True(UICamera.Click(slot.GetComponentInChildren<ClickMessageToParent>().gameObject));
+		return slot;
+	}
+
+	static UserData Me
+	{
+		get { return UserManager.instance.myUser; }
+	}
+
+	static string Popup
+	{
+		get { return PopupUI.instance.rootCamera.gameObject.activeSelf ? PopupUI.instance.msgLabel.Text : null; }
+	}
+
+	[Fact]
+	public void ACoinGachaBoughtFromTheListLowersTheCoinsAndAddsTheCharacter()
+	{
+		EnterLobby("ShopBuyEventDate");
+		Open(SHOP_TAB.GACHA, "Premium Gacha, Normal Gacha, Mage");
+		// The first purchase's offer comes with the shop.
+		lobby.Until(() => LobbyMain.instance.shopBuyEvent.okBtn.gameObject.activeInHierarchy);
+		LobbyTests.Click("okBtn");
+
+		Buy("Normal Gacha");
+		RewardCharacterUI gacha = RewardCharacterUI.instance;
+		Assert.Equal("1000", gacha.priceInfo.priceLabel.text);
+		LobbyTests.Click("RewardCharacterUI(Clone)/rootCamera/buyButton");
+		lobby.Until(() => Me.coin == 2000 && Me.character_list.Count == 4);
+		CharacterData got = Me.character_list[3];
+		Assert.InRange(A.f.mu(got.character), 1, 4);
+		Assert.Equal(A.f.bbg(got.character), gacha.gachaNameLabel.text);
+		lobby.Until(() => ((ShopMain)UnityEngine.Object.FindObjectOfType(typeof(ShopMain))).coinLabel.text == "2,000");
+	}
+
+	[Fact]
+	public void ACharacterCardSpendsTheGemsThenAGachaThatCannotBeAffordedShowsTheShortfallAndLeadsToTheGemTab()
+	{
+		EnterLobby("ShopBuyEventDate", "FirstBuyDate");
+		Open(SHOP_TAB.GACHA, "Premium Gacha, Normal Gacha, Mage");
+		Buy("Mage");
+		Assert.Equal("LV1[FFFFFF] Mage", CharacterBuyPopupUI.instance.nameLabel.text);
+		LobbyTests.Click("CharacterBuyPopupUI(Clone)/rootCamera/onPressOkButton");
+		lobby.Until(() => Me.cash == 0 && Me.character_list.Count == 4);
+		Assert.Equal(3, Me.character_list[3].character);
+		Assert.Equal("Mage", RewardCharacterUI.instance.gachaNameLabel.text);
+		LobbyTests.Click("RewardCharacterUI(Clone)/rootCamera/okButton");
+
+		// The gacha's price is checked when it is confirmed: 30 gems are missing; nothing is sent.
+		Buy("Premium Gacha");
+		LobbyTests.Click("RewardCharacterUI(Clone)/rootCamera/buyButton");
+		Assert.False(RewardCharacterUI.instance.gameObject.activeSelf);
+		Assert.Equal(Localization.Localize("SHOP3"), Popup);
+		LobbyTests.Click("PopupUI(Clone)/rootCamera/okButton");
+		Open(SHOP_TAB.CASH, "Crystal x10, Crystal x60");
+		Assert.Equal(4, Me.character_list.Count);
+	}
+
+	[Fact]
+	public void TheServersDiscountsAndBonusesAreMergedIntoTheTabsAndTheDiscountIsCharged()
+	{
+		lobby.server.world.shop.First(e => e.tab == 1 && e.id == 1).sale_price = 20;
+		lobby.server.world.shop.First(e => e.tab == 3 && e.id == 21).sale_bonus = 500;
+		EnterLobby("ShopBuyEventDate", "FirstBuyDate");
+		Open(SHOP_TAB.GACHA, "Premium Gacha, Normal Gacha, Mage");
+		ShopItemSlot premium = Slots()[0], normal = Slots()[1];
+		Assert.True(premium.discount[1].activeSelf && !normal.discount[1].activeSelf);
+		Assert.Equal("20", premium.discount[1].GetComponent<UILabel>().text);
+		Assert.Equal("30", premium.priceLabel.text);
+
+		// The gacha shows the discounted price (a price without discount: the list price), and charges it.
+		Buy("Premium Gacha");
+		Assert.Equal("20", RewardCharacterUI.instance.priceInfo.priceLabel.text);
+		LobbyTests.Click("RewardCharacterUI(Clone)/rootCamera/buyButton");
+		lobby.Until(() => Me.cash == 30 && Me.character_list.Count == 4);
+		Assert.InRange(A.f.mu(Me.character_list[3].character), 2, 6);
+		LobbyTests.Click("RewardCharacterUI(Clone)/rootCamera/okButton");
+
+		// The bonus shows on its item only, and comes with it: 1000 gold + 500.
+		Open(SHOP_TAB.COIN, "Gold x1000, Gold x6000, Lucky Box", true);
+		Assert.Equal("+500", Slots()[0].bonusLabel.text);
+		Assert.True(Slots()[0].bonusLabel.gameObject.activeInHierarchy && !Slots()[1].bonusLabel.gameObject.activeInHierarchy);
+		Buy("Gold x1000");
+		Assert.Equal(string.Format(Localization.Localize("SHOP7"), "Gold x1000"), Popup);
+		LobbyTests.Click("PopupUI(Clone)/rootCamera/okButton");
+		lobby.Until(() => Me.coin == 4500 && Me.cash == 20);
+	}
+
+	[Fact]
+	public void StorePurchasesFromTheLobbysOfferAndFromTheGemTabEndUnpaidWithNothingCredited()
+	{
+		EnterLobby("FirstBuyDate");
+		// The lobby's offer (store product 1001, with its bonus; it comes after the friend points' pickup): the store
+		// does not take the payment.
+		lobby.Until(() => LobbyMain.instance.friendShipRewardPanel.activeSelf);
+		LobbyTests.Click("pickupButton");
+		ShopBuyEvent offer = LobbyMain.instance.shopBuyEvent;
+		lobby.Until(() => offer.buyBtn.gameObject.activeInHierarchy);
+		LobbyTests.Click("buyBtn");
+		LobbyTests.Click("PopupUI(Clone)/rootCamera/okButton");
+		lobby.Until(() => Popup == Localization.Localize("SHOP9"));
+		LobbyTests.Click("PopupUI(Clone)/rootCamera/okButton");
+
+		// The special offer's button opens the gem tab; its product ends the same way.
+		LobbyTests.Click("closeBtn");
+		LobbyTests.Click("PopupUI(Clone)/rootCamera/okButton");
+		LobbyTests.Click("shopBtn");
+		Open(SHOP_TAB.CASH, "Crystal x10, Crystal x60");
+		Assert.Equal("4.99", Slots()[1].priceLabel.text);
+		Buy("Crystal x60");
+		LobbyTests.Click("PopupUI(Clone)/rootCamera/okButton");
+		lobby.Until(() => Popup == Localization.Localize("SHOP9"));
+		Assert.False(ProgressUI.IsVisible());
+		Assert.Equal(50, Me.cash);
+		Assert.Equal(3, Me.character_list.Count);
+		Assert.Contains("\"cash\":50", lobby.Ask("billingverify?sid=" + Me.sid + "&storetype=googleplay&purchases="));
+	}
+}

@@ -1,10 +1,10 @@
-// The host: plays the engine's part for the game's scripts. It registers the scene map, loads the first scene
+// The host: plays the engine's part for the game's scripts. It registers the scene and prefab maps, loads the first scene
 // `logo`, runs frames in real time and stands in for the screen and the touch with typed lines:
 //   click <object>            NGUI's OnClick to that object (a path a/b/c picks among objects of one name)
 //   type <object> <text>      an input's text
 //   press <Component> k=v ... a button only a scene would hold: that component with its inspector values, clicked
 //   wait <seconds>            let the game run before the next line
-//   show                      the active labels and buttons (checkboxes: checked or not), with their text
+//   show                      the active labels, inputs and buttons (checkboxes: checked or not), with their text
 //   quit
 using System;
 using System.Collections.Concurrent;
@@ -122,6 +122,8 @@ public static class Program
 		foreach (UISysFontLabel label in (UISysFontLabel[])UnityEngine.Object.FindObjectsOfType(typeof(UISysFontLabel)))
 			if (!string.IsNullOrEmpty(label.Text))
 				Console.WriteLine("label  " + PathOf(label.transform) + ": " + label.Text);
+		foreach (UIInput input in (UIInput[])UnityEngine.Object.FindObjectsOfType(typeof(UIInput)))
+			Console.WriteLine("input  " + PathOf(input.transform) + ": " + input.text);
 		foreach (MonoBehaviour behaviour in (MonoBehaviour[])UnityEngine.Object.FindObjectsOfType(typeof(MonoBehaviour)))
 			if (behaviour.GetType().GetMethod("OnClick", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
 				Console.WriteLine("button " + PathOf(behaviour.transform) + " (" + behaviour.GetType().Name + (behaviour is UICheckbox && ((UICheckbox)behaviour).isChecked ? ", checked" : "") + ")");

@@ -37,7 +37,7 @@ public static class Scenes
 			Screen(LobbyScene.Games, Make("GamesMain", GamesScreen, typeof(GamesMain)));
 			break;
 		case "lobby_ready":
-			Screen(LobbyScene.Ready, Make("ReadyMain", null, typeof(ReadyMain)));
+			Screen(LobbyScene.Ready, Make("ReadyMain", ReadyScreen, typeof(ReadyMain)));
 			break;
 		case "lobby_shop":
 			Screen(LobbyScene.Shop, Make("ShopMain", ShopParts.Main, typeof(ShopMain)));
@@ -80,6 +80,7 @@ public static class Scenes
 			Click(title.kakaoGuestLoginButton.gameObject, "ClickKakaoGuestLogin");
 			Click(Child(title.eulaPanel.gameObject, "agree"), "ShowKakaoLoginButtons").targetObject = go;
 			Click(Child(title.nicknamePanel, "create"), "ClickCreate").targetObject = go;
+			title.nicknameInput.transform.parent = title.nicknamePanel.transform;
 		}, typeof(TitleMain), typeof(AudioSource));
 	}
 
@@ -201,6 +202,12 @@ public static class Scenes
 		games.modeData = new GameObject[] { Part(go, "survivor", typeof(SurvivorLabel)), Part(go, "pvp", typeof(PVPLabel)),
 			Part(go, "boss", typeof(BossModeLabel)), Part(go, "pvpNewbie", typeof(PVPNewbieLabel)) };
 		Part(games.rewardList, "rewards", typeof(GamesReward));
+	}
+
+	// The Ready screen's stage badge shows the stage's number in a label of its own.
+	static void ReadyScreen(GameObject go)
+	{
+		Part(go.GetComponent<ReadyMain>().currentStage, "number", typeof(UILabel));
 	}
 
 	// The friend screen. The list's object is a grid in a clipping panel holding only its rows: the other parts it

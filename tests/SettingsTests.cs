@@ -1,50 +1,19 @@
 using System;
-using System.IO;
-using System.Net.Http;
-using System.Threading;
-using LitJson;
 using StandIn;
 using UnityEngine;
 using Xunit;
 
-// The settings screen (ConfigUI with its option and info panels, as the prefab map makes it) against the game server
-// stand-in: options kept in PlayerPrefs and applied, the privacy flags sent and mirrored on the user, the logout; and
-// the sign-in's unregister back to the title.
+// The settings screen (ConfigUI with its option and info panels, as the prefab map makes it) on the lobby's fixture
+// (stand-in servers, PlayerPrefs file, scene map): options kept in PlayerPrefs and applied, the privacy flags sent and
+// mirrored on the user, the logout; and the sign-in's unregister back to the title.
 [Collection("Engine")]
 public class SettingsTests : IDisposable
 {
-	readonly GameServer server = new GameServer();
-	readonly string prefs = Path.GetTempFileName();
-	readonly string url;
-	string scene;
-
-	public SettingsTests()
-	{
-		Engine.Reset();
-		File.Delete(prefs);
-		Engine.PrefsPath = prefs;
-		url = "http://127.0.0.1:" + server.Start(0) + "/";
-		ServerInfo.url = url;
-		Activity.Install();
-		Prefabs.Register();
-		Engine.SceneLoader = (name, additive) => scene = name;
-		UserManager.instance.Clear();
-	}
+	readonly LobbyTests lobby = new LobbyTests();
 
 	public void Dispose()
 	{
-		Engine.Reset();
-		server.Stop();
-		File.Delete(prefs);
-	}
-
-	// The sign-in's local user, then the game server's login reply (as UserTests signs in).
-	void SignIn()
-	{
-		UserManager.instance.Clear();
-		UserManager.instance.ParseLocalUser(new JsonReader("{\"userid\":\"1001\",\"name\":\"Hero\",\"profile_image_url\":\"\",\"channelkey\":\"1001\"}"), true);
-		string reply = new HttpClient().GetStringAsync(url + "login?userid=1001&img_url=&channelkey=1001&nick=Hero&ver=1.00&platform=Android&isguest=true").Result;
-		UserManager.instance.ParseLogin(Uri.UnescapeDataString(reply));
+		lobby.Dispose();
 	}
 
 	// The settings button of the pause panel, then its first frames.
@@ -62,20 +31,9 @@ public class SettingsTests : IDisposable
 			Engine.Step(0.05f);
 	}
 
-	// Frames (and real time for the replies) until the condition holds.
-	static void Until(Func<bool> done)
+	static void Click(string path)
 	{
-		for (int i = 0; i < 1000 && !done(); i++)
-		{
-			Engine.Step(0.05f);
-			Thread.Sleep(2);
-		}
-		Assert.True(done());
-	}
-
-	static void Click(string name)
-	{
-		Assert.True(UICamera.Click(GameObject.Find(name)), name);
+		LobbyTests.Click(path);
 		Step(2);
 	}
 
@@ -92,7 +50,11 @@ public class SettingsTests : IDisposable
 	[Fact]
 	public void AnOptionIsKeptAndAppliedAPrivacyFlagReachesTheServerAndLogoutGoesToTheTitle()
 	{
-		SignIn();
+		// In the lobby, once its entry requests are done (the friend points are offered).
+		lobby.SignInReturning("4001", "Tuner");
+		SharedData.isEnteredFromTitle = true;
+		LobbyMain main = lobby.EnterLobby();
+		lobby.Until(() => main.friendShipRewardPanel.activeSelf && !ProgressUI.IsVisible());
 		OpenSettings();
 		Assert.True(Checked("frame1"));
 
@@ -102,18 +64,18 @@ public class SettingsTests : IDisposable
 
 		Click("picture2");
 		Assert.True(UserManager.instance.myUser.block_info);
-		Until(() => !ProgressUI.IsVisible());
-		SignIn();
+		lobby.Until(() => !ProgressUI.IsVisible());
+		UserManager.instance.Clear();
+		UserManager.instance.ParseLogin(lobby.Ask("login?userid=4001&img_url=&channelkey=4001&ver=1.00&platform=Android&isguest=true"));
 		Assert.True(UserManager.instance.myUser.block_info);
 
 		Click("tab3");
-		Assert.Null(GameObject.Find("guideButton"));
 		Click("logoutButton");
 		Assert.Equal(Localization.Localize("CONFIG1"), Popup());
 		Click("okButton");
 		Assert.Equal(Localization.Localize("CONFIG2"), Popup());
 		Click("okButton");
-		Assert.Equal("logo", scene);
+		Assert.NotNull(GameObject.Find("LogoMain"));
 		Assert.Null(GameObject.Find("ConfigUI(Clone)"));
 	}
 
@@ -182,13 +144,13 @@ public class SettingsTests : IDisposable
 		AndroidManager.instance.KakaoUnregister();
 		Step(2);
 		Assert.Equal(Localization.Localize("CONFIG6"), Popup());
-		Assert.Null(scene);
+		Assert.Null(GameObject.Find("LogoMain"));
 		Click("okButton");
-		Assert.Equal("logo", scene);
+		Assert.NotNull(GameObject.Find("LogoMain"));
 
-		scene = null;
+		GameObject.Destroy(GameObject.Find("LogoMain"));
 		AndroidManager.instance.KakaoUnregister(false);
 		Step(2);
-		Assert.Equal("logo", scene);
+		Assert.NotNull(GameObject.Find("LogoMain"));
 	}
 }

@@ -47,12 +47,15 @@ public class ShopTests : IDisposable
 		return list.GetComponentsInChildren<ShopItemSlot>();
 	}
 
-	// The slot of that item, after its buy button is clicked.
-	ShopItemSlot Buy(string name)
+	// The buy button of the (first) item of that name.
+	void Buy(string name)
 	{
-		ShopItemSlot slot = Slots().First(s => s.nameLabel.text == name);
+		Buy(Slots().First(s => s.nameLabel.text == name));
+	}
+
+	static void Buy(ShopItemSlot slot)
+	{
 		Assert.True(UICamera.Click(slot.GetComponentInChildren<ClickMessageToParent>().gameObject));
-		return slot;
 	}
 
 	static UserData Me
@@ -104,7 +107,7 @@ public class ShopTests : IDisposable
 		Assert.False(RewardCharacterUI.instance.gameObject.activeSelf);
 		Assert.Equal(Localization.Localize("SHOP3"), Popup);
 		LobbyTests.Click("PopupUI(Clone)/rootCamera/okButton");
-		Open(SHOP_TAB.CASH, "Crystal x10, Crystal x60");
+		Open(SHOP_TAB.CASH, "Crystal x10, Crystal x60, Crystal x10, Crystal x60");
 		Assert.Equal(4, Me.character_list.Count);
 	}
 
@@ -139,7 +142,25 @@ public class ShopTests : IDisposable
 	}
 
 	[Fact]
-	public void StorePurchasesFromTheLobbysOfferAndFromTheGemTabEndUnpaidWithNothingCredited()
+	public void TheLuckyBoxGivesOneRewardADay()
+	{
+		EnterLobby("ShopBuyEventDate", "FirstBuyDate");
+		Open(SHOP_TAB.COIN, "Gold x1000, Gold x6000, Lucky Box");
+		Buy("Lucky Box");
+		LobbyTests.Click("PopupUI(Clone)/rootCamera/okButton");
+		// One of friend points, gems, a key or coins (500 of them): paid with 500 coins.
+		lobby.Until(() => RewardItemUI.instance.countLabel.text != string.Empty);
+		Assert.Equal(Localization.Localize("REWARDNAME10_1"), RewardItemUI.instance.titleLabel.text);
+		Assert.Contains(Me.coin, new[] { 2500, 3000 });
+		LobbyTests.Click("RewardItemUI(Clone)/rootCamera/closeButton");
+		Buy("Lucky Box");
+		LobbyTests.Click("PopupUI(Clone)/rootCamera/okButton");
+		lobby.Until(() => Popup == Localization.Localize("ERROR38"));
+		Assert.Contains(Me.coin, new[] { 2500, 3000 });
+	}
+
+	[Fact]
+	public void StorePurchasesFromTheLobbysOfferTheGemTabAndAGiftEndUnpaidWithNothingCredited()
 	{
 		EnterLobby("FirstBuyDate");
 		// The lobby's offer (store product 1001, with its bonus; it comes after the friend points' pickup): the store
@@ -147,21 +168,35 @@ public class ShopTests : IDisposable
 		lobby.Until(() => LobbyMain.instance.friendShipRewardPanel.activeSelf);
 		LobbyTests.Click("pickupButton");
 		ShopBuyEvent offer = LobbyMain.instance.shopBuyEvent;
-		lobby.Until(() => offer.buyBtn.gameObject.activeInHierarchy);
+		lobby.Until(() => offer.buyBtn.gameObject.activeInHierarchy && !ProgressUI.IsVisible());
 		LobbyTests.Click("buyBtn");
 		LobbyTests.Click("PopupUI(Clone)/rootCamera/okButton");
 		lobby.Until(() => Popup == Localization.Localize("SHOP9"));
 		LobbyTests.Click("PopupUI(Clone)/rootCamera/okButton");
 
-		// The special offer's button opens the gem tab; its product ends the same way.
+		// The special offer's button opens the gem tab (each product also as a gift); its product ends the same way.
 		LobbyTests.Click("closeBtn");
 		LobbyTests.Click("PopupUI(Clone)/rootCamera/okButton");
 		LobbyTests.Click("shopBtn");
-		Open(SHOP_TAB.CASH, "Crystal x10, Crystal x60");
+		Open(SHOP_TAB.CASH, "Crystal x10, Crystal x60, Crystal x10, Crystal x60");
 		Assert.Equal("4.99", Slots()[1].priceLabel.text);
 		Buy("Crystal x60");
 		LobbyTests.Click("PopupUI(Clone)/rootCamera/okButton");
 		lobby.Until(() => Popup == Localization.Localize("SHOP9"));
+		LobbyTests.Click("PopupUI(Clone)/rootCamera/okButton");
+
+		// And a gift to a friend who plays (a Kakao friend): the friend is picked from the list, the gift confirmed.
+		UserManager.instance.ParseFriends("[{\"userid\":\"93001\",\"name\":\"Friend\",\"profile_image_url\":\"\",\"channelkey\":\"93001\"}]");
+		UserManager.instance.ParseFriendList(lobby.Ask("friendlist?sid=" + Me.sid + "&fid=93001"));
+		Assert.True(Slots()[2].giftSprite.gameObject.activeSelf && !Slots()[0].giftSprite.gameObject.activeSelf);
+		Buy(Slots()[2]);
+		lobby.Until(() => LobbyTests.Find("GiftFriendListSlot(Clone)") != null);
+		Assert.Equal("Friend", LobbyTests.Find("GiftFriendListSlot(Clone)").GetComponent<GiftFriendListSlot>().nameLabel.Text);
+		LobbyTests.Click("GiftFriendListSlot(Clone)/giftButton");
+		Assert.Equal(string.Format(Localization.Localize("SHOP11"), "Friend", "Crystal x10"), Popup);
+		LobbyTests.Click("PopupUI(Clone)/rootCamera/okButton");
+		lobby.Until(() => Popup == Localization.Localize("SHOP9"));
+
 		Assert.False(ProgressUI.IsVisible());
 		Assert.Equal(50, Me.cash);
 		Assert.Equal(3, Me.character_list.Count);

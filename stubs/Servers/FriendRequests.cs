@@ -10,8 +10,9 @@ namespace StandIn
 	{
 		// The limits the client has messages for: friends (its invite tab takes 50 game friends as full), requests
 		// waiting for an answer, removals and Kakao invitations a day, one invitation a month to the same person;
-		// and the friend points' cooldown (the version file's friendpointCooltime).
+		// and the friend points' cooldown (the version file's friendpointCooltime). An invitation's thanks: coins.
 		public const int MaxFriends = 50, MaxRequests = 30, DeletesADay = 5, InvitesADay = 20, Month = 30 * 86400, PointCooltime = 86400;
+		public const int InviteGiftCoin = 100;
 
 		public static void Add(Dictionary<string, Handler> t)
 		{
@@ -124,8 +125,8 @@ namespace StandIn
 			return J();
 		}
 
-		/// <summary>invitekakao?sid&fid: counts an invitation sent (the rewards go by the count); a few a day, one a
-		/// month to the same person.</summary>
+		/// <summary>invitekakao?sid&fid: counts an invitation sent, with a thank-you gift in the message box; a few a
+		/// day, one a month to the same person.</summary>
 		static object InviteKakao(GameRequest r)
 		{
 			Player me = r.player;
@@ -136,6 +137,7 @@ namespace StandIn
 				return Error("daily-limit");
 			me.invited[r.Get("fid")] = r.now;
 			me.inviteCnt++;
+			r.world.Send(me, GameWorld.Coin, InviteGiftCoin, r.now + GameWorld.MessageDays * 86400);
 			return J("mission_list", r.world.Progress(me, GameWorld.MissionInvite), "invite_cnt", me.inviteCnt);
 		}
 

@@ -413,11 +413,11 @@ namespace UnityEngine
 			loads.Add(Tuple.Create(scene, additive, op));
 		}
 
+		// Loads queued while a scene loads (e.g. additive screens from an Awake) run in the same frame.
 		static void RunLoads()
 		{
-			Tuple<string, bool, AsyncOperation>[] list = loads.ToArray();
-			loads.Clear();
-			foreach (Tuple<string, bool, AsyncOperation> l in list)
+			for (int pass = 0; loads.Count > 0 && pass < 10; pass++)
+			foreach (Tuple<string, bool, AsyncOperation> l in TakeLoads())
 			{
 				if (!l.Item2)
 					foreach (GameObject go in objects.ToArray())
@@ -428,6 +428,13 @@ namespace UnityEngine
 				if (l.Item3 != null)
 					l.Item3.isDone = true;
 			}
+		}
+
+		static Tuple<string, bool, AsyncOperation>[] TakeLoads()
+		{
+			Tuple<string, bool, AsyncOperation>[] list = loads.ToArray();
+			loads.Clear();
+			return list;
 		}
 
 		// Built once, outside the scene: it never runs; Instantiate clones it into the scene.

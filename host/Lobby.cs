@@ -1,7 +1,6 @@
 // The lobby's Main screen as the lobby_main scene holds it (part of the scene map): the inspector values of
 // LobbyMain's parts (the friend-point pickup, the shop-event popup, the event button and its page), the buttons to
 // the other screens, the message box with its rows, and the new marks; and the Back button of every other screen.
-using System;
 using StandIn;
 using UnityEngine;
 

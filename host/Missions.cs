@@ -48,12 +48,14 @@ public static class MissionParts
 		icon.new_icon = Child(icon.gameObject, "new");
 	}
 
-	// A mission row (the list's prefab): one reward object per reward kind the row shows (coin, cash/key, character
-	// gacha, equipment gacha, event character), each with its amount's label; the received stamp.
+	// A mission row (the list's prefab): the "complete" badge with its label; one reward object per reward kind the
+	// row shows (coin, cash/key, character gacha, equipment gacha, event character), each with its amount's label; the
+	// received stamp.
 	static GameObject Row()
 	{
 		GameObject go = Engine.Build("MissionListSlot", typeof(MissionListSlot));
 		MissionListSlot row = go.GetComponent<MissionListSlot>();
+		row.accomplishLabel.transform.parent = row.accomplishObject.transform;
 		row.rewardObject = new GameObject[5];
 		for (int i = 0; i < 5; i++)
 		{

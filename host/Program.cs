@@ -1,6 +1,6 @@
 // The host: plays the engine's part for the game's scripts. It registers the scene and prefab maps, loads the first scene
 // `logo`, runs frames in real time and stands in for the screen and the touch with typed lines:
-//   click <object>            NGUI's OnClick to that object (a path a/b/c picks among objects of one name)
+//   click <object>            NGUI's OnClick to that object (a path a/b/c picks among objects of one name, c#2 the second)
 //   type <object> <text>      an input's text
 //   press <Component> k=v ... a button only a scene would hold: that component with its inspector values, clicked
 //   wait <seconds>            let the game run before the next line
@@ -95,9 +95,14 @@ public static class Program
 		return 0;
 	}
 
-	// The active object of that name; "a/b" takes the one whose parent is named a.
+	// The active object of that name; "a/b" takes the one whose parent is named a; "b#2" the second such object.
 	public static GameObject Find(string path)
 	{
+		int hash = path.LastIndexOf('#'), n;
+		if (hash < 0 || !int.TryParse(path.Substring(hash + 1), out n))
+			n = 1;
+		else
+			path = path.Substring(0, hash);
 		string[] names = path.Split('/');
 		foreach (GameObject go in (GameObject[])UnityEngine.Object.FindObjectsOfType(typeof(GameObject)))
 		{
@@ -108,7 +113,7 @@ public static class Program
 				t = t.parent;
 				i--;
 			}
-			if (i < 0)
+			if (i < 0 && --n == 0)
 				return go;
 		}
 		return null;

@@ -123,7 +123,7 @@ public class LobbyTests : IDisposable
 
 		// Mission list, event reward, history; no new attendance today: the friend points are offered at once.
 		Until(() => main.friendShipRewardPanel.activeSelf);
-		Assert.False(Find("AttendancePopupUI") != null);
+		Assert.Null(Find("AttendancePopupUI(Clone)"));
 		Click("pickupButton");
 		Until(() => main.friendPointLabel.text == "10/1000");
 
@@ -148,12 +148,13 @@ public class LobbyTests : IDisposable
 		Assert.Null(Find("messageButton/newIcon/new"));
 		Click("messageBox/closeButton");
 
-		// To the shop and back; the search for a player leaves its user's info, then Games, GameMode, Main.
+		// To the shop and back.
 		Click("shopButton");
 		Assert.True(LobbySceneBase.IsCurrentScene(LobbyScene.Shop) && !main.gameObject.activeSelf);
 		Until(() => Time.realtimeSinceStartup > 0.3f); // Back is not taken within 0.3 s of the last one (or of the start)
 		Click("backButton");
 		Assert.True(LobbySceneBase.IsCurrentScene(LobbyScene.Main) && main.gameObject.activeSelf);
+
 		// A guest is refused the friends (and the shop) with a notice.
 		UserManager.instance.myUser.isGuest = true;
 		Click("friendButton");
@@ -162,6 +163,7 @@ public class LobbyTests : IDisposable
 		Click("okButton");
 		UserManager.instance.myUser.isGuest = false;
 
+		// A player searched by nickname: the user's info, whose Back goes to the PvP games screen.
 		UserManager.instance.remote_userinfo.nick = "Rival";
 		main.SearchUser();
 		Until(() => LobbySceneBase.IsCurrentScene(LobbyScene.UserInfo));

@@ -16,7 +16,7 @@ public class GameRun : IDisposable
 	public readonly PvpServer pvp = new PvpServer();
 	public readonly string url;
 	public string scene;
-	readonly string prefs = Path.GetTempFileName();
+	readonly string prefs = Path.GetTempFileName(), keptPrefs = Engine.PrefsPath;
 
 	public GameRun()
 	{
@@ -47,6 +47,7 @@ public class GameRun : IDisposable
 		chat.Stop();
 		pvp.Stop();
 		File.Delete(prefs);
+		Engine.PrefsPath = keptPrefs;
 		Localization.textFromWeb = null;
 		Localization.Reload();
 	}

@@ -70,7 +70,7 @@ namespace StandIn
 	}
 
 	/// <summary>A message in a player's message box: a reward (msg_type a REWARD_TYPE, qty) until it is read or expires.</summary>
-	public class Message
+	public class InboxMessage
 	{
 		public long sn, send_usn, expire_dt;
 		public int send_type = 1, msg_type, qty, send_ctype; // send_type 1 = ADMIN (MESSAGE_TYPE)
@@ -115,7 +115,7 @@ namespace StandIn
 		public long expBoosterEnd, lastLogin, luckyDay = -1;
 		public PlayedGame game;
 		public List<int[]> drops = new List<int[]>(); // {kind 0 coin / 1 item / 2 character, value}
-		public List<Message> inbox = new List<Message>();
+		public List<InboxMessage> inbox = new List<InboxMessage>();
 
 		public OwnedChar Char(int csn)
 		{
@@ -266,7 +266,7 @@ namespace StandIn
 		/// <summary>Puts a reward from the game (ADMIN) into the player's message box.</summary>
 		public void Send(Player p, int type, int qty, long expire)
 		{
-			p.inbox.Add(new Message { sn = nextSn++, msg_type = type, qty = qty, send_nick = "Admin", expire_dt = expire });
+			p.inbox.Add(new InboxMessage { sn = nextSn++, msg_type = type, qty = qty, send_nick = "Admin", expire_dt = expire });
 		}
 
 		public string NewSid()

@@ -25,7 +25,7 @@ namespace StandIn
 		static object ReadMessage(GameRequest r)
 		{
 			Player p = r.player;
-			Message m = p.inbox.FirstOrDefault(x => x.sn == r.Long("sn") && x.expire_dt > r.now);
+			InboxMessage m = p.inbox.FirstOrDefault(x => x.sn == r.Long("sn") && x.expire_dt > r.now);
 			if (m == null)
 				return Error("no-such-message");
 			p.inbox.Remove(m);

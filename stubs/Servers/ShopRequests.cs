@@ -49,7 +49,8 @@ namespace StandIn
 		}
 
 		/// <summary>buyitem?sid&category=&lt;tab&gt;&index=&lt;id&gt;: tab 1 (or a character card) gives a character, tab 2 an exp
-		/// booster of bonus_value seconds, tab 3 coins and tab 4 keys (the entry's "count", else 1000 coins / 1 key).</summary>
+		/// booster of bonus_value seconds, tab 3 coins and tab 4 keys (the entry's "count", else 1000 coins / 1 key). The reply
+		/// carries the booster's end only for a booster (the client logs any end it gets as a booster purchase).</summary>
 		static object BuyItem(GameRequest r)
 		{
 			Player p = r.player;
@@ -74,7 +75,7 @@ namespace StandIn
 				p.coin += (e.count > 0 ? e.count : 1000) + e.sale_bonus;
 			else if (e.tab == 4)
 				p.life.count = p.life.Count(r.now) + (e.count > 0 ? e.count : 1) + e.sale_bonus;
-			return J("gacha_list", gacha, "exp_booster_end_dt", p.expBoosterEnd, "coin", p.coin, "cash", p.cash,
+			return J("gacha_list", gacha, "exp_booster_end_dt", e.tab == 2 ? p.expBoosterEnd : 0, "coin", p.coin, "cash", p.cash,
 				"life", p.life.Count(r.now), "friendship_pnt", p.friendship, "now", r.now, "charge_dt", p.life.ChargeDt(r.now));
 		}
 

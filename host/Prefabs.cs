@@ -183,13 +183,13 @@ public static class Prefabs
 	}
 
 	// A character's info as MyCharacterInfo shows it: one model slot and the skill icons.
-	static void CharacterInfo(MyCharacterInfo info)
+	public static void CharacterInfo(MyCharacterInfo info)
 	{
 		info.characterView.dataList = new CharacterViewData[] { new CharacterViewData() };
 		SkillIcons(info.skillIcons);
 	}
 
-	static void SkillIcons(MyCharacterSkillIcons icons)
+	public static void SkillIcons(MyCharacterSkillIcons icons)
 	{
 		Drop(icons.prefab);
 		icons.prefab = Engine.Build("skillIcon", typeof(MyCharacterSkillIcon));

@@ -46,7 +46,7 @@ public static class Scenes
 			Screen(LobbyScene.Enchant, Engine.Build("EnchantMain", typeof(EnchantMain)));
 			break;
 		case "lobby_manage":
-			Screen(LobbyScene.Manage, Make("ManageMain", null, typeof(ManageMain)));
+			Screen(LobbyScene.Manage, Make("ManageMain", ManageParts.Main, typeof(ManageMain)));
 			break;
 		case "lobby_friend":
 			Screen(LobbyScene.Friend, Make("FriendMain", FriendScreen, typeof(FriendMain)));
@@ -246,6 +246,7 @@ public static class Scenes
 		FriendInvitePanel invite = list.invitePanel.GetComponent<FriendInvitePanel>();
 		invite.rewardObjects = Objects(Children<UISprite>(list.invitePanel, "reward", 4));
 		invite._rewardCharacterId = 6;
+		invite.inviteCountLabel.font = new GameObject("font").AddComponent<UIFont>();
 		list.inputText.transform.parent = list.randomUserList.transform.parent = list.acceptPanel.transform;
 		Click(Child(list.acceptPanel, "searchButton"), "OnSubmit").targetObject = list.gameObject;
 		Part(main.friendPointLabel.gameObject, "friendPointTip", typeof(ShowFriendPointTip));

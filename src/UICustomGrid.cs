@@ -61,11 +61,14 @@ public class UICustomGrid : UIGrid
 	}
 
 	/// <summary>
-	/// Removes the item made for data (destroyed at the end of the frame); the rest close up in the next frame.
+	/// Removes the item made for data (destroyed at the end of the frame); the rest close up in the next frame. Data
+	/// the grid has no item for removes nothing.
 	/// </summary>
 	public void DeleteObject(object data)
 	{
 		int index = dataList_.IndexOf(data);
+		if (index < 0)
+			return;
 		Destroy(itemList_[index]);
 		dataList_.RemoveAt(index);
 		itemList_.RemoveAt(index);

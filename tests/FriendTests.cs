@@ -206,6 +206,7 @@ public class FriendTests : IDisposable
 		Assert.Equal("Contact", Rows<KakaoFriendListSlot>());
 		FriendInvitePanel invite = list.invitePanel.GetComponent<FriendInvitePanel>();
 		Assert.Equal("0", invite.inviteCountLabel.text);
+		Assert.Equal("6-star Dragoon", invite._rewardCharacterLabel.text);
 		Click(Find("inviteBtn"));
 		Assert.Equal("Invitation sent! A thank-you gift is in your messages.", Popup());
 		Assert.Equal("1", invite.inviteCountLabel.text);

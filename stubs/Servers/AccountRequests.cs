@@ -65,7 +65,7 @@ namespace StandIn
 				"message_blocked", p.messageBlocked, "block_info", p.blockInfo, "exp_booster_end_dt", p.expBoosterEnd,
 				"randomitemid", 0, "pvprandomitemid", 0, "bossrandomitemid", 0,
 				"csn", p.csn, "slot2csn", p.slot2csn, "slot3csn", p.slot3csn,
-				"tutorial", p.tutorial.ToList(),
+				"tutorial", p.tutorial.ToList(), "tutorial_finish", p.tutorialFinish.ToList(),
 				"character_list", p.chars.Select(c => c.Json()).ToList(),
 				"item_list", p.items.Select(i => J("isn", i.Key, "item_id", i.Value)).ToList());
 		}
@@ -134,10 +134,12 @@ namespace StandIn
 			return J("friendship_pnt", r.player.friendship);
 		}
 
-		/// <summary>settutorial?sid&step=&lt;TUTORIAL_STEP name&gt;: marks the step done; some steps pay coins once.</summary>
+		/// <summary>settutorial?sid&step=&lt;TUTORIAL_STEP name&gt;[&finish=1]: marks the step done (and finished); some steps pay coins once.</summary>
 		static object SetTutorial(GameRequest r)
 		{
 			string step = r.Get("step");
+			if (r.Get("finish") == "1")
+				r.player.tutorialFinish.Add(step);
 			if (r.player.tutorial.Add(step))
 				r.player.coin += step == "EQUIP" || step == "FRIEND" ? 1000 : step == "ENCHANT" ? 2000 : 0;
 			return J("coin", r.player.coin);

@@ -34,7 +34,8 @@ namespace StandIn
 			return J("csn", c.csn, "level", c.level, "exp", c.exp, "cash", p.cash);
 		}
 
-		/// <summary>sellcharacter?sid&csn: 100 coins a level; the character's equipment goes with it.</summary>
+		/// <summary>sellcharacter?sid&csn: the price of its grade (TB_M_CHAR_SELL_PRICE.txt, the price the client shows); the
+		/// character's equipment goes with it.</summary>
 		static object SellCharacter(GameRequest r)
 		{
 			Player p = r.player;
@@ -44,7 +45,10 @@ namespace StandIn
 			p.chars.Remove(c);
 			p.items.Remove(c.weapon_isn);
 			p.items.Remove(c.armor_isn);
-			p.coin += 100 * c.level;
+			int grade, price;
+			r.world.grades.TryGetValue(c.ctype, out grade);
+			r.world.sellPrices.TryGetValue(grade, out price);
+			p.coin += price;
 			return J("coin", p.coin, "csn", c.csn, "del_weapon_isn", c.weapon_isn, "del_armor_isn", c.armor_isn);
 		}
 

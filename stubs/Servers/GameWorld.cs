@@ -102,6 +102,7 @@ namespace StandIn
 		public Dictionary<long, int> items = new Dictionary<long, int>(); // isn -> item id
 		public HashSet<int> history = new HashSet<int>();
 		public HashSet<string> tutorial = new HashSet<string>();
+		public HashSet<string> tutorialFinish = new HashSet<string>();
 		public List<MissionState> missions = new List<MissionState>();
 		public HashSet<long> friends = new HashSet<long>(), requests = new HashSet<long>(); // requests: usns I asked
 		public Dictionary<long, long> sendDt = new Dictionary<long, long>(), pickupDt = new Dictionary<long, long>();
@@ -159,6 +160,7 @@ namespace StandIn
 		public Dictionary<int, int> grades = new Dictionary<int, int>(); // character id -> grade (0: a monster)
 		public Dictionary<int, bool> equips = new Dictionary<int, bool>(); // item id -> is weapon
 		public Dictionary<int, int> equipPrices = new Dictionary<int, int>();
+		public Dictionary<int, int> sellPrices = new Dictionary<int, int>(); // grade -> a character's sell price (TB_M_CHAR_SELL_PRICE.txt)
 		public List<ShopEntry> shop = new List<ShopEntry>();
 		public List<MissionEntry> missionTable = new List<MissionEntry>();
 		public List<int> levelExp = new List<int>(); // levelExp[i] = total exp at which level i + 1 starts
@@ -202,6 +204,8 @@ namespace StandIn
 			foreach (JsonElement e in Rows(dir, "missionList.txt"))
 				missionTable.Add(new MissionEntry { id = Int(e, "id"), mission_type = Int(e, "mission_type"), cond1 = Int(e, "cond1"),
 					reward_type = Int(e, "reward_type"), reward_qty = Int(e, "reward_qty") });
+			foreach (JsonElement e in Rows(dir, "TB_M_CHAR_SELL_PRICE.txt"))
+				sellPrices[Int(e, "grade")] = Int(e, "price");
 			foreach (JsonElement e in Rows(dir, "levelUpGoldList.txt"))
 				levelExp.Add(Int(e, "exp"));
 			if (levelExp.Count == 0)
@@ -255,6 +259,9 @@ namespace StandIn
 			p.csn = p.chars[0].csn;
 			p.slot2csn = p.chars[1].csn;
 			p.slot3csn = p.chars[2].csn;
+			// The equip tutorial (ManageMain's steps 610-612) puts on the first item of a new player's list.
+			if (equips.Count > 0)
+				AddItem(p, equips.Keys.First());
 			foreach (MissionEntry m in missionTable)
 				p.missions.Add(new MissionState { id = m.id });
 			// A welcome gift waits in the message box for a week.

@@ -54,6 +54,8 @@ public static class Prefabs
 		TextAsset table = Resources.Load("text/data/characterList.txt", typeof(TextAsset)) as TextAsset;
 		foreach (JsonData row in JsonMapper.ToObject(table.text))
 			Character((string)row["res"], (int)row["id"]);
+		// The raid boss (the golem of the boss stages) is an AI_Boss.
+		Engine.Prefabs["ai/ai/golem_MobAI.prefab"] = () => Boss("golem");
 	}
 
 	// ---- the UI singletons
@@ -366,8 +368,13 @@ public static class Prefabs
 
 	static GameObject AIPart(string name, AIData data, bool hero)
 	{
+		return AIPart<AI>(name, data, hero);
+	}
+
+	static GameObject AIPart<T>(string name, AIData data, bool hero) where T : AI
+	{
 		GameObject go = new GameObject(name);
-		AI ai = go.AddComponent<AI>();
+		AI ai = go.AddComponent<T>();
 		ai.data = data;
 		ai.aniData = new AnimationData[] { Clip("idle", 1f), Clip("walk", 1f), Clip("hit", 0.3f), Clip("die", 0.5f), Clip("attack01", 0.6f, 0.3f), Clip("skill01", 0.8f, 0.4f) };
 		ai._immuneList = new BuffType[0];
@@ -426,6 +433,104 @@ public static class Prefabs
 		skill.normalHit = new HitData();
 		skill.criticalHit = new HitData();
 		return skill;
+	}
+
+	// ---- the boss
+
+	// The raid boss's AI part: AI_Boss (idle Patrol, which goes for the hero at once; BossAttack uses the skills its
+	// phases pick, at any distance; BossHit hands straight back) with BossAttackManager beside it. The boss's hits
+	// land only through its clips' Event signals "AttackProcess" (the attack point in intParameter, the prop or the
+	// warning in objectReferenceParameter), one attack kind per skill: attack01 Normal and skill01 Ground (3 hits) at
+	// the stage's attack points, skill02 Object (falling rocks scattered round the hero), skill03 Recall (two goblins
+	// at the stage's recall points), skill04 Wide (the whole stage, with a quake effect). Phases at 0, 20 and 40 s.
+	static GameObject Boss(string res)
+	{
+		AIData data = Data("Patrol", "BossAttack", 0f, 0f, 0f);
+		data.hitScript = "BossHit";
+		GameObject go = AIPart<AI_Boss>(res + "_MobAI", data, false);
+		AI_Boss boss = go.GetComponent<AI_Boss>();
+
+		// The falling rock: a warning for 1 s, then it drops and hits within 1.5 of where it fell; dust, then it goes.
+		GameObject rock = Engine.Build("BossRock", typeof(BossAttackPropSingle));
+		BossAttackPropSingle single = rock.GetComponent<BossAttackPropSingle>();
+		single._propType = BossAttackPropSingle.PropType.Fall;
+		single._activeTime = 1f;
+		single._attackRadius = 1.5f;
+		GameObject rocks = Engine.Build("BossRockRain", typeof(BossAttackPropRandom));
+		rocks.GetComponent<BossAttackPropRandom>()._propPrefab = new UnityEngine.Object[] { rock, rock, rock };
+		rocks.GetComponent<BossAttackPropRandom>()._radius = 3f;
+		// The quake: shown over the stage for 3 s.
+		GameObject quake = Engine.Build("BossQuake", typeof(BossAttackPropSingle));
+		quake.GetComponent<BossAttackPropSingle>()._propType = BossAttackPropSingle.PropType.Wide;
+
+		boss.aniData = new AnimationData[] { Clip("idle", 1f), Clip("walk", 1f), Clip("hit", 0.3f), Clip("die", 0.5f),
+			Attack("attack01", 1f, 0.5f, 0, null), Attack("skill01", 1.5f, 0.6f, 1, null), Attack("skill02", 1.2f, 0.6f, 0, rocks),
+			Attack("skill03", 1.2f, 0.8f, 0, null), Attack("skill04", 2f, 1.2f, 0, quake) };
+		SkillData ground = Skill("skill01", 0f, 0.5f, 4f);
+		ground.maxHitCount = 3;
+		ground.hitInterval = 300;
+		go.GetComponent<SkillManager>().skillList = new SkillData[] { Skill("attack01", 0f, 0.5f, 0f), ground, Skill("skill02", 0f, 1f, 6f),
+			Skill("skill03", 0f, 0f, 20f), Skill("skill04", 0f, 1f, 10f) };
+
+		boss._bossAttackPhases = new BossPhase[] {
+			Phase(0f, "BOSS_PHASE1", Pattern("attack01", 60, "Standby", 40), Pattern("attack01", 50, "skill01", 50)),
+			Phase(20f, "BOSS_PHASE2", Pattern("skill02", 100), Pattern("attack01", 50, "skill01", 50), Pattern("skill04", 100)),
+			Phase(40f, "BOSS_PHASE3", Pattern("skill03", 100), Pattern("skill04", 50, "skill02", 50), Pattern("skill01", 70, "attack01", 30)) };
+
+		BossAttackManager attacks = go.AddComponent<BossAttackManager>();
+		RecallData left = new RecallData(), right = new RecallData();
+		left.characterIdx = right.characterIdx = 102;
+		left.characterLevel = right.characterLevel = 1;
+		right.recallPointIdx = 1;
+		attacks._attackData = new BossAttackData[] { AttackData("attack01", BossAttackType.Normal), AttackData("skill01", BossAttackType.Ground),
+			AttackData("skill02", BossAttackType.Object), AttackData("skill03", BossAttackType.Recall, left, right), AttackData("skill04", BossAttackType.Wide) };
+		return go;
+	}
+
+	// A boss clip that sends AttackProcess at that time.
+	static AnimationData Attack(string name, float length, float time, int point, UnityEngine.Object prop)
+	{
+		AnimationData clip = Clip(name, length);
+		AnimationSignal signal = new AnimationSignal();
+		signal.time = time;
+		signal.type = SignalType.Event;
+		signal.param = "AttackProcess";
+		signal.intParameter = point;
+		signal.objectReferenceParameter = prop;
+		clip.signals = new AnimationSignal[] { signal };
+		return clip;
+	}
+
+	static BossAttackData AttackData(string aniName, BossAttackType type, params RecallData[] recall)
+	{
+		BossAttackData data = new BossAttackData();
+		data.aniName = aniName;
+		data.attackType = type;
+		data.recallData = recall;
+		return data;
+	}
+
+	static BossPhase Phase(float time, string messageId, params BossSkillPattern[] patterns)
+	{
+		BossPhase phase = new BossPhase();
+		phase.timeCondition = time;
+		phase.phaseMessageID = messageId;
+		phase.attackPatterns = patterns;
+		return phase;
+	}
+
+	// Skill names and their rates, in pairs.
+	static BossSkillPattern Pattern(params object[] rates)
+	{
+		BossSkillPattern pattern = new BossSkillPattern();
+		pattern.useSkillRates = new BossUseSkillRate[rates.Length / 2];
+		for (int i = 0; i < pattern.useSkillRates.Length; i++)
+		{
+			pattern.useSkillRates[i] = new BossUseSkillRate();
+			pattern.useSkillRates[i].skillName = (string)rates[2 * i];
+			pattern.useSkillRates[i].rate = (int)rates[2 * i + 1];
+		}
+		return pattern;
 	}
 
 	// ---- helpers

@@ -2,6 +2,7 @@
 // `logo`, runs frames in real time and stands in for the screen and the touch with typed lines:
 //   click <object>            NGUI's OnClick to that object (a path a/b/c picks among objects of one name, c#2 the second)
 //   type <object> <text>      an input's text
+//   drag <object> <dx> <dy>   a finger down on that object, moved by (dx, dy), and up (a list's rows: pulled up by dy)
 //   press <Component> k=v ... a button only a scene would hold: that component with its inspector values, clicked
 //   wait <seconds>            let the game run before the next line
 //   show                      the active labels, inputs and buttons (checkboxes: checked or not), with their text
@@ -90,8 +91,21 @@ public static class Program
 			case "press":
 				Press(command.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
 				return 0;
+			case "drag":
+				GameObject dragged = Find(words[1]);
+				string[] delta = words.Length > 2 ? words[2].Split(' ') : new string[0];
+				if (dragged == null || delta.Length != 2)
+					Console.WriteLine("drag <object> <dx> <dy>");
+				else if (!UICamera.Press(dragged, true))
+					Console.WriteLine("the touch did not reach " + words[1]);
+				else
+				{
+					UICamera.Drag(dragged, new Vector2(float.Parse(delta[0]), float.Parse(delta[1])));
+					UICamera.Press(dragged, false);
+				}
+				return 0;
 		}
-		Console.WriteLine("commands: click, type, press, wait, show, quit");
+		Console.WriteLine("commands: click, type, drag, press, wait, show, quit");
 		return 0;
 	}
 

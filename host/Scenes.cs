@@ -25,10 +25,10 @@ public static class Scenes
 			Lobby();
 			break;
 		case "lobby_dungeon":
-			LobbySceneBase.instance.dungeonMain = Screen(LobbyScene.Dungeon, new GameObject("DungeonMain"));
+			LobbySceneBase.instance.dungeonMain = Screen(LobbyScene.Dungeon, ReadyParts.Dungeon(new GameObject("DungeonMain")));
 			break;
 		case "lobby_gamemode":
-			LobbySceneBase.instance.gameModeMain = Screen(LobbyScene.GameMode, new GameObject("GameModeMain"));
+			LobbySceneBase.instance.gameModeMain = Screen(LobbyScene.GameMode, GamesParts.Modes(new GameObject("GameModeMain")));
 			break;
 		case "lobby_history":
 			LobbySceneBase.instance.historyMain = Screen(LobbyScene.History, new GameObject("HistoryMain"));
@@ -49,7 +49,7 @@ public static class Scenes
 			Screen(LobbyScene.Manage, Make("ManageMain", ManageParts.Main, typeof(ManageMain)));
 			break;
 		case "lobby_friend":
-			Screen(LobbyScene.Friend, Make("FriendMain", FriendScreen, typeof(FriendMain)));
+			Screen(LobbyScene.Friend, Make("FriendMain", FriendParts.Main, typeof(FriendMain)));
 			break;
 		case "lobby_userinfo":
 			LobbySceneBase.instance.userInfoMain = Screen(LobbyScene.UserInfo, Engine.Build("UserInfoMain", typeof(UserInfoMain)));
@@ -59,6 +59,13 @@ public static class Scenes
 			break;
 		case "sceneBase_pvp":
 			Base(typeof(LevelBase_pvp));
+			break;
+		case "stage_pvp":
+			PvpParts.Arena();
+			break;
+		case "stage_boss":
+			StageLevel(name);
+			BossParts.Stage();
 			break;
 		default:
 			StageLevel(name);
@@ -126,6 +133,7 @@ public static class Scenes
 			hud.enemyHPBar = Children<UISlider>(go, "enemyHP", 3);
 			hud.pvpSkillIcons = Children<PVPSkillIcons>(go, "pvpSkills", 3);
 			hud.enemySkillIcons = Children<PVPSkillIcons>(go, "enemySkills", 3);
+			PvpParts.Hud(hud);
 			hud.pvpCharInfo = Children<PVPCharInfo>(go, "pvpChar", 3);
 			hud.enemyCharInfo = Children<PVPCharInfo>(go, "enemyChar", 3);
 		}, typeof(HUDManager));
@@ -133,10 +141,15 @@ public static class Scenes
 		{
 			LevelUIManager ui = go.GetComponent<LevelUIManager>();
 			ui.skillButtonList = Objects(Children<ClickSkill>(go, "skill", 3));
+			ReadyParts.Stage(ui);
 			ui.tagButtonList = Objects(Children<ClickTag>(go, "tag", 2));
 			StageResultRewardMain reward = ui.resultPanel.stageRewardPanel;
 			reward.rewardItems = Children<StageResultRewardItem>(reward.gameObject, "item", 3);
 			reward.rewardBoxes = Children<StageResultRewardBox>(reward.gameObject, "box", 3);
+			// The title's effect, which a game not cleared stops.
+			Child(ui.resultPanel.stageClearPanel.gameObject, "effect").AddComponent<CustomEffectComponent>();
+			BossParts.Level(ui);
+			SurvivorParts.Level(ui);
 		}, typeof(LevelUIManager));
 		Make("StageResult", go =>
 		{
@@ -162,8 +175,9 @@ public static class Scenes
 		}
 		GameObject door = Make("Door1", go =>
 		{
-			Child(go, "collider").AddComponent<BoxCollider>();
-			Child(go, "trigger").AddComponent<LevelDoorTrigger>();
+			GameObject trigger = Child(go, "trigger");
+			trigger.AddComponent<BoxCollider>();
+			trigger.AddComponent<LevelDoorTrigger>();
 			Child(go, "effect").AddComponent<CustomEffectComponent>();
 			Child(go, "obstacle").AddComponent<NavMeshObstacle>();
 		}, typeof(LevelDoor));
@@ -202,77 +216,14 @@ public static class Scenes
 		games.modeData = new GameObject[] { Part(go, "survivor", typeof(SurvivorLabel)), Part(go, "pvp", typeof(PVPLabel)),
 			Part(go, "boss", typeof(BossModeLabel)), Part(go, "pvpNewbie", typeof(PVPNewbieLabel)) };
 		Part(games.rewardList, "rewards", typeof(GamesReward));
+		GamesParts.Main(games);
 	}
 
 	// The Ready screen's stage badge shows the stage's number in a label of its own.
 	static void ReadyScreen(GameObject go)
 	{
 		Part(go.GetComponent<ReadyMain>().currentStage, "number", typeof(UILabel));
-	}
-
-	// The friend screen. The list's object is a grid in a clipping panel holding only its rows: the other parts it
-	// names are beside it. The tabs are Checkbox1..4 (the names FriendMain's tutorial looks for: 1 the Kakao
-	// invitations, 2 the Kakao friends, 3 the friends, 4 the requests); a tab opens when it gets checked. The requests
-	// tab holds the search field, its button and the players found or recommended. The rows are prefabs.
-	static void FriendScreen(GameObject go)
-	{
-		FriendMain main = go.GetComponent<FriendMain>();
-		MyFriendList list = main.friendList;
-		Transform[] parts = new Transform[list.transform.childCount];
-		for (int i = 0; i < parts.Length; i++)
-			parts[i] = list.transform.GetChild(i);
-		foreach (Transform part in parts)
-			part.parent = go.transform;
-		list.gameObject.AddComponent<UIPanel>();
-		list.gameObject.AddComponent<UICustomGrid>();
-		list.friendPrefab = list.acceptPrefab = list.kakaoPrefab = Prefab("MyFriendListSlot", FriendSlot, typeof(MyFriendListSlot));
-		list.invitePrefab = Prefab("KakaoFriendListSlot", row => Click(row.GetComponent<KakaoFriendListSlot>().inviteBtn.gameObject, "ClickInvite"),
-			typeof(KakaoFriendListSlot));
-		list.gameFriendInvitePrefab = Prefab("GameFriendInviteListSlot", row =>
-		{
-			Click(row.GetComponent<GameFriendInviteListSlot>().addBtn.gameObject, "ClickAdd");
-			Click(row.GetComponent<GameFriendInviteListSlot>().visitBtn.gameObject, "ClickVisit");
-		}, typeof(GameFriendInviteListSlot));
-
-		GameObject tabs = Child(go, "tabs");
-		list.kakaoInviteCheck.transform.parent = list.inviteCheck.transform.parent = null;
-		list.kakaoInviteCheck = Tab(tabs, 1, FRIEND_TAB.INVITE);
-		Tab(tabs, 2, FRIEND_TAB.KAKAOFRIEND);
-		Tab(tabs, 3, FRIEND_TAB.FRIEND);
-		list.inviteCheck = Tab(tabs, 4, FRIEND_TAB.REQUESTED);
-
-		list.invitePanel.transform.parent = null;
-		list.invitePanel = Part(go, "invitePanel", typeof(FriendInvitePanel));
-		FriendInvitePanel invite = list.invitePanel.GetComponent<FriendInvitePanel>();
-		invite.rewardObjects = Objects(Children<UISprite>(list.invitePanel, "reward", 4));
-		invite._rewardCharacterId = 6;
-		invite.inviteCountLabel.font = new GameObject("font").AddComponent<UIFont>();
-		list.inputText.transform.parent = list.randomUserList.transform.parent = list.acceptPanel.transform;
-		Click(Child(list.acceptPanel, "searchButton"), "OnSubmit").targetObject = list.gameObject;
-		Part(main.friendPointLabel.gameObject, "friendPointTip", typeof(ShowFriendPointTip));
-	}
-
-	// A friend's row: its buttons send their Click* to it; the cooldown shows in a label of its own.
-	static void FriendSlot(GameObject go)
-	{
-		MyFriendListSlot slot = go.GetComponent<MyFriendListSlot>();
-		Click(slot.visitBtn.gameObject, "ClickVisit");
-		Click(slot.acceptBtn.gameObject, "ClickAccept");
-		Click(slot.sendBtn.gameObject, "ClickSend");
-		Click(slot.sendAndRecvBtn.gameObject, "ClickRecvAndSend");
-		Click(slot.recvBtn.gameObject, "ClickRecv");
-		Click(Child(go, "deleteBtn"), "ClickDelete");
-		Part(slot.timeObjectPoint, "time", typeof(UILabel));
-	}
-
-	// A friend screen tab: checked, it opens its tab.
-	static UICustomCheckbox Tab(GameObject tabs, int number, FRIEND_TAB tab)
-	{
-		GameObject go = Part(tabs, "Checkbox" + number, typeof(UICustomCheckbox), typeof(OpenFriendTab));
-		go.GetComponent<OpenFriendTab>().friendTab = tab;
-		go.GetComponent<OpenFriendTab>().eventMethodName = "OnActivate";
-		go.GetComponent<UICustomCheckbox>().radioButtonRoot = tabs.transform;
-		return go.GetComponent<UICustomCheckbox>();
+		ReadyParts.Main(go.GetComponent<ReadyMain>());
 	}
 
 	// A lobby screen is shown only when it is the current one.
@@ -300,20 +251,6 @@ public static class Scenes
 		GameObject go = (GameObject)Object.Instantiate(Resources.Load(key, typeof(GameObject)));
 		go.name = name;
 		return go;
-	}
-
-	// A prefab the scene refers to: its template (not in the scene), built once with its inspector values.
-	static GameObject Prefab(string name, Action<GameObject> inspector, params Type[] components)
-	{
-		string key = "scene/" + name;
-		if (!Engine.Prefabs.ContainsKey(key))
-			Engine.Prefabs[key] = () =>
-			{
-				GameObject template = Engine.Build(name, components);
-				inspector(template);
-				return template;
-			};
-		return (GameObject)Resources.Load(key, typeof(GameObject));
 	}
 
 	// An object reference the scene leaves empty: the wired child goes.

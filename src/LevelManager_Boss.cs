@@ -11,6 +11,7 @@ public class LevelManager_Boss : LevelManager
 	public float powerUpRate = 0.5f;
 
 	float elapsedPlayTime_;
+	int announcedPhases_;	// the boss phases whose banner has been shown
 
 	public float ElapsedPlayTime
 	{
@@ -26,9 +27,33 @@ public class LevelManager_Boss : LevelManager
 	protected override void Update()
 	{
 		if (updateEnabled_ && !LevelUIManager.IsFading())
+		{
 			elapsedPlayTime_ += Time.deltaTime;
+			AnnouncePhase();
+		}
 
 		base.Update();
+	}
+
+	// A phase of the boss (AI_Boss._bossAttackPhases, in time order) whose time has come shows its message
+	// (phaseMessageID, a text key) on the phase banner, once; of phases reached together, the last.
+	void AnnouncePhase()
+	{
+		if (null == _monsterAIList)
+			return;
+
+		foreach (AI ai in _monsterAIList)
+		{
+			AI_Boss boss = ai as AI_Boss;
+			if (null == boss)
+				continue;
+
+			BossPhase reached = null;
+			while (announcedPhases_ < boss._bossAttackPhases.Length && boss._bossAttackPhases[announcedPhases_].timeCondition <= elapsedPlayTime_)
+				reached = boss._bossAttackPhases[announcedPhases_++];
+			if (null != reached && !string.IsNullOrEmpty(reached.phaseMessageID))
+				LevelUIManager.instance.ShowBossPhase(Localization.Localize(reached.phaseMessageID));
+		}
 	}
 
 	public override void AddScore(AI ai, int score)

@@ -35,6 +35,7 @@ public class LevelUIManager : MonoBehaviour
 	public GameObject bossHPBarPivot;
 	public BossHPBar bossHPBar;
 	public SurvivalBossHPBar survivalBossHPBar;
+	public LevelChangeBossPhaseUIPanel bossPhasePanel;
 
 	public float fadeTime = 0.5f;
 	public float tagDelay_;
@@ -315,5 +316,12 @@ public class LevelUIManager : MonoBehaviour
 			NGUITools.SetActive(bossHPBar.gameObject, true);
 			bossHPBar.Link(ai);
 		}
+	}
+
+	// The banner of a new boss phase (Boss mode); it hides itself when its slide ends.
+	public void ShowBossPhase(string message)
+	{
+		bossPhasePanel.gameObject.SetActive(true);
+		bossPhasePanel.Show(message);
 	}
 }

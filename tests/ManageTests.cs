@@ -43,6 +43,7 @@ public class ManageTests : IDisposable
 	{
 		Assert.True(UICamera.Click(Cards().First(c => c.data.character == character).gameObject));
 		MyCharacterInfo info = (MyCharacterInfo)UnityEngine.Object.FindObjectOfType(typeof(MyCharacterInfo));
+		Engine.Step(0.05f); // the info fills itself in its next frame
 		lobby.Until(() => info != null && info.nameLabel.text.EndsWith(A.f.bbg(character)));
 		return info;
 	}
@@ -68,7 +69,7 @@ public class ManageTests : IDisposable
 		// Its weapon: the Iron Sword from the equip list.
 		info = Open(lobby, 3);
 		LobbyTests.Click("equipBtn");
-		lobby.Until(() => LobbyTests.Find("EquipmentListSlot(Clone)/nameLabel") != null && LobbyTests.Find("EquipmentListSlot(Clone)/nameLabel").GetComponent<UILabel>().text == "Iron Sword");
+		lobby.Until(() => Label("EquipmentListSlot(Clone)/nameLabel") == "Iron Sword");
 		LobbyTests.Click("EquipmentListSlot(Clone)/equipButton");
 		lobby.Until(() => info.data.weaponId == 1001 && LobbyTests.Find("EquipmentListSlot(Clone)") == null);
 		Assert.Equal(1f, info.weaponSlot.iconTexture.alpha);
@@ -80,7 +81,7 @@ public class ManageTests : IDisposable
 		LobbyTests.Click("okButton");
 		lobby.Until(() => Cards().Length == 2);
 		Assert.Equal(3500, Me.coin);
-		Assert.Equal("3,500", main().coinLabel.text);
+		Assert.Equal("3,500", Main().coinLabel.text);
 		Assert.Null(UserManager.instance.GetCharCsn(mage));
 		JsonData user = Login("5001");
 		Assert.Equal(0, (int)user["slot3csn"]);
@@ -89,8 +90,113 @@ public class ManageTests : IDisposable
 		Assert.Equal(0, user["item_list"].Count);
 	}
 
-	static ManageMain main()
+	[Fact]
+	public void TheCardsTheInfoAndThePartySlotShowTheLevelsStatusFromTheTablesAndALevelUpRaisesIt()
+	{
+		EnterManage("5002");
+		// The Archer's card: level 1, grade 2, attack type Attack.
+		CharacterSlotBase card = Cards().First(c => c.data.character == 2);
+		Assert.Equal("LV1", card.levelLabel.text);
+		Assert.Equal(2, Shown(card.gradeGauge));
+		Assert.Equal(new[] { "Attack" }, card.atkTypeIcons.icons.Where(i => i.gameObject.activeSelf).Select(i => i.name));
+
+		// Its info: the row of level 1 in statusAttack.txt, no exp yet, its one skill; party slot 2 shows the same.
+		MyCharacterInfo info = Open(lobby, 2);
+		Assert.Equal("[EEAC4D]LV1[FFFFFF] Archer", info.nameLabel.text);
+		Assert.Equal("Attack", info.atkTypeLabel.text);
+		Assert.Equal("100 16 2", info.hpLabel.text + " " + info.atkLabel.text + " " + info.defLabel.text);
+		Assert.Equal(2, Shown(info.gradeGauge));
+		Assert.Equal("0%", info.expLabel.text);
+		Assert.Equal(1, info.skillIcons.GetComponentsInChildren<MyCharacterSkillIcon>().Length);
+		LobbyTests.Click("slot2");
+		TagCharacterInfo tag = LobbyTests.Find("tagCharacterInfo").GetComponent<TagCharacterInfo>();
+		Assert.Equal("Archer X2 100 16 2", tag.nameLabel.text + " " + tag.gradeLabel.text + " " + tag.hpLabel.text + " " + tag.atkLabel.text + " " + tag.defLabel.text);
+
+		// A random level-up for 30 gems: 1 to 3 levels up, the new level's row (hp +10, atk +2 a level).
+		LobbyTests.Click("levelUpBtn");
+		Assert.Equal(string.Format(Localization.Localize("LOBBY7"), 30), PopupUI.instance.msgLabel.Text);
+		LobbyTests.Click("okButton");
+		MyCharacterLevelUpPanel result = Main().levelUpPanel;
+		lobby.Until(() => result.gameObject.activeSelf);
+		int level = info.data.level;
+		Assert.InRange(level, 2, 4);
+		Assert.Equal("LV1 > LV" + level, result.levelLabel.text);
+		Assert.Equal(20, Me.cash);
+		Assert.Equal((100 + 10 * (level - 1)) + " " + (16 + 2 * (level - 1)), info.hpLabel.text + " " + info.atkLabel.text);
+		Assert.Equal("[EEAC4D]LV" + level, tag.levelLabel.text);
+		LobbyTests.Click("levelUpPanel");
+		Assert.False(result.gameObject.activeSelf);
+
+		// At the cap the gauge shows MAX and no level-up is offered.
+		info.data.exp = A.f.GetCharacterExp(A.f.maxLevelCap - 1);
+		LobbyTests.Click("infoCloseButton");
+		info = Open(lobby, 2);
+		Assert.Equal("MAX", info.expLabel.text);
+		LobbyTests.Click("levelUpBtn");
+		Assert.Equal(Localization.Localize("ERROR12"), PopupUI.instance.msgLabel.Text);
+		LobbyTests.Click("okButton");
+
+		// Short of gems: the cash shop is offered instead.
+		LobbyTests.Click("infoCloseButton");
+		Open(lobby, 1);
+		LobbyTests.Click("levelUpBtn");
+		LobbyTests.Click("okButton");
+		Assert.Equal(Localization.Localize("SHOP3"), PopupUI.instance.msgLabel.Text);
+		LobbyTests.Click("okButton");
+		lobby.Until(() => LobbySceneBase.IsCurrentScene(LobbyScene.Shop));
+		Assert.Equal(20, Me.cash);
+	}
+
+	[Fact]
+	public void APartyCharacterIsNotSoldAnItemSoldFromTheEquipListPaysItsPriceAndEnchantTakesTheCharacter()
+	{
+		EnterManage("5003");
+		Open(lobby, 1);
+		LobbyTests.Click("sellBtn");
+		Assert.Equal(Localization.Localize("ERROR17"), PopupUI.instance.msgLabel.Text);
+		LobbyTests.Click("okButton");
+		Assert.Equal(3, Cards().Length);
+
+		// The Iron Sword's set: the sword and the armor of the Iron Set.
+		LobbyTests.Click("equipBtn");
+		lobby.Until(() => Label("EquipmentListSlot(Clone)/nameLabel") == "Iron Sword");
+		LobbyTests.Click("EquipmentListSlot(Clone)/setButton");
+		lobby.Until(() => string.Join(", ", LobbyTests.Find("setItemList").GetComponentsInChildren<SetItemListSlot>().Select(s => s.nameLabel.text)) == "Iron Sword, Iron Armor");
+		Assert.Equal(EquipDataManager.GetSetData(1).desc, Label("setItemCamera/setDesc"));
+		LobbyTests.Click("setCloseButton");
+
+		// Sold for its price, 100 coins: gone from the list and from the server.
+		LobbyTests.Click("EquipmentListSlot(Clone)/sellButton");
+		Assert.Equal(string.Format(Localization.Localize("LOBBY10"), "Iron Sword", 100), PopupUI.instance.msgLabel.Text);
+		LobbyTests.Click("okButton");
+		lobby.Until(() => UserManager.instance.inventory.Count == 0 && LobbyTests.Find("EquipmentListSlot(Clone)") == null);
+		Assert.Equal("3,100", Main().coinLabel.text);
+		JsonData user = Login("5003");
+		Assert.Equal(3100, (int)user["coin"]);
+		Assert.Equal(0, user["item_list"].Count);
+
+		// The info's enchant opens the enchant screen on its character.
+		LobbyTests.Click("equipCloseButton");
+		LobbyTests.Click("enchantBtn");
+		Assert.True(LobbySceneBase.IsCurrentScene(LobbyScene.Enchant));
+		Assert.Equal(EnchantMain.ENCHANT_MODE.ENCHANT, EnchantMain.instance.mode);
+		Assert.Equal(1, EnchantMain.instance.targetCharacterData.character);
+	}
+
+	static ManageMain Main()
 	{
 		return LobbySceneBase.instance.manageMain.GetComponent<ManageMain>();
+	}
+
+	static string Label(string path)
+	{
+		GameObject go = LobbyTests.Find(path);
+		return go == null ? null : go.GetComponent<UILabel>().text;
+	}
+
+	// The stars of a grade gauge that are shown.
+	static int Shown(UIImageGauge gauge)
+	{
+		return gauge.GetComponentsInChildren<UISprite>().Length;
 	}
 }

@@ -1,6 +1,6 @@
 // Stands in for NGUI 2.x input: UICamera (delivers touches; the project added EnableCollision/IsCollisionEnabled),
 // UIButton, UICheckbox, UIInput, UISlider. There is no screen: the host and tests touch an object by calling
-// UICamera.Click / UICamera.Press, and type into an input by setting UIInput.text and calling Submit().
+// UICamera.Click / UICamera.Press / UICamera.Drag, and type into an input by setting UIInput.text and calling Submit().
 using UnityEngine;
 
 public class UICamera : MonoBehaviour
@@ -54,6 +54,15 @@ public class UICamera : MonoBehaviour
 		return true;
 	}
 
+	// A finger moving by delta on target (between its press and release): OnDrag(delta).
+	public static bool Drag(GameObject target, Vector2 delta)
+	{
+		if (!Reaches(target))
+			return false;
+		target.SendMessage("OnDrag", delta, SendMessageOptions.DontRequireReceiver);
+		return true;
+	}
+
 	// A touch reaches an object that is shown (it and its parents active), not a disabled button, and whose camera
 	// takes input: the UICamera above it in the hierarchy if there is one, otherwise any UICamera (none at all
 	// blocks nothing).
@@ -92,7 +101,16 @@ public class UICheckbox : MonoBehaviour
 	// A property, not a field, so that nothing fills it in by itself: the host or a test sets the group's root.
 	public Transform radioButtonRoot { get; set; }
 
+	// Checked by the scene: it gets checked in its Start, which sends OnActivate(true) like a touch.
+	public bool startsChecked;
+
 	bool checked_;
+
+	protected void Start()
+	{
+		if (startsChecked)
+			isChecked = true;
+	}
 
 	public bool isChecked
 	{

@@ -1,5 +1,6 @@
 // Stands in for NGUI 2.x scroll lists: UIGrid (lays out its children; Clear, ClearImmediate, ScrollTo, AddFront,
-// MoveToFront and GetItemCount are the project's additions), UIDraggablePanel, UIDragPanelContents.
+// MoveToFront and GetItemCount are the project's additions), UIDraggablePanel (moved by drags and scrolls; nothing is
+// drawn), UIDragPanelContents.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -56,9 +57,12 @@ public class UIGrid : MonoBehaviour
 			DestroyImmediate(transform.GetChild(i).gameObject);
 	}
 
-	// Scrolls the list to a fraction of its length (0 = top, 1 = bottom). Nothing is drawn, so nothing moves.
+	// Scrolls the list to a fraction of its length (0 = top, 1 = bottom): the draggable panel above it moves there.
 	public void ScrollTo(float amount)
 	{
+		UIDraggablePanel panel = NGUITools.FindInParents<UIDraggablePanel>(gameObject);
+		if (panel != null)
+			panel.ScrollTo(amount);
 	}
 
 	// A new item from prefab, made the first one.
@@ -108,9 +112,59 @@ public class UIDraggablePanel : MonoBehaviour
 
 	HashSet<Transform> shown_ = new HashSet<Transform>();
 
-	// Scrolls back to the start. Nothing is drawn, so nothing moves.
+	// Where the panel rests with its contents at the start (taken when it starts), and whether a drag moved it since.
+	Vector3 rest_;
+	bool hasRest_, dragged_;
+
+	protected void Start()
+	{
+		Rest();
+	}
+
+	Vector3 Rest()
+	{
+		if (!hasRest_)
+		{
+			rest_ = transform.localPosition;
+			hasRest_ = true;
+		}
+		return rest_;
+	}
+
+	// The contents dragged by delta: the panel moves with them (a list's panel goes up as its rows are pulled up),
+	// past their ends too while the finger is down.
+	public void Drag(Vector2 delta)
+	{
+		Rest();
+		transform.localPosition += new Vector3(delta.x, delta.y, 0f);
+		dragged_ = true;
+	}
+
+	// How far the contents scroll: the rows of its grids (maxPerLine items a row, cellHeight apart) beyond the
+	// height of its clipping panel's view.
+	public float ScrollLength()
+	{
+		float length = 0f;
+		foreach (UIGrid grid in GetComponentsInChildren<UIGrid>())
+		{
+			if (grid.maxPerLine > 0)
+				length = Mathf.Max(length, (grid.GetItemCount() + grid.maxPerLine - 1) / grid.maxPerLine * grid.cellHeight);
+		}
+		UIPanel panel = GetComponent<UIPanel>();
+		return Mathf.Max(0f, length - (panel != null ? panel.clipRange.w : 0f));
+	}
+
+	// Moves to a fraction of the contents (0 = the start, 1 = the end).
+	public void ScrollTo(float amount)
+	{
+		Vector3 rest = Rest();
+		transform.localPosition = new Vector3(rest.x, rest.y + amount * ScrollLength(), rest.z);
+	}
+
+	// Scrolls back to the start.
 	public void ResetPosition()
 	{
+		ScrollTo(0f);
 	}
 
 	// The rows of the lists in this panel (the children of its grids) come into view: nothing is drawn, so the view
@@ -131,6 +185,14 @@ public class UIDraggablePanel : MonoBehaviour
 			}
 		}
 		shown_ = shown;
+
+		// Let go after a drag, the contents spring back within their ends.
+		if (dragged_ && !pressed)
+		{
+			dragged_ = false;
+			Vector3 pos = transform.localPosition;
+			transform.localPosition = new Vector3(pos.x, Mathf.Clamp(pos.y, rest_.y, rest_.y + ScrollLength()), pos.z);
+		}
 	}
 }
 
@@ -142,5 +204,13 @@ public class UIDragPanelContents : MonoBehaviour
 		UIDraggablePanel panel = NGUITools.FindInParents<UIDraggablePanel>(gameObject);
 		if (panel != null)
 			panel.pressed = isPressed;
+	}
+
+	// A drag on it moves the draggable panel above it.
+	void OnDrag(Vector2 delta)
+	{
+		UIDraggablePanel panel = NGUITools.FindInParents<UIDraggablePanel>(gameObject);
+		if (panel != null)
+			panel.Drag(delta);
 	}
 }

@@ -79,8 +79,10 @@ namespace StandIn
 			HashSet<long> listed = new HashSet<long>();
 			foreach (string fid in r.All("fid"))
 			{
-				// A Kakao friend who has not signed in here yet is taken to have played already.
+				// A Kakao friend who has not signed in here yet is taken to have played already (last seen now).
 				Player f = w.ByUserid(fid) ?? w.NewPlayer(fid, "user" + fid);
+				if (f.lastLogin == 0)
+					f.lastLogin = r.now;
 				if (f != me && listed.Add(f.usn))
 					list.Add(FriendJson(r, f, 3));
 			}

@@ -84,6 +84,22 @@ namespace StandIn
 	}
 
 	/// <summary>A game between its start and its end request.</summary>
+	/// <summary>A player's standing in one mode's last finished ranking period, and whether its rewards wait.</summary>
+	public class RankPeriod
+	{
+		public int rank, plays; // the rank and games played in that period (0: none)
+		public int playsBefore; // games played in all when the current period began
+		public bool rankDue, playDue; // its rank and play-count rewards, not taken yet
+	}
+
+	/// <summary>A row of the mode reward table (gamesRewardList.txt): id = (GAME_MODE + 1) * 100000 + n, n below 20 the
+	/// reward of ranks down to n, else of n games played; the REWARD_TYPEs and counts given.</summary>
+	public class GamesRewardEntry
+	{
+		public int id;
+		public int[] type, qty;
+	}
+
 	public class PlayedGame
 	{
 		public string key;
@@ -117,6 +133,7 @@ namespace StandIn
 		public PlayedGame game;
 		public List<int[]> drops = new List<int[]>(); // {kind 0 coin / 1 item / 2 character, value}
 		public List<InboxMessage> inbox = new List<InboxMessage>();
+		public Dictionary<string, RankPeriod> lastPeriod = new Dictionary<string, RankPeriod>(); // by mode
 
 		public OwnedChar Char(int csn)
 		{
@@ -164,10 +181,15 @@ namespace StandIn
 		public List<ShopEntry> shop = new List<ShopEntry>();
 		public List<MissionEntry> missionTable = new List<MissionEntry>();
 		public List<int> levelExp = new List<int>(); // levelExp[i] = total exp at which level i + 1 starts
+		public List<GamesRewardEntry> gamesRewards = new List<GamesRewardEntry>();
+		// The rankings run in periods of rankPeriod seconds (settings' rank_period, else a week) from the start.
+		public long rankPeriod = Settings.GetInt("rank_period") > 0 ? Settings.GetInt("rank_period") : 7 * 86400;
+		public long periodEnd;
 
 		public GameWorld()
 		{
 			LoadTables(Path.Combine(Settings.Root, "src", "Resources", "text", "data"));
+			periodEnd = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + rankPeriod;
 			// The premium gacha's rebuy at a discount (RewardCharacterUI's rebuy button: category 1, index 5), not listed in the shop.
 			shop.Add(new ShopEntry { tab = 1, id = 5, price = 25, pricetype = 2 });
 			// Two other players, so that searches, ranks and random buddies have someone to show.
@@ -206,6 +228,9 @@ namespace StandIn
 					reward_type = Int(e, "reward_type"), reward_qty = Int(e, "reward_qty") });
 			foreach (JsonElement e in Rows(dir, "TB_M_CHAR_SELL_PRICE.txt"))
 				sellPrices[Int(e, "grade")] = Int(e, "price");
+			foreach (JsonElement e in Rows(dir, "gamesRewardList.txt"))
+				gamesRewards.Add(new GamesRewardEntry { id = Int(e, "id"), type = e.GetProperty("type").EnumerateArray().Select(v => v.GetInt32()).ToArray(),
+					qty = e.GetProperty("qty").EnumerateArray().Select(v => v.GetInt32()).ToArray() });
 			foreach (JsonElement e in Rows(dir, "levelUpGoldList.txt"))
 				levelExp.Add(Int(e, "exp"));
 			if (levelExp.Count == 0)

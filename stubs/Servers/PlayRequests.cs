@@ -28,10 +28,13 @@ namespace StandIn
 				t["get" + m + "rank"] = r => MyRank(r, m);
 				t["get" + m + "ranklist"] = r => RankList(r, m, r.Int("page"));
 				t["get" + m + "ranklistaroundme"] = r => RankList(r, m, 0);
-				t["get" + m + "reward"] = r => J("coin", r.player.coin, "cash", r.player.cash, "honor_pnt", r.player.honor,
-					"rewards1", new object[0], "rewards2", new object[0]);
+				t["get" + m + "reward"] = r => Reward(r, m);
 			}
 		}
+
+		// The modes in GAME_MODE order (the reward table's id / 100000 - 1); fifty rows a ranking page (fewer: the last).
+		static readonly string[] Modes = { "survival", "pvp", "boss", "pvpnewbie" };
+		const int PageRows = 50;
 
 		static Lives LivesOf(Player p, string mode)
 		{
@@ -77,6 +80,7 @@ namespace StandIn
 		/// leaves three chests (getdropitem).</summary>
 		static object End(GameRequest r, bool cleared)
 		{
+			EndPeriod(r);
 			Player p = r.player;
 			PlayedGame g = p.game;
 			if (g == null || g.key != r.Get("gamekey"))
@@ -207,35 +211,111 @@ namespace StandIn
 			return r.world.players.Where(p => Plays(p, mode) > 0).OrderByDescending(p => Score(p, mode)).ToList();
 		}
 
+		/// <summary>get<m>rank?sid: my rank, score or rating and games in this period; the last period's rank and games, and
+		/// whether its rewards are taken (_yn true) or wait.</summary>
 		static object MyRank(GameRequest r, string mode)
 		{
+			EndPeriod(r);
 			List<Player> ranked = Ranked(r, mode);
 			Player me = r.player;
+			RankPeriod last = Last(me, mode);
 			bool pvp = mode.StartsWith("pvp");
 			Dictionary<string, object> reply = J("myrank", J("rank", ranked.IndexOf(me) + 1, pvp ? "rating" : "score", Score(me, mode),
-				"play_cnt", Plays(me, mode), "prev_rank", 0, "prev_play_cnt", 0, "user_cnt", ranked.Count,
-				"reward_playcnt_yn", true, "reward_rank_yn", true, "reward_yn", true));
+				"play_cnt", Plays(me, mode) - last.playsBefore, "prev_rank", last.rank, "prev_play_cnt", last.plays, "user_cnt", ranked.Count,
+				"reward_playcnt_yn", !last.playDue, "reward_rank_yn", !last.rankDue, "reward_yn", !(last.rankDue || last.playDue)));
 			if (pvp)
 				reply["pvp_info"] = mode == "pvp" ? J("win_cnt", me.winCnt, "win_st", me.winSt) : J("win_cnt", me.newbieWinCnt, "win_st", me.newbieWinSt);
 			return reply;
 		}
 
-		/// <summary>Twenty rows a page (1-based, kept within the list); page 0 = the page I am on.</summary>
+		/// <summary>PageRows rows a page (1-based, kept within the list); page 0 = the page I am on.</summary>
 		static object RankList(GameRequest r, string mode, int page)
 		{
 			List<Player> ranked = Ranked(r, mode);
-			int last = Math.Max(1, (ranked.Count + 19) / 20);
+			int last = Math.Max(1, (ranked.Count + PageRows - 1) / PageRows);
 			if (page == 0)
-				page = ranked.IndexOf(r.player) / 20 + 1;
+				page = ranked.IndexOf(r.player) / PageRows + 1;
 			page = Math.Min(Math.Max(page, 1), last);
 			List<object> rows = new List<object>();
-			for (int i = (page - 1) * 20; i < Math.Min(ranked.Count, page * 20); i++)
+			for (int i = (page - 1) * PageRows; i < Math.Min(ranked.Count, page * PageRows); i++)
 			{
 				Player p = ranked[i];
 				rows.Add(J("rank", i + 1, "nick", p.nick, mode.StartsWith("pvp") ? "rating" : "score", Score(p, mode), "usn", p.usn,
 					"ctype", p.Main.ctype, "img_url", p.img_url, "block_info", p.blockInfo, "page", page));
 			}
 			return J("ranklist", rows);
+		}
+
+		static RankPeriod Last(Player p, string mode)
+		{
+			RankPeriod last;
+			if (!p.lastPeriod.TryGetValue(mode, out last))
+				p.lastPeriod[mode] = last = new RankPeriod();
+			return last;
+		}
+
+		/// <summary>Ends the ranking period when its time is up: in each mode every player's games in it and rank (for those
+		/// who played in it) become the last period's, with what the reward table gives for them waiting to be taken.</summary>
+		static void EndPeriod(GameRequest r)
+		{
+			GameWorld w = r.world;
+			if (r.now < w.periodEnd)
+				return;
+			w.periodEnd += ((r.now - w.periodEnd) / w.rankPeriod + 1) * w.rankPeriod;
+			foreach (string mode in Modes)
+			{
+				List<Player> ranked = Ranked(r, mode);
+				foreach (Player p in w.players)
+				{
+					RankPeriod last = Last(p, mode);
+					last.plays = Plays(p, mode) - last.playsBefore;
+					last.playsBefore = Plays(p, mode);
+					last.rank = last.plays > 0 ? ranked.IndexOf(p) + 1 : 0;
+					last.rankDue = RewardRow(w, mode, last, true) != null;
+					last.playDue = RewardRow(w, mode, last, false) != null;
+				}
+			}
+		}
+
+		/// <summary>The reward table's row for a standing: by rank the narrowest rank row holding it, by games the most games
+		/// reached; null if none.</summary>
+		static GamesRewardEntry RewardRow(GameWorld w, string mode, RankPeriod last, bool byRank)
+		{
+			GamesRewardEntry found = null;
+			foreach (GamesRewardEntry e in w.gamesRewards)
+			{
+				int n = e.id % 100000;
+				if (e.id / 100000 != Array.IndexOf(Modes, mode) + 1 || (n < 20) != byRank)
+					continue;
+				if (byRank ? last.rank > 0 && last.rank <= n && (found == null || n < found.id % 100000)
+					: last.plays >= n && (found == null || n > found.id % 100000))
+					found = e;
+			}
+			return found;
+		}
+
+		/// <summary>get<m>reward?sid: the last period's rewards not taken yet, given (rewards1 for the rank, rewards2 for the
+		/// games) and marked taken; coin, cash and honor_pnt are the totals after them.</summary>
+		static object Reward(GameRequest r, string mode)
+		{
+			EndPeriod(r);
+			Player p = r.player;
+			RankPeriod last = Last(p, mode);
+			List<object> rewards1 = Give(r, last.rankDue ? RewardRow(r.world, mode, last, true) : null);
+			List<object> rewards2 = Give(r, last.playDue ? RewardRow(r.world, mode, last, false) : null);
+			last.rankDue = last.playDue = false;
+			return J("coin", p.coin, "cash", p.cash, "honor_pnt", p.honor, "rewards1", rewards1, "rewards2", rewards2);
+		}
+
+		static List<object> Give(GameRequest r, GamesRewardEntry row)
+		{
+			List<object> given = new List<object>();
+			for (int i = 0; row != null && i < row.type.Length; i++)
+			{
+				r.world.Give(r.player, row.type[i], row.qty[i], r.now);
+				given.Add(J("ticket_type", row.type[i], "count", row.qty[i]));
+			}
+			return given;
 		}
 	}
 }

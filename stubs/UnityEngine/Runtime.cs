@@ -326,6 +326,7 @@ namespace UnityEngine
 					c.started = true;
 					Call(c, "Start", null, false);
 				}
+			Triggers.Step();
 			foreach (Component c in Live())
 				if (c.live && c.started)
 					Call(c, "Update", null, false);

@@ -1,0 +1,34 @@
+// The survivor mode's part of the scene map (sceneBase): the survivor boss's bar (its slider, the opponent's nick and
+// picture) and the survivor result (its labels and record mark on its panel, and its button back to the lobby).
+using UnityEngine;
+
+public static class SurvivorParts
+{
+	// On LevelUIManager's template (Scenes' sceneBase).
+	public static void Level(LevelUIManager ui)
+	{
+		GameObject bar = ui.survivalBossHPBar.gameObject;
+		Part(bar, "nick", typeof(UILabel));
+		Part(bar, "hp", typeof(UISlider));
+		Part(bar, "picture", typeof(UITexture));
+
+		// The survivor result: the best score (with its new-record mark), round, score, play count and coins; its button
+		// ends the game (the lobby's survivor screen is the way back, as the result sets it).
+		LevelResultUIPanel result = ui.resultPanel;
+		GameObject panel = result.panelObject.gameObject;
+		foreach (Component part in new Component[] { result.bestScoreLabel, result.roundLabel, result.scoreLabel, result.playCountLabel,
+			result.coinLabel, result.coinSprite, result.bestTexture })
+			part.transform.parent = panel.transform;
+		GameObject exit = new GameObject("exitButton");
+		exit.transform.parent = panel.transform;
+		ClickMessageToParent click = exit.AddComponent<ClickMessageToParent>();
+		click.methodName = "ExitGame";
+		click.targetObject = result.gameObject;
+	}
+
+	static void Part(GameObject parent, string name, System.Type component)
+	{
+		GameObject go = StandIn.Engine.Build(name, component);
+		go.transform.parent = parent.transform;
+	}
+}

@@ -46,6 +46,10 @@ public static class ManageParts
 			TagCharacterSlot slot = Part(party, "slot" + i, typeof(TagCharacterSlot)).GetComponent<TagCharacterSlot>();
 			slot.slotIndex = i;
 			Card(slot);
+			// The card shows while the slot holds a character, the empty mark otherwise; the select mark when asked.
+			foreach (Component c in new Component[] { slot.nameLabel, slot.levelLabel, slot.enchantLabel, slot.texture, slot.gradeGauge, slot.atkTypeIcons, slot.outlineSprite })
+				c.transform.parent = slot.baseSlotObject.transform;
+			slot.selectSlotObject.SetActive(false);
 		}
 		GameObject tag = Part(go, "tagCharacterInfo", typeof(TagCharacterInfo));
 		TagCharacterInfo tagInfo = tag.GetComponent<TagCharacterInfo>();

@@ -6,7 +6,9 @@ using UnityEngine;
 
 public static class PvpParts
 {
-	// On HUDManager's template (Scenes' sceneBase and sceneBase_pvp).
+	// On HUDManager's template (Scenes' sceneBase and sceneBase_pvp); and the camera buttons: a fighter's button puts
+	// the camera on it (own targetCamera0..2, enemy enemyCamera0..2), resetCamera back on the first own fighter;
+	// shown in PvP only.
 	public static void Hud(HUDManager hud)
 	{
 		foreach (PVPSkillIcons[] row in new PVPSkillIcons[][] { hud.pvpSkillIcons, hud.enemySkillIcons })
@@ -15,6 +17,16 @@ public static class PvpParts
 				icons.prefab.transform.parent = null;
 				icons.prefab = Icon();
 			}
+		GameObject cameras = Child(hud.gameObject, "pvpCameras");
+		for (int i = 0; i < 3; i++)
+		{
+			Child(cameras, "targetCamera" + i).AddComponent<ClickTargetCamera>().index = i;
+			Child(cameras, "enemyCamera" + i).AddComponent<ClickEnemyCamera>().index = i;
+		}
+		Child(cameras, "resetCamera").AddComponent<ClickResetCamera>();
+		ActivateByGameMode pvpOnly = hud.gameObject.AddComponent<ActivateByGameMode>();
+		pvpOnly.stageModeObject = pvpOnly.survivorModeObject = pvpOnly.BossModeObject = new GameObject[0];
+		pvpOnly.pvpModeObject = new GameObject[] { cameras };
 	}
 
 	// The prefab: its template (not in the scene), built once.
@@ -46,5 +58,12 @@ public static class PvpParts
 		go.tag = "Respawn";
 		go.transform.position = position;
 		go.transform.rotation = Quaternion.Euler(0f, yaw, 0f);
+	}
+
+	static GameObject Child(GameObject parent, string name)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go;
 	}
 }

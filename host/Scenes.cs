@@ -143,21 +143,12 @@ public static class Scenes
 			ui.skillButtonList = Objects(Children<ClickSkill>(go, "skill", 3));
 			ReadyParts.Stage(ui);
 			ui.tagButtonList = Objects(Children<ClickTag>(go, "tag", 2));
-			StageResultRewardMain reward = ui.resultPanel.stageRewardPanel;
-			reward.rewardItems = Children<StageResultRewardItem>(reward.gameObject, "item", 3);
-			reward.rewardBoxes = Children<StageResultRewardBox>(reward.gameObject, "box", 3);
+			ResultParts.Level(ui);
 			// The title's effect, which a game not cleared stops.
 			Child(ui.resultPanel.stageClearPanel.gameObject, "effect").AddComponent<CustomEffectComponent>();
 			BossParts.Level(ui);
 			SurvivorParts.Level(ui);
 		}, typeof(LevelUIManager));
-		Make("StageResult", go =>
-		{
-			StageResult result = go.GetComponent<StageResult>();
-			result.characterSlots = Children<StageResultCharacterSlot>(go, "character", 3);
-			result.rewardItems = Children<StageResultCharacterInfo>(go, "reward", 3);
-			result.nextStageButton = Children<UIButton>(go, "next", 2);
-		}, typeof(StageResult));
 		Make("LevelLoader", go => None(go.GetComponent<LevelLoader>(), "myPlayer"), typeof(LevelLoader));
 		Engine.Build("LevelScoreData", typeof(LevelScoreData));
 		Engine.Build("LevelBase", levelBase);

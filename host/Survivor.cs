@@ -19,6 +19,7 @@ public static class SurvivorParts
 		foreach (Component part in new Component[] { result.bestScoreLabel, result.roundLabel, result.scoreLabel, result.playCountLabel,
 			result.coinLabel, result.coinSprite, result.bestTexture })
 			part.transform.parent = panel.transform;
+		result.coinLabel.font = new GameObject("font").AddComponent<UIFont>();
 		GameObject exit = new GameObject("exitButton");
 		exit.transform.parent = panel.transform;
 		ClickMessageToParent click = exit.AddComponent<ClickMessageToParent>();

@@ -85,7 +85,7 @@ public class AndroidManager : MonoBehaviour
 		// for, answers false at once without a native call.
 		if(isLogin == false && SharedData.CheckFriendListUpdate() == false)
 		{
-			CommonUtil.SendMessage(eventListener, "onSuccessFriendList", false);
+			CommonUtil.SendMessage(eventListener, "onSuccessFriendList", "false");
 			return;
 		}
 		// One listener slot is shared by local-user, send-message and store-init calls, so a new

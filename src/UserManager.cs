@@ -273,10 +273,13 @@ public partial class UserManager
 	/// <summary>
 	/// The friendlist reply: "now" and "friend_list" entries (kk_id, usn, nick, ctype, level, buddystate, isnew,
 	/// rating, score, boss_score, message_blocked, login_dt, send_dt, pickup_reset_dt). An entry updates the Kakao
-	/// friend with that id, else the entry with that usn, else it is added as a game friend.
+	/// friend with that id, else the entry with that usn, else it is added as a game friend. "false" (the answer of
+	/// AndroidManager.KakaoLocalUser when the list has no update) leaves the friends as they are.
 	/// </summary>
 	public void ParseFriendList(string text)
 	{
+		if (text == "false")
+			return;
 		long now = 0;
 		List<UserData> rows = new List<UserData>();
 		List<long[]> times = new List<long[]>();	// login, send, pickup end
@@ -498,8 +501,12 @@ public partial class UserManager
 		return data != null ? data.character : 0;
 	}
 
+	// csn -1 is the leader (the first commit's LevelBase added the leader with -1; the friend helper, csn -1, is
+	// looked up so in AI.Start).
 	public CharacterData GetCharCsn(int csn)
 	{
+		if (csn == -1)
+			csn = myUser.csn;
 		foreach (CharacterData data in myUser.character_list)
 		{
 			if (data.csn == csn)

@@ -39,7 +39,7 @@ public class ManageTests : IDisposable
 	}
 
 	// The card of that character touched, until its info shows it.
-	static MyCharacterInfo Open(LobbyTests lobby, int character)
+	MyCharacterInfo Open(int character)
 	{
 		Assert.True(UICamera.Click(Cards().First(c => c.data.character == character).gameObject));
 		MyCharacterInfo info = (MyCharacterInfo)UnityEngine.Object.FindObjectOfType(typeof(MyCharacterInfo));
@@ -61,13 +61,14 @@ public class ManageTests : IDisposable
 		Assert.Equal(new[] { "Knight", "Archer", "Mage" }, Cards().Select(c => c.nameLabel.text));
 
 		// The Mage's info: out of the party (slot 3 emptied, kept by the server).
-		MyCharacterInfo info = Open(lobby, 3);
+		MyCharacterInfo info = Open(3);
 		int mage = info.data.csn;
 		LobbyTests.Click("unselectBtn");
 		lobby.Until(() => Me.slot3csn == 0);
+		Assert.NotNull(LobbyTests.Find("slot3/emptySlotObject"));
 
 		// Its weapon: the Iron Sword from the equip list.
-		info = Open(lobby, 3);
+		info = Open(3);
 		LobbyTests.Click("equipBtn");
 		lobby.Until(() => Label("EquipmentListSlot(Clone)/nameLabel") == "Iron Sword");
 		LobbyTests.Click("EquipmentListSlot(Clone)/equipButton");
@@ -83,8 +84,16 @@ public class ManageTests : IDisposable
 		Assert.Equal(3500, Me.coin);
 		Assert.Equal("3,500", Main().coinLabel.text);
 		Assert.Null(UserManager.instance.GetCharCsn(mage));
+
+		// The Archer to slot 1 (its info's change, then the slot): the Knight takes its slot 2.
+		int knight = Me.csn, archer = Me.slot2csn;
+		Open(2);
+		LobbyTests.Click("changeBtn");
+		LobbyTests.Click("slot1");
+		lobby.Until(() => Me.csn == archer && Me.slot2csn == knight);
+		Assert.Equal("Archer", Label("slot1/baseSlotObject/nameLabel"));
 		JsonData user = Login("5001");
-		Assert.Equal(0, (int)user["slot3csn"]);
+		Assert.Equal(new[] { archer, knight, 0 }, new[] { (int)user["csn"], (int)user["slot2csn"], (int)user["slot3csn"] });
 		Assert.Equal(3500, (int)user["coin"]);
 		Assert.Equal(2, user["character_list"].Count);
 		Assert.Equal(0, user["item_list"].Count);
@@ -101,7 +110,7 @@ public class ManageTests : IDisposable
 		Assert.Equal(new[] { "Attack" }, card.atkTypeIcons.icons.Where(i => i.gameObject.activeSelf).Select(i => i.name));
 
 		// Its info: the row of level 1 in statusAttack.txt, no exp yet, its one skill; party slot 2 shows the same.
-		MyCharacterInfo info = Open(lobby, 2);
+		MyCharacterInfo info = Open(2);
 		Assert.Equal("[EEAC4D]LV1[FFFFFF] Archer", info.nameLabel.text);
 		Assert.Equal("Attack", info.atkTypeLabel.text);
 		Assert.Equal("100 16 2", info.hpLabel.text + " " + info.atkLabel.text + " " + info.defLabel.text);
@@ -130,7 +139,7 @@ public class ManageTests : IDisposable
 		// At the cap the gauge shows MAX and no level-up is offered.
 		info.data.exp = A.f.GetCharacterExp(A.f.maxLevelCap - 1);
 		LobbyTests.Click("infoCloseButton");
-		info = Open(lobby, 2);
+		info = Open(2);
 		Assert.Equal("MAX", info.expLabel.text);
 		LobbyTests.Click("levelUpBtn");
 		Assert.Equal(Localization.Localize("ERROR12"), PopupUI.instance.msgLabel.Text);
@@ -138,7 +147,7 @@ public class ManageTests : IDisposable
 
 		// Short of gems: the cash shop is offered instead.
 		LobbyTests.Click("infoCloseButton");
-		Open(lobby, 1);
+		Open(1);
 		LobbyTests.Click("levelUpBtn");
 		LobbyTests.Click("okButton");
 		Assert.Equal(Localization.Localize("SHOP3"), PopupUI.instance.msgLabel.Text);
@@ -151,7 +160,7 @@ public class ManageTests : IDisposable
 	public void APartyCharacterIsNotSoldAnItemSoldFromTheEquipListPaysItsPriceAndEnchantTakesTheCharacter()
 	{
 		EnterManage("5003");
-		Open(lobby, 1);
+		Open(1);
 		LobbyTests.Click("sellBtn");
 		Assert.Equal(Localization.Localize("ERROR17"), PopupUI.instance.msgLabel.Text);
 		LobbyTests.Click("okButton");

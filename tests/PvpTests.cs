@@ -1,33 +1,118 @@
-using System;
-using System.Collections.Generic;
+using System.Linq;
 using StandIn;
 using UnityEngine;
 using Xunit;
 
-// PvP as the game joins it: the Ready screen's start button in PvP mode sends the party through PVPClient to the PvP
-// server stand-in, whose opponent search result reaches ClickStartGame, which starts the match (pvpstart,
-// sceneBase_pvp).
+// PvP as the game joins it: from the lobby's PvP mode, the Ready screen's start button (ClickStartGame) sends the party
+// through PVPClient to the PvP server stand-in; its opponent search result reaches ClickStartGame, which keeps the
+// opponent and starts the match (pvpstart or pvpnewbiestart, sceneBase_pvp and its arena); the match is played to its
+// end and its result sent.
 [Collection("Engine")]
 public class PvpTests
 {
+	// Once the lobby takes touches: its mode screen, that mode's button, then the Ready screen; its start button's
+	// ClickStartGame.
+	static ClickStartGame ToReady(GameRun game, string modeButton)
+	{
+		game.Until(() => LobbySceneBase.instance.GetComponent<UICamera>().IsCollisionEnabled());
+		GameRun.Click("gameModeButton");
+		game.Until(() => GameRun.Shown(modeButton));
+		GameRun.Click(modeButton);
+		game.Until(() => GameRun.Shown("readyButton"));
+		GameRun.Click("readyButton");
+		game.Until(() => GameRun.Shown("startButton"));
+		return GameRun.Find("startButton").GetComponent<ClickStartGame>();
+	}
+
 	[Fact]
-	public void Explore()
+	public void AnOpponentFoundStartsTheMatchThroughClickStartGameWhichIsPlayedToItsEndAndItsResultSent()
 	{
 		using (GameRun game = new GameRun())
 		{
 			game.ToLobby("Ann");
-			LobbySceneBase.instance.SwitchScene(LobbyScene.Games);
-			game.Until(() => GameRun.Shown("GamesMain"));
-			GameRun.Find("GamesMain").SendMessage("ClickPVP");
-			game.Until(() => GamesMain.GetMode() == GAME_MODE.PVP);
-			LobbySceneBase.instance.SwitchScene(LobbyScene.Ready);
-			game.Until(() => GameRun.Shown("startButton"));
-			ClickStartGame start = GameRun.Find("startButton").GetComponent<ClickStartGame>();
+			Player me = game.server.world.BySid(UserManager.instance.myUser.sid);
+			ClickStartGame start = ToReady(game, "pvpButton");
 			game.Until(() => start.pvpClient.GetConnectionStatus() == PVPClient.State.Login);
 			GameRun.Click("startButton");
-			game.Until(() => game.scene == "sceneBase_pvp");
-			Console.WriteLine("loaded pvp");
-			game.Until(() => false);
+
+			// Alone on the PvP server, Ann meets her own lineup: the opponent, three against three in the arena.
+			game.Until(() => game.scene == "stage_pvp" && LevelManager.instance.GetEnemyAIList().Length == 3);
+			Assert.IsType<LevelManager_PvP>(LevelManager.instance);
+			Assert.Equal("pvp", me.game.mode);
+			Assert.Equal(me.usn, UserManager.instance.remote_userinfo.usn);
+			Assert.Equal("Ann", UserManager.instance.remote_userinfo.nick);
+			Assert.Equal(3, LevelManager.instance.GetPvPAIList().Length);
+			AI enemy = LevelManager.instance.GetEnemyAI(1);
+			GameRun.Click("enemyCamera1");
+			Assert.Same(enemy.GetRootGameObject(), TargetSwitchCamera.instance.switchObject);
+
+			// The end: one team all dead; the result is enemies dead minus own dead; a win is sent as gameover.
+			game.Until(() => me.pvpPlays == 1);
+			int ownDead = LevelManager.instance.GetPvPAIList().Count(ai => ai.IsDead());
+			int enemyDead = LevelManager.instance.GetEnemyAIList().Count(ai => ai.IsDead());
+			bool won = enemyDead == 3 && ownDead < 3;
+			Assert.True(won || ownDead == 3);
+			Assert.Equal(enemyDead - ownDead, LevelManager.instance.GetResult());
+			Assert.Equal(won, LevelScoreData.instance.isCleared);
+			Assert.Equal(won ? 1020 : 980, me.rating);
+		}
+	}
+
+	[Fact]
+	public void ANewcomersLineupIsItsReadyPartySentToTheLowRankSearchAndItsMatchStartsWithPvpnewbiestart()
+	{
+		using (GameRun game = new GameRun())
+		{
+			game.ToLobby("Ann");
+			Player me = game.server.world.BySid(UserManager.instance.myUser.sid);
+			// A newcomer (the login's pvp_newbie) whose party has levels, enchants, strategies and equipment of its own.
+			UserManager.instance.isPVPNewbie = true;
+			for (int slot = 1; slot <= 3; slot++)
+			{
+				CharacterData c = UserManager.instance.GetSlotCharacterData(slot);
+				c.level = 2 + slot;
+				c.enchant = slot;
+				c.strategyType = (StrategyType)(slot - 1);
+				c.weaponId = 10 * slot;
+				c.armorId = 10 * slot + 1;
+			}
+			ClickStartGame start = ToReady(game, "pvpNewbieButton");
+			game.Until(() => start.pvpClient.GetConnectionStatus() == PVPClient.State.Login);
+			GameRun.Click("startButton");
+
+			// Alone in the low rank, the lineup sent comes back as the opponent's, slot by slot.
+			game.Until(() => game.scene == "stage_pvp");
+			Assert.Equal("pvpnewbie", me.game.mode);
+			for (int slot = 1; slot <= 3; slot++)
+			{
+				CharacterData mine = UserManager.instance.GetSlotCharacterData(slot);
+				CharacterData theirs = UserManager.instance.remote_userinfo.character_list[slot - 1];
+				Assert.Equal(new object[] { mine.character, 2 + slot, slot, (StrategyType)(slot - 1), 10 * slot, 10 * slot + 1 },
+					new object[] { theirs.character, theirs.level, theirs.enchant, theirs.strategyType, theirs.weaponId, theirs.armorId });
+			}
+		}
+	}
+
+	[Fact]
+	public void WithoutAPvpServerLoginOrWithoutAFullPartyNoLineupIsSentAndNoMatchStarts()
+	{
+		using (GameRun game = new GameRun())
+		{
+			game.ToLobby("Ann");
+			Player me = game.server.world.BySid(UserManager.instance.myUser.sid);
+			game.pvp.Stop();
+			ClickStartGame start = ToReady(game, "pvpButton");
+			game.Until(() => start.pvpClient.GetConnectionStatus() == PVPClient.State.NotConnected);
+			GameRun.Click("startButton");
+			Assert.Equal(Localization.Localize("ERROR21"), PopupUI.instance.msgLabel.Text);
+			GameRun.Click("okButton");
+
+			// Slots 2 and 3 must both hold a character.
+			UserManager.instance.myUser.slot3csn = 0;
+			GameRun.Click("startButton");
+			Assert.Equal(Localization.Localize("LOBBY20"), PopupUI.instance.msgLabel.Text);
+			Assert.Null(me.game);
+			Assert.Equal(5, UserManager.instance.myUser.pvp_life);
 		}
 	}
 }

@@ -126,7 +126,7 @@ namespace StandIn
 		public long deleteDay; // the day (now / 86400) of deleteCnt
 		public int deleteCnt;
 		public Dictionary<int, int> clearTimes = new Dictionary<int, int>();
-		public int survivalBest, survivalPlays, bossScore, bossPlays;
+		public int survivalBest, survivalPlays, survivalRound, bossScore, bossPlays; // survivalRound: the round the last survivor game reached
 		public int rating = 1000, pvpPlays, winCnt, winSt, newbieRating = 1000, newbiePlays, newbieWinCnt, newbieWinSt;
 		public bool messageBlocked, blockInfo, firstBuy = true;
 		public long expBoosterEnd, lastLogin, luckyDay = -1;

@@ -94,6 +94,7 @@ namespace StandIn
 				bool broken = points > p.survivalBest;
 				p.survivalBest = Math.Max(p.survivalBest, points);
 				p.survivalPlays++;
+				p.survivalRound = r.Int("round");
 				return J("scoreboard", new object[0], "record-broken?", broken, "points", points, "coin", p.coin, "cash", p.cash,
 					"addcoin", coin, "play_cnt", p.survivalPlays, "unread_msg_cnt", 0, "mission_list", new object[0]);
 			}

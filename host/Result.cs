@@ -1,0 +1,90 @@
+// The story stage's result as sceneBase holds it (part of the scene map): the chests of the result panel (the cards
+// over them, the one detail card they share, the retry with cash, the skip, Next) and the result screen beside them
+// (the clear time and its record mark, the coins, the party's exp, the rewards won, the fail tip) with its buttons to
+// the lobby: next, replay, manage, shop, and the lobby itself.
+using StandIn;
+using UnityEngine;
+
+public static class ResultParts
+{
+	// On LevelUIManager's template (Scenes' sceneBase).
+	public static void Level(LevelUIManager ui)
+	{
+		GameObject panel = ui.resultPanel.gameObject;
+
+		// Three chests with a card each; a card shows its item or character on the panel's detail card.
+		StageResultRewardMain reward = ui.resultPanel.stageRewardPanel;
+		GameObject chests = reward.gameObject;
+		reward.rewardItems = Children<StageResultRewardItem>(chests, "item", 3);
+		foreach (StageResultRewardItem item in reward.rewardItems)
+		{
+			Under(item.itemObj, item.itemTexture, item.itemGrade, item.itemLabel);
+			Under(item.characterObj, item.characterSprite, item.characterGrade, item.characterLabel);
+			Under(item.coinObj, item.coinLabel, item.coinDescLabel);
+			item.characterInfo.transform.parent = null;
+			item.characterInfo = reward.characterInfo;
+		}
+		reward.rewardBoxes = Children<StageResultRewardBox>(chests, "box", 3);
+		// "Pick a chest", shown while the chests wait; after a pick, the retry (its price on it) or the skip, or Next
+		// with one chest left: the skip and Next lead to the result screen.
+		reward.selectText.gameObject.SetActive(false);
+		GameObject retry = Button(reward.retryObject, "retryButton", "ClickRetry", chests);
+		reward.btnPriceLabel.transform.parent = retry.transform;
+		Button(reward.retryObject, "skipButton", "ClickSkip", chests);
+		Message(reward.nextButton, "ClickSkip", chests);
+
+		// The result screen, on the result panel: hidden until the chests are done (or at once for a game not cleared).
+		GameObject go = Engine.Build("StageResult", typeof(StageResult));
+		go.transform.parent = panel.transform;
+		StageResult result = go.GetComponent<StageResult>();
+		result.characterSlots = Children<StageResultCharacterSlot>(go, "character", 3);
+		result.rewardItems = Children<StageResultCharacterInfo>(go, "reward", 3);
+		Under(result.successObj, result.newRecordTexture);
+		Under(result.failObj, result.failTipLabel, result.failTipTexture);
+		result.newRecordTexture.gameObject.SetActive(false);
+		result.nextStageButton = new UIButton[] { Button(go, "nextButton", "ClickNext", panel).AddComponent<UIButton>(),
+			Button(go, "replayButton", "ClickReplay", panel).AddComponent<UIButton>() };
+		Button(go, "manageButton", "ClickManage", panel);
+		Button(go, "shopButton", "ClickShop", panel);
+		Child(go, "lobbyButton").AddComponent<ClickMoveToLobby>();
+	}
+
+	static void Under(GameObject parent, params Component[] parts)
+	{
+		foreach (Component part in parts)
+			part.transform.parent = parent.transform;
+	}
+
+	// A button under parent that sends method to target.
+	static GameObject Button(GameObject parent, string name, string method, GameObject target)
+	{
+		GameObject button = Child(parent, name);
+		Message(button, method, target);
+		return button;
+	}
+
+	static void Message(GameObject button, string method, GameObject target)
+	{
+		ClickMessageToParent click = button.AddComponent<ClickMessageToParent>();
+		click.methodName = method;
+		click.targetObject = target;
+	}
+
+	static GameObject Child(GameObject parent, string name)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go;
+	}
+
+	static T[] Children<T>(GameObject parent, string name, int count) where T : Component
+	{
+		T[] list = new T[count];
+		for (int i = 0; i < count; i++)
+		{
+			list[i] = Engine.Build(name + i, typeof(T)).GetComponent<T>();
+			list[i].transform.parent = parent.transform;
+		}
+		return list;
+	}
+}

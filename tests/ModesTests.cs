@@ -1,0 +1,168 @@
+using System;
+using System.Linq;
+using System.Threading;
+using StandIn;
+using UnityEngine;
+using Xunit;
+
+// The game modes (GamesMain in lobby_games, opened by the GameMode screen's mode buttons) against the stand-in server's
+// rankings, from the start fixture (GameRun: a returning user "Hero" in lobby_main).
+[Collection("Engine")]
+public class ModesTests : IDisposable
+{
+	readonly GameRun game = new GameRun();
+	GamesMain games;
+
+	public void Dispose()
+	{
+		game.Dispose();
+	}
+
+	// Into the lobby; Hero has played survival once (best 5000) in the current ranking period, which the others may end.
+	Player Start(int others = 0, bool periodEnded = false)
+	{
+		game.ToLobby("Hero");
+		lock (game.server.world)
+		{
+			Player me = game.server.world.ByNick("Hero");
+			me.survivalBest = 5000;
+			me.survivalPlays = 1;
+			for (int i = 1; i <= others; i++)
+			{
+				Player p = game.server.world.NewPlayer("p" + i, "Player" + i);
+				p.survivalBest = i;
+				p.survivalPlays = 1;
+			}
+			if (periodEnded)
+				game.server.world.periodEnd = 0;
+			return me;
+		}
+	}
+
+	// A mode button of the GameMode screen (from the lobby or back from a mode); until its rank and a page of the ranking
+	// (topped by that nick) show.
+	void Open(string button, string top)
+	{
+		bool clicked = false;
+		game.Until(() => clicked = clicked || GameRun.Shown(button) || (GameRun.Shown("gameModeButton") && UICamera.Click(GameRun.Find("gameModeButton"))));
+		GameRun.Click(button);
+		Engine.Step(0.05f);
+		games = LobbySceneBase.instance.gamesMain.GetComponent<GamesMain>();
+		game.Until(() => Rows().Length > 0 && Rows()[0].nickLabel.Text == top);
+	}
+
+	// Back to the GameMode screen (LobbySceneBase takes one Back in 0.3 s).
+	static void Back()
+	{
+		Thread.Sleep(300);
+		GameRun.Click("backButton");
+	}
+
+	RankListSlot[] Rows()
+	{
+		return games.rankList.GetComponentsInChildren<RankListSlot>();
+	}
+
+	string Ranks()
+	{
+		return Rows().Length == 0 ? "" : Rows()[0].rankLabel.text + ".." + Rows().Last().rankLabel.text;
+	}
+
+	// A finger pulling the list's rows by dy (up: towards the next page).
+	void Drag(float dy)
+	{
+		GameObject row = Rows()[0].gameObject;
+		UICamera.Press(row, true);
+		UICamera.Drag(row, new Vector2(0f, dy));
+		UICamera.Press(row, false);
+		Engine.Step(0.05f);
+	}
+
+	[Fact]
+	public void EachModeShowsMyRankAndARankingPageAndTheLastPeriodsRewardGoesIntoTheCoins()
+	{
+		Player me = Start(0, true);
+		Open("survivorButton", "Hero");
+		SurvivorLabel survivor = games.modeData[(int)GAME_MODE.SURVIVOR].GetComponent<SurvivorLabel>();
+		Assert.Equal("1", survivor.rankLabel.text);
+		Assert.Equal("Rank (33%)", survivor.rankStaticLabel.text);
+		Assert.Equal("Hero, Hunter, Rival", string.Join(", ", Rows().Select(r => r.nickLabel.Text)));
+
+		// Hero ended the last period first: its reward (the table's survivor rank 1: 3000 coins) waits, and is taken.
+		Assert.True(games.rewardButton.gameObject.activeSelf);
+		GameRun.Click("rewardButton");
+		game.Until(() => games.rewardResultPanel.gameObject.activeSelf);
+		Assert.Equal(6000, UserManager.instance.myUser.coin);
+		Assert.Equal(6000, me.coin);
+		Assert.Equal("3000 coins", games.rewardResultPanel.itemSlots[0].textLabel.text);
+		Assert.False(games.rewardButton.gameObject.activeSelf);
+		GameRun.Click("rewardResultPanel/closeButton");
+
+		// The other modes: Hero has not played them; the players who have are listed.
+		Back();
+		Open("pvpButton", "Hunter");
+		Assert.Equal("-", games.modeData[(int)GAME_MODE.PVP].GetComponent<PVPLabel>().rankLabel.text);
+		Assert.Equal("1,100", Rows()[0].scoreLabel.text);
+		Back();
+		Open("bossButton", "Hunter");
+		Assert.Equal("-", games.modeData[(int)GAME_MODE.BOSS].GetComponent<BossModeLabel>().rankLabel.text);
+		Assert.Equal("1,000", Rows()[0].scoreLabel.text);
+		Back();
+		Open("pvpNewbieButton", "Hunter");
+		Assert.Equal("-", games.modeData[(int)GAME_MODE.PVPNEWBIE].GetComponent<PVPNewbieLabel>().rankLabel.text);
+	}
+
+	// Pages of fifty: pulling past the end asks the next page, past the start the previous one (none before page 1, none
+	// after a short page), one request at a time; around me is the page I am on.
+	[Fact]
+	public void PagesFollowThePullOneRequestAtATime()
+	{
+		Start(120);
+		Open("survivorButton", "Hero");
+		Assert.Equal("1..50", Ranks());
+
+		// Next, then previous while the next page is still on its way: refused.
+		lock (game.server.world)
+		{
+			Drag(3200);
+			Drag(-3300);
+		}
+		game.Until(() => Ranks() == "51..100");
+		for (int i = 0; i < 20; i++)
+		{
+			Thread.Sleep(5);
+			Engine.Step(0.05f);
+		}
+		Assert.Equal("51..100", Ranks());
+
+		Drag(3200);
+		game.Until(() => Ranks() == "101..123");
+		Drag(3200);
+		Drag(-3300);
+		game.Until(() => Ranks() == "51..100");
+
+		// Around me: Hero is first, on page 1.
+		GameRun.Click("myRankCheckbox");
+		game.Until(() => Ranks() == "1..50");
+	}
+
+	// The reward button shows when a reward of the last period is not taken (any _yn false) and there was a rank or a
+	// game in it.
+	[Fact]
+	public void TheRewardButtonShowsForAnUntakenRewardOfARankOrGamesInTheLastPeriod()
+	{
+		Start();
+		Open("survivorButton", "Hero");
+		Assert.False(games.rewardButton.gameObject.activeSelf);
+		foreach (var reply in new[] {
+			new { prev = "\"prev_rank\":2,\"prev_play_cnt\":0", flags = "\"reward_rank_yn\":false,\"reward_playcnt_yn\":true,\"reward_yn\":true", shown = true },
+			new { prev = "\"prev_rank\":0,\"prev_play_cnt\":3", flags = "\"reward_rank_yn\":true,\"reward_playcnt_yn\":false,\"reward_yn\":true", shown = true },
+			new { prev = "\"prev_rank\":2,\"prev_play_cnt\":3", flags = "\"reward_rank_yn\":true,\"reward_playcnt_yn\":true,\"reward_yn\":false", shown = true },
+			new { prev = "\"prev_rank\":2,\"prev_play_cnt\":3", flags = "\"reward_rank_yn\":true,\"reward_playcnt_yn\":true,\"reward_yn\":true", shown = false },
+			new { prev = "\"prev_rank\":0,\"prev_play_cnt\":0", flags = "\"reward_rank_yn\":false,\"reward_playcnt_yn\":false,\"reward_yn\":false", shown = false } })
+		{
+			games.SendMessage("onSuccessMyData", "{\"myrank\":{\"rank\":1,\"score\":5000,\"user_cnt\":3," + reply.prev + "," + reply.flags + "}}");
+			Assert.Equal(reply.shown, games.rewardButton.gameObject.activeSelf);
+		}
+	}
+}

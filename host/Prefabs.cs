@@ -43,7 +43,7 @@ public static class Prefabs
 		Engine.Prefabs["ui/LabelPivot.prefab"] = () => Pivot("LabelPivot", typeof(BonusScoreText));
 		Engine.Prefabs["ui/HPBarPivot.prefab"] = () => Pivot("HPBarPivot", typeof(HPBar));
 		Engine.Prefabs["ui/ProfilePivot.prefab"] = () => Pivot("ProfilePivot", typeof(ProfileImage));
-		Engine.Prefabs["ui/ProfileTexture.prefab"] = () => Engine.Build("ProfileTexture", typeof(UITexture));
+		Engine.Prefabs["ui/ProfileTexture.prefab"] = () => Part(Engine.Build("ProfileTexture", typeof(UITexture)), "frame", typeof(UISprite)).transform.parent.gameObject; // the picture in its frame
 		Engine.Prefabs["ui/DamageText.prefab"] = () => Engine.Build("DamageText", typeof(HUDText));
 		Engine.Prefabs["ui/ScoreText.prefab"] = () => Engine.Build("ScoreText", typeof(HUDText));
 		Engine.Prefabs["ui/CoinText.prefab"] = () => Engine.Build("CoinText", typeof(HUDText));
@@ -114,7 +114,7 @@ public static class Prefabs
 		SoundOptionPanel volumes = sound.AddComponent<SoundOptionPanel>();
 		volumes.bgmBoxes = Tip(Radio(sound, "bgm", 2, sound, "OnSelectBGM"), 2);
 		volumes.sfxBoxes = Tip(Radio(sound, "sfx", 2, sound, "OnSelectSFX"), 1);
-		Child(view, "closeButton").AddComponent<ClickToOpenPanel>().closeObjectList = new GameObject[] { go };
+		Part(view, "closeButton", typeof(ClickToOpenPanel)).GetComponent<ClickToOpenPanel>().closeObjectList = new GameObject[] { go };
 		return go;
 	}
 

@@ -56,7 +56,7 @@ public static class ReadyParts
 		GameObject sort = Part(view, "sortByLevel", typeof(UICustomCheckbox));
 		sort.GetComponent<UICustomCheckbox>().isChecked = true;
 		Button(sort, string.Empty, grid);
-		Child(view, "closeButton").AddComponent<ClickToOpenPanel>().closeObjectList = new GameObject[] { view };
+		Part(view, "closeButton", typeof(ClickToOpenPanel)).GetComponent<ClickToOpenPanel>().closeObjectList = new GameObject[] { view };
 	}
 
 	// The dungeon map (lobby_dungeon): a button for each story stage of the level files.

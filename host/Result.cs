@@ -15,6 +15,8 @@ public static class ResultParts
 		// Three chests with a card each; a card shows its item or character on the panel's detail card.
 		StageResultRewardMain reward = ui.resultPanel.stageRewardPanel;
 		GameObject chests = reward.gameObject;
+		reward.characterInfo.transform.parent = null;
+		reward.characterInfo = Part<StageResultCharacterInfo>(chests, "characterInfo");
 		reward.rewardItems = Children<StageResultRewardItem>(chests, "item", 3);
 		foreach (StageResultRewardItem item in reward.rewardItems)
 		{
@@ -34,9 +36,8 @@ public static class ResultParts
 		Message(reward.nextButton, "ClickSkip", chests);
 
 		// The result screen, on the result panel: hidden until the chests are done (or at once for a game not cleared).
-		GameObject go = Engine.Build("StageResult", typeof(StageResult));
-		go.transform.parent = panel.transform;
-		StageResult result = go.GetComponent<StageResult>();
+		StageResult result = Part<StageResult>(panel, "StageResult");
+		GameObject go = result.gameObject;
 		result.characterSlots = Children<StageResultCharacterSlot>(go, "character", 3);
 		result.rewardItems = Children<StageResultCharacterInfo>(go, "reward", 3);
 		Under(result.successObj, result.newRecordTexture);
@@ -77,14 +78,19 @@ public static class ResultParts
 		return go;
 	}
 
+	// A child as the scene wires it.
+	static T Part<T>(GameObject parent, string name) where T : Component
+	{
+		GameObject go = Engine.Build(name, typeof(T));
+		go.transform.parent = parent.transform;
+		return go.GetComponent<T>();
+	}
+
 	static T[] Children<T>(GameObject parent, string name, int count) where T : Component
 	{
 		T[] list = new T[count];
 		for (int i = 0; i < count; i++)
-		{
-			list[i] = Engine.Build(name + i, typeof(T)).GetComponent<T>();
-			list[i].transform.parent = parent.transform;
-		}
+			list[i] = Part<T>(parent, name + i);
 		return list;
 	}
 }

@@ -2,8 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Boss mode: the boss loses no hp, the damage dealt to it is the score (LevelScoreData.baseScore), and the play
-/// time decides its attack phases (AI_Boss). After powerUpTime seconds the boss goes berserk (GetPowerUpRate).
-/// The game ends when the hero dies.
+/// time decides its attack phases (AI_Boss), each announced on the phase banner. After powerUpTime seconds the boss
+/// goes berserk (GetPowerUpRate). The game ends when the hero dies.
 /// </summary>
 public class LevelManager_Boss : LevelManager
 {
@@ -51,7 +51,7 @@ public class LevelManager_Boss : LevelManager
 			BossPhase reached = null;
 			while (announcedPhases_ < boss._bossAttackPhases.Length && boss._bossAttackPhases[announcedPhases_].timeCondition <= elapsedPlayTime_)
 				reached = boss._bossAttackPhases[announcedPhases_++];
-			if (null != reached && !string.IsNullOrEmpty(reached.phaseMessageID))
+			if (null != reached)
 				LevelUIManager.instance.ShowBossPhase(Localization.Localize(reached.phaseMessageID));
 		}
 	}

@@ -75,6 +75,7 @@ public class BossTests : IDisposable
 	{
 		using (GameRun game = new GameRun())
 		{
+			// A player who has seen the boss tutorial: boss mode, Ready, start.
 			game.ToLobby("Hero");
 			UserManager.instance.SetTutorial(TUTORIAL_STEP.BOSS);
 			foreach (string button in new[] { "gameModeButton", "bossButton", "readyButton", "startButton" })
@@ -217,7 +218,7 @@ public class BossTests : IDisposable
 		GameObject point = BossAttackPointManager.Instance._attackPointers[0];
 		reach = point.GetComponent<BossAttackPointerTrigger>()._radius + agent;
 		AnimationEvent evt = new AnimationEvent();
-		evt.animationState = heroRoot.GetComponentInChildren<Animation>()["attack01"];
+		evt.animationState = boss.GetRootGameObject().GetComponentInChildren<Animation>()["attack01"];
 		evt.intParameter = 0;
 		int hp = hero.status.hp;
 		heroRoot.transform.position = point.transform.position + new Vector3(reach + 0.1f, 0f, 0f);

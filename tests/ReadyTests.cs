@@ -123,10 +123,11 @@ public class ReadyTests
 			Assert.Equal(1 << (int)ONESHOT_ITEM_TYPE.ATK_5 | 1 << (int)ONESHOT_ITEM_TYPE.HEAL_10, SharedData.itemInfo);
 
 			// Back to the map: nothing is taken.
+			UICustomCheckbox[] boxes = GameRun.Find("oneShotItemRoot").GetComponentsInChildren<UICustomCheckbox>();
 			System.Threading.Thread.Sleep(350);
 			GameRun.Click("ReadyMain/backButton");
 			Assert.Equal(0, SharedData.itemInfo);
-			Assert.False(Checked("Checkbox2") || Checked("Checkbox3"));
+			Assert.DoesNotContain(boxes, box => box.isChecked);
 		}
 	}
 

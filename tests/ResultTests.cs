@@ -1,0 +1,174 @@
+using System.Linq;
+using StandIn;
+using UnityEngine;
+using Xunit;
+
+// The story stage's result as the host joins it: a stage cleared from the lobby, the game-over reply applied, a chest
+// opened, the result screen and its way back to the lobby; then the chests' matching of the server's reward and the
+// lobby screen each result button leads to, on the result panel as sceneBase holds it (the host's ResultParts).
+[Collection("Engine")]
+public class ResultTests
+{
+	[Fact]
+	public void AClearedStageShowsTheServersRewardsAChestAndLeadsToTheNextStage()
+	{
+		using (GameRun game = new GameRun())
+		{
+			game.ToLobby("Hero");
+			GameRun.Click("stageButton");
+			GameRun.Click("stage10101");
+			GameRun.Click("startButton");
+			game.Until(() => GameRun.Shown("friendListCamera/startButton"));
+			GameRun.Click("friendListCamera/startButton");
+			game.Until(() => GameRun.Shown("autoButton"));
+			GameRun.Click("autoButton");
+
+			// Cleared: the reply's coins and the party's exp are the server's; the chests wait for a pick.
+			game.Until(() => GameRun.Shown("selectText"));
+			Player player = game.server.world.players.Single();
+			UserData me = UserManager.instance.myUser;
+			Assert.Equal(player.coin, me.coin);
+			Assert.True(player.Main.exp > 0);
+			Assert.Equal(player.Main.exp, UserManager.instance.GetCharCsn(me.csn).exp);
+			for (int i = 0; i < 20; i++)
+				Engine.Step(0.05f);
+
+			// The chest's reward is added as the server gave it.
+			int chars = me.character_list.Count;
+			GameRun.Click("box1");
+			game.Until(() => GameRun.Shown("retryObject/skipButton"));
+			Assert.Equal(player.coin, me.coin);
+			Assert.Equal(player.chars.Count, me.character_list.Count);
+			Assert.Equal(2, player.drops.Count);
+			GameRun.Click("retryObject/skipButton");
+
+			// The result: the clear time, a new record, the coins picked up, the reward won.
+			game.Until(() => StageResult.instance.coinLabel.text == LevelScoreData.instance.coin.ToString());
+			Assert.Equal(TimerManager.GetTimeString(player.clearTimes[10101]), StageResult.instance.timeLabel.text);
+			game.Until(() => StageResult.instance.newRecordTexture.gameObject.activeSelf);
+			Assert.True(GameRun.Shown("StageResult/reward0"));
+
+			// Next: the lobby's Ready screen of the next stage, over the dungeon screen.
+			GameRun.Click("StageResult/nextButton");
+			game.Until(() => game.scene == "lobby_history" && LobbySceneBase.IsCurrentScene(LobbyScene.Ready));
+			Assert.Equal(10102, SharedData.stageIndex);
+			Assert.Equal(10101, me.stage);
+			GameRun.Click("ReadyMain/backButton");
+			Assert.True(LobbySceneBase.IsCurrentScene(LobbyScene.Dungeon));
+		}
+	}
+
+	// ---- the chests
+
+	[Fact]
+	public void AChestGivesTheCardThatMatchesTheServersReward()
+	{
+		using (new GameRun())
+		{
+			const string drops = "[{\"coin\":300},{\"item\":1001},{\"character\":5}]";
+
+			// Coins by their amount: the coin total is the server's; two chests are left to retry.
+			StageResultRewardMain chests = Chests(drops);
+			chests.SendMessage("onSuccessGetItem", "{\"addcoin\":300,\"coin\":3300,\"balance_cash\":40}");
+			Assert.Equal(3300, UserManager.instance.myUser.coin);
+			Assert.Equal(40, UserManager.instance.myUser.cash);
+			Assert.True(chests.retryObject.activeSelf);
+			Assert.Equal("300", Won(chests));
+
+			// An item by its id, a character by its kind: each is added to the user's.
+			chests = Chests(drops);
+			chests.SendMessage("onSuccessGetItem", "{\"item\":{\"item_id\":1001,\"isn\":77},\"coin\":3000}");
+			Assert.Equal(1001, UserManager.instance.inventory.Single(i => i.isn == 77).item_id);
+			Assert.Equal("Iron Sword", Won(chests));
+			chests = Chests(drops);
+			chests.SendMessage("onSuccessGetItem", "{\"character\":{\"ctype\":5,\"csn\":9,\"new_char_hist\":true},\"coin\":3000}");
+			Assert.Equal(5, UserManager.instance.GetCharCsn(9).character);
+			Assert.Equal("Paladin", Won(chests));
+
+			// A reward sent to the inbox (check_message) is matched by its id, added to nothing, and noticed.
+			chests = Chests(drops);
+			chests.SendMessage("onSuccessGetItem", "{\"check_message\":1,\"char_id\":5,\"character\":null,\"coin\":3000}");
+			Assert.Null(UserManager.instance.GetCharCsn(0));
+			Assert.Equal(Localization.Localize("ERROR40"), chests.errorLabel.text);
+			Assert.Equal("Paladin", Won(chests));
+
+			// A reward that matches no chest: no retry, only Next.
+			chests = Chests(drops);
+			chests.SendMessage("onSuccessGetItem", "{\"addcoin\":5,\"coin\":3005}");
+			Assert.False(chests.retryObject.activeSelf);
+			Assert.True(chests.nextButton.activeSelf);
+		}
+	}
+
+	// A new result panel with the chests of a cleared stage's game-over reply.
+	static StageResultRewardMain Chests(string drops)
+	{
+		LevelResultUIPanel panel = Panel(10101, 0, true);
+		panel.SendMessage("OnSuccess", "{\"coin\":3000,\"cash\":50,\"dropitemlist\":" + drops + "}");
+		return panel.stageRewardPanel;
+	}
+
+	// The reward the result screen shows after the chests.
+	static string Won(StageResultRewardMain chests)
+	{
+		UICamera.Click(chests.retryObject.activeSelf ? chests.retryObject.transform.Find("skipButton").gameObject : chests.nextButton);
+		return StageResult.instance.rewardItems[0].nameLabel.text;
+	}
+
+	// ---- the way back
+
+	[Fact]
+	public void EachResultButtonLeadsToItsLobbyScreen()
+	{
+		using (new GameRun())
+		{
+			// A first clear goes on to the next stage, a replay to the same one; a failed game one stage back.
+			Assert.Equal(LobbyEnterBehavior.Dungeon_Next, After("ClickNext", 10101, 0, true));
+			Assert.Equal(LobbyEnterBehavior.Dungeon_Replay, After("ClickReplay", 10101, 0, true));
+			Assert.Equal(LobbyEnterBehavior.Dungeon_Prev, After("ClickNext", 10102, 10101, false));
+			Assert.Equal(LobbyEnterBehavior.Dungeon_Replay, After("ClickReplay", 10102, 10101, false));
+
+			// The first clear of a theme's last stage announces the next theme and leads to the dungeon screen.
+			Assert.Equal(LobbyEnterBehavior.Dungeon, After("ClickNext", 20110, 20109, true));
+			Assert.Equal(ClearRewardNoticeType.Reward, SharedData.clearRewardNoticeType);
+			Assert.Equal(StageTheme.Darkness, SharedData.unlockedStageTheme);
+			// So does the first clear of a stage with a clear reward (1, 5, 10; in Nature only 10), Replay too.
+			Assert.Equal(LobbyEnterBehavior.Dungeon, After("ClickNext", 20105, 20104, true));
+			Assert.Equal(ClearRewardNoticeType.Notify, SharedData.clearRewardNoticeType);
+			Assert.Equal(LobbyEnterBehavior.Dungeon, After("ClickReplay", 20101, 10110, true));
+			Assert.Equal(LobbyEnterBehavior.Dungeon_Next, After("ClickNext", 10105, 10104, true));
+			Assert.Equal(ClearRewardNoticeType.None, SharedData.clearRewardNoticeType);
+			// A stage cleared before raises nothing and goes on.
+			Assert.Equal(LobbyEnterBehavior.Dungeon_Next, After("ClickNext", 20110, 20205, true));
+			Assert.Equal(20205, UserManager.instance.myUser.stage);
+		}
+	}
+
+	static LobbyEnterBehavior After(string button, int stage, int clearedStage, bool cleared)
+	{
+		LevelResultUIPanel panel = Panel(stage, clearedStage, cleared);
+		panel.SendMessage("OnSuccess", "{}");
+		panel.SendMessage(button);
+		return SharedData.lobbyEnterBehavior;
+	}
+
+	// The result panel of a game of that stage as sceneBase holds it, shown: the user has cleared up to clearedStage.
+	static LevelResultUIPanel Panel(int stage, int clearedStage, bool cleared)
+	{
+		if (!Engine.Prefabs.ContainsKey("test/LevelUIManager"))
+			Engine.Prefabs["test/LevelUIManager"] = () =>
+			{
+				GameObject ui = Engine.Build("LevelUIManager", typeof(LevelUIManager));
+				ResultParts.Level(ui.GetComponent<LevelUIManager>());
+				return ui;
+			};
+		Object.Instantiate(Resources.Load("test/LevelUIManager", typeof(GameObject)));
+		Engine.Build("LevelScoreData", typeof(LevelScoreData)).GetComponent<LevelScoreData>().isCleared = cleared;
+		SharedData.stageIndex = stage;
+		SharedData.clearRewardNoticeType = ClearRewardNoticeType.None;
+		UserManager.instance.myUser.stage = clearedStage;
+		LevelResultUIPanel panel = LevelUIManager.instance.resultPanel;
+		panel.gameObject.SetActive(true);
+		return panel;
+	}
+}

@@ -37,6 +37,11 @@ public static class LobbyParts
 		Button(Child(page, "closeButton"), "CloseGuide", eventButton.gameObject);
 		page.SetActive(false);
 
+		// The characters in the middle: a drag over one turns it. The exp boost icon: a touch shows its time left.
+		for (int slot = 1; slot <= 3; slot++)
+			Drag(Child(main.characterView.gameObject, "drag" + slot), main.characterView, slot);
+		main.expBoost.AddComponent<ExpBoostIcon>();
+
 		// The buttons to the other screens (guests have no shop and no friends).
 		main.stageButton.gameObject.AddComponent<ClickToSwitchScene>().scene = LobbyScene.Dungeon;
 		Switch(go, "gameModeButton", LobbyScene.GameMode, false);
@@ -74,6 +79,14 @@ public static class LobbyParts
 		button.scene = scene;
 		button.lockOnGuestMode = lockOnGuestMode;
 		return button.gameObject;
+	}
+
+	// A drag area that turns that slot's character of the view.
+	static void Drag(GameObject area, LobbyCharacterView view, int slot)
+	{
+		DragRotateModel drag = area.AddComponent<DragRotateModel>();
+		drag.targetView = view;
+		drag.slot = slot;
 	}
 
 	// A button that opens these panels and closes those.

@@ -78,11 +78,13 @@ public static class Prefabs
 		return go;
 	}
 
-	// The loading overlay: only a camera; the code adds ProgressUI itself.
+	// The loading overlay: a camera showing a spinning mark; the code adds ProgressUI itself.
 	static GameObject Progress()
 	{
 		GameObject go = new GameObject("ProgressUI");
-		Under(go, Engine.Build("rootCamera", typeof(UICamera)));
+		GameObject view = Engine.Build("rootCamera", typeof(UICamera));
+		Under(go, view);
+		Part(view, "spinner", typeof(RotateProgress));
 		return go;
 	}
 
@@ -154,6 +156,7 @@ public static class Prefabs
 		chat.listPanel.gameObject.AddComponent<UIDraggablePanel>();
 		Under(chat.listPanel.gameObject, client.chatList.gameObject);
 		client.chatList.gameObject.AddComponent<UIGrid>();
+		Child(view, "chatButton").AddComponent<ClickOpenChatList>(); // opens the list (hidden at install)
 		Drop(client.chatList.prefab);
 		client.chatList.prefab = ChatLine();
 		Drop(client.chatList.rootCamera.gameObject);
@@ -344,6 +347,7 @@ public static class Prefabs
 			model.AddComponent<Animation>();
 			model.AddComponent<AudioSource>();
 			model.AddComponent<AnimationController>();
+			model.AddComponent<WeaponScaler>(); // scales a weapon mesh rooted at a "Prop" bone, if the model has one
 			// The skills the character screens show (MyCharacterSkillIcons reads the model's): the AI's, kept inactive.
 			GameObject skills = new GameObject("skills");
 			skills.transform.parent = model.transform;

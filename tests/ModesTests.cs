@@ -121,9 +121,10 @@ public class ModesTests : IDisposable
 		Open("survivorButton", "Hero");
 		Assert.Equal("1..50", Ranks());
 
-		// Next, then previous while the next page is still on its way: refused.
+		// Previous before page 1, and previous while the next page is on its way: refused (the server holds its replies).
 		lock (game.server.world)
 		{
+			Drag(-3300);
 			Drag(3200);
 			Drag(-3300);
 		}
@@ -135,10 +136,14 @@ public class ModesTests : IDisposable
 		}
 		Assert.Equal("51..100", Ranks());
 
+		// A short page is the last: no next after it, so the previous goes out.
 		Drag(3200);
 		game.Until(() => Ranks() == "101..123");
-		Drag(3200);
-		Drag(-3300);
+		lock (game.server.world)
+		{
+			Drag(3200);
+			Drag(-3300);
+		}
 		game.Until(() => Ranks() == "51..100");
 
 		// Around me: Hero is first, on page 1.
@@ -164,5 +169,32 @@ public class ModesTests : IDisposable
 			games.SendMessage("onSuccessMyData", "{\"myrank\":{\"rank\":1,\"score\":5000,\"user_cnt\":3," + reply.prev + "," + reply.flags + "}}");
 			Assert.Equal(reply.shown, games.rewardButton.gameObject.activeSelf);
 		}
+	}
+
+	// Honor for a character ticket of 3 to 6 stars: goods index n costs honorNum[n - 1]; with too little honor the exchange
+	// closes with ERROR34.
+	[Fact]
+	public void HonorBuysAStarTicketAtItsPriceAndNotBelowIt()
+	{
+		Player me = Start();
+		me.honor = UserManager.instance.myUser.honor = 300000;
+		Open("bossButton", "Hunter");
+		GameRun.Click("honorButton");
+		GameRun.Click("star5Button");
+		Assert.Equal(Localization.Localize("ERROR34"), PopupUI.instance.msgLabel.Text);
+		Assert.False(GameRun.Shown("honorChanging"));
+		GameRun.Click("okButton");
+
+		GameRun.Click("honorButton");
+		GameRun.Click("star4Button");
+		Engine.Step(0.05f);
+		HonorChanging exchange = GameRun.Find("honorChanging").GetComponent<HonorChanging>();
+		Assert.Equal("4", exchange.starLabel.text);
+		Assert.Equal("300000", exchange.changingHonorLabel.text);
+		GameRun.Click("exchangeButton");
+		game.Until(() => UserManager.instance.myUser.honor == 0);
+		Assert.Equal(0, me.honor);
+		// The 4-star ticket (REWARD_TYPE CHARACTER_GACHA4) is shown.
+		Assert.Equal(Localization.Localize("REWARDNAME24"), RewardItemUI.instance.countLabel.text);
 	}
 }

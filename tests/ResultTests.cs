@@ -15,13 +15,11 @@ public class ResultTests
 		using (GameRun game = new GameRun())
 		{
 			game.ToLobby("Hero");
-			GameRun.Click("stageButton");
-			GameRun.Click("stage10101");
-			GameRun.Click("startButton");
-			game.Until(() => GameRun.Shown("friendListCamera/startButton"));
-			GameRun.Click("friendListCamera/startButton");
-			game.Until(() => GameRun.Shown("autoButton"));
-			GameRun.Click("autoButton");
+			foreach (string button in new[] { "stageButton", "stage10101", "ReadyMain/startButton", "friendListCamera/startButton", "autoButton" })
+			{
+				bool clicked = false;
+				game.Until(() => clicked = clicked || (GameRun.Shown(button) && UICamera.Click(GameRun.Find(button))));
+			}
 
 			// Cleared: the reply's coins and the party's exp are the server's; the chests wait for a pick.
 			game.Until(() => GameRun.Shown("selectText"));
@@ -111,7 +109,7 @@ public class ResultTests
 	// The reward the result screen shows after the chests.
 	static string Won(StageResultRewardMain chests)
 	{
-		UICamera.Click(chests.retryObject.activeSelf ? chests.retryObject.transform.Find("skipButton").gameObject : chests.nextButton);
+		UICamera.Click(chests.retryObject.activeSelf ? chests.retryObject.transform.GetChild(1).gameObject : chests.nextButton);
 		return StageResult.instance.rewardItems[0].nameLabel.text;
 	}
 

@@ -152,7 +152,11 @@ public static class Prefabs
 		Under(view, client.channelLabel.gameObject);
 		GameObject input = Child(chat.inputPanel.gameObject, "input");
 		input.AddComponent<UIInput>();
-		input.AddComponent<ChatInput>().chatclient = client;
+		ChatInput send = input.AddComponent<ChatInput>();
+		send.chatclient = client;
+		send.channelInput = Child(chat.inputPanel.gameObject, "channelInput").AddComponent<UIInput>();
+		Button(chat.inputPanel.gameObject, Child(chat.inputPanel.gameObject, "sendButton"), "OnSubmit", input); // the line typed in input
+		Button(chat.inputPanel.gameObject, Child(chat.inputPanel.gameObject, "channelButton"), "OnSubmitChannel", input); // the channel typed in channelInput
 		chat.listPanel.gameObject.AddComponent<UIDraggablePanel>();
 		Under(chat.listPanel.gameObject, client.chatList.gameObject);
 		client.chatList.gameObject.AddComponent<UIGrid>();
@@ -164,6 +168,7 @@ public static class Prefabs
 		Drop(client.chatPreview.chatListItem.gameObject);
 		client.chatPreview.chatListItem = ChatLine().GetComponent<ChatListItem>();
 		client.chatPreview.chatListItem.transform.parent = client.chatPreview.transform;
+		client.chatPreview.chatListItem.isPreview = true;
 		Drop(chat.characterInfoCamera.gameObject);
 		GameObject info = Engine.Build("characterInfoCamera", typeof(UICamera), typeof(MyCharacterInfo));
 		Under(go, info);
@@ -184,6 +189,8 @@ public static class Prefabs
 		item.labelPrefab.AddComponent<UILabel>().font = new GameObject("font").AddComponent<UIFont>();
 		Drop(item.idPrefab);
 		item.idPrefab = Engine.Build("id", typeof(ChatId), typeof(BoxCollider));
+		Drop(item.characterPrefab);
+		item.characterPrefab = Engine.Build("character", typeof(ChatCharacter));
 		return line;
 	}
 

@@ -28,7 +28,7 @@ public class ChatInput : MonoBehaviour
 	/// </summary>
 	void OnSubmit()
 	{
-		if (chatclient == ChatUI.instance.GetComponent<ChatClient>())
+		if (chatclient != ChatUI.instance.GetComponent<ChatClient>())
 			return;
 		
 		string text = NGUITools.StripSymbols(mInput.text);
@@ -43,7 +43,7 @@ public class ChatInput : MonoBehaviour
 
 	void OnSubmitChannel()
 	{
-		if (chatclient == ChatUI.instance.GetComponent<ChatClient>())
+		if (chatclient != ChatUI.instance.GetComponent<ChatClient>())
 			return;
 
 		string text = NGUITools.StripSymbols(channelInput.text);

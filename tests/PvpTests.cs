@@ -1,6 +1,5 @@
 using System.Linq;
 using StandIn;
-using UnityEngine;
 using Xunit;
 
 // PvP as the game joins it: from the lobby's PvP mode, the Ready screen's start button (ClickStartGame) sends the party

@@ -23,7 +23,7 @@ public class ResultTests
 
 			// Cleared: the reply's coins and the party's exp are the server's; the chests wait for a pick.
 			game.Until(() => GameRun.Shown("selectText"));
-			Player player = game.server.world.players.Single();
+			Player player = game.server.world.BySid(UserManager.instance.myUser.sid);
 			UserData me = UserManager.instance.myUser;
 			Assert.Equal(player.coin, me.coin);
 			Assert.True(player.Main.exp > 0);
@@ -32,11 +32,11 @@ public class ResultTests
 				Engine.Step(0.05f);
 
 			// The chest's reward is added as the server gave it.
-			int chars = me.character_list.Count;
 			GameRun.Click("box1");
 			game.Until(() => GameRun.Shown("retryObject/skipButton"));
 			Assert.Equal(player.coin, me.coin);
 			Assert.Equal(player.chars.Count, me.character_list.Count);
+			Assert.Equal(player.items.Count, UserManager.instance.inventory.Count);
 			Assert.Equal(2, player.drops.Count);
 			GameRun.Click("retryObject/skipButton");
 

@@ -30,7 +30,7 @@ public class TutorialTests
 
 			// The player taps each prompt as it comes, and picks the first chest.
 			List<string> shown = new List<string>();
-			for (int i = 0; i < 20000 && !(game.scene == "lobby_main" && LobbyMain.instance != null); i++)
+			for (int i = 0; i < 20000 && LobbyMain.instance == null; i++)
 			{
 				Engine.Step(0.05f);
 				Thread.Sleep(10);

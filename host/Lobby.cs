@@ -45,7 +45,6 @@ public static class LobbyParts
 		// The buttons to the other screens (guests have no shop and no friends).
 		main.stageButton.gameObject.AddComponent<ClickToSwitchScene>().scene = LobbyScene.Dungeon;
 		Switch(go, "gameModeButton", LobbyScene.GameMode, false);
-		Switch(go, "gamesButton", LobbyScene.Games, false);
 		Switch(go, "shopButton", LobbyScene.Shop, true);
 		Switch(go, "manageButton", LobbyScene.Manage, false);
 		Mark(Switch(go, "friendButton", LobbyScene.Friend, true), LOBBY_NEW_MARK.NEW_FREND);

@@ -63,6 +63,7 @@ public class ResultTests
 	{
 		using (new GameRun())
 		{
+			UserManager.instance.Clear();
 			const string drops = "[{\"coin\":300},{\"item\":1001},{\"character\":5}]";
 
 			// Coins by their amount: the coin total is the server's; two chests are left to retry.

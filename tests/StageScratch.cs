@@ -37,7 +37,7 @@ public class StageScratch : IDisposable
 		SharedData.autoPlay = true;
 		Scenes.Load("sceneBase", false);
 		string last = "";
-		for (float t = 0; t < 120f && !(LevelScoreData.instance != null && LevelScoreData.instance.isCleared); t += 1f / 30f)
+		for (float t = 0; t < 120f && !(LevelManager.instance != null && LevelManager.instance.IsGameOver()); t += 1f / 30f)
 		{
 			Engine.Step(1f / 30f);
 			if (LevelManager.instance == null || LevelRoundData.instance == null) continue;

@@ -21,6 +21,7 @@ public class GameRun : IDisposable
 	public GameRun()
 	{
 		Engine.Reset();
+		ServerInfo.chat_server_list.Clear(); // the version file's chat servers, read again at the title (a new game)
 		File.Delete(prefs);
 		Engine.PrefsPath = prefs;
 		Time.timeScale = 1f;

@@ -51,10 +51,11 @@ public class ChatTests
 			UserManager.instance.myUser.sid = annSid;
 
 			GameRun.Click("chatButton");
+			Engine.Step(0.05f);
 			GameRun.Type("input", "hi Bob & 100% [FF0000]");
 			GameRun.Click("sendButton");
 			// (Both chats run in this one process with Ann's user, so Bob's list too marks her name as "me".)
-			for (int k = 0; k < 300 && Rows(bob.chatList).Count < 2; k++) { Engine.Step(0.05f); System.Threading.Thread.Sleep(5); } Assert.Equal(new[] { "x" }, Rows(bob.chatList)); Assert.Equal(new[] { "y" }, Rows(ann.chatList));
+			game.Until(() => Rows(bob.chatList)[0] == "Ann (me)| hi Bob & 100% |");
 			Assert.Equal(new[] { "Ann (me)| hi Bob & 100% |", "Joined channel 1.|" }, Rows(ann.chatList));
 			Assert.Equal("", GameRun.Find("input").GetComponent<UIInput>().text);
 			// The preview shows the latest line for 7 s.
@@ -86,6 +87,7 @@ public class ChatTests
 				info.server_port = far.Port;
 				ServerInfo.chat_server_list.Add(info);
 				GameRun.Click("chatButton");
+				Engine.Step(0.05f);
 				GameRun.Type("channelInput", "1500");
 				GameRun.Click("channelButton");
 				game.Until(() => ann.channelLabel.text == "Channel 1500");

@@ -28,28 +28,38 @@ public class ResultTests
 			Assert.Equal(player.coin, me.coin);
 			Assert.True(player.Main.exp > 0);
 			Assert.Equal(player.Main.exp, UserManager.instance.GetCharCsn(me.csn).exp);
-			for (int i = 0; i < 20; i++)
-				Engine.Step(0.05f);
+			int cash = me.cash;
 
-			// The chest's reward is added as the server gave it.
-			GameRun.Click("box1");
-			game.Until(() => GameRun.Shown("retryObject/skipButton"));
-			Assert.Equal(player.coin, me.coin);
-			Assert.Equal(player.chars.Count, me.character_list.Count);
-			Assert.Equal(player.items.Count, UserManager.instance.inventory.Count);
-			Assert.Equal(2, player.drops.Count);
-			GameRun.Click("retryObject/skipButton");
+			// A chest's reward is added as the server gave it; a retry costs cash and opens one of the two left.
+			foreach (string box in new[] { "box1", "box0" })
+			{
+				for (int i = 0; i < 20; i++)
+					Engine.Step(0.05f);
+				GameRun.Click(box);
+				game.Until(() => GameRun.Shown("retryObject/retryButton") || GameRun.Shown("stageRewardPanel/nextButton"));
+				Assert.Equal(player.coin, me.coin);
+				Assert.Equal(player.chars.Count, me.character_list.Count);
+				Assert.Equal(player.items.Count, UserManager.instance.inventory.Count);
+				if (box == "box1")
+				{
+					GameRun.Click("retryObject/retryButton");
+					game.Until(() => GameRun.Shown("selectText"));
+				}
+			}
+			Assert.Equal(cash - CommonData.rewardRetryCash, me.cash);
+			Assert.Equal(player.cash, me.cash);
+			Assert.Single(player.drops);
+			GameRun.Click("stageRewardPanel/nextButton");
 
-			// The result: the clear time, a new record, the coins picked up, the reward won.
+			// The result: the clear time, a new record, the coins picked up, the rewards won.
 			game.Until(() => StageResult.instance.coinLabel.text == LevelScoreData.instance.coin.ToString());
 			Assert.Equal(TimerManager.GetTimeString(player.clearTimes[10101]), StageResult.instance.timeLabel.text);
 			game.Until(() => StageResult.instance.newRecordTexture.gameObject.activeSelf);
-			Assert.True(GameRun.Shown("StageResult/reward0"));
+			Assert.True(GameRun.Shown("StageResult/reward0") && GameRun.Shown("StageResult/reward1"));
 
 			// Next: the lobby's Ready screen of the next stage, over the dungeon screen.
 			GameRun.Click("StageResult/nextButton");
-			game.Until(() => game.scene == "lobby_history" && LobbySceneBase.IsCurrentScene(LobbyScene.Ready));
-			Assert.Equal(10102, SharedData.stageIndex);
+			game.Until(() => game.scene.StartsWith("lobby_") && LobbySceneBase.IsCurrentScene(LobbyScene.Ready) && SharedData.stageIndex == 10102);
 			Assert.Equal(10101, me.stage);
 			GameRun.Click("ReadyMain/backButton");
 			Assert.True(LobbySceneBase.IsCurrentScene(LobbyScene.Dungeon));

@@ -40,9 +40,9 @@ public class StageScratch : IDisposable
 		for (float t = 0; t < 120f && !(LevelManager.instance != null && LevelManager.instance.IsGameOver()); t += 1f / 30f)
 		{
 			Engine.Step(1f / 30f);
-			if (LevelManager.instance == null || LevelRoundData.instance == null) continue;
-			string s = "level " + LevelManager.instance.currentLevel + " round " + LevelRoundData.instance.GetCurrentRound() + " mobs " + string.Join(",", LevelRoundData.instance.GetMobAIList().Select(a => a.characterId + (a.IsDead() ? "x" : ""))) + " hero " + LevelManager.instance.GetMyPlayerAI()?.GetPosition() + " control " + LevelManager.instance.isControlEnabled();
-			if (s.Split(" hero ")[0] != last.Split(" hero ")[0]) o.WriteLine(t.ToString("0.0") + " " + s);
+			if (LevelManager.instance == null || LevelRoundData.instance == null || !LevelManager.instance.isControlEnabled()) continue;
+			string s = "level " + LevelManager.instance.currentLevel + " round " + LevelRoundData.instance.GetCurrentRound() + " mobs " + string.Join(",", LevelRoundData.instance.GetMobAIList().Select(a => a.characterId + (a.IsDead() ? "x" : ""))) + " hero " + LevelManager.instance.GetMyPlayerAI()?.GetPosition() + " control " + LevelManager.instance.isControlEnabled() + " gateObstacle " + ((LevelGate)UnityEngine.Object.FindObjectOfType(typeof(LevelGate)))?.transform.GetChild(0).gameObject.activeSelf + " switchCollider " + ((LevelSwitch)UnityEngine.Object.FindObjectOfType(typeof(LevelSwitch)))?.GetComponentInChildren<SphereCollider>()?.enabled;
+			if (s.Split(" hero ")[0] + s.Split(" control ")[1] != last.Split(" hero ")[0] + (last.Contains(" control ") ? last.Split(" control ")[1] : "")) o.WriteLine(t.ToString("0.0") + " " + s);
 			last = s;
 		}
 		o.WriteLine("end: " + last + " cleared " + LevelScoreData.instance.isCleared);

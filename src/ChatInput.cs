@@ -24,7 +24,7 @@ public class ChatInput : MonoBehaviour
 
 	/// <summary>
 	/// Text typed here is sent as "CO", the only type ChatUI runs through the ban-word filter.
-	/// Nothing is sent while this is the main client.
+	/// Only the input of the client ChatUI sends through sends.
 	/// </summary>
 	void OnSubmit()
 	{

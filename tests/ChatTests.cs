@@ -40,6 +40,7 @@ public class ChatTests
 		{
 			game.ToLobby("Ann");
 			ChatClient ann = ChatUI.instance.GetComponent<ChatClient>();
+			game.Until(() => ann.GetConnectionStatus() == ChatClient.State.JoinChannel);
 			// Bob: the chat of another player's game (the same prefab, its list hidden as at install), signed in as Bob.
 			string annSid = UserManager.instance.myUser.sid;
 			UserManager.instance.myUser.sid = LitJson.JsonMapper.ToObject(game.Ask("login?userid=9002&img_url=&channelkey=9002&nick=Bob&ver=1.0.0&platform=Android&isguest=true"))["sid"].ToString();
@@ -47,7 +48,7 @@ public class ChatTests
 			bobUI.inputPanel.gameObject.SetActive(false);
 			bobUI.listPanel.gameObject.SetActive(false);
 			ChatClient bob = bobUI.GetComponent<ChatClient>();
-			game.Until(() => ann.GetConnectionStatus() == ChatClient.State.JoinChannel && bob.GetConnectionStatus() == ChatClient.State.JoinChannel);
+			game.Until(() => bob.GetConnectionStatus() == ChatClient.State.JoinChannel);
 			UserManager.instance.myUser.sid = annSid;
 
 			GameRun.Click("chatButton");

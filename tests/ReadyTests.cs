@@ -37,11 +37,6 @@ public class ReadyTests
 		game.Until(() => GameRun.Shown("ReadyMain/startButton"));
 	}
 
-	static bool Checked(string path)
-	{
-		return GameRun.Find(path).GetComponent<UICustomCheckbox>().isChecked;
-	}
-
 	[Fact]
 	public void AStageIsStartedWithTheChosenItemAndHelperAndItsLevelLoadsWithTheParty()
 	{
@@ -57,6 +52,9 @@ public class ReadyTests
 			GameRun.Click("ReadyMain/startButton");
 			game.Until(() => GameRun.Shown("FriendListSlot(Clone)/useButton"));
 			Assert.Equal("Friend(Buddy)", GameRun.Find("FriendListSlot(Clone)/nameLabel").GetComponent<UISysFontLabel>().Text);
+			GameRun.Click("FriendListSlot(Clone)/useButton");
+			GameRun.Click("FriendListSlot(Clone)/unuseButton");
+			Assert.Equal(-1, SharedData.friendUsn);
 			GameRun.Click("FriendListSlot(Clone)/useButton");
 			Assert.Equal(buddy.usn, SharedData.friendUsn);
 			Assert.True(GameRun.Shown("FriendListSlot(Clone)/unuseButton"));
@@ -113,7 +111,7 @@ public class ReadyTests
 
 			// A third is more than the coins: refused, with the way to the coin shop.
 			GameRun.Click("Checkbox3");
-			Assert.False(Checked("Checkbox3") || SharedData.CheckItemInfo(ONESHOT_ITEM_TYPE.HEAL_10));
+			Assert.False(GameRun.Find("Checkbox3").GetComponent<UICustomCheckbox>().isChecked || SharedData.CheckItemInfo(ONESHOT_ITEM_TYPE.HEAL_10));
 			Assert.Equal(Localization.Localize("SHOP1"), PopupUI.instance.msgLabel.Text);
 			GameRun.Click("cancelButton");
 

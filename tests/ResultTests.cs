@@ -97,7 +97,7 @@ public class ResultTests
 			// A reward sent to the inbox (check_message) is matched by its id, added to nothing, and noticed.
 			chests = Chests(drops);
 			chests.SendMessage("onSuccessGetItem", "{\"check_message\":1,\"char_id\":5,\"character\":null,\"coin\":3000}");
-			Assert.Null(UserManager.instance.GetCharCsn(0));
+			Assert.Single(UserManager.instance.myUser.character_list);
 			Assert.Equal(Localization.Localize("ERROR40"), chests.errorLabel.text);
 			Assert.Equal("Paladin", Won(chests));
 
@@ -164,13 +164,12 @@ public class ResultTests
 	// The result panel of a game of that stage as sceneBase holds it, shown: the user has cleared up to clearedStage.
 	static LevelResultUIPanel Panel(int stage, int clearedStage, bool cleared)
 	{
-		if (!Engine.Prefabs.ContainsKey("test/LevelUIManager"))
-			Engine.Prefabs["test/LevelUIManager"] = () =>
-			{
-				GameObject ui = Engine.Build("LevelUIManager", typeof(LevelUIManager));
-				ResultParts.Level(ui.GetComponent<LevelUIManager>());
-				return ui;
-			};
+		Engine.Prefabs["test/LevelUIManager"] = () =>
+		{
+			GameObject ui = Engine.Build("LevelUIManager", typeof(LevelUIManager));
+			ResultParts.Level(ui.GetComponent<LevelUIManager>());
+			return ui;
+		};
 		Object.Instantiate(Resources.Load("test/LevelUIManager", typeof(GameObject)));
 		Engine.Build("LevelScoreData", typeof(LevelScoreData)).GetComponent<LevelScoreData>().isCleared = cleared;
 		SharedData.stageIndex = stage;

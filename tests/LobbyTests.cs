@@ -102,7 +102,7 @@ public class LobbyTests : IDisposable
 	internal void SignInReturning(string userid, string nick)
 	{
 		string sid = SignIn(userid, nick);
-		Ask("settutorial?sid=" + sid + "&step=STAGE");
+		server.world.ByUserid(userid).tutorial.Add("STAGE"); // (without the tutorial chest's hero: three characters)
 		Ask("settutorial?sid=" + sid + "&step=DUNGEON");
 		string friend = JsonMapper.ToObject(Ask("login?userid=9" + userid + "&img_url=&channelkey=&nick=F" + nick + "&ver=1.00&platform=Android&isguest=true"))["sid"].ToString();
 		Ask("sendfriendshippnt?sid=" + friend + "&fusn=" + UserManager.instance.myUser.usn);

@@ -117,7 +117,7 @@ public class GameRun : IDisposable
 	{
 		string userid = LitJson.JsonMapper.ToObject(Settings.Get("user"))["userid"].ToString();
 		string login = Ask("login?userid=" + userid + "&img_url=&channelkey=" + userid + "&nick=" + nick + "&ver=1.0.0&platform=Android&isguest=true");
-		Ask("settutorial?sid=" + LitJson.JsonMapper.ToObject(login)["sid"] + "&step=STAGE");
+		server.world.ByUserid(userid).tutorial.Add("STAGE"); // (without the tutorial chest's hero: three characters)
 		Start();
 		Click("touchObj");
 		Until(() => LobbyMain.instance != null && LobbyMain.instance.nickLabel.Text == nick);

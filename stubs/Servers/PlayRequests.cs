@@ -59,6 +59,12 @@ namespace StandIn
 			if (fusn != 0)
 				p.pickupDt[fusn] = r.now + PickupCooldown;
 			p.game = new PlayedGame { key = Guid.NewGuid().ToString("N"), stage = r.Int("stage"), mode = mode };
+			// Tutorials no client call completes (FriendList and ReadyMain read them): the survival one ends with its first
+			// start (ReadyMain's step 1907), the summon one with a start helped by a friend (FriendList's step 2102).
+			if (mode == "survival")
+				p.tutorial.Add("SURVIVOR");
+			if (fusn != 0)
+				p.tutorial.Add("SUMMON");
 			List<object> missions = r.world.Progress(p, GameWorld.MissionStart);
 			long now = r.now;
 			if (mode == "pvp")
@@ -86,6 +92,9 @@ namespace StandIn
 			if (g == null || g.key != r.Get("gamekey"))
 				return Error("no-such-game");
 			p.game = null;
+			// The autoplay tutorial ends with a game played with autoplay on.
+			if (r.Get("autoplay") == "1")
+				p.tutorial.Add("AUTOPLAY");
 			int coin = r.Int("coin"), points = r.Int("points");
 			p.coin += coin;
 			long now = r.now;

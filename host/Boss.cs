@@ -16,11 +16,7 @@ public static class BossParts
 		slide.duration = 3f;
 		banner.gameObject.SetActive(false);
 
-		GameObject ok = new GameObject("bossOkButton");
-		ok.transform.parent = ui.resultPanel.bossResultPanel.transform;
-		ClickMessageToParent click = ok.AddComponent<ClickMessageToParent>();
-		click.methodName = "ClickNext";
-		click.targetObject = ui.resultPanel.gameObject;
+		Prefabs.Button(Prefabs.Child(ui.resultPanel.bossResultPanel.gameObject, "bossOkButton"), "ClickNext", ui.resultPanel.gameObject);
 	}
 
 	// stage_boss: the stage's ground (Scenes.StageLevel), then, around the boss's regen point 1 (-2, 0, 8), its four
@@ -57,8 +53,7 @@ public static class BossParts
 
 	static GameObject Child(GameObject parent, string name, Vector3 local)
 	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
+		GameObject go = Prefabs.Child(parent, name);
 		go.transform.localPosition = local;
 		return go;
 	}

@@ -2,6 +2,7 @@
 // parts each tab shows, the search field, the friend-point tip, and the rows of the lists (prefabs).
 using StandIn;
 using UnityEngine;
+using static Prefabs;
 
 public static class FriendParts
 {
@@ -75,27 +76,5 @@ public static class FriendParts
 		go.GetComponent<OpenFriendTab>().eventMethodName = "OnActivate";
 		go.GetComponent<UICustomCheckbox>().radioButtonRoot = tabs.transform;
 		return go.GetComponent<UICustomCheckbox>();
-	}
-
-	// A button's message to its parent (or to targetObject).
-	static ClickMessageToParent Click(GameObject button, string method)
-	{
-		ClickMessageToParent click = button.AddComponent<ClickMessageToParent>();
-		click.methodName = method;
-		return click;
-	}
-
-	static GameObject Child(GameObject parent, string name)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go;
-	}
-
-	static GameObject Part(GameObject parent, string name, params System.Type[] components)
-	{
-		GameObject go = Engine.Build(name, components);
-		go.transform.parent = parent.transform;
-		return go;
 	}
 }

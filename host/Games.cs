@@ -3,6 +3,7 @@
 // it is pulled), the reward button and its result, the reward list, the boss panel's info and honor exchange.
 using StandIn;
 using UnityEngine;
+using static Prefabs;
 
 public static class GamesParts
 {
@@ -99,35 +100,5 @@ public static class GamesParts
 		click.targetObject = main;
 		click.eventFunctionName = "OnActivate";
 		click.methodName = "ToggleRanking";
-	}
-
-	// A button that sends method to target.
-	static void Button(GameObject button, string method, GameObject target)
-	{
-		ClickMessageToParent click = button.AddComponent<ClickMessageToParent>();
-		click.methodName = method;
-		click.targetObject = target;
-	}
-
-	// A button that opens these panels and closes those.
-	static void Panel(GameObject button, GameObject[] open, params GameObject[] close)
-	{
-		ClickToOpenPanel panel = button.AddComponent<ClickToOpenPanel>();
-		panel.openObjectList = open;
-		panel.closeObjectList = close;
-	}
-
-	static GameObject Part(GameObject parent, string name, params System.Type[] components)
-	{
-		GameObject go = Engine.Build(name, components);
-		go.transform.parent = parent.transform;
-		return go;
-	}
-
-	static GameObject Child(GameObject parent, string name)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go;
 	}
 }

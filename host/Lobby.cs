@@ -3,6 +3,7 @@
 // the other screens, the message box with its rows, and the new marks; and the Back button of every other screen.
 using StandIn;
 using UnityEngine;
+using static Prefabs;
 
 public static class LobbyParts
 {
@@ -88,41 +89,11 @@ public static class LobbyParts
 		drag.slot = slot;
 	}
 
-	// A button that opens these panels and closes those.
-	static GameObject Panel(GameObject button, GameObject[] open, params GameObject[] close)
-	{
-		ClickToOpenPanel panel = button.AddComponent<ClickToOpenPanel>();
-		panel.openObjectList = open;
-		panel.closeObjectList = close;
-		return button;
-	}
-
 	// A new mark on a button: shown while there is something new of that kind.
 	static void Mark(GameObject button, LOBBY_NEW_MARK status)
 	{
 		NewIcon icon = Child(button, "newIcon").AddComponent<NewIcon>();
 		icon.status = status;
 		icon.new_icon = Child(icon.gameObject, "new");
-	}
-
-	// A button that sends method to target.
-	static void Button(GameObject button, string method, GameObject target)
-	{
-		ClickMessageToParent click = button.AddComponent<ClickMessageToParent>();
-		click.methodName = method;
-		click.targetObject = target;
-	}
-
-	static GameObject Under(GameObject parent, GameObject child)
-	{
-		child.transform.parent = parent.transform;
-		return child;
-	}
-
-	static GameObject Child(GameObject parent, string name)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go;
 	}
 }

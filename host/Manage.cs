@@ -2,9 +2,9 @@
 // list, the party's three slots with the picked slot's character, the character info (on its own camera, with its
 // buttons), the equip list with its set items (each on its own camera) and the level-up result; and the rows those
 // lists make.
-using System;
 using StandIn;
 using UnityEngine;
+using static Prefabs;
 
 public static class ManageParts
 {
@@ -85,9 +85,9 @@ public static class ManageParts
 		setList.equipmentList = list;
 		setList.prefab.transform.parent = null;
 		setList.prefab = Engine.Build("SetItemListSlot", typeof(SetItemListSlot));
-		Close(Child(sets, "setCloseButton"), sets);
+		Panel(Child(sets, "setCloseButton"), new GameObject[0], sets);
 		sets.SetActive(false);
-		Close(Child(equip, "equipCloseButton"), equip);
+		Panel(Child(equip, "equipCloseButton"), new GameObject[0], equip);
 		equip.SetActive(false);
 	}
 
@@ -126,34 +126,5 @@ public static class ManageParts
 		Button(slot.sellButton.gameObject, "ClickSell", row);
 		Button(slot.setButton.gameObject, "ClickSet", row);
 		return row;
-	}
-
-	static void Button(GameObject button, string method, GameObject target)
-	{
-		ClickMessageToParent click = button.AddComponent<ClickMessageToParent>();
-		click.methodName = method;
-		click.targetObject = target;
-	}
-
-	// A button that closes a panel.
-	static void Close(GameObject button, GameObject panel)
-	{
-		ClickToOpenPanel close = button.AddComponent<ClickToOpenPanel>();
-		close.openObjectList = new GameObject[0];
-		close.closeObjectList = new GameObject[] { panel };
-	}
-
-	static GameObject Child(GameObject parent, string name)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go;
-	}
-
-	static GameObject Part(GameObject parent, string name, params Type[] components)
-	{
-		GameObject go = Engine.Build(name, components);
-		go.transform.parent = parent.transform;
-		return go;
 	}
 }

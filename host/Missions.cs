@@ -4,6 +4,7 @@
 // button. And the completion popup's prefab (ui/MissionAlarmUI.prefab): its tween's end shows the next one.
 using StandIn;
 using UnityEngine;
+using static Prefabs;
 
 public static class MissionParts
 {
@@ -35,14 +36,12 @@ public static class MissionParts
 
 		GameObject receive = Child(panel, "receiveButton");
 		list.receiveButton = receive.AddComponent<UIButton>();
-		ClickMessageToParent click = receive.AddComponent<ClickMessageToParent>();
-		click.methodName = "SendGetAllRewards";
-		click.targetObject = go;
-		Open(Child(panel, "closeButton"), new GameObject[0], panel);
+		Button(receive, "SendGetAllRewards", go);
+		Panel(Child(panel, "closeButton"), new GameObject[0], panel);
 		panel.SetActive(false);
 
 		GameObject open = Child(main.gameObject, "missionButton");
-		Open(open, new GameObject[] { panel });
+		Panel(open, new GameObject[] { panel });
 		NewIcon icon = Child(open, "newIcon").AddComponent<NewIcon>();
 		icon.status = LOBBY_NEW_MARK.NEW_MISSION;
 		icon.new_icon = Child(icon.gameObject, "new");
@@ -75,21 +74,6 @@ public static class MissionParts
 		tween.eventReceiver = go;
 		tween.callWhenFinished = "OnEndTween";
 		tween.delay = 2f;
-		return go;
-	}
-
-	// A button that opens the objects given and closes the others.
-	static void Open(GameObject button, GameObject[] open, params GameObject[] close)
-	{
-		ClickToOpenPanel click = button.AddComponent<ClickToOpenPanel>();
-		click.openObjectList = open;
-		click.closeObjectList = close;
-	}
-
-	static GameObject Child(GameObject parent, string name)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
 		return go;
 	}
 }

@@ -39,6 +39,7 @@ public static class Prefabs
 		Engine.Prefabs["etc/SlowPool.prefab"] = () => Engine.Build("SlowPool", typeof(SlowPool));
 		Engine.Prefabs["etc/PoisonPool.prefab"] = () => Engine.Build("PoisonPool", typeof(PoisonPool));
 		Engine.Prefabs["etc/Flame.prefab"] = () => Engine.Build("Flame", typeof(Flame));
+		Engine.Prefabs["item/DroppedBox2.prefab"] = DroppedBox2;
 		Engine.Prefabs["ui/TextPivot.prefab"] = () => Pivot("TextPivot", typeof(DamageText));
 		Engine.Prefabs["ui/LabelPivot.prefab"] = () => Pivot("LabelPivot", typeof(BonusScoreText));
 		Engine.Prefabs["ui/HPBarPivot.prefab"] = () => Pivot("HPBarPivot", typeof(HPBar));
@@ -180,7 +181,7 @@ public static class Prefabs
 	}
 
 	// A chat line: its text label and the sender's id (a touch opens the sender's info).
-	static GameObject ChatLine()
+	public static GameObject ChatLine()
 	{
 		GameObject line = Engine.Build("line", typeof(ChatListItem));
 		ChatListItem item = line.GetComponent<ChatListItem>();
@@ -333,6 +334,26 @@ public static class Prefabs
 	}
 
 	// ---- the battle's pieces
+
+	// The treasure box (LevelLoader.CreateBox, the gift box, DropManager): the box character (201) as CreateMob makes a
+	// monster, on the Monster layer: its model, and its AI part (BoxHit, BoxDie) with the character id under it.
+	// DroppedBox flies it to where it lands in 0.5 s and gives it 5 hits.
+	static GameObject DroppedBox2()
+	{
+		GameObject go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("ai/box.prefab", typeof(GameObject)));
+		go.name = "DroppedBox2";
+		go.tag = "Monster";
+		go.layer = LayerMask.NameToLayer("Monster");
+		go.AddComponent<CharacterController>();
+		GameObject part = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("ai/ai/box_MobAI.prefab", typeof(GameObject)));
+		Under(go, part);
+		part.GetComponent<AI>().characterId = 201;
+		DroppedBox box = go.AddComponent<DroppedBox>();
+		box.hp = 5;
+		box.flyTime = 0.5f;
+		box.flyHeight = 1f;
+		return go;
+	}
 
 	// A mark over a character: the pivot that follows it, the script on its child.
 	static GameObject Pivot(string name, Type script)
@@ -521,7 +542,7 @@ public static class Prefabs
 		return data;
 	}
 
-	static BossPhase Phase(float time, string messageId, params BossSkillPattern[] patterns)
+	public static BossPhase Phase(float time, string messageId, params BossSkillPattern[] patterns)
 	{
 		BossPhase phase = new BossPhase();
 		phase.timeCondition = time;
@@ -531,7 +552,7 @@ public static class Prefabs
 	}
 
 	// Skill names and their rates, in pairs.
-	static BossSkillPattern Pattern(params object[] rates)
+	public static BossSkillPattern Pattern(params object[] rates)
 	{
 		BossSkillPattern pattern = new BossSkillPattern();
 		pattern.useSkillRates = new BossUseSkillRate[rates.Length / 2];
@@ -575,15 +596,40 @@ public static class Prefabs
 	static ClickMessageToParent Button(GameObject view, GameObject button, string method, GameObject target)
 	{
 		Under(view, button);
-		ClickMessageToParent click = button.AddComponent<ClickMessageToParent>();
-		click.methodName = method;
+		return Button(button, method, target);
+	}
+
+	// The helpers of the scene and prefab maps (host/*.cs: using static Prefabs).
+
+	// A button that sends method to target.
+	public static ClickMessageToParent Button(GameObject button, string method, GameObject target)
+	{
+		ClickMessageToParent click = Click(button, method);
 		click.targetObject = target;
 		return click;
 	}
 
-	static void Under(GameObject parent, GameObject child)
+	// A button's message to its parent (or to targetObject).
+	public static ClickMessageToParent Click(GameObject button, string method)
+	{
+		ClickMessageToParent click = button.AddComponent<ClickMessageToParent>();
+		click.methodName = method;
+		return click;
+	}
+
+	// A button that opens these panels and closes those.
+	public static GameObject Panel(GameObject button, GameObject[] open, params GameObject[] close)
+	{
+		ClickToOpenPanel panel = button.AddComponent<ClickToOpenPanel>();
+		panel.openObjectList = open;
+		panel.closeObjectList = close;
+		return button;
+	}
+
+	public static GameObject Under(GameObject parent, GameObject child)
 	{
 		child.transform.parent = parent.transform;
+		return child;
 	}
 
 	// The tooltip: its labels are printed in a font (it sizes its frame to their printed text).
@@ -601,7 +647,7 @@ public static class Prefabs
 		wired.transform.parent = null;
 	}
 
-	static GameObject Child(GameObject parent, string name)
+	public static GameObject Child(GameObject parent, string name)
 	{
 		GameObject go = new GameObject(name);
 		go.transform.parent = parent.transform;
@@ -609,14 +655,14 @@ public static class Prefabs
 	}
 
 	// A child as the prefab wires it.
-	static GameObject Part(GameObject parent, string name, params Type[] components)
+	public static GameObject Part(GameObject parent, string name, params Type[] components)
 	{
 		GameObject go = Engine.Build(name, components);
 		go.transform.parent = parent.transform;
 		return go;
 	}
 
-	static T[] Children<T>(GameObject parent, string name, int count) where T : Component
+	public static T[] Children<T>(GameObject parent, string name, int count) where T : Component
 	{
 		T[] list = new T[count];
 		for (int i = 0; i < count; i++)

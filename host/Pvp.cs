@@ -3,6 +3,7 @@
 // "stage_pvp" of the PvP level files) with the two teams' points and the camera rig that follows the fight.
 using StandIn;
 using UnityEngine;
+using static Prefabs;
 
 public static class PvpParts
 {
@@ -15,7 +16,7 @@ public static class PvpParts
 			foreach (PVPSkillIcons icons in row)
 			{
 				icons.prefab.transform.parent = null;
-				icons.prefab = Icon();
+				icons.prefab = Scenes.Template("PVPSkillIcon", null, typeof(PVPSkillIcon));
 			}
 		GameObject cameras = Child(hud.gameObject, "pvpCameras");
 		for (int i = 0; i < 3; i++)
@@ -27,14 +28,6 @@ public static class PvpParts
 		ActivateByGameMode pvpOnly = hud.gameObject.AddComponent<ActivateByGameMode>();
 		pvpOnly.stageModeObject = pvpOnly.survivorModeObject = pvpOnly.BossModeObject = new GameObject[0];
 		pvpOnly.pvpModeObject = new GameObject[] { cameras };
-	}
-
-	// The prefab: its template (not in the scene), built once.
-	static GameObject Icon()
-	{
-		if (!Engine.Prefabs.ContainsKey("scene/PVPSkillIcon"))
-			Engine.Prefabs["scene/PVPSkillIcon"] = () => Engine.Build("PVPSkillIcon", typeof(PVPSkillIcon));
-		return (GameObject)Resources.Load("scene/PVPSkillIcon", typeof(GameObject));
 	}
 
 	// The own team's points Respawn1..3 facing the enemy's Respawn4..6 across the ground, the start point between
@@ -58,12 +51,5 @@ public static class PvpParts
 		go.tag = "Respawn";
 		go.transform.position = position;
 		go.transform.rotation = Quaternion.Euler(0f, yaw, 0f);
-	}
-
-	static GameObject Child(GameObject parent, string name)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go;
 	}
 }

@@ -1,10 +1,10 @@
 // The Ready screen as the lobby_ready scene holds it (part of the scene map): the party's slots, the one-shot items,
 // the start button and the helper-friend picker it opens; the dungeon map's stages (lobby_dungeon); and the stage's
 // controls in sceneBase (pause and its panel, auto play, summon, heal, zoom).
-using System;
 using System.IO;
 using StandIn;
 using UnityEngine;
+using static Prefabs;
 
 public static class ReadyParts
 {
@@ -43,7 +43,7 @@ public static class ReadyParts
 		list.prefab.transform.parent = null;
 		list.rootCamera = view.GetComponent<UICamera>();
 		list.startButton = startButton;
-		list.prefab = Prefab("FriendListSlot", row =>
+		list.prefab = Scenes.Template("FriendListSlot", row =>
 		{
 			FriendListSlot slot = row.GetComponent<FriendListSlot>();
 			Button(slot.useButton.gameObject, "ClickUse", row);
@@ -88,41 +88,5 @@ public static class ReadyParts
 		Part(ui.summonButton, "picture", typeof(UITexture));
 		Part(Child(go, "healButton"), "cooltime", typeof(UISlider)).transform.parent.gameObject.AddComponent<ClickHeal>();
 		Part(go, "zoom", typeof(UICustomCheckbox), typeof(ToggleZoom));
-	}
-
-	// A prefab the scene refers to: its template (not in the scene), built once with its inspector values.
-	static GameObject Prefab(string name, Action<GameObject> inspector, params Type[] components)
-	{
-		string key = "scene/" + name;
-		if (!Engine.Prefabs.ContainsKey(key))
-			Engine.Prefabs[key] = () =>
-			{
-				GameObject template = Engine.Build(name, components);
-				inspector(template);
-				return template;
-			};
-		return (GameObject)Resources.Load(key, typeof(GameObject));
-	}
-
-	// A button's message to target (an empty method: every event, as it comes).
-	static void Button(GameObject button, string method, GameObject target)
-	{
-		ClickMessageToParent click = button.AddComponent<ClickMessageToParent>();
-		click.methodName = method;
-		click.targetObject = target;
-	}
-
-	static GameObject Child(GameObject parent, string name)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go;
-	}
-
-	static GameObject Part(GameObject parent, string name, params Type[] components)
-	{
-		GameObject go = Engine.Build(name, components);
-		go.transform.parent = parent.transform;
-		return go;
 	}
 }

@@ -2,8 +2,8 @@
 // over them, the one detail card they share, the retry with cash, the skip, Next) and the result screen beside them
 // (the clear time and its record mark, the coins, the party's exp, the rewards won, the fail tip) with its buttons to
 // the lobby: next, replay, manage, shop, and the lobby itself.
-using StandIn;
 using UnityEngine;
+using static Prefabs;
 
 public static class ResultParts
 {
@@ -16,7 +16,7 @@ public static class ResultParts
 		StageResultRewardMain reward = ui.resultPanel.stageRewardPanel;
 		GameObject chests = reward.gameObject;
 		reward.characterInfo.transform.parent = null;
-		reward.characterInfo = Part<StageResultCharacterInfo>(chests, "characterInfo");
+		reward.characterInfo = Part(chests, "characterInfo", typeof(StageResultCharacterInfo)).GetComponent<StageResultCharacterInfo>();
 		reward.rewardItems = Children<StageResultRewardItem>(chests, "item", 3);
 		foreach (StageResultRewardItem item in reward.rewardItems)
 		{
@@ -33,10 +33,10 @@ public static class ResultParts
 		GameObject retry = Button(reward.retryObject, "retryButton", "ClickRetry", chests);
 		reward.btnPriceLabel.transform.parent = retry.transform;
 		Button(reward.retryObject, "skipButton", "ClickSkip", chests);
-		Message(reward.nextButton, "ClickSkip", chests);
+		Prefabs.Button(reward.nextButton, "ClickSkip", chests);
 
 		// The result screen, on the result panel: hidden until the chests are done (or at once for a game not cleared).
-		StageResult result = Part<StageResult>(panel, "StageResult");
+		StageResult result = Part(panel, "StageResult", typeof(StageResult)).GetComponent<StageResult>();
 		GameObject go = result.gameObject;
 		result.characterSlots = Children<StageResultCharacterSlot>(go, "character", 3);
 		result.rewardItems = Children<StageResultCharacterInfo>(go, "reward", 3);
@@ -60,37 +60,7 @@ public static class ResultParts
 	static GameObject Button(GameObject parent, string name, string method, GameObject target)
 	{
 		GameObject button = Child(parent, name);
-		Message(button, method, target);
+		Prefabs.Button(button, method, target);
 		return button;
-	}
-
-	static void Message(GameObject button, string method, GameObject target)
-	{
-		ClickMessageToParent click = button.AddComponent<ClickMessageToParent>();
-		click.methodName = method;
-		click.targetObject = target;
-	}
-
-	static GameObject Child(GameObject parent, string name)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go;
-	}
-
-	// A child as the scene wires it.
-	static T Part<T>(GameObject parent, string name) where T : Component
-	{
-		GameObject go = Engine.Build(name, typeof(T));
-		go.transform.parent = parent.transform;
-		return go.GetComponent<T>();
-	}
-
-	static T[] Children<T>(GameObject parent, string name, int count) where T : Component
-	{
-		T[] list = new T[count];
-		for (int i = 0; i < count; i++)
-			list[i] = Part<T>(parent, name + i);
-		return list;
 	}
 }

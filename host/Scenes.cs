@@ -4,6 +4,7 @@
 using System;
 using StandIn;
 using UnityEngine;
+using static Prefabs;
 using Object = UnityEngine.Object;
 
 public static class Scenes
@@ -105,8 +106,7 @@ public static class Scenes
 				screen.transform.parent = null;
 			lobby.dungeonMain = lobby.gameModeMain = lobby.gamesMain = lobby.readyMain = lobby.shopMain = null;
 			lobby.enchantMain = lobby.manageMain = lobby.friendMain = lobby.userInfoMain = lobby.historyMain = null;
-			lobby.lobbyMain = Engine.Build("LobbyMain", typeof(LobbyMain));
-			lobby.lobbyMain.transform.parent = go.transform;
+			lobby.lobbyMain = Part(go, "LobbyMain", typeof(LobbyMain));
 			LobbyMain main = lobby.lobbyMain.GetComponent<LobbyMain>();
 			main.nameLabel = Children<UILabel>(main.gameObject, "name", 3);
 			main.gradeGauges = Children<UIImageGauge>(main.gameObject, "grade", 3);
@@ -230,6 +230,14 @@ public static class Scenes
 	// scene (Awake and OnEnable run on the copy).
 	static GameObject Make(string name, Action<GameObject> inspector, params Type[] components)
 	{
+		GameObject go = (GameObject)Object.Instantiate(Template(name, inspector, components));
+		go.name = name;
+		return go;
+	}
+
+	// A prefab the scene refers to: its template (not in the scene), built once with its inspector values.
+	public static GameObject Template(string name, Action<GameObject> inspector, params Type[] components)
+	{
 		string key = "scene/" + name;
 		if (!Engine.Prefabs.ContainsKey(key))
 			Engine.Prefabs[key] = () =>
@@ -239,9 +247,7 @@ public static class Scenes
 					inspector(template);
 				return template;
 			};
-		GameObject go = (GameObject)Object.Instantiate(Resources.Load(key, typeof(GameObject)));
-		go.name = name;
-		return go;
+		return (GameObject)Resources.Load(key, typeof(GameObject));
 	}
 
 	// An object reference the scene leaves empty: the wired child goes.
@@ -255,36 +261,5 @@ public static class Scenes
 	static GameObject[] Objects<T>(T[] components) where T : Component
 	{
 		return Array.ConvertAll(components, c => c.gameObject);
-	}
-
-	static GameObject Child(GameObject parent, string name)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go;
-	}
-
-	// A child as the scene wires it.
-	static GameObject Part(GameObject parent, string name, params Type[] components)
-	{
-		GameObject go = Engine.Build(name, components);
-		go.transform.parent = parent.transform;
-		return go;
-	}
-
-	static T[] Children<T>(GameObject parent, string name, int count) where T : Component
-	{
-		T[] list = new T[count];
-		for (int i = 0; i < count; i++)
-			list[i] = Part(parent, name + i, typeof(T)).GetComponent<T>();
-		return list;
-	}
-
-	// A button's message to its parent (or to targetObject), as the scene's ClickMessageToParent sends it.
-	static ClickMessageToParent Click(GameObject button, string method)
-	{
-		ClickMessageToParent click = button.AddComponent<ClickMessageToParent>();
-		click.methodName = method;
-		return click;
 	}
 }

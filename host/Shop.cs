@@ -3,6 +3,7 @@
 using System;
 using StandIn;
 using UnityEngine;
+using static Prefabs;
 
 public static class ShopParts
 {
@@ -13,8 +14,7 @@ public static class ShopParts
 	{
 		GameObject panel = Child(go, "itemPanel");
 		panel.AddComponent<UIDraggablePanel>();
-		GameObject grid = Engine.Build("itemList", typeof(UIGrid), typeof(ShopItemList));
-		grid.transform.parent = panel.transform;
+		GameObject grid = Part(panel, "itemList", typeof(UIGrid), typeof(ShopItemList));
 		ShopItemList list = grid.GetComponent<ShopItemList>();
 		list.prefab.transform.parent = null;
 		list.prefab = Prefabs.ShopSlot();
@@ -33,8 +33,7 @@ public static class ShopParts
 
 		GameObject gifts = list.giftFriendListCamera.gameObject;
 		gifts.transform.parent = go.transform;
-		GameObject friends = Engine.Build("giftFriendList", typeof(UICustomGrid), typeof(GiftFriendList));
-		friends.transform.parent = gifts.transform;
+		GameObject friends = Part(gifts, "giftFriendList", typeof(UICustomGrid), typeof(GiftFriendList));
 		GiftFriendList giftList = friends.GetComponent<GiftFriendList>();
 		giftList.shopItemList.transform.parent = null;
 		giftList.shopItemList = list;
@@ -50,20 +49,5 @@ public static class ShopParts
 		Button(Child(stores, "googleplayButton"), "ClickGooglePlay", grid);
 		Button(Child(stores, "cayenneButton"), "ClickCayenne", grid);
 		stores.SetActive(false);
-	}
-
-	// A button that sends method to target.
-	static void Button(GameObject button, string method, GameObject target)
-	{
-		ClickMessageToParent click = button.AddComponent<ClickMessageToParent>();
-		click.methodName = method;
-		click.targetObject = target;
-	}
-
-	static GameObject Child(GameObject parent, string name)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go;
 	}
 }

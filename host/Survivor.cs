@@ -1,6 +1,7 @@
 // The survivor mode's part of the scene map (sceneBase): the survivor boss's bar (its slider, the opponent's nick and
 // picture) and the survivor result (its labels and record mark on its panel, and its button back to the lobby).
 using UnityEngine;
+using static Prefabs;
 
 public static class SurvivorParts
 {
@@ -20,16 +21,6 @@ public static class SurvivorParts
 			result.coinLabel, result.coinSprite, result.bestTexture })
 			part.transform.parent = panel.transform;
 		result.coinLabel.font = new GameObject("font").AddComponent<UIFont>();
-		GameObject exit = new GameObject("exitButton");
-		exit.transform.parent = panel.transform;
-		ClickMessageToParent click = exit.AddComponent<ClickMessageToParent>();
-		click.methodName = "ExitGame";
-		click.targetObject = result.gameObject;
-	}
-
-	static void Part(GameObject parent, string name, System.Type component)
-	{
-		GameObject go = StandIn.Engine.Build(name, component);
-		go.transform.parent = parent.transform;
+		Button(Child(panel, "exitButton"), "ExitGame", result.gameObject);
 	}
 }

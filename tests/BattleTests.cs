@@ -36,9 +36,17 @@ public class BattleTests : IDisposable
 
 	// ---- the stage
 
-	// Starts stage stageIndex with the knight as hero (sceneBase, then the stage's scene, as the host's scene map
-	// makes them) and steps until its first round has started.
-	void StartStage(int stageIndex)
+	// Starts stage stageIndex with the knight as hero and steps until its first round has started.
+	internal void StartStage(int stageIndex)
+	{
+		LoadStage(stageIndex);
+		Run(5f, () => null != LevelManager.instance && LevelManager.instance.isControlEnabled());
+		Assert.True(LevelManager.instance.isControlEnabled());
+	}
+
+	// The knight alone in the party, and stage stageIndex loaded: sceneBase, then the stage's scene, as the host's
+	// scene map makes them (also the boss and survivor tests').
+	internal static void LoadStage(int stageIndex)
 	{
 		UserManager.instance.Clear();
 		CharacterData hero = new CharacterData();
@@ -49,14 +57,11 @@ public class BattleTests : IDisposable
 		UserManager.instance.myUser.slot2csn = 0;
 		UserManager.instance.myUser.slot3csn = 0;
 		SharedData.stageIndex = stageIndex;
-
 		Scenes.Load("sceneBase", false);
-		Run(5f, () => null != LevelManager.instance && LevelManager.instance.isControlEnabled());
-		Assert.True(LevelManager.instance.isControlEnabled());
 	}
 
 	// Frames of 1/30 s until the condition holds or the seconds have passed.
-	static void Run(float seconds, Func<bool> until = null)
+	internal static void Run(float seconds, Func<bool> until = null)
 	{
 		for (float t = 0f; t < seconds; t += 1f / 30f)
 		{
@@ -67,7 +72,7 @@ public class BattleTests : IDisposable
 	}
 
 	// A stage file of the test, next to the game's data.
-	void AddStage(int stageIndex, string json)
+	internal void AddStage(int stageIndex, string json)
 	{
 		dataRoot_ = Path.Combine(Path.GetTempPath(), "battle" + Guid.NewGuid().ToString("N"));
 		CopyDirectory(resources, dataRoot_);
@@ -97,7 +102,7 @@ public class BattleTests : IDisposable
 		return LevelManager.instance.GetMyPlayerAI();
 	}
 
-	static AI Mob(int characterId)
+	internal static AI Mob(int characterId)
 	{
 		foreach (AI ai in LevelRoundData.instance.GetMobAIList())
 			if (ai.characterId == characterId)
@@ -105,7 +110,7 @@ public class BattleTests : IDisposable
 		return null;
 	}
 
-	static HitData Hit(float damageMul)
+	internal static HitData Hit(float damageMul)
 	{
 		HitData hit = new HitData();
 		hit.damageMul = damageMul;
@@ -123,99 +128,26 @@ public class BattleTests : IDisposable
 		return buff;
 	}
 
-	// ---- the characters of the stage files (the knight, the goblin, the orc) with the skills the rules rest on; the
-	// rest of the battle's prefabs are the host's (Prefabs)
+	// ---- the characters of the stage files (the knight, the goblin, the orc) are the host's (Prefabs), the knight's
+	// skills those the rules rest on
 
+	// The knight: its attack at three times its atk; its skill with a button (an icon) and no range raises the
+	// caster's attack for 3 s.
 	static void RegisterPrefabs()
 	{
-		Character("knight", "_AI", Data("FreeMove", "FreeMove", 3f, 6f, 5f), new SkillData[] { Skill("attack01", 1.5f, 3f, 0f), SelfBuff("skill01", 5f) });
-		Character("goblin", "_MobAI", Data("Patrol", "ChaseAttack", 2f, 3f, 0f), new SkillData[] { Skill("attack01", 1.5f, 0.5f, 0f) });
-		Character("orc", "_MobAI", Data("Patrol", "ChaseAttack", 2f, 3f, 0f), new SkillData[] { Skill("attack01", 1.5f, 0.5f, 0f) });
-	}
-
-	// The model ("ai/<res>.prefab": the clips and their signals) and the AI part ("ai/ai/<res><suffix>.prefab").
-	static void Character(string res, string suffix, AIData data, SkillData[] skills)
-	{
-		Engine.Prefabs["ai/" + res + ".prefab"] = () =>
+		Func<GameObject> knight = Engine.Prefabs["ai/ai/knight_AI.prefab"];
+		Engine.Prefabs["ai/ai/knight_AI.prefab"] = () =>
 		{
-			GameObject model = new GameObject(res);
-			model.AddComponent<Animation>();
-			model.AddComponent<AudioSource>();
-			model.AddComponent<AnimationController>();
-			return model;
-		};
-
-		Engine.Prefabs["ai/ai/" + res + suffix + ".prefab"] = () =>
-		{
-			GameObject go = new GameObject(res + suffix);
-			AI ai = go.AddComponent<AI>();
-			ai.data = data;
-			ai.aniData = new AnimationData[] { Clip("idle", 1f), Clip("walk", 1f), Clip("hit", 0.3f), Clip("die", 0.5f), Clip("attack01", 0.6f, 0.3f), Clip("skill01", 0.8f, 0.4f) };
-			ai._immuneList = new BuffType[0];
-			ai.linkedObjects = new GameObject[0];
-			ai.damageTextPrefab = Resources.Load("ui/DamageText.prefab", typeof(GameObject)) as GameObject;
-			ai.hpBarPrefab = Resources.Load("ui/MonsterHPBar.prefab", typeof(GameObject)) as GameObject;
-			SkillManager skillManager = go.AddComponent<SkillManager>();
-			skillManager.skillList = skills;
-			skillManager.passiveSkillList = new PassiveSkillData[0];
-			go.AddComponent<ProjectileManager>();
-			go.AddComponent<EffectController>().effectList = new EffectData[0];
-			go.AddComponent<SoundController>().soundList = new SoundData[0];
+			GameObject go = knight();
+			SkillData[] skills = go.GetComponent<SkillManager>().skillList;
+			skills[0].damageMul = 3f;
+			skills[1].range = 0f;
+			skills[1].damageMul = 0f;
+			skills[1].buffData.type = BuffType.Buff_Atk;
+			skills[1].buffData.param1 = 0.5f;
+			skills[1].buffData.time = 3f;
 			return go;
 		};
-	}
-
-	static AIData Data(string idle, string targeted, float walkSpeed, float dashSpeed, float dashRange)
-	{
-		AIData data = new AIData();
-		data.idleScript = idle;
-		data.targetedScript = targeted;
-		data.hitScript = "Hit";
-		data.dieScript = "Die";
-		data.walkSpeed = walkSpeed;
-		data.dashSpeed = dashSpeed;
-		data.dashRange = dashRange;
-		return data;
-	}
-
-	static AnimationData Clip(string name, float length, float skillSignal = -1f)
-	{
-		AnimationData clip = new AnimationData();
-		clip.aniName = name;
-		clip.length = length;
-		if (skillSignal >= 0f)
-		{
-			AnimationSignal signal = new AnimationSignal();
-			signal.time = skillSignal;
-			signal.type = SignalType.Skill;
-			clip.signals = new AnimationSignal[] { signal };
-		}
-		return clip;
-	}
-
-	static SkillData Skill(string aniName, float range, float damageMul, float coolTime)
-	{
-		SkillData skill = new SkillData();
-		skill.aniName = aniName;
-		skill.range = range;
-		skill.damageMul = damageMul;
-		skill.coolTime = coolTime;
-		skill.buffData = new BuffData2();
-		skill.buffData2 = new BuffData2();
-		skill.normalHit = new HitData();
-		skill.criticalHit = new HitData();
-		return skill;
-	}
-
-	// A skill with a button (an icon) and no range that raises the caster's attack for 3 s.
-	static SkillData SelfBuff(string aniName, float coolTime)
-	{
-		SkillData skill = Skill(aniName, 0f, 0f, coolTime);
-		skill.skillIcon = Resources.Load("ui/skillIcons/1.png", typeof(Texture)) as Texture;
-		skill.buffData.type = BuffType.Buff_Atk;
-		skill.buffData.param1 = 0.5f;
-		skill.buffData.time = 3f;
-		return skill;
 	}
 
 	// ---- the rules

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using StandIn;
 using UnityEngine;
 using Xunit;
+using static Prefabs;
 
 // The boss raid as the game joins it: from the boss mode the raid starts (bossstart), LevelManager_Boss runs the boss
 // stage, AI_Boss fights with the skills of its phases (the host's boss: Prefabs.Boss; its stage: BossParts) until
@@ -27,15 +28,7 @@ public class BossTests : IDisposable
 	// The boss stage 70101 with the knight as hero, from sceneBase, until the fight has begun.
 	static void StartRaid()
 	{
-		UserManager.instance.Clear();
-		CharacterData hero = new CharacterData();
-		hero.csn = 1;
-		hero.character = 1;
-		UserManager.instance.AddCharacter(hero);
-		UserManager.instance.myUser.csn = 1;
-		UserManager.instance.myUser.slot2csn = UserManager.instance.myUser.slot3csn = 0;
-		SharedData.stageIndex = 70101;
-		Scenes.Load("sceneBase", false);
+		BattleTests.LoadStage(70101);
 		for (int i = 0; i < 150 && !(null != Boss() && Boss().IsTargetedState()); i++)
 			Engine.Step(1f / 30f);
 		Assert.True(Boss().IsTargetedState());
@@ -129,25 +122,10 @@ public class BossTests : IDisposable
 		}
 	}
 
+	// A phase without a banner, of the host's patterns (Prefabs.Phase, Pattern).
 	static BossPhase Phase(float time, params BossSkillPattern[] patterns)
 	{
-		BossPhase phase = new BossPhase();
-		phase.timeCondition = time;
-		phase.attackPatterns = patterns;
-		return phase;
-	}
-
-	static BossSkillPattern Pattern(params object[] rates)
-	{
-		BossSkillPattern pattern = new BossSkillPattern();
-		pattern.useSkillRates = new BossUseSkillRate[rates.Length / 2];
-		for (int i = 0; i < pattern.useSkillRates.Length; i++)
-		{
-			pattern.useSkillRates[i] = new BossUseSkillRate();
-			pattern.useSkillRates[i].skillName = (string)rates[2 * i];
-			pattern.useSkillRates[i].rate = (int)rates[2 * i + 1];
-		}
-		return pattern;
+		return Prefabs.Phase(time, null, patterns);
 	}
 
 	[Fact]

@@ -40,27 +40,17 @@ public class ChatClientTests : IDisposable
 		list.AddComponent<UIGrid>();
 		ChatClient chat = root.AddComponent<ChatClient>();
 		chat.chatList = list.AddComponent<ChatList>();
-		chat.chatList.prefab = Line();
+		chat.chatList.prefab = Prefabs.ChatLine();
 		chat.chatList.rootCamera = new GameObject("camera").AddComponent<UICamera>();
 		list.SetActive(true);
 		chat.chatPreview = Engine.Build("chatPreview", typeof(ChatPreview)).GetComponent<ChatPreview>();
-		chat.chatPreview.chatListItem = Line().GetComponent<ChatListItem>();
+		chat.chatPreview.chatListItem = Prefabs.ChatLine().GetComponent<ChatListItem>();
 		chat.channelLabel = new GameObject("channelLabel").AddComponent<UILabel>();
 		return chat;
 	}
 
-	static GameObject Line()
-	{
-		GameObject line = Engine.Build("line", typeof(ChatListItem));
-		ChatListItem item = line.GetComponent<ChatListItem>();
-		item.labelPrefab = new GameObject("label");
-		item.labelPrefab.AddComponent<UILabel>().font = new GameObject("font").AddComponent<UIFont>();
-		item.idPrefab = Engine.Build("id", typeof(ChatId), typeof(BoxCollider));
-		return line;
-	}
-
 	// Runs frames until the condition holds (the servers answer on their own threads).
-	static void StepUntil(Func<bool> done)
+	internal static void StepUntil(Func<bool> done)
 	{
 		for (int i = 0; i < 300 && !done(); i++)
 		{
@@ -72,10 +62,16 @@ public class ChatClientTests : IDisposable
 
 	static string Shown(ChatClient chat)
 	{
+		return Shown(chat.chatList);
+	}
+
+	// The texts of the list's lines (also ChatTest's).
+	internal static string Shown(ChatList list)
+	{
 		StringBuilder text = new StringBuilder();
-		foreach (UILabel label in chat.chatList.GetComponentsInChildren<UILabel>(true))
+		foreach (UILabel label in list.GetComponentsInChildren<UILabel>(true))
 			text.Append(label.text).Append('|');
-		foreach (UISysFontLabel label in chat.chatList.GetComponentsInChildren<UISysFontLabel>(true))
+		foreach (UISysFontLabel label in list.GetComponentsInChildren<UISysFontLabel>(true))
 			text.Append(label.Text).Append('|');
 		return text.ToString();
 	}

@@ -32,42 +32,16 @@ public class ChatTestTests : IDisposable
 		list.AddComponent<UIGrid>();
 		ChatTest chat = root.AddComponent<ChatTest>();
 		chat.chatList = list.AddComponent<ChatList>();
-		chat.chatList.prefab = Line();
+		chat.chatList.prefab = Prefabs.ChatLine();
 		chat.chatPreview = Engine.Build("chatPreview", typeof(ChatPreview)).GetComponent<ChatPreview>();
-		chat.chatPreview.chatListItem = Line().GetComponent<ChatListItem>();
+		chat.chatPreview.chatListItem = Prefabs.ChatLine().GetComponent<ChatListItem>();
 		chat.channelLabel = new GameObject("channelLabel").AddComponent<UILabel>();
 		return chat;
 	}
 
-	static GameObject Line()
-	{
-		GameObject line = Engine.Build("line", typeof(ChatListItem));
-		ChatListItem item = line.GetComponent<ChatListItem>();
-		item.labelPrefab = new GameObject("label");
-		item.labelPrefab.AddComponent<UILabel>().font = new GameObject("font").AddComponent<UIFont>();
-		item.idPrefab = Engine.Build("id", typeof(ChatId), typeof(BoxCollider));
-		return line;
-	}
-
-	// Runs frames until the condition holds (the socket answers on its own threads).
-	static void StepUntil(Func<bool> done)
-	{
-		for (int i = 0; i < 300 && !done(); i++)
-		{
-			Thread.Sleep(10);
-			Engine.Step(0.01f);
-		}
-		Assert.True(done());
-	}
-
 	static string Shown(ChatTest chat)
 	{
-		StringBuilder text = new StringBuilder();
-		foreach (UILabel label in chat.chatList.GetComponentsInChildren<UILabel>(true))
-			text.Append(label.text).Append('|');
-		foreach (UISysFontLabel label in chat.chatList.GetComponentsInChildren<UISysFontLabel>(true))
-			text.Append(label.Text).Append('|');
-		return text.ToString();
+		return ChatClientTests.Shown(chat.chatList);
 	}
 
 	[Fact]
@@ -79,9 +53,9 @@ public class ChatTestTests : IDisposable
 		try
 		{
 			ChatTest chat = Client();
-			StepUntil(() => chat.channelLabel.text == "Channel 1");
+			ChatClientTests.StepUntil(() => chat.channelLabel.text == "Channel 1");
 			chat.SendChat("hello there");
-			StepUntil(() => Shown(chat).Contains(" hello there|"));
+			ChatClientTests.StepUntil(() => Shown(chat).Contains(" hello there|"));
 			Assert.Contains("Ann|", Shown(chat));
 		}
 		finally
@@ -107,7 +81,7 @@ public class ChatTestTests : IDisposable
 				Write(stream, "    5   5");
 				Thread.Sleep(100);
 				Write(stream, "   31" + "   17   4   7   3Bob   2hi");
-				StepUntil(() => Shown(chat).Contains(" hi|"));
+				ChatClientTests.StepUntil(() => Shown(chat).Contains(" hi|"));
 				Assert.Equal("Channel 3", chat.channelLabel.text);
 				Assert.Contains("Bob|", Shown(chat));
 			}

@@ -1,44 +1,28 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Net.Http;
 using System.Threading;
 using LitJson;
 using StandIn;
 using UnityEngine;
 using Xunit;
+using static GameRun;
 
 // The friend screen as the lobby's scene map makes it (FriendMain, MyFriendList, its tabs and rows) against the game
-// server stand-in: the tabs, friendship points, requests, search and adding friends, and the messages of the results.
+// server stand-in (the lobby's fixture): the tabs, friendship points, requests, search and adding friends, and the
+// messages of the results.
 [Collection("Engine")]
 public class FriendTests : IDisposable
 {
-	readonly GameServer server = new GameServer();
-	readonly string url;
-	readonly string prefs = Path.GetTempFileName();
-
-	public FriendTests()
-	{
-		Engine.Reset();
-		File.Delete(prefs);
-		Engine.PrefsPath = prefs;
-		url = "http://127.0.0.1:" + server.Start(0) + "/";
-		ServerInfo.url = url;
-		Activity.Install();
-		Prefabs.Register();
-		Engine.SceneLoader = Scenes.Load;
-	}
+	readonly LobbyTests lobby = new LobbyTests();
 
 	public void Dispose()
 	{
-		server.Stop();
-		Engine.Reset();
-		File.Delete(prefs);
+		lobby.Dispose();
 	}
 
 	string Ask(string request)
 	{
-		return Uri.UnescapeDataString(new HttpClient().GetStringAsync(url + request).Result);
+		return lobby.Ask(request);
 	}
 
 	// A player of the stand-in's world signing in (created the first time): its login reply.
@@ -105,16 +89,6 @@ public class FriendTests : IDisposable
 	static void Click(GameObject go)
 	{
 		Assert.True(UICamera.Click(go), go.name);
-	}
-
-	// The active object of that name ("a/b": b under a), as the host's typed lines find it.
-	static GameObject Find(string path)
-	{
-		string[] names = path.Split('/');
-		foreach (GameObject go in (GameObject[])UnityEngine.Object.FindObjectsOfType(typeof(GameObject)))
-			if (go.name == names[names.Length - 1] && (names.Length == 1 || (go.transform.parent != null && go.transform.parent.name == names[0])))
-				return go;
-		return null;
 	}
 
 	// Clicks a tab and lets its replies come.

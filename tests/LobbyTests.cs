@@ -6,6 +6,7 @@ using LitJson;
 using StandIn;
 using UnityEngine;
 using Xunit;
+using static GameRun;
 
 // The lobby's Main screen through the host's scene map (LobbySceneBase, LobbyMain) against the stand-in servers.
 [Collection("Engine")]
@@ -66,30 +67,6 @@ public class LobbyTests : IDisposable
 		Assert.True(done());
 	}
 
-	// The active object of that name ("a/b/c": c under b under a), as the host's typed lines find it.
-	internal static GameObject Find(string path)
-	{
-		string[] names = path.Split('/');
-		foreach (GameObject go in (GameObject[])UnityEngine.Object.FindObjectsOfType(typeof(GameObject)))
-		{
-			Transform t = go.transform;
-			int i = names.Length - 1;
-			while (i >= 0 && t != null && t.name == names[i])
-			{
-				t = t.parent;
-				i--;
-			}
-			if (i < 0)
-				return go;
-		}
-		return null;
-	}
-
-	internal static void Click(string path)
-	{
-		Assert.True(UICamera.Click(Find(path)), path);
-	}
-
 	// The lobby_main scene as the title loads it, until the Main screen shows the user.
 	internal LobbyMain EnterLobby()
 	{
@@ -102,8 +79,9 @@ public class LobbyTests : IDisposable
 	internal void SignInReturning(string userid, string nick)
 	{
 		string sid = SignIn(userid, nick);
-		server.world.ByUserid(userid).tutorial.Add("STAGE"); // (without the tutorial chest's hero: three characters)
+		Ask("settutorial?sid=" + sid + "&step=STAGE");
 		Ask("settutorial?sid=" + sid + "&step=DUNGEON");
+		server.world.ByUserid(userid).chars.RemoveAll(c => c.ctype == GameWorld.TutorialHero); // (the tutorial's hero sold)
 		string friend = JsonMapper.ToObject(Ask("login?userid=9" + userid + "&img_url=&channelkey=&nick=F" + nick + "&ver=1.00&platform=Android&isguest=true"))["sid"].ToString();
 		Ask("sendfriendshippnt?sid=" + friend + "&fusn=" + UserManager.instance.myUser.usn);
 		UserManager.instance.Clear();

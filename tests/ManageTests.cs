@@ -29,13 +29,13 @@ public class ManageTests : IDisposable
 		lobby.SignInReturning(userid, "Manager");
 		SharedData.isEnteredFromTitle = false;
 		lobby.EnterLobby();
-		LobbyTests.Click("manageButton");
+		GameRun.Click("manageButton");
 		lobby.Until(() => Cards().Length == Me.character_list.Count);
 	}
 
 	static CharacterSlotBase[] Cards()
 	{
-		return LobbyTests.Find("myCharacterList").GetComponentsInChildren<CharacterSlotBase>();
+		return GameRun.Find("myCharacterList").GetComponentsInChildren<CharacterSlotBase>();
 	}
 
 	// The card of that character touched, until its info shows it.
@@ -63,23 +63,23 @@ public class ManageTests : IDisposable
 		// The Mage's info: out of the party (slot 3 emptied, kept by the server).
 		MyCharacterInfo info = Open(3);
 		int mage = info.data.csn;
-		LobbyTests.Click("unselectBtn");
+		GameRun.Click("unselectBtn");
 		lobby.Until(() => Me.slot3csn == 0);
-		Assert.NotNull(LobbyTests.Find("slot3/emptySlotObject"));
+		Assert.NotNull(GameRun.Find("slot3/emptySlotObject"));
 
 		// Its weapon: the Iron Sword from the equip list.
 		info = Open(3);
-		LobbyTests.Click("equipBtn");
+		GameRun.Click("equipBtn");
 		lobby.Until(() => Label("EquipmentListSlot(Clone)/nameLabel") == "Iron Sword");
-		LobbyTests.Click("EquipmentListSlot(Clone)/equipButton");
-		lobby.Until(() => info.data.weaponId == 1001 && LobbyTests.Find("EquipmentListSlot(Clone)") == null);
+		GameRun.Click("EquipmentListSlot(Clone)/equipButton");
+		lobby.Until(() => info.data.weaponId == 1001 && GameRun.Find("EquipmentListSlot(Clone)") == null);
 		Assert.Equal(1f, info.weaponSlot.iconTexture.alpha);
-		LobbyTests.Click("equipCloseButton");
+		GameRun.Click("equipCloseButton");
 
 		// Sold: 500 coins (grade 3), gone from the list and from the server with its sword.
-		LobbyTests.Click("sellBtn");
+		GameRun.Click("sellBtn");
 		Assert.Equal(string.Format(Localization.Localize("LOBBY10"), 3, 500), PopupUI.instance.msgLabel.Text);
-		LobbyTests.Click("okButton");
+		GameRun.Click("okButton");
 		lobby.Until(() => Cards().Length == 2);
 		Assert.Equal(3500, Me.coin);
 		Assert.Equal("3,500", Main().coinLabel.text);
@@ -88,8 +88,8 @@ public class ManageTests : IDisposable
 		// The Archer to slot 1 (its info's change, then the slot): the Knight takes its slot 2.
 		int knight = Me.csn, archer = Me.slot2csn;
 		Open(2);
-		LobbyTests.Click("changeBtn");
-		LobbyTests.Click("slot1");
+		GameRun.Click("changeBtn");
+		GameRun.Click("slot1");
 		lobby.Until(() => Me.csn == archer && Me.slot2csn == knight);
 		Assert.Equal("Archer", Label("slot1/baseSlotObject/nameLabel"));
 		JsonData user = Login("5001");
@@ -117,14 +117,14 @@ public class ManageTests : IDisposable
 		Assert.Equal(2, Shown(info.gradeGauge));
 		Assert.Equal("0%", info.expLabel.text);
 		Assert.Equal(1, info.skillIcons.GetComponentsInChildren<MyCharacterSkillIcon>().Length);
-		LobbyTests.Click("slot2");
-		TagCharacterInfo tag = LobbyTests.Find("tagCharacterInfo").GetComponent<TagCharacterInfo>();
+		GameRun.Click("slot2");
+		TagCharacterInfo tag = GameRun.Find("tagCharacterInfo").GetComponent<TagCharacterInfo>();
 		Assert.Equal("Archer X2 100 16 2", tag.nameLabel.text + " " + tag.gradeLabel.text + " " + tag.hpLabel.text + " " + tag.atkLabel.text + " " + tag.defLabel.text);
 
 		// A random level-up for 30 gems: 1 to 3 levels up, the new level's row (hp +10, atk +2 a level).
-		LobbyTests.Click("levelUpBtn");
+		GameRun.Click("levelUpBtn");
 		Assert.Equal(string.Format(Localization.Localize("LOBBY7"), 30), PopupUI.instance.msgLabel.Text);
-		LobbyTests.Click("okButton");
+		GameRun.Click("okButton");
 		MyCharacterLevelUpPanel result = Main().levelUpPanel;
 		lobby.Until(() => result.gameObject.activeSelf);
 		int level = info.data.level;
@@ -133,25 +133,25 @@ public class ManageTests : IDisposable
 		Assert.Equal(20, Me.cash);
 		Assert.Equal((100 + 10 * (level - 1)) + " " + (16 + 2 * (level - 1)), info.hpLabel.text + " " + info.atkLabel.text);
 		Assert.Equal("[EEAC4D]LV" + level, tag.levelLabel.text);
-		LobbyTests.Click("levelUpPanel");
+		GameRun.Click("levelUpPanel");
 		Assert.False(result.gameObject.activeSelf);
 
 		// At the cap the gauge shows MAX and no level-up is offered.
 		info.data.exp = A.f.GetCharacterExp(A.f.maxLevelCap - 1);
-		LobbyTests.Click("infoCloseButton");
+		GameRun.Click("infoCloseButton");
 		info = Open(2);
 		Assert.Equal("MAX", info.expLabel.text);
-		LobbyTests.Click("levelUpBtn");
+		GameRun.Click("levelUpBtn");
 		Assert.Equal(Localization.Localize("ERROR12"), PopupUI.instance.msgLabel.Text);
-		LobbyTests.Click("okButton");
+		GameRun.Click("okButton");
 
 		// Short of gems: the cash shop is offered instead.
-		LobbyTests.Click("infoCloseButton");
+		GameRun.Click("infoCloseButton");
 		Open(1);
-		LobbyTests.Click("levelUpBtn");
-		LobbyTests.Click("okButton");
+		GameRun.Click("levelUpBtn");
+		GameRun.Click("okButton");
 		Assert.Equal(Localization.Localize("SHOP3"), PopupUI.instance.msgLabel.Text);
-		LobbyTests.Click("okButton");
+		GameRun.Click("okButton");
 		lobby.Until(() => LobbySceneBase.IsCurrentScene(LobbyScene.Shop));
 		Assert.Equal(20, Me.cash);
 	}
@@ -161,32 +161,32 @@ public class ManageTests : IDisposable
 	{
 		EnterManage("5003");
 		Open(1);
-		LobbyTests.Click("sellBtn");
+		GameRun.Click("sellBtn");
 		Assert.Equal(Localization.Localize("ERROR17"), PopupUI.instance.msgLabel.Text);
-		LobbyTests.Click("okButton");
+		GameRun.Click("okButton");
 		Assert.Equal(3, Cards().Length);
 
 		// The Iron Sword's set: the sword and the armor of the Iron Set.
-		LobbyTests.Click("equipBtn");
+		GameRun.Click("equipBtn");
 		lobby.Until(() => Label("EquipmentListSlot(Clone)/nameLabel") == "Iron Sword");
-		LobbyTests.Click("EquipmentListSlot(Clone)/setButton");
-		lobby.Until(() => string.Join(", ", LobbyTests.Find("setItemList").GetComponentsInChildren<SetItemListSlot>().Select(s => s.nameLabel.text)) == "Iron Sword, Iron Armor");
+		GameRun.Click("EquipmentListSlot(Clone)/setButton");
+		lobby.Until(() => string.Join(", ", GameRun.Find("setItemList").GetComponentsInChildren<SetItemListSlot>().Select(s => s.nameLabel.text)) == "Iron Sword, Iron Armor");
 		Assert.Equal(EquipDataManager.GetSetData(1).desc, Label("setItemCamera/setDesc"));
-		LobbyTests.Click("setCloseButton");
+		GameRun.Click("setCloseButton");
 
 		// Sold for its price, 100 coins: gone from the list and from the server.
-		LobbyTests.Click("EquipmentListSlot(Clone)/sellButton");
+		GameRun.Click("EquipmentListSlot(Clone)/sellButton");
 		Assert.Equal(string.Format(Localization.Localize("LOBBY10"), "Iron Sword", 100), PopupUI.instance.msgLabel.Text);
-		LobbyTests.Click("okButton");
-		lobby.Until(() => UserManager.instance.inventory.Count == 0 && LobbyTests.Find("EquipmentListSlot(Clone)") == null);
+		GameRun.Click("okButton");
+		lobby.Until(() => UserManager.instance.inventory.Count == 0 && GameRun.Find("EquipmentListSlot(Clone)") == null);
 		Assert.Equal("3,100", Main().coinLabel.text);
 		JsonData user = Login("5003");
 		Assert.Equal(3100, (int)user["coin"]);
 		Assert.Equal(0, user["item_list"].Count);
 
 		// The info's enchant opens the enchant screen on its character.
-		LobbyTests.Click("equipCloseButton");
-		LobbyTests.Click("enchantBtn");
+		GameRun.Click("equipCloseButton");
+		GameRun.Click("enchantBtn");
 		Assert.True(LobbySceneBase.IsCurrentScene(LobbyScene.Enchant));
 		Assert.Equal(EnchantMain.ENCHANT_MODE.ENCHANT, EnchantMain.instance.mode);
 		Assert.Equal(1, EnchantMain.instance.targetCharacterData.character);
@@ -199,7 +199,7 @@ public class ManageTests : IDisposable
 
 	static string Label(string path)
 	{
-		GameObject go = LobbyTests.Find(path);
+		GameObject go = GameRun.Find(path);
 		return go == null ? null : go.GetComponent<UILabel>().text;
 	}
 

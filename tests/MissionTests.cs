@@ -33,10 +33,10 @@ public class MissionTests : IDisposable
 		lobby.Ask("addfriend?sid=" + sid + "&nick=FQuester");
 		SharedData.isEnteredFromTitle = true;
 		lobby.EnterLobby();
-		lobby.Until(() => LobbyTests.Find("missionButton/newIcon/new") != null);
+		lobby.Until(() => GameRun.Find("missionButton/newIcon/new") != null);
 		// The button takes the touch once the lobby's requests are answered (the progress overlay gone).
-		lobby.Until(() => UICamera.Click(LobbyTests.Find("missionButton")));
-		MissionList list = LobbyTests.Find("missionPanel/missionScroll/missionList").GetComponent<MissionList>();
+		lobby.Until(() => UICamera.Click(GameRun.Find("missionButton")));
+		MissionList list = GameRun.Find("missionPanel/missionScroll/missionList").GetComponent<MissionList>();
 		lobby.Until(() => Rows(list).Length > 0 && Rows(list)[0].titleLabel.text != string.Empty);
 		return list;
 	}
@@ -55,7 +55,7 @@ public class MissionTests : IDisposable
 	public void TheMissionTabShowsTheServersProgressAndAFinishedMissionsRewardIsClaimed()
 	{
 		MissionList list = OpenMissions();
-		LobbyTests.Click("tabs/tab1");
+		GameRun.Click("tabs/tab1");
 		lobby.Until(() => Titles(list).SequenceEqual(new[] { "Play a game", "Clear a stage" }) && Rows(list)[1].progressLabel.text == "0/1");
 		MissionListSlot done = Rows(list)[0];
 		Assert.True(done.accomplishObject.activeSelf);
@@ -82,15 +82,15 @@ public class MissionTests : IDisposable
 		Assert.Equal(new[] { true, false, false, true }, list.newIcons.Select(icon => icon.gameObject.activeSelf).ToArray());
 		Assert.True(list.receiveButton.isEnabled);
 
-		LobbyTests.Click("tabs/tab2");
+		GameRun.Click("tabs/tab2");
 		lobby.Until(() => Titles(list).SequenceEqual(new[] { "Send friend points" }) && Rows(list)[0].progressLabel.text == "0/5");
 		Assert.False(list.receiveButton.isEnabled);
-		LobbyTests.Click("tabs/tab3");
+		GameRun.Click("tabs/tab3");
 		lobby.Until(() => Rows(list).Length == 0);
 
-		LobbyTests.Click("tabs/tab1");
+		GameRun.Click("tabs/tab1");
 		lobby.Until(() => list.receiveButton.isEnabled);
-		LobbyTests.Click("missionPanel/receiveButton");
+		GameRun.Click("missionPanel/receiveButton");
 		lobby.Until(() => MissionManager.GetMissionData(1).reward_yn);
 		Assert.False(MissionManager.GetMissionData(100001).reward_yn);
 		Assert.Equal(new[] { false, false, false, true }, list.newIcons.Select(icon => icon.gameObject.activeSelf).ToArray());

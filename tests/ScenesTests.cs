@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Net.Http;
 using System.Threading;
-using LitJson;
 using StandIn;
 using UnityEngine;
 using Xunit;
@@ -34,32 +31,15 @@ public class ScenesTestBack : MonoBehaviour
 	}
 }
 
-// Patching and asset loading, and the lobby's screens through the host's scene map.
+// Patching and asset loading, and the lobby's screens through the host's scene map (on the lobby's fixture).
 [Collection("Engine")]
 public class ScenesTests : IDisposable
 {
-	readonly GameServer server = new GameServer();
-	readonly string url;
-	readonly string prefs = Path.GetTempFileName();
-
-	public ScenesTests()
-	{
-		Engine.Reset();
-		File.Delete(prefs);
-		Engine.PrefsPath = prefs;
-		url = "http://127.0.0.1:" + server.Start(0) + "/";
-		PatchSystem.url = url + "patch/";
-		ServerInfo.url = url;
-		Activity.Install();
-		Prefabs.Register();
-		Engine.SceneLoader = Scenes.Load;
-	}
+	readonly LobbyTests fixture = new LobbyTests();
 
 	public void Dispose()
 	{
-		server.Stop();
-		Engine.Reset();
-		File.Delete(prefs);
+		fixture.Dispose();
 	}
 
 	List<string> Patch()
@@ -90,7 +70,7 @@ public class ScenesTests : IDisposable
 	[Fact]
 	public void PatchFailsWithoutThePatchHost()
 	{
-		server.Stop();
+		fixture.server.Stop();
 		Assert.Equal("failed", string.Join(", ", Patch()));
 	}
 
@@ -98,8 +78,7 @@ public class ScenesTests : IDisposable
 	public void LobbySwitchesScreensAndGoesBack()
 	{
 		UserManager.instance.Clear();
-		UserManager.instance.ParseLogin(Uri.UnescapeDataString(new HttpClient().GetStringAsync(url
-			+ "login?userid=3001&img_url=&channelkey=3001&nick=Switcher&ver=1.00&platform=Android&isguest=true").Result));
+		UserManager.instance.ParseLogin(fixture.Ask("login?userid=3001&img_url=&channelkey=3001&nick=Switcher&ver=1.00&platform=Android&isguest=true"));
 		Application.LoadLevel("lobby_main");
 		Engine.Step(0.05f);
 		Engine.Step(0.05f);

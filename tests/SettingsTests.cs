@@ -33,7 +33,7 @@ public class SettingsTests : IDisposable
 
 	static void Click(string path)
 	{
-		LobbyTests.Click(path);
+		GameRun.Click(path);
 		Step(2);
 	}
 

@@ -31,7 +31,7 @@ public class ShopTests : IDisposable
 	void Open(SHOP_TAB tab, string items, bool click = false)
 	{
 		if (click)
-			LobbyTests.Click("tabs/tab" + (int)tab);
+			GameRun.Click("tabs/tab" + (int)tab);
 		else
 		{
 			GameObject button = new GameObject("shopButton");
@@ -75,12 +75,12 @@ public class ShopTests : IDisposable
 		Open(SHOP_TAB.GACHA, "Premium Gacha, Normal Gacha, Mage");
 		// The first purchase's offer comes with the shop.
 		lobby.Until(() => LobbyMain.instance.shopBuyEvent.okBtn.gameObject.activeInHierarchy);
-		LobbyTests.Click("okBtn");
+		GameRun.Click("okBtn");
 
 		Buy("Normal Gacha");
 		RewardCharacterUI gacha = RewardCharacterUI.instance;
 		Assert.Equal("1000", gacha.priceInfo.priceLabel.text);
-		LobbyTests.Click("RewardCharacterUI(Clone)/rootCamera/buyButton");
+		GameRun.Click("RewardCharacterUI(Clone)/rootCamera/buyButton");
 		lobby.Until(() => Me.coin == 2000 && Me.character_list.Count == 4);
 		CharacterData got = Me.character_list[3];
 		Assert.InRange(A.f.mu(got.character), 1, 4);
@@ -95,18 +95,18 @@ public class ShopTests : IDisposable
 		Open(SHOP_TAB.GACHA, "Premium Gacha, Normal Gacha, Mage");
 		Buy("Mage");
 		Assert.Equal("LV1[FFFFFF] Mage", CharacterBuyPopupUI.instance.nameLabel.text);
-		LobbyTests.Click("CharacterBuyPopupUI(Clone)/rootCamera/onPressOkButton");
+		GameRun.Click("CharacterBuyPopupUI(Clone)/rootCamera/onPressOkButton");
 		lobby.Until(() => Me.cash == 0 && Me.character_list.Count == 4);
 		Assert.Equal(3, Me.character_list[3].character);
 		Assert.Equal("Mage", RewardCharacterUI.instance.gachaNameLabel.text);
-		LobbyTests.Click("RewardCharacterUI(Clone)/rootCamera/okButton");
+		GameRun.Click("RewardCharacterUI(Clone)/rootCamera/okButton");
 
 		// The gacha's price is checked when it is confirmed: 30 gems are missing; nothing is sent.
 		Buy("Premium Gacha");
-		LobbyTests.Click("RewardCharacterUI(Clone)/rootCamera/buyButton");
+		GameRun.Click("RewardCharacterUI(Clone)/rootCamera/buyButton");
 		Assert.False(RewardCharacterUI.instance.gameObject.activeSelf);
 		Assert.Equal(Localization.Localize("SHOP3"), Popup);
-		LobbyTests.Click("PopupUI(Clone)/rootCamera/okButton");
+		GameRun.Click("PopupUI(Clone)/rootCamera/okButton");
 		Open(SHOP_TAB.CASH, "Crystal x10, Crystal x60, Crystal x10, Crystal x60");
 		Assert.Equal(4, Me.character_list.Count);
 	}
@@ -126,10 +126,10 @@ public class ShopTests : IDisposable
 		// The gacha shows the discounted price (a price without discount: the list price), and charges it.
 		Buy("Premium Gacha");
 		Assert.Equal("20", RewardCharacterUI.instance.priceInfo.priceLabel.text);
-		LobbyTests.Click("RewardCharacterUI(Clone)/rootCamera/buyButton");
+		GameRun.Click("RewardCharacterUI(Clone)/rootCamera/buyButton");
 		lobby.Until(() => Me.cash == 30 && Me.character_list.Count == 4);
 		Assert.InRange(A.f.mu(Me.character_list[3].character), 2, 6);
-		LobbyTests.Click("RewardCharacterUI(Clone)/rootCamera/okButton");
+		GameRun.Click("RewardCharacterUI(Clone)/rootCamera/okButton");
 
 		// The bonus shows on its item only, and comes with it: 1000 gold + 500.
 		Open(SHOP_TAB.COIN, "Gold x1000, Gold x6000, Lucky Box", true);
@@ -137,7 +137,7 @@ public class ShopTests : IDisposable
 		Assert.True(Slots()[0].bonusLabel.gameObject.activeInHierarchy && !Slots()[1].bonusLabel.gameObject.activeInHierarchy);
 		Buy("Gold x1000");
 		Assert.Equal(string.Format(Localization.Localize("SHOP7"), "Gold x1000"), Popup);
-		LobbyTests.Click("PopupUI(Clone)/rootCamera/okButton");
+		GameRun.Click("PopupUI(Clone)/rootCamera/okButton");
 		lobby.Until(() => Me.coin == 4500 && Me.cash == 20);
 	}
 
@@ -147,14 +147,14 @@ public class ShopTests : IDisposable
 		EnterLobby("ShopBuyEventDate", "FirstBuyDate");
 		Open(SHOP_TAB.COIN, "Gold x1000, Gold x6000, Lucky Box");
 		Buy("Lucky Box");
-		LobbyTests.Click("PopupUI(Clone)/rootCamera/okButton");
+		GameRun.Click("PopupUI(Clone)/rootCamera/okButton");
 		// One of friend points, gems, a key or coins (500 of them): paid with 500 coins.
 		lobby.Until(() => RewardItemUI.instance.countLabel.text != string.Empty);
 		Assert.Equal(Localization.Localize("REWARDNAME10_1"), RewardItemUI.instance.titleLabel.text);
 		Assert.Contains(Me.coin, new[] { 2500, 3000 });
-		LobbyTests.Click("RewardItemUI(Clone)/rootCamera/closeButton");
+		GameRun.Click("RewardItemUI(Clone)/rootCamera/closeButton");
 		Buy("Lucky Box");
-		LobbyTests.Click("PopupUI(Clone)/rootCamera/okButton");
+		GameRun.Click("PopupUI(Clone)/rootCamera/okButton");
 		lobby.Until(() => Popup == Localization.Localize("ERROR38"));
 		Assert.Contains(Me.coin, new[] { 2500, 3000 });
 	}
@@ -166,35 +166,35 @@ public class ShopTests : IDisposable
 		// The lobby's offer (store product 1001, with its bonus; it comes after the friend points' pickup): the store
 		// does not take the payment.
 		lobby.Until(() => LobbyMain.instance.friendShipRewardPanel.activeSelf);
-		LobbyTests.Click("pickupButton");
+		GameRun.Click("pickupButton");
 		ShopBuyEvent offer = LobbyMain.instance.shopBuyEvent;
 		lobby.Until(() => offer.buyBtn.gameObject.activeInHierarchy && !ProgressUI.IsVisible());
-		LobbyTests.Click("buyBtn");
-		LobbyTests.Click("PopupUI(Clone)/rootCamera/okButton");
+		GameRun.Click("buyBtn");
+		GameRun.Click("PopupUI(Clone)/rootCamera/okButton");
 		lobby.Until(() => Popup == Localization.Localize("SHOP9"));
-		LobbyTests.Click("PopupUI(Clone)/rootCamera/okButton");
+		GameRun.Click("PopupUI(Clone)/rootCamera/okButton");
 
 		// The special offer's button opens the gem tab (each product also as a gift); its product ends the same way.
-		LobbyTests.Click("closeBtn");
-		LobbyTests.Click("PopupUI(Clone)/rootCamera/okButton");
-		LobbyTests.Click("shopBtn");
+		GameRun.Click("closeBtn");
+		GameRun.Click("PopupUI(Clone)/rootCamera/okButton");
+		GameRun.Click("shopBtn");
 		Open(SHOP_TAB.CASH, "Crystal x10, Crystal x60, Crystal x10, Crystal x60");
 		Assert.Equal("4.99", Slots()[1].priceLabel.text);
 		Buy("Crystal x60");
-		LobbyTests.Click("PopupUI(Clone)/rootCamera/okButton");
+		GameRun.Click("PopupUI(Clone)/rootCamera/okButton");
 		lobby.Until(() => Popup == Localization.Localize("SHOP9"));
-		LobbyTests.Click("PopupUI(Clone)/rootCamera/okButton");
+		GameRun.Click("PopupUI(Clone)/rootCamera/okButton");
 
 		// And a gift to a friend who plays (a Kakao friend): the friend is picked from the list, the gift confirmed.
 		UserManager.instance.ParseFriends("[{\"userid\":\"93001\",\"name\":\"Friend\",\"profile_image_url\":\"\",\"channelkey\":\"93001\"}]");
 		UserManager.instance.ParseFriendList(lobby.Ask("friendlist?sid=" + Me.sid + "&fid=93001"));
 		Assert.True(Slots()[2].giftSprite.gameObject.activeSelf && !Slots()[0].giftSprite.gameObject.activeSelf);
 		Buy(Slots()[2]);
-		lobby.Until(() => LobbyTests.Find("GiftFriendListSlot(Clone)") != null);
-		Assert.Equal("Friend", LobbyTests.Find("GiftFriendListSlot(Clone)").GetComponent<GiftFriendListSlot>().nameLabel.Text);
-		LobbyTests.Click("GiftFriendListSlot(Clone)/giftButton");
+		lobby.Until(() => GameRun.Find("GiftFriendListSlot(Clone)") != null);
+		Assert.Equal("Friend", GameRun.Find("GiftFriendListSlot(Clone)").GetComponent<GiftFriendListSlot>().nameLabel.Text);
+		GameRun.Click("GiftFriendListSlot(Clone)/giftButton");
 		Assert.Equal(string.Format(Localization.Localize("SHOP11"), "Friend", "Crystal x10"), Popup);
-		LobbyTests.Click("PopupUI(Clone)/rootCamera/okButton");
+		GameRun.Click("PopupUI(Clone)/rootCamera/okButton");
 		lobby.Until(() => Popup == Localization.Localize("SHOP9"));
 
 		Assert.False(ProgressUI.IsVisible());

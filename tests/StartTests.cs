@@ -67,11 +67,7 @@ public class GameRun : IDisposable
 	// The active object of that name ("a/b": b under a), as the host's typed lines find it.
 	public static GameObject Find(string path)
 	{
-		string[] names = path.Split('/');
-		foreach (GameObject go in (GameObject[])UnityEngine.Object.FindObjectsOfType(typeof(GameObject)))
-			if (go.name == names[names.Length - 1] && (names.Length == 1 || (go.transform.parent != null && go.transform.parent.name == names[0])))
-				return go;
-		return null;
+		return Program.Find(path);
 	}
 
 	public static bool Shown(string path)
@@ -117,7 +113,7 @@ public class GameRun : IDisposable
 	{
 		string userid = LitJson.JsonMapper.ToObject(Settings.Get("user"))["userid"].ToString();
 		string login = Ask("login?userid=" + userid + "&img_url=&channelkey=" + userid + "&nick=" + nick + "&ver=1.0.0&platform=Android&isguest=true");
-		server.world.ByUserid(userid).tutorial.Add("STAGE"); // (without the tutorial chest's hero: three characters)
+		Ask("settutorial?sid=" + LitJson.JsonMapper.ToObject(login)["sid"] + "&step=STAGE");
 		Start();
 		Click("touchObj");
 		Until(() => LobbyMain.instance != null && LobbyMain.instance.nickLabel.Text == nick);

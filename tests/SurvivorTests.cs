@@ -14,21 +14,12 @@ public class SurvivorTests : IDisposable
 		Engine.Reset();
 	}
 
-	static HitData Hit(float damageMul)
-	{
-		HitData hit = new HitData();
-		hit.damageMul = damageMul;
-		hit.buffData = new BuffData();
-		hit.buffData2 = new BuffData();
-		return hit;
-	}
-
 	// The hero kills every monster of the round at one blow each.
 	static void KillRound()
 	{
 		AI hero = LevelManager.instance.GetMyPlayerAI();
 		foreach (AI mob in LevelRoundData.instance.GetMobAIList())
-			hero.SendHitMessage(Hit(1000f), mob.GetRootGameObject());
+			hero.SendHitMessage(BattleTests.Hit(1000f), mob.GetRootGameObject());
 	}
 
 	static bool RoundStarted(int round)
@@ -70,7 +61,7 @@ public class SurvivorTests : IDisposable
 			game.Until(() => LevelManager.instance.currentTheme == 2 && RoundStarted(3));
 
 			// The hero falls: the points and round go to the server, and the result shows them with the play count.
-			LevelRoundData.instance.GetMobAIList()[0].SendHitMessage(Hit(1000f), LevelManager.instance.GetMyPlayerAI().GetRootGameObject());
+			LevelRoundData.instance.GetMobAIList()[0].SendHitMessage(BattleTests.Hit(1000f), LevelManager.instance.GetMyPlayerAI().GetRootGameObject());
 			game.Until(() => GameRun.Shown("panelObject/exitButton"));
 			int points = LevelScoreData.instance.baseScore + LevelScoreData.instance.bonusScore;
 			Assert.Equal(3, me.survivalRound);
@@ -95,15 +86,7 @@ public class SurvivorTests : IDisposable
 		Time.timeScale = 1f;
 		Prefabs.Register();
 		Engine.SceneLoader = Scenes.Load;
-		UserManager.instance.Clear();
-		CharacterData hero = new CharacterData();
-		hero.csn = 1;
-		hero.character = 1;
-		UserManager.instance.AddCharacter(hero);
-		UserManager.instance.myUser.csn = 1;
-		UserManager.instance.myUser.slot2csn = UserManager.instance.myUser.slot3csn = 0;
-		SharedData.stageIndex = 1;
-		Scenes.Load("sceneBase", false);
+		BattleTests.LoadStage(1);
 		Run(() => RoundStarted(1));
 	}
 

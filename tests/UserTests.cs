@@ -52,7 +52,7 @@ public class UserTests : IDisposable
 		Assert.True(me.usn > 0);
 		Assert.Equal("Tester", me.nick);
 		Assert.Equal("1001", me.kakaoUserData.userid);
-		Assert.Equal(3, me.character_list.Count);
+		Assert.Equal(4, me.character_list.Count); // the party and the stage tutorial's hero
 		Assert.Same(UserManager.instance.GetCharCsn(me.csn), UserManager.instance.GetSlotCharacterData(1));
 		Assert.NotNull(UserManager.instance.GetSlotCharacterData(3));
 	}

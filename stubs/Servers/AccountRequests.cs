@@ -136,8 +136,6 @@ namespace StandIn
 			return J("friendship_pnt", r.player.friendship);
 		}
 
-		const int TutorialHero = 1006;
-
 		/// <summary>settutorial?sid&step=&lt;TUTORIAL_STEP name&gt;[&finish=1]: marks the step done (and finished); some steps pay coins once.</summary>
 		static object SetTutorial(GameRequest r)
 		{
@@ -146,10 +144,6 @@ namespace StandIn
 				r.player.tutorialFinish.Add(step);
 			if (r.player.tutorial.Add(step))
 				r.player.coin += step == "EQUIP" || step == "FRIEND" ? 1000 : step == "ENCHANT" ? 2000 : 0;
-			// The stage tutorial's chest gives its hero (LevelResultUIPanel's TutorialSetData(1006)): Manage's first steps
-			// (401-403) put it in the party's third slot.
-			if (step == "STAGE" && r.world.characterIds.Contains(TutorialHero) && !r.player.chars.Any(c => c.ctype == TutorialHero))
-				r.world.AddChar(r.player, TutorialHero);
 			return J("coin", r.player.coin);
 		}
 	}

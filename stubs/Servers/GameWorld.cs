@@ -275,6 +275,8 @@ namespace StandIn
 			return players.FirstOrDefault(p => p.userid == userid);
 		}
 
+		public const int TutorialHero = 1006;
+
 		/// <summary>A new player with a party of three characters and the missions of the mission table.</summary>
 		public Player NewPlayer(string userid, string nick)
 		{
@@ -284,6 +286,10 @@ namespace StandIn
 			p.csn = p.chars[0].csn;
 			p.slot2csn = p.chars[1].csn;
 			p.slot3csn = p.chars[2].csn;
+			// Outside the party: the hero the stage tutorial's chest presents (LevelResultUIPanel's TutorialSetData(1006)),
+			// which Manage's first steps (401-403) put in the third slot.
+			if (characterIds.Contains(TutorialHero))
+				AddChar(p, TutorialHero);
 			// The equip tutorial (ManageMain's steps 610-612) puts on the first item of a new player's list.
 			if (equips.Count > 0)
 				AddItem(p, equips.Keys.First());

@@ -4,7 +4,7 @@ using System;
 using System.Threading;
 using StandIn;
 
-public static class Program
+static class Program // (not public: the tests see the host's Program)
 {
 	public static void Main()
 	{

@@ -1,6 +1,4 @@
 using System;
-using System.IO;
-using System.Net.Http;
 using System.Threading;
 using LitJson;
 using StandIn;
@@ -8,49 +6,36 @@ using UnityEngine;
 using Xunit;
 using static GameRun;
 
-// The lobby's Main screen through the host's scene map (LobbySceneBase, LobbyMain) against the stand-in servers.
+// The lobby's Main screen through the host's scene map (LobbySceneBase, LobbyMain) against the stand-in servers (the
+// game's run, GameRun, with the game server's address known and no one signed in: the tests sign in themselves).
 [Collection("Engine")]
 public class LobbyTests : IDisposable
 {
-	internal readonly GameServer server = new GameServer();
-	readonly ChatServer chat = new ChatServer();
-	readonly HttpClient http = new HttpClient();
-	readonly string prefs = Path.GetTempFileName();
-	readonly string url;
+	readonly GameRun game = new GameRun();
 
 	public LobbyTests()
 	{
-		Engine.Reset();
-		File.Delete(prefs);
-		Engine.PrefsPath = prefs;
-		url = "http://127.0.0.1:" + server.Start(0) + "/";
-		chat.FindUser = server.FindUser;
-		chat.Start(0);
-		Settings.Set("chat_port", chat.Port.ToString());
-		PatchSystem.url = url + "patch/";
-		ServerInfo.url = url;
-		Activity.Install();
-		Prefabs.Register();
-		Engine.SceneLoader = Scenes.Load;
+		ServerInfo.url = game.url;
 		UserManager.instance.Clear();
 	}
 
 	public void Dispose()
 	{
-		Engine.Reset();
-		server.Stop();
-		chat.Stop();
-		File.Delete(prefs);
+		game.Dispose();
 	}
 
-	// A game request sent plainly (GET): the stand-in answers with the URL-escaped reply text.
+	internal GameServer server
+	{
+		get { return game.server; }
+	}
+
 	internal string Ask(string request)
 	{
-		return Uri.UnescapeDataString(http.GetStringAsync(url + request).Result);
+		return game.Ask(request);
 	}
 
 	// Signs in as the title does (the Kakao account, then login) and returns the session id.
-	string SignIn(string userid, string nick)
+	internal string SignIn(string userid, string nick)
 	{
 		UserManager.instance.ParseLocalUser(new JsonReader("{\"userid\":\"" + userid + "\",\"name\":\"" + nick + "\",\"profile_image_url\":\"\",\"channelkey\":\"" + userid + "\"}"), true);
 		UserManager.instance.ParseLogin(Ask("login?userid=" + userid + "&img_url=&channelkey=" + userid + "&nick=" + nick + "&ver=1.00&platform=Android&isguest=true"));
@@ -59,12 +44,7 @@ public class LobbyTests : IDisposable
 
 	internal void Until(Func<bool> done)
 	{
-		for (int i = 0; i < 1000 && !done(); i++)
-		{
-			Engine.Step(0.05f);
-			Thread.Sleep(2);
-		}
-		Assert.True(done());
+		game.Until(done);
 	}
 
 	// The lobby_main scene as the title loads it, until the Main screen shows the user.

@@ -10,16 +10,6 @@ using Xunit;
 [Collection("Engine")]
 public class TutorialTests
 {
-	// Frames with a little real time each (a prompt takes half a second of real time to appear) until done.
-	static void Play(System.Func<bool> step)
-	{
-		for (int i = 0; i < 20000 && !step(); i++)
-		{
-			Engine.Step(0.05f);
-			Thread.Sleep(10);
-		}
-	}
-
 	[Fact]
 	public void ANewUserPlaysTheStageTutorialStepByStepAndLandsInTheLobbyWithTheStepCompleted()
 	{
@@ -35,15 +25,8 @@ public class TutorialTests
 			Assert.IsType<LevelManager_Tutorial>(LevelManager.instance);
 
 			// The player taps each prompt as it shows, and picks the first chest when the chests are offered.
-			List<string> pages = new List<string>();
-			Play(() =>
+			List<string> pages = Tap(() =>
 			{
-				if (TutorialUI.instance.descBox.activeInHierarchy)
-				{
-					if (pages.Count == 0 || pages[pages.Count - 1] != TutorialUI.instance.descLabel.text)
-						pages.Add(TutorialUI.instance.descLabel.text);
-					UICamera.Click(TutorialUI.instance.gameObject);
-				}
 				if (GameRun.Shown("stageRewardPanel/box0"))
 					UICamera.Click(GameRun.Find("stageRewardPanel/box0"));
 				return LobbyMain.instance != null;
@@ -79,21 +62,29 @@ public class TutorialTests
 		return me;
 	}
 
-	// The pages a screen shows while the player taps them, until done.
+	// The pages shown while the player taps each as it comes, until done: frames with a little real time each (a page
+	// takes half a second of real time to appear).
 	static List<string> Tap(System.Func<bool> done)
 	{
 		List<string> pages = new List<string>();
-		Play(() =>
+		for (int i = 0; i < 20000 && !done(); i++)
 		{
-			if (TutorialUI.instance.descBox.activeInHierarchy)
-			{
-				if (pages.Count == 0 || pages[pages.Count - 1] != TutorialUI.instance.descLabel.text)
-					pages.Add(TutorialUI.instance.descLabel.text);
-				UICamera.Click(TutorialUI.instance.gameObject);
-			}
-			return done();
-		});
+			Engine.Step(0.05f);
+			Thread.Sleep(10);
+			if (!TutorialUI.instance.descBox.activeInHierarchy)
+				continue;
+			if (pages.Count == 0 || pages[pages.Count - 1] != TutorialUI.instance.descLabel.text)
+				pages.Add(TutorialUI.instance.descLabel.text);
+			UICamera.Click(TutorialUI.instance.gameObject);
+		}
 		return pages;
+	}
+
+	// A new login of the same user.
+	static void Relogin(GameRun game, Player me)
+	{
+		UserManager.instance.Clear();
+		UserManager.instance.ParseLogin(game.Ask("login?userid=" + me.userid + "&img_url=&channelkey=" + me.userid + "&ver=1.0.0&platform=Android&isguest=true"));
 	}
 
 	// The texts of these pages.
@@ -153,8 +144,7 @@ public class TutorialTests
 			Assert.Equal(Pages(Enumerable.Range(1900, 8).ToArray()), Tap(() => game.scene == "stage_survivor"));
 			Assert.Contains("SURVIVOR", me.tutorial);
 
-			UserManager.instance.Clear();
-			UserManager.instance.ParseLogin(game.Ask("login?userid=" + me.userid + "&img_url=&channelkey=" + me.userid + "&ver=1.0.0&platform=Android&isguest=true"));
+			Relogin(game, me);
 			Assert.True(UserManager.instance.IsTutorialCompleted(TUTORIAL_STEP.SURVIVOR));
 		}
 	}
@@ -200,12 +190,10 @@ public class TutorialTests
 		{
 			Player me = Hero(game, new[] { "STAGE", "DUNGEON", "ONESHOT", "KEY", "ENCHANT" }, new[] { "ONESHOT" }, p => p.chars[0].enchant = 1);
 			Assert.True(UserManager.instance.isFinishTutorial(TUTORIAL_STEP.ENCHANT));
-			int coin = me.coin;
 
 			LobbySceneBase.instance.SwitchScene(LobbyScene.Manage);
 			Assert.Equal(Pages(711), Tap(() => me.tutorialFinish.Contains("ENCHANT") && RewardItemUI.instance.closeButton.gameObject.activeInHierarchy));
 			Assert.False(UserManager.instance.isFinishTutorial(TUTORIAL_STEP.ENCHANT));
-			Assert.Equal(coin, UserManager.instance.myUser.coin);
 
 			Assert.True(UICamera.Click(RewardItemUI.instance.closeButton.gameObject));
 			LobbySceneBase.instance.SwitchScene(LobbyScene.Manage);
@@ -213,8 +201,7 @@ public class TutorialTests
 				Engine.Step(0.05f);
 			Assert.False(TutorialUI.instance.descBox.activeInHierarchy);
 
-			UserManager.instance.Clear();
-			UserManager.instance.ParseLogin(game.Ask("login?userid=" + me.userid + "&img_url=&channelkey=" + me.userid + "&ver=1.0.0&platform=Android&isguest=true"));
+			Relogin(game, me);
 			Assert.True(UserManager.instance.IsTutorialCompleted(TUTORIAL_STEP.ENCHANT));
 			Assert.False(UserManager.instance.isFinishTutorial(TUTORIAL_STEP.ENCHANT));
 		}

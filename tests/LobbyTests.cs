@@ -167,12 +167,14 @@ public class LobbyTests : IDisposable
 		GameObject timeout = Find("TimeoutObject");
 
 		// The engine's resume: the session is still good, nothing happens.
+		Until(() => !ProgressUI.IsVisible());
 		timeout.SendMessage("OnApplicationPause", false);
 		for (int i = 0; i < 20; i++) { Engine.Step(0.05f); Thread.Sleep(5); }
 		Assert.Null(Find("PopupUI(Clone)/rootCamera"));
 
 		// The same account signs in elsewhere: this session has ended, the resume goes to the title.
 		Ask("login?userid=2005&img_url=&channelkey=2005&ver=1.00&platform=Android&isguest=true");
+		Until(() => !ProgressUI.IsVisible()); // a resume while a request shows its progress is not checked
 		timeout.SendMessage("OnApplicationPause", false);
 		Until(() => Find("PopupUI(Clone)/rootCamera") != null);
 		Assert.Equal(Localization.Localize("ERROR2"), PopupUI.instance.msgLabel.Text);

@@ -37,7 +37,8 @@ public class TutorialTests
 			Assert.Equal(Pages(Enumerable.Range(1, 25).ToArray()), pages);
 			Assert.NotNull(LobbyMain.instance);
 			Player me = game.server.world.ByNick("Newbie");
-			Assert.Contains("STAGE", me.tutorial);
+			// The step's request goes out as the game exits to the lobby; the server may take it a few frames later.
+			game.Until(() => me.tutorial.Contains("STAGE"));
 			Assert.True(UserManager.instance.IsTutorialCompleted(TUTORIAL_STEP.STAGE));
 			// The chest's hero is the account's one outside the party, for the Manage screen's first steps.
 			Assert.Equal(GameWorld.TutorialHero, me.chars.Single(c => c.csn != me.csn && c.csn != me.slot2csn && c.csn != me.slot3csn).ctype);

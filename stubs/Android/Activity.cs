@@ -1,33 +1,23 @@
 // Stand-in for the Android activity (device, sign-in service and store) that AndroidManager calls through AndroidJavaObject.
 using System;
-using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 
 namespace StandIn
 {
 	/// <summary>
 	/// Answers the activity's Java methods by name. Device answers come from Settings; the sign-in
-	/// remembers a login until logout or unregister; the store answers unpaid unless a test sets
-	/// StorePays. Replies go like the activity's UnitySendMessage, on the next frame: TitleMain's to
-	/// the object carrying TitleMain, the rest to the object carrying AndroidManager.
+	/// remembers a login until logout or unregister; the store answers unpaid. Replies go like the
+	/// activity's UnitySendMessage, on the next frame: TitleMain's to the object carrying TitleMain,
+	/// the rest to the object carrying AndroidManager.
 	/// </summary>
 	public static class Activity
 	{
-		/// <summary>Set only by a test: purchases are then paid and kept until consumed.</summary>
-		public static bool StorePays;
-
 		static bool signedIn;
-
-		/// <summary>Paid purchases not consumed yet: the quoted transactionId and the purchase JSON.</summary>
-		static readonly List<KeyValuePair<string, string>> unconsumed = new List<KeyValuePair<string, string>>();
 
 		/// <summary>Makes AndroidJavaObject calls reach this activity, signed out, with an unpaid store.</summary>
 		public static void Install()
 		{
 			signedIn = false;
-			StorePays = false;
-			unconsumed.Clear();
 			Engine.ActivityHandler = Invoke;
 		}
 
@@ -70,22 +60,13 @@ namespace StandIn
 				Reply("AndroidManager", "onSendKakaoMessage", "{\"status\":0}");
 				break;
 			case "purchase":
-				if (StorePays)
-				{
-					string purchase = "{\"itemId\":\"" + args[1] + "\",\"transactionId\":\"" + args[0] + "\",\"marketTID\":\"" + Guid.NewGuid().ToString("N") + "\"}";
-					unconsumed.Add(new KeyValuePair<string, string>("\"" + args[0] + "\"", purchase));
-					Reply("AndroidManager", "onPurchase", "[" + purchase + "]");
-				}
-				else
-					Reply("AndroidManager", "onPurchaseFailed", "{\"transactionId\":\"" + args[0] + "\",\"error\":1}");
+				Reply("AndroidManager", "onPurchaseFailed", "{\"transactionId\":\"" + args[0] + "\",\"error\":1}");
 				break;
 			case "consume":
-				List<KeyValuePair<string, string>> consumed = unconsumed.FindAll(p => ((string)args[0]).Contains(p.Key));
-				unconsumed.RemoveAll(consumed.Contains);
-				Reply("AndroidManager", "onConsume", Purchases(consumed));
+				Reply("AndroidManager", "onConsume", string.Empty);
 				break;
 			case "getRemainTransactions":
-				Reply("AndroidManager", "onGetRemainTransactions", Purchases(unconsumed));
+				Reply("AndroidManager", "onGetRemainTransactions", string.Empty);
 				break;
 			case "initStore":
 				Reply("AndroidManager", "onInitStore", (string)args[0]);
@@ -112,27 +93,15 @@ namespace StandIn
 			return null;
 		}
 
-		/// <summary>The purchases JSON array, or "" when there is none.</summary>
-		static string Purchases(List<KeyValuePair<string, string>> list)
-		{
-			if (list.Count == 0)
-				return string.Empty;
-			return "[" + string.Join(",", list.ConvertAll(p => p.Value)) + "]";
-		}
-
 		/// <summary>Sends to the object carrying the named component, found now; no such object, no reply.</summary>
 		static void Reply(string componentType, string method, string arg)
 		{
-			foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
-			{
-				Type type = assembly.GetType(componentType);
-				if (type == null)
-					continue;
-				Component component = UnityEngine.Object.FindObjectOfType(type) as Component;
-				if (component != null)
-					Engine.UnitySendMessage(component.gameObject.name, method, arg);
+			Type type = UnityEngine.Runtime.FindComponentType(componentType);
+			if (type == null)
 				return;
-			}
+			Component component = UnityEngine.Object.FindObjectOfType(type) as Component;
+			if (component != null)
+				Engine.UnitySendMessage(component.gameObject.name, method, arg);
 		}
 	}
 }

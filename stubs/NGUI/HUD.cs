@@ -1,15 +1,11 @@
 // Stands in for NGUI's HUD Text add-on: HUDText (floating texts), HUDRoot (their root object), UIFollowTarget.
-using System.Collections.Generic;
 using UnityEngine;
 
 public class HUDText : MonoBehaviour
 {
-	// What has been shown, oldest first (nothing floats: the texts are only kept).
-	public List<string> texts = new List<string>();
-
+	// Nothing floats: there is no screen.
 	public void Add(object value, Color color, float stayDuration)
 	{
-		texts.Add(value.ToString());
 	}
 }
 

@@ -1,6 +1,6 @@
 // Stands in for NGUI 2.x input: UICamera (delivers touches; the project added EnableCollision/IsCollisionEnabled),
 // UIButton, UICheckbox, UIInput, UISlider. There is no screen: the host and tests touch an object by calling
-// UICamera.Click / UICamera.Press / UICamera.Drag, and type into an input by setting UIInput.text and calling Submit().
+// UICamera.Click / UICamera.Press / UICamera.Drag, and type into an input by setting UIInput.text.
 using UnityEngine;
 
 public class UICamera : MonoBehaviour
@@ -144,12 +144,6 @@ public class UIInput : MonoBehaviour
 {
 	public string text = "";
 	public bool selected;
-
-	// The player pressed return: OnSubmit to this object.
-	public void Submit()
-	{
-		gameObject.SendMessage("OnSubmit", SendMessageOptions.DontRequireReceiver);
-	}
 }
 
 public class UISlider : MonoBehaviour

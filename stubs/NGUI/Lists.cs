@@ -47,14 +47,12 @@ public class UIGrid : MonoBehaviour
 	// Destroys every item at the end of the frame (they still count until then).
 	public void Clear()
 	{
-		for (int i = transform.childCount - 1; i >= 0; i--)
-			Destroy(transform.GetChild(i).gameObject);
+		NgObject.RemoveAllChildObject(gameObject, false);
 	}
 
 	public void ClearImmediate()
 	{
-		for (int i = transform.childCount - 1; i >= 0; i--)
-			DestroyImmediate(transform.GetChild(i).gameObject);
+		NgObject.RemoveAllChildObject(gameObject, true);
 	}
 
 	// Scrolls the list to a fraction of its length (0 = top, 1 = bottom): the draggable panel above it moves there.

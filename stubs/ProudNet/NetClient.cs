@@ -107,6 +107,8 @@ namespace Nettention.Proud
 			List<KeyValuePair<Connection, Action>> events;
 			lock (queue)
 			{
+				if (queue.Count == 0)
+					return;
 				events = new List<KeyValuePair<Connection, Action>>(queue);
 				queue.Clear();
 			}

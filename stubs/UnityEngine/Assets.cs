@@ -52,9 +52,9 @@ namespace UnityEngine
 
 		public Object LoadAsset(string name, Type type)
 		{
-			Func<GameObject> build;
-			if (Engine.Prefabs.TryGetValue(name, out build))
-				return Runtime.Template(name, build);
+			GameObject template;
+			if (Runtime.Prefab(name, out template))
+				return template;
 			return Resources.Placeholder(name, type, true);
 		}
 
@@ -71,10 +71,10 @@ namespace UnityEngine
 		// data), a Texture2D (images) or an AudioClip (sounds); a missing texture or sound is a blank one.
 		public static Object Load(string path, Type type)
 		{
-			Func<GameObject> build;
+			GameObject template;
 			Object found;
-			if (Engine.Prefabs.TryGetValue(path, out build))
-				found = Runtime.Template(path, build);
+			if (Runtime.Prefab(path, out template))
+				found = template;
 			else
 			{
 				string file = FindFile(path);

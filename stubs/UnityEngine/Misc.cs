@@ -54,9 +54,8 @@ namespace UnityEngine
 	// The quality levels the scripts name (ConfigUI).
 	public static class QualitySettings
 	{
-		static int level = 2;
 		public static string[] names { get { return new string[] { "Low", "Middle", "High" }; } }
-		public static void SetQualityLevel(int index) { level = index; }
+		public static void SetQualityLevel(int index) { }
 	}
 
 	[AttributeUsage(AttributeTargets.Field)]

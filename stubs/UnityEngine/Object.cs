@@ -136,10 +136,26 @@ namespace UnityEngine
 
 		static void CopyFields(object from, object to, Dictionary<Object, Object> map, int depth)
 		{
-			for (Type t = from.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(object); t = t.BaseType)
+			foreach (FieldInfo f in CopiedFields(from.GetType()))
+				f.SetValue(to, CopyValue(f.GetValue(from), map, depth));
+		}
+
+		static readonly Dictionary<Type, FieldInfo[]> copiedFields = new Dictionary<Type, FieldInfo[]>();
+
+		// The fields CopyFields copies, the most derived type's first; found once per type.
+		static FieldInfo[] CopiedFields(Type type)
+		{
+			FieldInfo[] fields;
+			if (copiedFields.TryGetValue(type, out fields))
+				return fields;
+			List<FieldInfo> list = new List<FieldInfo>();
+			for (Type t = type; t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(object); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					if (!f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || t.Assembly == typeof(Object).Assembly) && Serialized(f.FieldType))
-						f.SetValue(to, CopyValue(f.GetValue(from), map, depth));
+						list.Add(f);
+			fields = list.ToArray();
+			copiedFields[type] = fields;
+			return fields;
 		}
 
 		// What the engine keeps of a script: public fields (every field of the stand-ins' own components) of plain

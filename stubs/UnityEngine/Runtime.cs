@@ -45,7 +45,7 @@ namespace UnityEngine
 		static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		static readonly List<Tuple<string, bool, AsyncOperation>> loads = new List<Tuple<string, bool, AsyncOperation>>();
 		static readonly Dictionary<string, GameObject> templates = new Dictionary<string, GameObject>();
-		static readonly Dictionary<ValueTuple<Type, string, bool>, MethodInfo> methods = new Dictionary<ValueTuple<Type, string, bool>, MethodInfo>();
+		static readonly Dictionary<ValueTuple<Type, string, bool>, ValueTuple<MethodInfo, int>> methods = new Dictionary<ValueTuple<Type, string, bool>, ValueTuple<MethodInfo, int>>();
 		static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
 		internal static int suspend;        // > 0 while Build wires an object: no lifecycle yet
 		internal static int templateDepth;  // > 0 while a prefab template is built: new objects stay out of the scene
@@ -90,14 +90,20 @@ namespace UnityEngine
 			foreach (Component c in go.components.ToArray())
 			{
 				StopCoroutines(c, null);
-				if (c.live)
-				{
-					c.live = false;
-					Call(c, "OnDisable", null, false);
-				}
+				SendDisable(c);
 			}
 			foreach (Transform t in go.tr.children.ToArray())
 				Deactivate(t.go);
+		}
+
+		// OnDisable if it is enabled.
+		static void SendDisable(Component c)
+		{
+			if (c.live)
+			{
+				c.live = false;
+				Call(c, "OnDisable", null, false);
+			}
 		}
 
 		internal static void ActiveChanged(GameObject go, bool was)
@@ -116,41 +122,47 @@ namespace UnityEngine
 				return;
 			if (b.on)
 				Wake(b);
-			else if (b.live)
-			{
-				b.live = false;
-				Call(b, "OnDisable", null, false);
-			}
+			else
+				SendDisable(b);
 		}
 
 		// The most derived method of that name with 0 or 1 parameter, private and inherited ones included; with an
-		// argument the 1-parameter overload is preferred, without one the 0-parameter one.
-		internal static MethodInfo FindMethod(Type type, string name, bool withArg)
+		// argument the 1-parameter overload is preferred, without one the 0-parameter one. parameters is its count.
+		internal static MethodInfo FindMethod(Type type, string name, bool withArg, out int parameters)
 		{
 			ValueTuple<Type, string, bool> key = ValueTuple.Create(type, name, withArg);
-			MethodInfo m;
-			if (methods.TryGetValue(key, out m))
-				return m;
+			ValueTuple<MethodInfo, int> found;
+			if (methods.TryGetValue(key, out found))
+			{
+				parameters = found.Item2;
+				return found.Item1;
+			}
+			MethodInfo m = null;
+			parameters = 0;
 			for (Type t = type; m == null && t != null && t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour); t = t.BaseType)
 				foreach (MethodInfo mi in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					int n = mi.GetParameters().Length;
 					if (mi.Name == name && n <= 1 && !mi.IsGenericMethodDefinition && (m == null || (n == 1) == withArg))
+					{
 						m = mi;
+						parameters = n;
+					}
 				}
-			methods[key] = m;
+			methods[key] = ValueTuple.Create(m, parameters);
 			return m;
 		}
 
 		// Calls the method if the component has it (an IEnumerator result runs as a coroutine); exceptions are logged.
 		static bool Call(Component c, string name, object arg, bool withArg)
 		{
-			MethodInfo m = FindMethod(c.GetType(), name, withArg);
+			int parameters;
+			MethodInfo m = FindMethod(c.GetType(), name, withArg, out parameters);
 			if (m == null)
 				return false;
 			try
 			{
-				IEnumerator e = m.Invoke(c, m.GetParameters().Length == 0 ? null : new object[] { arg }) as IEnumerator;
+				IEnumerator e = m.Invoke(c, parameters == 0 ? null : new object[] { arg }) as IEnumerator;
 				if (e != null && c is MonoBehaviour)
 					StartCoroutine((MonoBehaviour)c, e, null);
 			}
@@ -204,14 +216,15 @@ namespace UnityEngine
 
 		internal static Coroutine StartCoroutine(MonoBehaviour mb, string method, object arg)
 		{
-			MethodInfo m = FindMethod(mb.GetType(), method, arg != null);
+			int parameters;
+			MethodInfo m = FindMethod(mb.GetType(), method, arg != null, out parameters);
 			if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
 			{
 				Debug.LogError("Coroutine '" + method + "' couldn't be started!");
 				return null;
 			}
 			IEnumerator routine;
-			try { routine = (IEnumerator)m.Invoke(mb, m.GetParameters().Length == 0 ? null : new object[] { arg }); }
+			try { routine = (IEnumerator)m.Invoke(mb, parameters == 0 ? null : new object[] { arg }); }
 			catch (ArgumentException ex) { LogException(ex); return null; }
 			return StartCoroutine(mb, routine, method);
 		}
@@ -390,11 +403,7 @@ namespace UnityEngine
 				return;
 			c.destroyed = true;
 			StopCoroutines(c, null);
-			if (c.live)
-			{
-				c.live = false;
-				Call(c, "OnDisable", null, false);
-			}
+			SendDisable(c);
 			if (c.awoken)
 				Call(c, "OnDestroy", null, false);
 		}
@@ -449,6 +458,17 @@ namespace UnityEngine
 			finally { templateDepth--; }
 			templates[path] = t;
 			return t;
+		}
+
+		// The template of a prefab registered in Engine.Prefabs under path; false if there is none.
+		internal static bool Prefab(string path, out GameObject template)
+		{
+			Func<GameObject> build;
+			template = null;
+			if (!Engine.Prefabs.TryGetValue(path, out build))
+				return false;
+			template = Template(path, build);
+			return true;
 		}
 
 		internal static void Reset()

@@ -13,19 +13,13 @@ namespace UnityEngine
 		internal static void Step()
 		{
 			List<BoxCollider> boxes = new List<BoxCollider>();
+			foreach (BoxCollider box in Object.FindObjectsOfType(typeof(BoxCollider)))
+				if (box.enabled)
+					boxes.Add(box);
 			List<CharacterController> characters = new List<CharacterController>();
-			foreach (GameObject go in Runtime.objects.ToArray())
-			{
-				if (!go.inScene || go.destroyed || !go.activeInHierarchy)
-					continue;
-				foreach (Component c in go.components)
-				{
-					if (c is BoxCollider && ((BoxCollider)c).enabled)
-						boxes.Add((BoxCollider)c);
-					else if (c is CharacterController && ((CharacterController)c).enabled)
-						characters.Add((CharacterController)c);
-				}
-			}
+			foreach (CharacterController character in Object.FindObjectsOfType(typeof(CharacterController)))
+				if (character.enabled)
+					characters.Add(character);
 
 			HashSet<Tuple<Collider, Collider>> now = new HashSet<Tuple<Collider, Collider>>();
 			foreach (BoxCollider box in boxes)

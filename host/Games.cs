@@ -55,9 +55,7 @@ public static class GamesParts
 
 		// The reward of the last period: its four item slots; closed by its button.
 		PVPRewardResultPanel result = games.rewardResultPanel;
-		result.itemSlots = new PVPRewardItemSlot[4];
-		for (int i = 0; i < 4; i++)
-			result.itemSlots[i] = Part(result.gameObject, "item" + i, typeof(PVPRewardItemSlot)).GetComponent<PVPRewardItemSlot>();
+		result.itemSlots = Children<PVPRewardItemSlot>(result.gameObject, "item", 4);
 		Panel(Child(result.gameObject, "closeButton"), new GameObject[0], result.gameObject);
 		result.gameObject.SetActive(false);
 

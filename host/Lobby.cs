@@ -90,7 +90,7 @@ public static class LobbyParts
 	}
 
 	// A new mark on a button: shown while there is something new of that kind.
-	static void Mark(GameObject button, LOBBY_NEW_MARK status)
+	internal static void Mark(GameObject button, LOBBY_NEW_MARK status)
 	{
 		NewIcon icon = Child(button, "newIcon").AddComponent<NewIcon>();
 		icon.status = status;

@@ -47,15 +47,13 @@ public static class ManageParts
 			slot.slotIndex = i;
 			Card(slot);
 			// The card shows while the slot holds a character, the empty mark otherwise; the select mark when asked.
-			foreach (Component c in new Component[] { slot.nameLabel, slot.levelLabel, slot.enchantLabel, slot.texture, slot.gradeGauge, slot.atkTypeIcons, slot.outlineSprite })
-				c.transform.parent = slot.baseSlotObject.transform;
+			Under(slot.baseSlotObject, slot.nameLabel, slot.levelLabel, slot.enchantLabel, slot.texture, slot.gradeGauge, slot.atkTypeIcons, slot.outlineSprite);
 			slot.selectSlotObject.SetActive(false);
 		}
 		GameObject tag = Part(go, "tagCharacterInfo", typeof(TagCharacterInfo));
 		TagCharacterInfo tagInfo = tag.GetComponent<TagCharacterInfo>();
-		foreach (Component c in new Component[] { tagInfo.levelLabel, tagInfo.nameLabel, tagInfo.gradeLabel, tagInfo.enchantLabel, tagInfo.hpLabel,
-			tagInfo.atkLabel, tagInfo.defLabel, tagInfo.expGauge, tagInfo.expLabel, tagInfo.skillIcons })
-			c.transform.parent = tagInfo.infoSlot.transform;
+		Under(tagInfo.infoSlot, tagInfo.levelLabel, tagInfo.nameLabel, tagInfo.gradeLabel, tagInfo.enchantLabel, tagInfo.hpLabel,
+			tagInfo.atkLabel, tagInfo.defLabel, tagInfo.expGauge, tagInfo.expLabel, tagInfo.skillIcons);
 		Prefabs.SkillIcons(tagInfo.skillIcons);
 		Button(Child(tagInfo.infoSlot, "levelUpButton"), "ClickLevelUp", tag);
 		tagInfo.levelUpPanel.transform.parent = null;

@@ -42,9 +42,7 @@ public static class MissionParts
 
 		GameObject open = Child(main.gameObject, "missionButton");
 		Panel(open, new GameObject[] { panel });
-		NewIcon icon = Child(open, "newIcon").AddComponent<NewIcon>();
-		icon.status = LOBBY_NEW_MARK.NEW_MISSION;
-		icon.new_icon = Child(icon.gameObject, "new");
+		LobbyParts.Mark(open, LOBBY_NEW_MARK.NEW_MISSION);
 	}
 
 	// A mission row (the list's prefab): the "complete" badge with its label; one reward object per reward kind the

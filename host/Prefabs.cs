@@ -224,8 +224,7 @@ public static class Prefabs
 		GameObject go = Engine.Build("RewardItemUI", typeof(RewardItemUI));
 		RewardItemUI reward = go.GetComponent<RewardItemUI>();
 		GameObject view = reward.rootCamera.gameObject;
-		foreach (Component c in new Component[] { reward.titleLabel, reward.countLabel, reward.descLabel, reward.iconTexture })
-			Under(view, c.gameObject);
+		Under(view, reward.titleLabel, reward.countLabel, reward.descLabel, reward.iconTexture);
 		Button(view, reward.closeButton.gameObject, "OnClose", go);
 		reward.itemSlots = Children<RewardItemSlot>(view, "item", 4);
 		return go;
@@ -241,11 +240,9 @@ public static class Prefabs
 		foreach (GameObject o in new GameObject[] { reward.normalPanel, reward.gachaPanel, reward.discountObj, reward.whitePanel, reward.priceInfo.gameObject })
 			Under(view, o);
 		reward.priceInfo.priceLabel.font = new GameObject("font").AddComponent<UIFont>();
-		foreach (Component c in new Component[] { reward.titleLabel, reward.nameLabel, reward.iconTexture, reward.gradeGauge })
-			Under(reward.normalPanel, c.gameObject);
-		foreach (Component c in new Component[] { reward.gachaCharacterView, reward.gachaGradeGauge, reward.gachaNameLabel, reward.gachaTitleLabel,
-			reward.gachaResultTexture, reward.gachaDesc, reward.readyEffectComponent, reward.resultEffectComponent })
-			Under(reward.gachaPanel, c.gameObject);
+		Under(reward.normalPanel, reward.titleLabel, reward.nameLabel, reward.iconTexture, reward.gradeGauge);
+		Under(reward.gachaPanel, reward.gachaCharacterView, reward.gachaGradeGauge, reward.gachaNameLabel, reward.gachaTitleLabel,
+			reward.gachaResultTexture, reward.gachaDesc, reward.readyEffectComponent, reward.resultEffectComponent);
 		reward.gachaCharacterView.dataList = new CharacterViewData[] { new CharacterViewData() };
 		reward.gachaSlots = Children<CharacterSlotBase>(reward.gachaPanel, "slot", 3);
 		reward.successBG = new GameObject[] { Child(reward.gachaPanel, "success0"), Child(reward.gachaPanel, "success1"), Child(reward.gachaPanel, "success2") };
@@ -315,8 +312,7 @@ public static class Prefabs
 		GameObject go = Dialog("CharacterBuyPopupUI", typeof(CharacterBuyPopupUI), "Hide", "onPressOk");
 		CharacterBuyPopupUI popup = go.GetComponent<CharacterBuyPopupUI>();
 		GameObject view = popup.rootCamera.gameObject;
-		foreach (Component c in new Component[] { popup.texture, popup.nameLabel, popup.atkTypeLabel, popup.msgLabel, popup.gradeGauge, popup.skillIcons })
-			Under(view, c.gameObject);
+		Under(view, popup.texture, popup.nameLabel, popup.atkTypeLabel, popup.msgLabel, popup.gradeGauge, popup.skillIcons);
 		SkillIcons(popup.skillIcons);
 		return go;
 	}
@@ -630,6 +626,13 @@ public static class Prefabs
 	{
 		child.transform.parent = parent.transform;
 		return child;
+	}
+
+	// Parts as the prefab holds them: under parent.
+	public static void Under(GameObject parent, params Component[] parts)
+	{
+		foreach (Component part in parts)
+			part.transform.parent = parent.transform;
 	}
 
 	// The tooltip: its labels are printed in a font (it sizes its frame to their printed text).

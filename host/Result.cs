@@ -50,12 +50,6 @@ public static class ResultParts
 		Child(go, "lobbyButton").AddComponent<ClickMoveToLobby>();
 	}
 
-	static void Under(GameObject parent, params Component[] parts)
-	{
-		foreach (Component part in parts)
-			part.transform.parent = parent.transform;
-	}
-
 	// A button under parent that sends method to target.
 	static GameObject Button(GameObject parent, string name, string method, GameObject target)
 	{

@@ -17,9 +17,8 @@ public static class SurvivorParts
 		// ends the game (the lobby's survivor screen is the way back, as the result sets it).
 		LevelResultUIPanel result = ui.resultPanel;
 		GameObject panel = result.panelObject.gameObject;
-		foreach (Component part in new Component[] { result.bestScoreLabel, result.roundLabel, result.scoreLabel, result.playCountLabel,
-			result.coinLabel, result.coinSprite, result.bestTexture })
-			part.transform.parent = panel.transform;
+		Under(panel, result.bestScoreLabel, result.roundLabel, result.scoreLabel, result.playCountLabel,
+			result.coinLabel, result.coinSprite, result.bestTexture);
 		result.coinLabel.font = new GameObject("font").AddComponent<UIFont>();
 		Button(Child(panel, "exitButton"), "ExitGame", result.gameObject);
 	}

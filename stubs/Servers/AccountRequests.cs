@@ -129,7 +129,7 @@ namespace StandIn
 				"mission_list", changed);
 		}
 
-		static object PickupFriendship(GameRequest r)
+		internal static object PickupFriendship(GameRequest r)
 		{
 			r.player.friendship += 10 * r.player.recvCnt;
 			r.player.recvCnt = 0;

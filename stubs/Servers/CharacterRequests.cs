@@ -71,11 +71,7 @@ namespace StandIn
 			int itemId;
 			if (c == null || !p.items.TryGetValue(isn, out itemId))
 				return Error("no-such-item");
-			foreach (OwnedChar other in p.chars)
-			{
-				if (other.weapon_isn == isn) other.weapon_isn = 0;
-				if (other.armor_isn == isn) other.armor_isn = 0;
-			}
+			Unequip(p, isn);
 			bool weapon;
 			if (!r.world.equips.TryGetValue(itemId, out weapon))
 				weapon = true;
@@ -101,14 +97,20 @@ namespace StandIn
 			if (!p.items.TryGetValue(isn, out itemId))
 				return Error("no-such-item");
 			p.items.Remove(isn);
+			Unequip(p, isn);
+			r.world.equipPrices.TryGetValue(itemId, out price);
+			p.coin += Math.Max(10, price);
+			return J("sell_isn", isn, "coin", p.coin);
+		}
+
+		// Takes the item off every character that wears it.
+		static void Unequip(Player p, long isn)
+		{
 			foreach (OwnedChar c in p.chars)
 			{
 				if (c.weapon_isn == isn) c.weapon_isn = 0;
 				if (c.armor_isn == isn) c.armor_isn = 0;
 			}
-			r.world.equipPrices.TryGetValue(itemId, out price);
-			p.coin += Math.Max(10, price);
-			return J("sell_isn", isn, "coin", p.coin);
 		}
 	}
 }

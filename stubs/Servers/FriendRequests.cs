@@ -24,7 +24,7 @@ namespace StandIn
 			t["canceladdfriend"] = r => { r.player.requests.Remove(r.Long("fusn")); return J(); };
 			t["refusefriend"] = r => { Other(r).requests.Remove(r.player.usn); return J(); };
 			t["sendfriendshippnt"] = SendPoint;
-			t["getfriendshippnt"] = r => { r.player.friendship += 10 * r.player.recvCnt; r.player.recvCnt = 0; return J("friendship_pnt", r.player.friendship); };
+			t["getfriendshippnt"] = AccountRequests.PickupFriendship;
 			t["getkakaoinvitecnt"] = r => J("cnt", r.player.inviteCnt);
 			t["invitekakao"] = InviteKakao;
 			t["getrandomuser"] = RandomUser;

@@ -207,9 +207,10 @@ namespace StandIn
 		void LoadTables(string dir)
 		{
 			foreach (JsonElement e in Rows(dir, "characterList.txt"))
+			{
 				characterIds.Add(e.GetProperty("id").GetInt32());
-			foreach (JsonElement e in Rows(dir, "characterList.txt"))
 				grades[e.GetProperty("id").GetInt32()] = Int(e, "grade");
+			}
 			if (characterIds.Count == 0)
 				characterIds.AddRange(new[] { 1, 2, 3 });
 			foreach (JsonElement e in Rows(dir, "equipList.txt"))

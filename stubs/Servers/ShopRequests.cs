@@ -72,9 +72,9 @@ namespace StandIn
 			else if (e.tab == 2)
 				p.expBoosterEnd = Math.Max(p.expBoosterEnd, r.now) + (e.sale_bonus > 0 ? e.sale_bonus : e.bonus_value > 0 ? e.bonus_value : 3600);
 			else if (e.tab == 3)
-				p.coin += (e.count > 0 ? e.count : 1000) + e.sale_bonus;
+				r.world.Give(p, GameWorld.Coin, (e.count > 0 ? e.count : 1000) + e.sale_bonus, r.now);
 			else if (e.tab == 4)
-				p.life.count = p.life.Count(r.now) + (e.count > 0 ? e.count : 1) + e.sale_bonus;
+				r.world.Give(p, GameWorld.Key, (e.count > 0 ? e.count : 1) + e.sale_bonus, r.now);
 			return J("gacha_list", gacha, "exp_booster_end_dt", e.tab == 2 ? p.expBoosterEnd : 0, "coin", p.coin, "cash", p.cash,
 				"life", p.life.Count(r.now), "friendship_pnt", p.friendship, "now", r.now, "charge_dt", p.life.ChargeDt(r.now));
 		}

@@ -203,13 +203,6 @@ public class AnimationController : MonoBehaviour
 		if (null == data)
 			return;
 
-		float lastSkill = float.NegativeInfinity;
-		foreach (AnimationSignal signal in data.signals)
-		{
-			if (signal.type == SignalType.Skill && signal.time > lastSkill)
-				lastSkill = signal.time;
-		}
-
 		foreach (AnimationSignal signal in data.signals)
 		{
 			if (signal.time <= from || signal.time > to)
@@ -219,7 +212,7 @@ public class AnimationController : MonoBehaviour
 			{
 			case SignalType.Skill:
 				if (null != skillManager_)
-					skillManager_.OnSignal(signal.param, signal.time == lastSkill);
+					skillManager_.OnSignal(signal.param, signal.time == LastSkillTime(data));
 				break;
 			case SignalType.Effect:
 				SendEffectSignal(signal.param);
@@ -239,5 +232,17 @@ public class AnimationController : MonoBehaviour
 				break;
 			}
 		}
+	}
+
+	// The time of the clip's last Skill signal: that hit ends the skill.
+	static float LastSkillTime(AnimationData data)
+	{
+		float lastSkill = float.NegativeInfinity;
+		foreach (AnimationSignal signal in data.signals)
+		{
+			if (signal.type == SignalType.Skill && signal.time > lastSkill)
+				lastSkill = signal.time;
+		}
+		return lastSkill;
 	}
 }

@@ -7,9 +7,8 @@ using UnityEngine;
 /// bundles the patch downloaded, else from the built-in Resources. A missing text is null; missing art is a
 /// blank texture or sound.
 /// </summary>
-public class AssetBundleLoader : MonoBehaviour
+public class AssetBundleLoader : SingletonMono<AssetBundleLoader>
 {
-	private static AssetBundleLoader instance_;
 	private static Dictionary<string, AssetBundle> bundles_ = new Dictionary<string, AssetBundle>();
 	private static Dictionary<string, int> versions_ = new Dictionary<string, int>();
 
@@ -18,17 +17,7 @@ public class AssetBundleLoader : MonoBehaviour
 
 	public static AssetBundleLoader instance
 	{
-		get
-		{
-			if (null == instance_)
-			{
-				instance_ = GameObject.FindObjectOfType(typeof(AssetBundleLoader)) as AssetBundleLoader;
-				if (null == instance_)
-					instance_ = new GameObject("AssetBundleLoader").AddComponent<AssetBundleLoader>();
-				GameObject.DontDestroyOnLoad(instance_.gameObject);
-			}
-			return instance_;
-		}
+		get { return Instance; }
 	}
 
 	void Awake()

@@ -69,19 +69,7 @@ public static partial class CommonUtil
 	/// </summary>
 	public static string GetRewardSpriteName(REWARD_TYPE type)
 	{
-		switch (type)
-		{
-		case REWARD_TYPE.COIN:
-			return "img_gold_1";
-		case REWARD_TYPE.CASH:
-			return "img_crystal_1";
-		case REWARD_TYPE.KEY:
-			return "img_key_1";
-		case REWARD_TYPE.FRIENDPOINT:
-			return "img_heart_1";
-		default:
-			return "icon_" + (int)type;
-		}
+		return System.IO.Path.GetFileName(RewardItemUI.GetImgName(type));
 	}
 
 	/// <summary>

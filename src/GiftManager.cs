@@ -3,22 +3,11 @@ using UnityEngine;
 /// <summary>
 /// The listener of the Kakao message sent after a cash gift.
 /// </summary>
-public class GiftManager : MonoBehaviour
+public class GiftManager : SingletonMono_DestoryType<GiftManager>
 {
-	private static GiftManager instance_;
-
 	public static GiftManager instance
 	{
-		get
-		{
-			if (instance_ == null)
-			{
-				instance_ = FindObjectOfType(typeof(GiftManager)) as GiftManager;
-				if (instance_ == null)
-					instance_ = new GameObject("GiftManager").AddComponent<GiftManager>();
-			}
-			return instance_;
-		}
+		get { return Instance; }
 	}
 
 	private void onSendKakaoMessage(string result)

@@ -135,14 +135,14 @@ public class RewardItemUI : MonoBehaviour
             msg = string.Format(Localization.Localize("REWARD" + (int)type), count);
         }
 
-        Show(title, instance.GetImgName(type), msg, eventListener, methodName, Localization.Localize("REWARDDESC10"));
+        Show(title, GetImgName(type), msg, eventListener, methodName, Localization.Localize("REWARDDESC10"));
         // Every item-id reward also bumps the update counter and raises the new-update event.
         UserManager.instance.myUser.unread_msg = 1;
 
         SingletonMono<EventManager>.Instance.dispatchEvent(new CustomEventObj(CustomEventObj.UI_MSG_NEW_UPDATE));
     }
 
-    private string GetImgName(REWARD_TYPE type)
+    public static string GetImgName(REWARD_TYPE type)
     {
         // Coin, cash, key and friend point use shop images. Every other type maps to
         // "ui/rewardItem/icon_" plus its numeric value.

@@ -23,7 +23,7 @@ public class StageResultCharacterInfo : MonoBehaviour
 		{
 			nameLabel.text = A.f.bbg(data.character);
 			gradeGauge.SetCount(A.f.mu(data.character));
-			iconTexture.mainTexture = AssetBundleLoader.Load("ui/character/" + data.character + ".png", typeof(Texture)) as Texture;
+			CommonUtil.SetCharacterTexture(iconTexture, data.character);
 		}
 		else
 		{

@@ -81,13 +81,7 @@ public partial class UserManager
 		try
 		{
 			while (reader.Read())
-			{
-				if (JsonUtil.IsPropertyName(reader, "userid")) kakao.userid = JsonUtil.GetValue(reader);
-				else if (JsonUtil.IsPropertyName(reader, "name")) kakao.name = JsonUtil.GetValue(reader);
-				else if (JsonUtil.IsPropertyName(reader, "profile_image_url")) kakao.profile_image_url = JsonUtil.GetValue(reader);
-				else if (JsonUtil.IsPropertyName(reader, "channelkey")) kakao.channelkey = JsonUtil.GetValue(reader);
-				else if (JsonUtil.IsPropertyName(reader, "message_blocked")) kakao.message_blocked = JsonUtil.GetValueBoolean(reader);
-			}
+				ReadKakaoField(reader, kakao);
 		}
 		catch (JsonException)
 		{
@@ -129,14 +123,20 @@ public partial class UserManager
 				}
 				friend.kakaoUserData = kakao;
 			}
-			else if (JsonUtil.IsPropertyName(reader, "userid")) kakao.userid = JsonUtil.GetValue(reader);
-			else if (JsonUtil.IsPropertyName(reader, "name")) kakao.name = JsonUtil.GetValue(reader);
-			else if (JsonUtil.IsPropertyName(reader, "profile_image_url")) kakao.profile_image_url = JsonUtil.GetValue(reader);
-			else if (JsonUtil.IsPropertyName(reader, "channelkey")) kakao.channelkey = JsonUtil.GetValue(reader);
-			else if (JsonUtil.IsPropertyName(reader, "message_blocked")) kakao.message_blocked = JsonUtil.GetValueBoolean(reader);
 			else if (JsonUtil.IsPropertyName(reader, "invited")) kakao.invited = JsonUtil.GetValueBoolean(reader);
 			else if (JsonUtil.IsPropertyName(reader, "app_user")) appUser = JsonUtil.GetValueBoolean(reader);
+			else ReadKakaoField(reader, kakao);
 		}
+	}
+
+	// The account fields both the local user and the friends carry.
+	private static void ReadKakaoField(JsonReader reader, KakaoUserData kakao)
+	{
+		if (JsonUtil.IsPropertyName(reader, "userid")) kakao.userid = JsonUtil.GetValue(reader);
+		else if (JsonUtil.IsPropertyName(reader, "name")) kakao.name = JsonUtil.GetValue(reader);
+		else if (JsonUtil.IsPropertyName(reader, "profile_image_url")) kakao.profile_image_url = JsonUtil.GetValue(reader);
+		else if (JsonUtil.IsPropertyName(reader, "channelkey")) kakao.channelkey = JsonUtil.GetValue(reader);
+		else if (JsonUtil.IsPropertyName(reader, "message_blocked")) kakao.message_blocked = JsonUtil.GetValueBoolean(reader);
 	}
 
 	/// <summary>

@@ -56,7 +56,8 @@ public class ChatTests
 			GameRun.Type("input", "hi Bob & 100% [FF0000]");
 			GameRun.Click("sendButton");
 			// (Both chats run in this one process with Ann's user, so Bob's list too marks her name as "me".)
-			game.Until(() => Rows(bob.chatList)[0] == "Ann (me)| hi Bob & 100% |");
+			// The server sends the line to each client of the channel, Ann's own included.
+			game.Until(() => Rows(bob.chatList)[0] == "Ann (me)| hi Bob & 100% |" && Rows(ann.chatList)[0] == "Ann (me)| hi Bob & 100% |");
 			Assert.Equal(new[] { "Ann (me)| hi Bob & 100% |", "Joined channel 1.|" }, Rows(ann.chatList));
 			Assert.Equal("", GameRun.Find("input").GetComponent<UIInput>().text);
 			// The preview shows the latest line for 7 s.

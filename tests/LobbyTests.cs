@@ -17,6 +17,8 @@ public class LobbyTests : IDisposable
 	{
 		ServerInfo.url = game.url;
 		UserManager.instance.Clear();
+		// As the title leaves it: no screen to enter the lobby on (a stage of an earlier test may have set one).
+		SharedData.lobbyEnterBehavior = LobbyEnterBehavior.None;
 	}
 
 	public void Dispose()

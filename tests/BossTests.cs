@@ -29,8 +29,7 @@ public class BossTests : IDisposable
 	static void StartRaid()
 	{
 		BattleTests.LoadStage(70101);
-		for (int i = 0; i < 150 && !(null != Boss() && Boss().IsTargetedState()); i++)
-			Engine.Step(1f / 30f);
+		BattleTests.Run(5f, () => null != Boss() && Boss().IsTargetedState());
 		Assert.True(Boss().IsTargetedState());
 	}
 
@@ -71,11 +70,7 @@ public class BossTests : IDisposable
 			// A player who has seen the boss tutorial: boss mode, Ready, start.
 			game.ToLobby("Hero");
 			UserManager.instance.SetTutorial(TUTORIAL_STEP.BOSS);
-			foreach (string button in new[] { "gameModeButton", "bossButton", "readyButton", "startButton" })
-			{
-				bool clicked = false;
-				game.Until(() => clicked = clicked || (GameRun.Shown(button) && UICamera.Click(GameRun.Find(button))));
-			}
+			game.ClickInTurn("gameModeButton", "bossButton", "readyButton", "startButton");
 			game.Until(() => null != Level() && Level().isControlEnabled() && null != Boss());
 			Assert.Equal(70101, SharedData.stageIndex);
 			Assert.Equal(2, UserManager.instance.myUser.boss_life);

@@ -47,13 +47,12 @@ public class FriendTests : IDisposable
 		string sid = Player("4001", "Me")["sid"].ToString();
 		if (before != null)
 			before(sid);
-		UserManager.instance.Clear();
 		UserManager.instance.ParseFriends(Settings.Get("friends"));
 		UserManager.instance.ParseLogin(Ask("login?userid=4001&img_url=&channelkey=4001&ver=1.00&platform=Android&isguest=true"));
 		UserManager.instance.ParseFriendList(Ask("friendlist?sid=" + UserManager.instance.myUser.sid + "&login=1&fid=1002"));
 		UserManager.instance.SetTutorial(TUTORIAL_STEP.FRIEND);
 		Application.LoadLevel("lobby_main");
-		Until(() => LobbySceneBase.instance != null && LobbySceneBase.instance.friendMain != null && LobbySceneBase.IsCurrentScene(LobbyScene.Main));
+		lobby.Until(() => LobbySceneBase.instance != null && LobbySceneBase.instance.friendMain != null && LobbySceneBase.IsCurrentScene(LobbyScene.Main));
 	}
 
 	// The lobby's friend button.
@@ -65,16 +64,6 @@ public class FriendTests : IDisposable
 		UnityEngine.Object.Destroy(button);
 		Frames();
 		return LobbySceneBase.instance.friendMain.GetComponent<FriendMain>().friendList;
-	}
-
-	static void Until(Func<bool> done)
-	{
-		for (int i = 0; i < 500 && !done(); i++)
-		{
-			Engine.Step(0.05f);
-			Thread.Sleep(5);
-		}
-		Assert.True(done());
 	}
 
 	static void Frames()
@@ -110,17 +99,17 @@ public class FriendTests : IDisposable
 	}
 
 	// Types a nick in the search field of the requests tab and searches, until the row found (or none) shows.
-	static void Search(string nick, bool found = true)
+	void Search(string nick, bool found = true)
 	{
 		Find("inputText").GetComponent<UIInput>().text = nick;
 		Click(Find("searchButton"));
-		Until(() => Rows<GameFriendInviteListSlot>() == (found ? nick : string.Empty));
+		lobby.Until(() => Rows<GameFriendInviteListSlot>() == (found ? nick : string.Empty));
 	}
 
 	// The popup's text once it shows; OK closes it.
-	static string Popup()
+	string Popup()
 	{
-		Until(() => PopupUI.instance.rootCamera.gameObject.activeSelf);
+		lobby.Until(() => PopupUI.instance.rootCamera.gameObject.activeSelf);
 		string text = PopupUI.instance.msgLabel.Text;
 		Click(PopupUI.instance.okButton);
 		return text;
@@ -137,7 +126,7 @@ public class FriendTests : IDisposable
 		Assert.Equal("Ally", Rows<MyFriendListSlot>());
 		Click(Find("acceptBtn"));
 		Assert.Equal("Be friends with Ally?", Popup());
-		Until(() => Rows<MyFriendListSlot>() == string.Empty);
+		lobby.Until(() => Rows<MyFriendListSlot>() == string.Empty);
 		Assert.Equal("0 requests", list.leftDescLabel.text);
 
 		Tab(3);
@@ -146,7 +135,7 @@ public class FriendTests : IDisposable
 		Click(Find("sendBtn"));
 		Assert.Equal("Send friend points to Ally?", Popup());
 		// Sent: the button gives way to the cooldown, and Ally has the points to pick up.
-		Until(() => Find("sendBtn") == null && Find("timeObjectPoint") != null);
+		lobby.Until(() => Find("sendBtn") == null && Find("timeObjectPoint") != null);
 		Assert.Equal(1, (int)Player("4002", "Ally")["friendship_recv_cnt"]);
 	}
 
@@ -170,7 +159,7 @@ public class FriendTests : IDisposable
 		Assert.True(list.acceptPanel.activeSelf);
 		Assert.False(list.listPanel.activeSelf);
 		Assert.Equal(string.Empty, Rows<MyFriendListSlot>());
-		Until(() => Rows<GameFriendInviteListSlot>(true) == "Hunter, Rival");
+		lobby.Until(() => Rows<GameFriendInviteListSlot>(true) == "Hunter, Rival");
 
 		// The Kakao contacts who do not play, with the invitations sent; an invitation counts.
 		Tab(1);
@@ -196,7 +185,7 @@ public class FriendTests : IDisposable
 		UserManager.instance.myUser.invite_cnt = -1;
 		lobby.SwitchScene(LobbyScene.Ready);
 		MyFriendList list = OpenFriendScreen();
-		Until(() => list.kakaoInviteCheck.isChecked);
+		this.lobby.Until(() => list.kakaoInviteCheck.isChecked);
 		Assert.Equal(0, UserManager.instance.myUser.invite_cnt);
 		Assert.Equal(FRIEND_TAB.INVITE, MyFriendList.curTab);
 
@@ -267,7 +256,7 @@ public class FriendTests : IDisposable
 		Tab(4);
 		Click(Find("deleteBtn"));
 		Assert.Equal("Refuse the request from Ally?", Popup());
-		Until(() => Rows<MyFriendListSlot>() == string.Empty);
+		lobby.Until(() => Rows<MyFriendListSlot>() == string.Empty);
 		Assert.DoesNotContain("Ally", Ask("friendlist?sid=" + UserManager.instance.myUser.sid));
 
 		Tab(3);
@@ -292,7 +281,7 @@ public class FriendTests : IDisposable
 
 		// A name in the chat: the player found, whom Me can ask.
 		FriendInfoPopup.instance.SearchUser("Rival");
-		Until(() => FriendInfoPopup.instance.rootCamera.gameObject.activeSelf);
+		lobby.Until(() => FriendInfoPopup.instance.rootCamera.gameObject.activeSelf);
 		Assert.Equal("ID Rival", FriendInfoPopup.instance.msgLabel.Text);
 		Assert.Equal("Rival", UserInfoMain.instance.userData.nick);
 		Click(Find("AddFriendButton"));

@@ -10,31 +10,14 @@ using Xunit;
 [Collection("Engine")]
 public class ReadyTests
 {
-	// Hero, a returning player past the Ready screen's tutorials, and Buddy, a Kakao friend signed in today.
-	static Player Players(GameRun game)
+	// Hero, a returning player past the Ready screen's tutorials, and Buddy, a Kakao friend signed in today, from the
+	// lobby's stage button and the dungeon map to the Ready screen of stage 10101; before is what the world does first.
+	static Player ToReady(GameRun game, Action<Player> before = null)
 	{
-		string hero = LitJson.JsonMapper.ToObject(Settings.Get("user"))["userid"].ToString();
-		game.Ask("login?userid=1002&img_url=&channelkey=1002&nick=Buddy&ver=1.0.0&platform=Android&isguest=true");
-		game.Ask("login?userid=" + hero + "&img_url=&channelkey=" + hero + "&nick=Hero&ver=1.0.0&platform=Android&isguest=true");
-		Player me = game.server.world.ByUserid(hero);
-		me.tutorial.UnionWith(new[] { "DUNGEON", "ONESHOT", "KEY" });
-		me.tutorialFinish.Add("ONESHOT");
-		return me;
-	}
-
-	// From the lobby's stage button and the dungeon map to the Ready screen of stage 10101 (the shop's offers were
-	// seen today).
-	static void ToReady(GameRun game)
-	{
-		PlayerPrefs.SetString("ShopBuyEventDate", DateTime.Today.Ticks.ToString());
-		PlayerPrefs.SetString("FirstBuyDate", DateTime.Today.Ticks.ToString());
-		game.ToLobby("Hero");
-		foreach (string button in new[] { "stageButton", "stage10101" })
-		{
-			bool clicked = false;
-			game.Until(() => clicked = clicked || (GameRun.Shown(button) && UICamera.Click(GameRun.Find(button))));
-		}
+		Player me = TutorialTests.Hero(game, new[] { "DUNGEON", "ONESHOT", "KEY" }, new[] { "ONESHOT" }, before);
+		game.ClickInTurn("stageButton", "stage10101");
 		game.Until(() => GameRun.Shown("ReadyMain/startButton"));
+		return me;
 	}
 
 	[Fact]
@@ -42,9 +25,8 @@ public class ReadyTests
 	{
 		using (GameRun game = new GameRun())
 		{
-			Player me = Players(game);
+			Player me = ToReady(game);
 			Player buddy = game.server.world.ByNick("Buddy");
-			ToReady(game);
 			Assert.Equal(new[] { "Knight", "Archer", "Mage" }, new[] { 1, 2, 3 }.Select(i => GameRun.Find("slot" + i + "/nameLabel").GetComponent<UILabel>().text));
 
 			// The summon item, then the start: the helper picker opens with Buddy, who is taken.
@@ -85,10 +67,11 @@ public class ReadyTests
 	{
 		using (GameRun game = new GameRun())
 		{
-			Player me = Players(game);
-			for (int i = 0; i < 5; i++)
-				me.life.Use(DateTimeOffset.UtcNow.ToUnixTimeSeconds());
-			ToReady(game);
+			Player me = ToReady(game, p =>
+			{
+				for (int i = 0; i < 5; i++)
+					p.life.Use(DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+			});
 			GameRun.Click("ReadyMain/startButton");
 			Assert.Equal(Localization.Localize("ERROR3"), PopupUI.instance.msgLabel.Text);
 			Assert.False(GameRun.Shown("friendListCamera"));
@@ -103,8 +86,7 @@ public class ReadyTests
 	{
 		using (GameRun game = new GameRun())
 		{
-			Players(game).coin = 2 * CommonData.oneshotItemCoin + 100;
-			ToReady(game);
+			ToReady(game, p => p.coin = 2 * CommonData.oneshotItemCoin + 100);
 			GameRun.Click("Checkbox1");
 			GameRun.Click("Checkbox2");
 			Assert.True(SharedData.CheckItemInfo(ONESHOT_ITEM_TYPE.DEF_5) && SharedData.CheckItemInfo(ONESHOT_ITEM_TYPE.ATK_5));

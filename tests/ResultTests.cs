@@ -15,11 +15,7 @@ public class ResultTests
 		using (GameRun game = new GameRun())
 		{
 			game.ToLobby("Hero");
-			foreach (string button in new[] { "stageButton", "stage10101", "ReadyMain/startButton", "friendListCamera/startButton", "autoButton" })
-			{
-				bool clicked = false;
-				game.Until(() => clicked = clicked || (GameRun.Shown(button) && UICamera.Click(GameRun.Find(button))));
-			}
+			game.ClickInTurn("stageButton", "stage10101", "ReadyMain/startButton", "friendListCamera/startButton", "autoButton");
 
 			// Cleared: the reply's coins and the party's exp are the server's; the chests wait for a pick.
 			game.Until(() => GameRun.Shown("selectText"));

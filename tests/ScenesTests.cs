@@ -77,7 +77,6 @@ public class ScenesTests : IDisposable
 	[Fact]
 	public void LobbySwitchesScreensAndGoesBack()
 	{
-		UserManager.instance.Clear();
 		UserManager.instance.ParseLogin(fixture.Ask("login?userid=3001&img_url=&channelkey=3001&nick=Switcher&ver=1.00&platform=Android&isguest=true"));
 		Application.LoadLevel("lobby_main");
 		Engine.Step(0.05f);

@@ -64,6 +64,16 @@ public class GameRun : IDisposable
 		Assert.True(done(), "still in scene " + scene);
 	}
 
+	// Each button clicked in turn, as soon as it shows.
+	public void ClickInTurn(params string[] buttons)
+	{
+		foreach (string button in buttons)
+		{
+			bool clicked = false;
+			Until(() => clicked = clicked || (Shown(button) && UICamera.Click(Find(button))));
+		}
+	}
+
 	// The active object of that name ("a/b": b under a), as the host's typed lines find it.
 	public static GameObject Find(string path)
 	{

@@ -42,11 +42,7 @@ public class SurvivorTests : IDisposable
 			Player me = game.server.world.ByNick("Hero");
 			foreach (Player other in game.server.world.players.Where(p => p != me))
 				other.nick = "Challenger";
-			foreach (string button in new[] { "gameModeButton", "survivorButton", "readyButton", "ReadyMain/startButton" })
-			{
-				bool clicked = false;
-				game.Until(() => clicked = clicked || (GameRun.Shown(button) && UICamera.Click(GameRun.Find(button))));
-			}
+			game.ClickInTurn("gameModeButton", "survivorButton", "readyButton", "ReadyMain/startButton");
 			game.Until(() => LevelManager.instance is LevelManager_Survivor && RoundStarted(1));
 			Assert.Equal(1, LevelManager.instance.currentTheme);
 
@@ -92,8 +88,7 @@ public class SurvivorTests : IDisposable
 
 	static void Run(Func<bool> until)
 	{
-		for (int i = 0; i < 600 && !until(); i++)
-			Engine.Step(1f / 30f);
+		BattleTests.Run(20f, until);
 		Assert.True(until());
 	}
 

@@ -47,7 +47,7 @@ public class TutorialTests
 
 	// Hero (settings' user), past the stage tutorial with the given steps done and finished, and Buddy, a Kakao friend
 	// signed in today; the shop's offers were seen today.
-	static Player Hero(GameRun game, string[] done, string[] finished, System.Action<Player> before = null)
+	internal static Player Hero(GameRun game, string[] done, string[] finished, System.Action<Player> before = null)
 	{
 		string hero = LitJson.JsonMapper.ToObject(Settings.Get("user"))["userid"].ToString();
 		game.Ask("login?userid=1002&img_url=&channelkey=1002&nick=Buddy&ver=1.0.0&platform=Android&isguest=true");

@@ -139,8 +139,8 @@ public static class Prefabs
 		return go;
 	}
 
-	// The chat: ChatClient beside ChatUI; the input and the list panels and the preview under the chat's camera
-	// (the list a grid of chat lines in a draggable panel); the character info on its own camera, hidden.
+	// The chat: ChatClient beside ChatUI; the input panel, the list, the preview and the channel label under the chat's
+	// camera, the list's close button hiding what ChatUI.ShowList(false) hides; the character info on its own camera, hidden.
 	static GameObject Chat()
 	{
 		GameObject go = Engine.Build("ChatUI", typeof(ChatUI), typeof(ChatClient));
@@ -148,9 +148,7 @@ public static class Prefabs
 		ChatClient client = go.GetComponent<ChatClient>();
 		GameObject view = chat.rootCamera.gameObject;
 		Under(view, chat.inputPanel.gameObject);
-		Under(view, chat.listPanel.gameObject);
-		Under(view, client.chatPreview.gameObject);
-		Under(view, client.channelLabel.gameObject);
+		ChatViews(view, chat.listPanel.gameObject, client.chatList, client.chatPreview, client.channelLabel);
 		GameObject input = Child(chat.inputPanel.gameObject, "input");
 		input.AddComponent<UIInput>();
 		ChatInput send = input.AddComponent<ChatInput>();
@@ -158,18 +156,9 @@ public static class Prefabs
 		send.channelInput = Child(chat.inputPanel.gameObject, "channelInput").AddComponent<UIInput>();
 		Button(chat.inputPanel.gameObject, Child(chat.inputPanel.gameObject, "sendButton"), "OnSubmit", input); // the line typed in input
 		Button(chat.inputPanel.gameObject, Child(chat.inputPanel.gameObject, "channelButton"), "OnSubmitChannel", input); // the channel typed in channelInput
-		chat.listPanel.gameObject.AddComponent<UIDraggablePanel>();
-		Under(chat.listPanel.gameObject, client.chatList.gameObject);
-		client.chatList.gameObject.AddComponent<UIGrid>();
 		Child(view, "chatButton").AddComponent<ClickOpenChatList>(); // opens the list (hidden at install)
-		Drop(client.chatList.prefab);
-		client.chatList.prefab = ChatLine();
-		Drop(client.chatList.rootCamera.gameObject);
-		client.chatList.rootCamera = chat.rootCamera;
-		Drop(client.chatPreview.chatListItem.gameObject);
-		client.chatPreview.chatListItem = ChatLine().GetComponent<ChatListItem>();
-		client.chatPreview.chatListItem.transform.parent = client.chatPreview.transform;
-		client.chatPreview.chatListItem.isPreview = true;
+		Part(chat.listPanel.gameObject, "closeButton", typeof(ClickToOpenPanel)).GetComponent<ClickToOpenPanel>().closeObjectList =
+			new GameObject[] { chat.inputPanel.gameObject, chat.listPanel.gameObject };
 		Drop(chat.characterInfoCamera.gameObject);
 		GameObject info = Engine.Build("characterInfoCamera", typeof(UICamera), typeof(MyCharacterInfo));
 		Under(go, info);
@@ -178,6 +167,32 @@ public static class Prefabs
 		Button(info, Child(info, "closeButton"), "HideCharacterInfo", go);
 		info.SetActive(false);
 		return go;
+	}
+
+	// ChatTest as a scene holds it: its list, preview and channel label under its own camera.
+	public static void ChatTestView(GameObject go)
+	{
+		ChatTest chat = go.GetComponent<ChatTest>();
+		ChatViews(Part(go, "rootCamera", typeof(UICamera)), Child(go, "listPanel"), chat.chatList, chat.chatPreview, chat.channelLabel);
+	}
+
+	// A chat's list, preview and channel label under its camera view: the list a grid of chat lines in a draggable
+	// panel (while it shows, only view takes touches), the preview one chat line.
+	static void ChatViews(GameObject view, GameObject panel, ChatList list, ChatPreview preview, UILabel label)
+	{
+		Under(view, panel);
+		Under(view, preview, label);
+		panel.AddComponent<UIDraggablePanel>();
+		Under(panel, list.gameObject);
+		list.gameObject.AddComponent<UIGrid>();
+		Drop(list.prefab);
+		list.prefab = ChatLine();
+		Drop(list.rootCamera.gameObject);
+		list.rootCamera = view.GetComponent<UICamera>();
+		Drop(preview.chatListItem.gameObject);
+		preview.chatListItem = ChatLine().GetComponent<ChatListItem>();
+		preview.chatListItem.transform.parent = preview.transform;
+		preview.chatListItem.isPreview = true;
 	}
 
 	// A chat line: its text label and the sender's id (a touch opens the sender's info).

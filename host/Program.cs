@@ -3,7 +3,8 @@
 //   click <object>            NGUI's OnClick to that object (a path a/b/c picks among objects of one name, c#2 the second)
 //   type <object> <text>      an input's text
 //   drag <object> <dx> <dy>   a finger down on that object, moved by (dx, dy), and up (a list's rows: pulled up by dy)
-//   press <Component> k=v ... a button only a scene would hold: that component with its inspector values, clicked
+//   press <Component> k=v ... a piece only a scene would hold, with its inspector values: a button is clicked and
+//                             dropped, any other piece (ChatTest with its view) stays in the scene
 //   wait <seconds>            let the game run before the next line
 //   show                      the active labels, inputs and buttons (checkboxes: checked or not), with their text
 //   quit
@@ -144,7 +145,7 @@ public static class Program
 		foreach (UIInput input in (UIInput[])UnityEngine.Object.FindObjectsOfType(typeof(UIInput)))
 			Console.WriteLine("input  " + PathOf(input.transform) + ": " + input.text);
 		foreach (MonoBehaviour behaviour in (MonoBehaviour[])UnityEngine.Object.FindObjectsOfType(typeof(MonoBehaviour)))
-			if (behaviour.GetType().GetMethod("OnClick", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+			if (IsButton(behaviour))
 				Console.WriteLine("button " + PathOf(behaviour.transform) + " (" + behaviour.GetType().Name + (behaviour is UICheckbox && ((UICheckbox)behaviour).isChecked ? ", checked" : "") + ")");
 	}
 
@@ -153,11 +154,15 @@ public static class Program
 		return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
 	}
 
-	// press <Component> field=value ...: a button as a scene holds it, then its click.
+	static bool IsButton(Component component)
+	{
+		return component.GetType().GetMethod("OnClick", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null;
+	}
+
+	// press <Component> field=value ...: a piece as a scene holds it; a button then gets its click and goes.
 	static void Press(string[] words)
 	{
-		GameObject button = new GameObject(words[1]);
-		Component component = button.AddComponent(words[1]);
+		Component component = Scenes.Held(words[1]);
 		if (component == null)
 			return;
 		Type type = component.GetType();
@@ -170,7 +175,9 @@ public static class Program
 			else
 				info.SetValue(component, info.FieldType.IsEnum ? Enum.Parse(info.FieldType, pair[1]) : Convert.ChangeType(pair[1], info.FieldType));
 		}
-		UICamera.Click(button);
-		UnityEngine.Object.Destroy(button);
+		if (!IsButton(component))
+			return;
+		UICamera.Click(component.gameObject);
+		UnityEngine.Object.Destroy(component.gameObject);
 	}
 }

@@ -226,6 +226,17 @@ public static class Scenes
 		return go;
 	}
 
+	// A piece only a scene would hold, for the typed line press: ChatTest with its view, its list hidden (an open list
+	// leaves touches to its camera alone, and nothing opens this one); any other component on an object of its own.
+	public static Component Held(string name)
+	{
+		if (name != "ChatTest")
+			return new GameObject(name).AddComponent(name);
+		ChatTest chat = Make(name, ChatTestView, typeof(ChatTest)).GetComponent<ChatTest>();
+		chat.chatList.transform.parent.gameObject.SetActive(false);
+		return chat;
+	}
+
 	// A scene object with inspector values: built as a template (nothing runs), given its values, then put into the
 	// scene (Awake and OnEnable run on the copy).
 	static GameObject Make(string name, Action<GameObject> inspector, params Type[] components)

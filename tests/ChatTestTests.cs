@@ -22,21 +22,11 @@ public class ChatTestTests : IDisposable
 		Engine.Reset();
 	}
 
-	// ChatTest with what a scene would give it: a chat list (a grid of chat lines in a draggable panel), a preview, a channel label.
+	// ChatTest as the host puts it in the running game (the typed line "press ChatTest"): with its list, preview and label.
 	static ChatTest Client()
 	{
-		GameObject root = new GameObject("ChatTest");
-		root.AddComponent<UIDraggablePanel>();
-		GameObject list = new GameObject("chatList");
-		list.transform.parent = root.transform;
-		list.AddComponent<UIGrid>();
-		ChatTest chat = root.AddComponent<ChatTest>();
-		chat.chatList = list.AddComponent<ChatList>();
-		chat.chatList.prefab = Prefabs.ChatLine();
-		chat.chatPreview = Engine.Build("chatPreview", typeof(ChatPreview)).GetComponent<ChatPreview>();
-		chat.chatPreview.chatListItem = Prefabs.ChatLine().GetComponent<ChatListItem>();
-		chat.channelLabel = new GameObject("channelLabel").AddComponent<UILabel>();
-		return chat;
+		Program.Run("press ChatTest");
+		return Program.Find("ChatTest").GetComponent<ChatTest>();
 	}
 
 	static string Shown(ChatTest chat)

@@ -66,6 +66,11 @@ public class ChatTests
 			Assert.True(bob.chatPreview.gameObject.activeSelf);
 			Engine.Step(0.2f);
 			Assert.False(bob.chatPreview.gameObject.activeSelf);
+			// The list's close button closes it, and the lobby takes touches again.
+			GameRun.Click("listPanel/closeButton");
+			Assert.False(GameRun.Shown("input"));
+			GameRun.Click("messageButton");
+			Assert.True(GameRun.Shown("messageBox"));
 		}
 	}
 
@@ -76,31 +81,16 @@ public class ChatTests
 		{
 			game.ToLobby("Ann");
 			ChatClient ann = ChatUI.instance.GetComponent<ChatClient>();
-			game.Until(() => ann.GetConnectionStatus() == ChatClient.State.JoinChannel);
-			// A second chat server in the list for channels 1001-2000 (it names every sender "Far").
-			ChatServer far = new ChatServer { FindUser = sid => (0, "Far") };
-			far.Start(0);
-			try
-			{
-				sChatServerInfo info = new sChatServerInfo();
-				info.min_channel = 1001;
-				info.max_channel = 2000;
-				info.server_ip = "127.0.0.1";
-				info.server_port = far.Port;
-				ServerInfo.chat_server_list.Add(info);
-				GameRun.Click("chatButton");
-				Engine.Step(0.05f);
-				GameRun.Type("channelInput", "1500");
-				GameRun.Click("channelButton");
-				game.Until(() => ann.channelLabel.text == "Channel 1500");
-				GameRun.Type("input", "there");
-				GameRun.Click("sendButton");
-				game.Until(() => Rows(ann.chatList)[0] == "Far| there|");
-			}
-			finally
-			{
-				far.Stop();
-			}
+			game.Until(() => ann.channelLabel.text == "Channel 1");
+			GameRun.Click("chatButton");
+			Engine.Step(0.05f);
+			// Channel 2000: the version file's chat server of channels 1001-2000.
+			GameRun.Type("channelInput", "2000");
+			GameRun.Click("channelButton");
+			game.Until(() => ann.channelLabel.text == "Channel 2000");
+			GameRun.Type("input", "there");
+			GameRun.Click("sendButton");
+			game.Until(() => Rows(ann.chatList)[0] == "Ann (me)| there|");
 		}
 	}
 

@@ -7,12 +7,12 @@ using UnityEngine;
 using Xunit;
 
 // The game as the host runs it, for tests: the scene map, the prefab map and the activity, the stand-in servers
-// (game, chat, PvP) on free ports, PlayerPrefs in a temp file; the host's typed lines (click, type) and frame steps.
+// (game, the two chat ranges, PvP) on free ports, PlayerPrefs in a temp file; the host's typed lines (click, type) and frame steps.
 // A test makes one (using), then ToLobby(nick), or Start() and the title's own buttons.
 public class GameRun : IDisposable
 {
 	public readonly GameServer server = new GameServer();
-	public readonly ChatServer chat = new ChatServer();
+	public readonly ChatServer chat = new ChatServer(), chat2 = new ChatServer { FirstChannel = 1001 };
 	public readonly PvpServer pvp = new PvpServer();
 	public readonly string url;
 	public string scene;
@@ -26,10 +26,12 @@ public class GameRun : IDisposable
 		Engine.PrefsPath = prefs;
 		Time.timeScale = 1f;
 		url = "http://127.0.0.1:" + server.Start(0) + "/";
-		chat.FindUser = pvp.FindUser = server.FindUser;
+		chat.FindUser = chat2.FindUser = pvp.FindUser = server.FindUser;
 		chat.Start(0);
+		chat2.Start(0);
 		pvp.Start(0);
 		Settings.Set("chat_port", chat.Port.ToString());
+		Settings.Set("chat_port2", chat2.Port.ToString());
 		Settings.Set("pvp_port", pvp.Port.ToString());
 		PatchSystem.url = url + "patch/";
 		Activity.Install();
@@ -46,6 +48,7 @@ public class GameRun : IDisposable
 		Engine.Reset();
 		server.Stop();
 		chat.Stop();
+		chat2.Stop();
 		pvp.Stop();
 		File.Delete(prefs);
 		Engine.PrefsPath = keptPrefs;

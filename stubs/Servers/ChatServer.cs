@@ -8,7 +8,7 @@ namespace StandIn
 {
 	/// <summary>
 	/// Receives through the game's own PVPServerC2S.Stub and answers through PVPServerS2C.Proxy.
-	/// Login answers LoginResult(1, channel 1, ""); JoinChannel(c) puts the user in c and answers
+	/// Login answers LoginResult(1, FirstChannel, ""); JoinChannel(c) puts the user in c and answers
 	/// JoinChannelResult(1, c); SendChat sends Chat {nick, msg, msg_type, usn} to everyone in the
 	/// sender's channel, the sender included; CloseMe drops the connection.
 	/// </summary>
@@ -26,7 +26,8 @@ namespace StandIn
 			public int channel;
 		}
 
-		const int FirstChannel = 1;
+		/// <summary>The first channel of the range this server holds (the version file's min_ch): the one a login is recommended.</summary>
+		public int FirstChannel = 1;
 
 		readonly NetServer server = new NetServer();
 		readonly PVPServerC2S.Stub stub = new PVPServerC2S.Stub();

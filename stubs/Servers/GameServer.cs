@@ -179,7 +179,9 @@ namespace StandIn
 				"notice", "", "min_ver", 0, "max_ver", 0, "market_url1", "", "market_url2", "", "review_url", "",
 				"server_list2", new object[] { GameRequest.J("type", Settings.Get("service_target"), "url", "http://" + host + ":" + Port + "/",
 					"pvp", host + ":" + Settings.Get("pvp_port"), "log", "",
-					"chat", new object[] { GameRequest.J("min_ch", 1, "max_ch", 1000, "ip", host, "port", Settings.GetInt("chat_port")) }) },
+					// A user starts on the entry at usn % 2 (ChatClient.TryConnect): the first user, usn 1, on channels 1-1000.
+					"chat", new object[] { GameRequest.J("min_ch", 1001, "max_ch", 2000, "ip", host, "port", Settings.GetInt("chat_port2")),
+						GameRequest.J("min_ch", 1, "max_ch", 1000, "ip", host, "port", Settings.GetInt("chat_port")) }) },
 				"common_data", new object[] { GameRequest.J("oneshotItemCoin", GameWorld.OneshotItemCoin, "randomItemCoin", 1000,
 					"rewardRetryCash", GameWorld.RewardRetryCash, "friendpointCooltime", FriendRequests.PointCooltime,
 					"randomLevelupCash1", 30, "randomLevelupCash2", 50, "randomLevelupCash3", 70) }));

@@ -1,5 +1,5 @@
 // Stand-in servers' program: starts the stand-in for the game's HTTP server (with the patch host files), and the
-// chat and PvP server stand-ins, on this machine at the ports in settings.json, and runs until stopped.
+// chat (two channel ranges) and PvP server stand-ins, on this machine at the ports in settings.json, and runs until stopped.
 using System;
 using System.Threading;
 using StandIn;
@@ -12,7 +12,11 @@ static class Program // (not public: the tests see the host's Program)
 		Console.WriteLine("HTTP game server and patch host on 127.0.0.1:" + http.Start(Settings.GetInt("http_port")));
 		ChatServer chat = new ChatServer { FindUser = http.FindUser };
 		chat.Start(Settings.GetInt("chat_port"));
-		Console.WriteLine("chat server on 127.0.0.1:" + chat.Port);
+		// The chat server of channels 1001-2000, on chat_port2 or a free port: the version file names it.
+		ChatServer chat2 = new ChatServer { FindUser = http.FindUser, FirstChannel = 1001 };
+		chat2.Start(Settings.GetInt("chat_port2"));
+		Settings.Set("chat_port2", chat2.Port.ToString());
+		Console.WriteLine("chat servers on 127.0.0.1:" + chat.Port + " (channels 1-1000) and " + chat2.Port + " (1001-2000)");
 		PvpServer pvp = new PvpServer { FindUser = http.FindUser };
 		pvp.Start(Settings.GetInt("pvp_port"));
 		Console.WriteLine("PvP server on 127.0.0.1:" + pvp.Port);

@@ -4,12 +4,20 @@ using UnityEngine;
 /// <summary>
 /// The player's three party slots (TagCharacterSlot children). Tapping a slot selects it and tells the screen
 /// (UI_SELECT_CHARACTER_SLOT with "slotIndex" and "data"). A character info's Select shows the slots' select
-/// marks; the slot then tapped takes that character ("selectchar" request).
+/// marks; the slot then tapped takes that character ("selectchar" request). On a party change (UI_PARTY_CHANGED, as the
+/// server answered it) the slots and the picked slot's character follow.
 /// </summary>
 public class MyPartyPanel : MonoBehaviour
 {
 	// The character waiting for a slot (0: none).
 	private int selectCsn_;
+	// The slot last tapped (0: none).
+	private int slotIndex_;
+
+	void Start()
+	{
+		SingletonMono<EventManager>.Instance.addEventListener(CustomEventObj.UI_PARTY_CHANGED, gameObject, "UpdateParty");
+	}
 
 	public void UnselectCharacterSlot()
 	{
@@ -18,17 +26,30 @@ public class MyPartyPanel : MonoBehaviour
 
 	void SelectCharacterSlot(int slotIndex)
 	{
+		slotIndex_ = slotIndex;
 		if (selectCsn_ != 0)
 		{
+			// The slot's character is told once the server has answered (UpdateParty).
 			SendSelect(selectCsn_, slotIndex);
 			HideSelectButtons();
-		}
-		else
-		{
-			foreach (TagCharacterSlot slot in GetComponentsInChildren<TagCharacterSlot>())
-				slot.Select(slot.slotIndex == slotIndex);
+			return;
 		}
 
+		foreach (TagCharacterSlot slot in GetComponentsInChildren<TagCharacterSlot>())
+			slot.Select(slot.slotIndex == slotIndex);
+		SendSlot(slotIndex);
+	}
+
+	void UpdateParty()
+	{
+		foreach (TagCharacterSlot slot in GetComponentsInChildren<TagCharacterSlot>())
+			slot.SetData(UserManager.instance.GetSlotCharacterData(slot.slotIndex));
+		if (slotIndex_ != 0)
+			SendSlot(slotIndex_);
+	}
+
+	void SendSlot(int slotIndex)
+	{
 		CustomEventObj evt = new CustomEventObj(CustomEventObj.UI_SELECT_CHARACTER_SLOT);
 		evt.arguments.Add("slotIndex", slotIndex);
 		evt.arguments.Add("data", UserManager.instance.GetSlotCharacterData(slotIndex));
@@ -90,9 +111,6 @@ public class MyPartyPanel : MonoBehaviour
 			else if (JsonUtil.IsPropertyName(reader, "slot3csn"))
 				UserManager.instance.myUser.slot3csn = JsonUtil.GetValueInt(reader);
 		}
-
-		foreach (TagCharacterSlot slot in GetComponentsInChildren<TagCharacterSlot>())
-			slot.SetData(UserManager.instance.GetSlotCharacterData(slot.slotIndex));
 
 		SingletonMono<EventManager>.Instance.dispatchEvent(new CustomEventObj(CustomEventObj.UI_PARTY_CHANGED));
 		SingletonMono<EventManager>.Instance.dispatchEvent(new CustomEventObj(CustomEventObj.UI_UPDATE));

@@ -192,6 +192,34 @@ public class ManageTests : IDisposable
 		Assert.Equal(1, EnchantMain.instance.targetCharacterData.character);
 	}
 
+	[Fact]
+	public void ThePickedSlotShowsThePartyTheServerAnsweredAndTheSellQuestionNamesTheGrade()
+	{
+		EnterManage("5004");
+		int archer = Me.slot2csn;
+		GameRun.Click("slot2");
+		TagCharacterInfo tag = GameRun.Find("tagCharacterInfo").GetComponent<TagCharacterInfo>();
+		Assert.Equal("Archer", tag.nameLabel.text);
+
+		// The Mage takes the picked slot 2 (the Archer its slot 3): the slot's info shows the Mage once the server answers.
+		Open(3);
+		GameRun.Click("changeBtn");
+		GameRun.Click("slot2");
+		lobby.Until(() => Me.slot3csn == archer);
+		Assert.Equal("Mage", tag.nameLabel.text);
+
+		// The Archer out of the party and sold (grade 2, 200 coins): the slot's info still shows the Mage.
+		Open(2);
+		GameRun.Click("unselectBtn");
+		lobby.Until(() => Me.slot3csn == 0);
+		Open(2);
+		GameRun.Click("sellBtn");
+		Assert.Equal("Sell this 2-star hero for 200 coins?", PopupUI.instance.msgLabel.Text);
+		GameRun.Click("okButton");
+		lobby.Until(() => Cards().Length == 2);
+		Assert.Equal("Mage", tag.nameLabel.text);
+	}
+
 	static ManageMain Main()
 	{
 		return LobbySceneBase.instance.manageMain.GetComponent<ManageMain>();

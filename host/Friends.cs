@@ -21,7 +21,8 @@ public static class FriendParts
 			part.parent = go.transform;
 		list.gameObject.AddComponent<UIPanel>();
 		list.gameObject.AddComponent<UICustomGrid>();
-		list.friendPrefab = list.acceptPrefab = list.kakaoPrefab = FriendRow();
+		list.friendPrefab = list.acceptPrefab = FriendRow(true);
+		list.kakaoPrefab = FriendRow(false);
 		GameObject invite = Engine.Build("KakaoFriendListSlot", typeof(KakaoFriendListSlot));
 		Click(invite.GetComponent<KakaoFriendListSlot>().inviteBtn.gameObject, "ClickInvite");
 		list.invitePrefab = invite;
@@ -53,8 +54,8 @@ public static class FriendParts
 	}
 
 	// A friend's row (also a Kakao friend's and a request's): its buttons send their Click* to it; the cooldown shows
-	// in a label of its own.
-	static GameObject FriendRow()
+	// in a label of its own. The delete button only on the rows whose tab ClickDelete handles (not a Kakao friend's).
+	static GameObject FriendRow(bool delete)
 	{
 		GameObject go = Engine.Build("MyFriendListSlot", typeof(MyFriendListSlot));
 		MyFriendListSlot slot = go.GetComponent<MyFriendListSlot>();
@@ -63,7 +64,8 @@ public static class FriendParts
 		Click(slot.sendBtn.gameObject, "ClickSend");
 		Click(slot.sendAndRecvBtn.gameObject, "ClickRecvAndSend");
 		Click(slot.recvBtn.gameObject, "ClickRecv");
-		Click(Child(go, "deleteBtn"), "ClickDelete");
+		if (delete)
+			Click(Child(go, "deleteBtn"), "ClickDelete");
 		Part(slot.timeObjectPoint, "time", typeof(UILabel));
 		return go;
 	}

@@ -109,7 +109,7 @@ public static class ManageParts
 			icons.icons[i] = Part(icons.gameObject, ((AttackType)i).ToString(), typeof(UISprite)).GetComponent<UISprite>();
 	}
 
-	static void Stars(UIImageGauge gauge)
+	internal static void Stars(UIImageGauge gauge)
 	{
 		for (int i = 1; i <= 6; i++)
 			Part(gauge.gameObject, "star" + i, typeof(UISprite));

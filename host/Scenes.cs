@@ -53,7 +53,7 @@ public static class Scenes
 			Screen(LobbyScene.Friend, Make("FriendMain", FriendParts.Main, typeof(FriendMain)));
 			break;
 		case "lobby_userinfo":
-			LobbySceneBase.instance.userInfoMain = Screen(LobbyScene.UserInfo, Engine.Build("UserInfoMain", typeof(UserInfoMain)));
+			LobbySceneBase.instance.userInfoMain = Screen(LobbyScene.UserInfo, Make("UserInfoMain", UserInfoScreen, typeof(UserInfoMain)));
 			break;
 		case "sceneBase":
 			Base(typeof(LevelBase));
@@ -215,6 +215,18 @@ public static class Scenes
 	{
 		Part(go.GetComponent<ReadyMain>().currentStage, "number", typeof(UILabel));
 		ReadyParts.Main(go.GetComponent<ReadyMain>());
+	}
+
+	// The UserInfo screen's character info (MyCharacterInfo, as on the Manage screen): the viewed player's main
+	// character, without the party's buttons (its null checks leave them out).
+	static void UserInfoScreen(GameObject go)
+	{
+		MyCharacterInfo info = Part(go, "characterInfo", typeof(MyCharacterInfo)).GetComponent<MyCharacterInfo>();
+		Prefabs.CharacterInfo(info);
+		ManageParts.Stars(info.gradeGauge);
+		foreach (UIButton button in new[] { info.selectBtn, info.changeBtn, info.unselectBtn })
+			button.transform.parent = null;
+		info.selectBtn = info.changeBtn = info.unselectBtn = null;
 	}
 
 	// A lobby screen is shown only when it is the current one.

@@ -15,6 +15,16 @@ public class UserInfoMain : MonoBehaviour
 	}
 
 	/// <summary>
+	/// Each showing is of userData: the character info takes its main character anew (MyCharacterInfo reads it when
+	/// it has none).
+	/// </summary>
+	void OnEnable()
+	{
+		foreach (MyCharacterInfo info in GetComponentsInChildren<MyCharacterInfo>(true))
+			info.data = null;
+	}
+
+	/// <summary>
 	/// Shows userData again: the panels read it when they are enabled.
 	/// </summary>
 	public void Refresh()

@@ -122,12 +122,13 @@ public class FriendTests : IDisposable
 		MyFriendList list = OpenFriendScreen();
 		Assert.Equal("Friend (user1002)", Rows<MyFriendListSlot>());
 
+		// Beside the seeded players' requests to each new user.
 		Tab(4);
-		Assert.Equal("Ally", Rows<MyFriendListSlot>());
+		Assert.Equal("Ally, Hunter, Rival", Rows<MyFriendListSlot>());
 		Click(Find("acceptBtn"));
 		Assert.Equal("Be friends with Ally?", Popup());
-		lobby.Until(() => Rows<MyFriendListSlot>() == string.Empty);
-		Assert.Equal("0 requests", list.leftDescLabel.text);
+		lobby.Until(() => Rows<MyFriendListSlot>() == "Hunter, Rival");
+		Assert.Equal("2 requests", list.leftDescLabel.text);
 
 		Tab(3);
 		Assert.Equal("Ally", Rows<MyFriendListSlot>());
@@ -142,7 +143,11 @@ public class FriendTests : IDisposable
 	[Fact]
 	public void EachTabShowsItsPartAndItsRows()
 	{
-		SignIn(me => AsksMe("4002", "Ally", me));
+		SignIn(me =>
+		{
+			AsksMe("4002", "Ally", me);
+			Player("4003", "Bob");
+		});
 		MyFriendList list = OpenFriendScreen();
 		// First the Kakao friends who play.
 		Assert.True(list.listPanel.activeSelf);
@@ -154,12 +159,12 @@ public class FriendTests : IDisposable
 		Assert.True(list.rightDescLabel.gameObject.activeSelf);
 		Assert.Equal("Ally", Rows<MyFriendListSlot>());
 
-		// The requests (none) and the players recommended: neither friends nor Me.
+		// The requests (the seeded players') and the players recommended: neither friends, nor who asked, nor Me.
 		Tab(4);
 		Assert.True(list.acceptPanel.activeSelf);
 		Assert.False(list.listPanel.activeSelf);
-		Assert.Equal(string.Empty, Rows<MyFriendListSlot>());
-		lobby.Until(() => Rows<GameFriendInviteListSlot>(true) == "Hunter, Rival");
+		Assert.Equal("Hunter, Rival", Rows<MyFriendListSlot>());
+		lobby.Until(() => Rows<GameFriendInviteListSlot>(true) == "Bob");
 
 		// The Kakao contacts who do not play, with the invitations sent; an invitation counts.
 		Tab(1);
@@ -202,7 +207,7 @@ public class FriendTests : IDisposable
 	[Fact]
 	public void AddingAFoundPlayerShowsTheServersAnswer()
 	{
-		SignIn(me => AsksMe("4002", "Bob"));
+		SignIn(me => Player("4002", "Bob"));
 		string me = UserManager.instance.myUser.sid;
 		// Elsewhere, after this sign-in: Carl and Me became friends, Me asked Dan.
 		AsksMe("4003", "Carl", me);
@@ -211,18 +216,18 @@ public class FriendTests : IDisposable
 		OpenFriendScreen();
 		Tab(4);
 
+		// Rival (a seeded player) had asked: friends at once.
 		Search("Rival");
 		Click(Find("addBtn"));
-		Assert.Equal("Be friends with Rival?", Popup());
-		Assert.Equal("A friend request was sent to Rival.", Popup());
-		Assert.Equal(string.Empty, Rows<GameFriendInviteListSlot>());
-		Assert.Equal(FRIEND_STATE.REQUEST, Array.Find(UserManager.instance.GetFriendList(), u => u.nick == "Rival").buddystate);
+		Popup();
+		Assert.Equal("Rival is now your friend.", Popup());
 
-		// Bob had asked: friends at once.
 		Search("Bob");
 		Click(Find("addBtn"));
-		Popup();
-		Assert.Equal("Bob is now your friend.", Popup());
+		Assert.Equal("Be friends with Bob?", Popup());
+		Assert.Equal("A friend request was sent to Bob.", Popup());
+		Assert.Equal(string.Empty, Rows<GameFriendInviteListSlot>());
+		Assert.Equal(FRIEND_STATE.REQUEST, Array.Find(UserManager.instance.GetFriendList(), u => u.nick == "Bob").buddystate);
 
 		Search("Carl");
 		Click(Find("addBtn"));
@@ -256,7 +261,7 @@ public class FriendTests : IDisposable
 		Tab(4);
 		Click(Find("deleteBtn"));
 		Assert.Equal("Refuse the request from Ally?", Popup());
-		lobby.Until(() => Rows<MyFriendListSlot>() == string.Empty);
+		lobby.Until(() => Rows<MyFriendListSlot>() == "Hunter, Rival");
 		Assert.DoesNotContain("Ally", Ask("friendlist?sid=" + UserManager.instance.myUser.sid));
 
 		Tab(3);
@@ -264,6 +269,38 @@ public class FriendTests : IDisposable
 		Assert.Equal("Remove Eve from your friends?", Popup());
 		Assert.Equal("You cannot remove more friends today.", Popup());
 		Assert.Equal("Eve", Rows<MyFriendListSlot>());
+	}
+
+	// The seeded players ask each new user: one accepted, one refused; a visit shows the player's main character, each
+	// visit its own. A Kakao friend's row has no delete button (its tab has none).
+	[Fact]
+	public void TheSeededPlayersAskAndAVisitShowsTheirMainCharacter()
+	{
+		SignIn(me => lobby.server.world.ByNick("Hunter").Main.level = 5);
+		MyFriendList list = OpenFriendScreen();
+		Assert.Null(Find("deleteBtn"));
+		Click(Find("visitBtn"));
+		MyCharacterInfo info = UserInfoMain.instance.GetComponentInChildren<MyCharacterInfo>();
+		lobby.Until(() => info.nameLabel.text == "[EEAC4D]LV1[FFFFFF] Knight");
+		Assert.Equal(A.f.mu(info.data.character), info.gradeGauge.GetComponentsInChildren<UISprite>().Length);
+		Assert.Equal("150", info.hpLabel.text);
+		Click(Find("backButton"));
+		Assert.True(LobbySceneBase.IsCurrentScene(LobbyScene.Friend));
+
+		Tab(4);
+		Assert.Equal("Hunter, Rival", Rows<MyFriendListSlot>());
+		Assert.Equal("2 requests", list.leftDescLabel.text);
+		Click(Find("acceptBtn"));
+		Assert.Equal("Be friends with Hunter?", Popup());
+		lobby.Until(() => Rows<MyFriendListSlot>() == "Rival");
+		Click(Find("deleteBtn"));
+		Assert.Equal("Refuse the request from Rival?", Popup());
+		lobby.Until(() => Rows<MyFriendListSlot>() == string.Empty);
+
+		Tab(3);
+		Assert.Equal("Hunter", Rows<MyFriendListSlot>());
+		Click(Find("visitBtn"));
+		lobby.Until(() => info.nameLabel.text == "[EEAC4D]LV5[FFFFFF] Knight");
 	}
 
 	[Fact]
@@ -279,13 +316,13 @@ public class FriendTests : IDisposable
 		Assert.True(LobbySceneBase.IsCurrentScene(LobbyScene.UserInfo));
 		Assert.Equal("Ally", UserInfoMain.instance.userData.nick);
 
-		// A name in the chat: the player found, whom Me can ask.
+		// A name in the chat: the player found, whom Me can ask (Rival had asked: friends at once).
 		FriendInfoPopup.instance.SearchUser("Rival");
 		lobby.Until(() => FriendInfoPopup.instance.rootCamera.gameObject.activeSelf);
 		Assert.Equal("ID Rival", FriendInfoPopup.instance.msgLabel.Text);
 		Assert.Equal("Rival", UserInfoMain.instance.userData.nick);
 		Click(Find("AddFriendButton"));
 		Assert.Equal("Be friends with Rival?", Popup());
-		Assert.Equal("A friend request was sent to Rival.", Popup());
+		Assert.Equal("Rival is now your friend.", Popup());
 	}
 }

@@ -42,7 +42,7 @@ public class UserTests : IDisposable
 		UserManager.instance.ParseFriendList(lobby.Ask("friendlist?sid=" + UserManager.instance.myUser.sid + "&login=1&fid=1002"));
 
 		UserData[] friends = UserManager.instance.GetFriendList();
-		Assert.Single(friends);
+		Assert.Equal(3, friends.Length); // and the seeded players' requests
 		Assert.Same(friend, friends[0]);
 		Assert.True(friend.isKakaoFriend);
 		Assert.True(friend.usn > 0);

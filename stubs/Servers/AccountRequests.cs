@@ -43,6 +43,8 @@ namespace StandIn
 				if (w.ByNick(nick) != null)
 					return Error("login-already-exist-nick");
 				p = w.NewPlayer(r.Get("userid"), nick);
+				foreach (Player seed in w.seeded)
+					seed.requests.Add(p.usn);
 			}
 			p.img_url = r.Get("img_url");
 			p.channelkey = r.Get("channelkey");

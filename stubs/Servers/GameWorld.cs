@@ -169,6 +169,7 @@ namespace StandIn
 		public static readonly HashSet<string> NoSession = new HashSet<string> { "login", "withdrawcancel", "notice" };
 
 		public readonly List<Player> players = new List<Player>();
+		public readonly List<Player> seeded = new List<Player>(); // the players the world starts with
 		public readonly Random random = new Random();
 		long nextUsn = 1, nextIsn = 1, nextSn = 1;
 		int nextCsn = 1, nextSid = 1;
@@ -192,11 +193,13 @@ namespace StandIn
 			periodEnd = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + rankPeriod;
 			// The premium gacha's rebuy at a discount (RewardCharacterUI's rebuy button: category 1, index 5), not listed in the shop.
 			shop.Add(new ShopEntry { tab = 1, id = 5, price = 25, pricetype = 2 });
-			// Two other players, so that searches, ranks and random buddies have someone to show.
+			// Two other players, so that searches, ranks and random buddies have someone to show, and who ask each new user to
+			// be friends (Login).
 			string[] nicks = { "Rival", "Hunter" };
 			for (int i = 0; i < nicks.Length; i++)
 			{
 				Player p = NewPlayer("bot" + (i + 1), nicks[i]);
+				seeded.Add(p);
 				p.survivalBest = 1000 * (i + 1);
 				p.bossScore = 500 * (i + 1);
 				p.rating = p.newbieRating = 1000 + 50 * (i + 1);

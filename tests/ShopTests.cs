@@ -72,7 +72,7 @@ public class ShopTests : IDisposable
 	public void ACoinGachaBoughtFromTheListLowersTheCoinsAndAddsTheCharacter()
 	{
 		EnterLobby("ShopBuyEventDate");
-		Open(SHOP_TAB.GACHA, "Premium Gacha, Normal Gacha, Mage");
+		Open(SHOP_TAB.GACHA, "Premium Gacha, Normal Gacha, Friend Gacha, Mage");
 		// The first purchase's offer comes with the shop.
 		lobby.Until(() => LobbyMain.instance.shopBuyEvent.okBtn.gameObject.activeInHierarchy);
 		GameRun.Click("okBtn");
@@ -92,7 +92,7 @@ public class ShopTests : IDisposable
 	public void ACharacterCardSpendsTheGemsThenAGachaThatCannotBeAffordedShowsTheShortfallAndLeadsToTheGemTab()
 	{
 		EnterLobby("ShopBuyEventDate", "FirstBuyDate");
-		Open(SHOP_TAB.GACHA, "Premium Gacha, Normal Gacha, Mage");
+		Open(SHOP_TAB.GACHA, "Premium Gacha, Normal Gacha, Friend Gacha, Mage");
 		Buy("Mage");
 		Assert.Equal("LV1[FFFFFF] Mage", CharacterBuyPopupUI.instance.nameLabel.text);
 		GameRun.Click("CharacterBuyPopupUI(Clone)/rootCamera/onPressOkButton");
@@ -112,12 +112,39 @@ public class ShopTests : IDisposable
 	}
 
 	[Fact]
+	public void TheFriendPointGachaNeedsFriendPointsAndTheFriendsPointsPickedUpBuyACharacter()
+	{
+		EnterLobby("ShopBuyEventDate", "FirstBuyDate");
+		lobby.Until(() => LobbyMain.instance.friendShipRewardPanel.activeSelf);
+		Open(SHOP_TAB.GACHA, "Premium Gacha, Normal Gacha, Friend Gacha, Mage");
+		// No friend points yet: the confirm shows the shortfall and nothing is sent.
+		Buy("Friend Gacha");
+		Assert.Equal("10", RewardCharacterUI.instance.priceInfo.priceLabel.text);
+		GameRun.Click("RewardCharacterUI(Clone)/rootCamera/buyButton");
+		Assert.Equal(Localization.Localize("SHOP4"), Popup);
+		GameRun.Click("PopupUI(Clone)/rootCamera/okButton");
+		Assert.Equal(3, Me.character_list.Count);
+
+		// The friend's 10 points picked up in the lobby buy it: the label drops by the price, a character of grade 1 to 4.
+		GameRun.Click("ShopMain/backButton");
+		GameRun.Click("pickupButton");
+		lobby.Until(() => Me.friendship == 10);
+		Open(SHOP_TAB.GACHA, "Premium Gacha, Normal Gacha, Friend Gacha, Mage");
+		ShopMain shop = (ShopMain)UnityEngine.Object.FindObjectOfType(typeof(ShopMain));
+		Assert.Equal("10/1000", shop.friendPointLabel.text);
+		Buy("Friend Gacha");
+		GameRun.Click("RewardCharacterUI(Clone)/rootCamera/buyButton");
+		lobby.Until(() => Me.character_list.Count == 4 && shop.friendPointLabel.text == "0/1000");
+		Assert.InRange(A.f.mu(Me.character_list[3].character), 1, 4);
+	}
+
+	[Fact]
 	public void TheServersDiscountsAndBonusesAreMergedIntoTheTabsAndTheDiscountIsCharged()
 	{
 		lobby.server.world.shop.First(e => e.tab == 1 && e.id == 1).sale_price = 20;
 		lobby.server.world.shop.First(e => e.tab == 3 && e.id == 21).sale_bonus = 500;
 		EnterLobby("ShopBuyEventDate", "FirstBuyDate");
-		Open(SHOP_TAB.GACHA, "Premium Gacha, Normal Gacha, Mage");
+		Open(SHOP_TAB.GACHA, "Premium Gacha, Normal Gacha, Friend Gacha, Mage");
 		ShopItemSlot premium = Slots()[0], normal = Slots()[1];
 		Assert.True(premium.discount[1].activeSelf && !normal.discount[1].activeSelf);
 		Assert.Equal("20", premium.discount[1].GetComponent<UILabel>().text);

@@ -63,8 +63,8 @@ namespace StandIn
 			List<object> gacha = new List<object>();
 			if (e.tab == 1 || e.slot_type == 1)
 			{
-				// The gacha's grades as the client spins them: the normal gacha (id 2) 1 to 4, the premium one (and its rebuy) 2 to 6.
-				int ctype = e.slot_type == 1 && e.character_id != 0 ? e.character_id : e.id == 2 ? r.world.RandomCharacter(1, 4) : r.world.RandomCharacter(2, 6);
+				// The gacha's grades as the client spins them: the premium one in gems (and its rebuy) 2 to 6, one in coins or friend points 1 to 4.
+				int ctype = e.slot_type == 1 && e.character_id != 0 ? e.character_id : e.pricetype != 2 ? r.world.RandomCharacter(1, 4) : r.world.RandomCharacter(2, 6);
 				bool isNew = !p.history.Contains(ctype);
 				OwnedChar c = r.world.AddChar(p, ctype);
 				gacha.Add(J("character", J("csn", c.csn, "ctype", c.ctype, "new_char_hist", isNew)));

@@ -418,6 +418,7 @@ public class LevelResultUIPanel : MonoBehaviour
     void SetBossResult(string text)
     {
         bossResultPanel.gameObject.SetActive(true);
+        UserManager.instance.ParseRewardInfoList(text); // the totals it carries: the honor the raid added
 
         JsonReader reader = new JsonReader(text);
 

@@ -5,7 +5,8 @@ using UnityEngine;
 /// The message box: one MessageListSlot per message, fetched from the server each time the box is shown. A row's
 /// read (SendReadMessage) receives its reward and the row goes; an expired row goes at once (RemoveMessage).
 /// Reply of "getmessagelist": now, message_list [{sn, send_type, msg_type, send_ctype, char_id, msg_value, qty,
-/// send_usn, send_nick, expire_dt}]. Reply of "readmessage": sn and the user's totals (as geteventreward's).
+/// send_usn, send_nick, expire_dt}]. Reply of "readmessage": sn and the user's totals (as geteventreward's), and for a
+/// character ticket the character drawn (gacha_list, as a gacha's).
 /// </summary>
 public class MessageList : MonoBehaviour
 {
@@ -83,6 +84,11 @@ public class MessageList : MonoBehaviour
 			if (JsonUtil.IsPropertyName(reader, "sn"))
 			{
 				RemoveMessage(JsonUtil.GetValueLong(reader));
+			}
+			else if (JsonUtil.IsPropertyName(reader, "gacha_list"))
+			{
+				// A character ticket's draw: the gacha popup it opened (MessageListSlot) takes it as a gacha reply.
+				RewardCharacterUI.instance.SendMessage("onSuccess", text);
 			}
 		}
 		SingletonMono<EventManager>.Instance.dispatchEvent(new CustomEventObj(CustomEventObj.UI_UPDATE));

@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// A game mode button: opens the Games screen, then dispatches UI_GAME_MODE with its GAME_MODE as
-/// "param", which GamesMain.OnSelectMode casts back (as GamesMain.ClickPVP does for PVP).
+/// "param", which GamesMain.OnSelectMode casts back (as GamesMain.ClickPVP does for PVP). A versus button first sets
+/// UserManager.isPVPNewbie to its mode (ClickPVP clears it for PVP): the rank and start requests follow that flag.
 /// </summary>
 public class OpenGameMode : MonoBehaviour
 {
@@ -10,6 +11,8 @@ public class OpenGameMode : MonoBehaviour
 
 	void OnClick()
 	{
+		if (gameMode == GAME_MODE.PVP || gameMode == GAME_MODE.PVPNEWBIE)
+			UserManager.instance.isPVPNewbie = gameMode == GAME_MODE.PVPNEWBIE;
 		LobbySceneBase.instance.SwitchScene(LobbyScene.Games);
 
 		CustomEventObj evt = new CustomEventObj(CustomEventObj.UI_GAME_MODE);

@@ -7,7 +7,8 @@ using static Prefabs;
 
 // The boss raid as the game joins it: from the boss mode the raid starts (bossstart), LevelManager_Boss runs the boss
 // stage, AI_Boss fights with the skills of its phases (the host's boss: Prefabs.Boss; its stage: BossParts) until
-// the hero falls, and bossend reports the points the result shows. Then the rules the boss's choice and hits rest on.
+// the hero falls, and bossend reports the points the result shows (and the honor they add, which the boss panel shows).
+// Then the rules the boss's choice and hits rest on.
 [Collection("Engine")]
 public class BossTests : IDisposable
 {
@@ -114,6 +115,8 @@ public class BossTests : IDisposable
 			GameRun.Click("bossOkButton");
 			game.Until(() => game.scene == "lobby_history" && GameRun.Shown("GamesMain"));
 			Assert.Equal(GAME_MODE.BOSS, GamesMain.GetMode());
+			// The points went to the honor, which the boss panel shows.
+			Assert.Equal(points.ToString("#,###0"), GameRun.Find("GamesMain/boss/honorLabel").GetComponent<UILabel>().text);
 		}
 	}
 

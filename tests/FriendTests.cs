@@ -154,12 +154,12 @@ public class FriendTests : IDisposable
 		Assert.True(list.rightDescLabel.gameObject.activeSelf);
 		Assert.Equal("Ally", Rows<MyFriendListSlot>());
 
-		// The requests (none) and the players recommended: neither friends nor Me.
+		// The requests (none) and five players recommended: neither friends nor Me.
 		Tab(4);
 		Assert.True(list.acceptPanel.activeSelf);
 		Assert.False(list.listPanel.activeSelf);
 		Assert.Equal(string.Empty, Rows<MyFriendListSlot>());
-		lobby.Until(() => Rows<GameFriendInviteListSlot>(true) == "Hunter, Rival");
+		lobby.Until(() => System.Text.RegularExpressions.Regex.IsMatch(Rows<GameFriendInviteListSlot>(), "^((Hunter|Rival|Ranker[0-9]+)(, |$)){5}$"));
 
 		// The Kakao contacts who do not play, with the invitations sent; an invitation counts.
 		Tab(1);

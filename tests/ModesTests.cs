@@ -18,14 +18,15 @@ public class ModesTests : IDisposable
 		game.Dispose();
 	}
 
-	// Into the lobby; Hero has played survival once (best 5000) in the current ranking period, which the others may end.
+	// Into the lobby; Hero has played survival once (best 1500: second, behind Hunter) in the current ranking period, which
+	// the others may end.
 	Player Start(int others = 0, bool periodEnded = false)
 	{
 		game.ToLobby("Hero");
 		lock (game.server.world)
 		{
 			Player me = game.server.world.ByNick("Hero");
-			me.survivalBest = 5000;
+			me.survivalBest = 1500;
 			me.survivalPlays = 1;
 			for (int i = 1; i <= others; i++)
 			{
@@ -82,34 +83,39 @@ public class ModesTests : IDisposable
 	public void EachModeShowsMyRankAndARankingPageAndTheLastPeriodsRewardGoesIntoTheCoins()
 	{
 		Player me = Start(0, true);
-		Open("survivorButton", "Hero");
+		me.rating = 1020; // and a regular PvP game, won
+		me.pvpPlays = 1;
+		Open("survivorButton", "Hunter");
 		SurvivorLabel survivor = games.modeData[(int)GAME_MODE.SURVIVOR].GetComponent<SurvivorLabel>();
-		Assert.Equal("1", survivor.rankLabel.text);
-		Assert.Equal("Rank (33%)", survivor.rankStaticLabel.text);
-		Assert.Equal("Hero, Hunter, Rival", string.Join(", ", Rows().Select(r => r.nickLabel.Text)));
+		Assert.Equal("2", survivor.rankLabel.text);
+		Assert.Equal("Rank (67%)", survivor.rankStaticLabel.text);
+		Assert.Equal("Hunter, Hero, Rival", string.Join(", ", Rows().Select(r => r.nickLabel.Text)));
 
-		// Hero ended the last period first: its reward (the table's survivor rank 1: 3000 coins) waits, and is taken.
+		// Hero ended the last period second: its reward (the table's survivor ranks 2-3: 500 coins) waits, and is taken.
 		Assert.True(games.rewardButton.gameObject.activeSelf);
 		GameRun.Click("rewardButton");
 		game.Until(() => games.rewardResultPanel.gameObject.activeSelf);
-		Assert.Equal(6000, UserManager.instance.myUser.coin);
-		Assert.Equal(6000, me.coin);
-		Assert.Equal("3000 coins", games.rewardResultPanel.itemSlots[0].textLabel.text);
+		Assert.Equal(3500, UserManager.instance.myUser.coin);
+		Assert.Equal(3500, me.coin);
+		Assert.Equal("500 coins", games.rewardResultPanel.itemSlots[0].textLabel.text);
 		Assert.False(games.rewardButton.gameObject.activeSelf);
 		GameRun.Click("rewardResultPanel/closeButton");
 
-		// The other modes: Hero has not played them; the players who have are listed.
+		// The other modes: the players who have played them are listed; in both versus modes the seeded ones fill more
+		// than a page. The newcomers' panel shows its own standing: none for Hero, who has played regular PvP only.
 		Back();
-		Open("pvpButton", "Hunter");
-		Assert.Equal("-", games.modeData[(int)GAME_MODE.PVP].GetComponent<PVPLabel>().rankLabel.text);
-		Assert.Equal("1,100", Rows()[0].scoreLabel.text);
+		Open("pvpButton", "Ranker60");
+		Assert.Equal("1,020", games.modeData[(int)GAME_MODE.PVP].GetComponent<PVPLabel>().scoreLabel.text);
+		Assert.Equal("1,300", Rows()[0].scoreLabel.text);
+		Assert.Equal("1..50", Ranks());
 		Back();
 		Open("bossButton", "Hunter");
 		Assert.Equal("-", games.modeData[(int)GAME_MODE.BOSS].GetComponent<BossModeLabel>().rankLabel.text);
 		Assert.Equal("1,000", Rows()[0].scoreLabel.text);
 		Back();
-		Open("pvpNewbieButton", "Hunter");
-		Assert.Equal("-", games.modeData[(int)GAME_MODE.PVPNEWBIE].GetComponent<PVPNewbieLabel>().rankLabel.text);
+		Open("pvpNewbieButton", "Ranker60");
+		PVPNewbieLabel newbie = games.modeData[(int)GAME_MODE.PVPNEWBIE].GetComponent<PVPNewbieLabel>();
+		Assert.Equal(new[] { "-", "1,000", "0" }, new[] { newbie.rankLabel.text, newbie.scoreLabel.text, newbie.playCountLabel.text });
 	}
 
 	// Pages of fifty: pulling past the end asks the next page, past the start the previous one (none before page 1, none
@@ -118,7 +124,7 @@ public class ModesTests : IDisposable
 	public void PagesFollowThePullOneRequestAtATime()
 	{
 		Start(120);
-		Open("survivorButton", "Hero");
+		Open("survivorButton", "Hunter");
 		Assert.Equal("1..50", Ranks());
 
 		// Previous before page 1, and previous while the next page is on its way: refused (the server holds its replies).
@@ -146,7 +152,7 @@ public class ModesTests : IDisposable
 		}
 		game.Until(() => Ranks() == "51..100");
 
-		// Around me: Hero is first, on page 1.
+		// Around me: Hero is second, on page 1.
 		GameRun.Click("myRankCheckbox");
 		game.Until(() => Ranks() == "1..50");
 	}
@@ -157,7 +163,7 @@ public class ModesTests : IDisposable
 	public void TheRewardButtonShowsForAnUntakenRewardOfARankOrGamesInTheLastPeriod()
 	{
 		Start();
-		Open("survivorButton", "Hero");
+		Open("survivorButton", "Hunter");
 		Assert.False(games.rewardButton.gameObject.activeSelf);
 		foreach (var reply in new[] {
 			new { prev = "\"prev_rank\":2,\"prev_play_cnt\":0", flags = "\"reward_rank_yn\":false,\"reward_playcnt_yn\":true,\"reward_yn\":true", shown = true },
@@ -172,7 +178,7 @@ public class ModesTests : IDisposable
 	}
 
 	// Honor for a character ticket of 3 to 6 stars: goods index n costs honorNum[n - 1]; with too little honor the exchange
-	// closes with ERROR34.
+	// closes with ERROR34. The ticket waits in the message box, where its read draws a character of its stars.
 	[Fact]
 	public void HonorBuysAStarTicketAtItsPriceAndNotBelowIt()
 	{
@@ -196,5 +202,16 @@ public class ModesTests : IDisposable
 		Assert.Equal(0, me.honor);
 		// The 4-star ticket (REWARD_TYPE CHARACTER_GACHA4) is shown.
 		Assert.Equal(Localization.Localize("REWARDNAME24"), RewardItemUI.instance.countLabel.text);
+
+		UICamera.Click(RewardItemUI.instance.closeButton.gameObject);
+		Back();
+		Back();
+		GameRun.Click("messageButton");
+		game.Until(() => GameRun.Find("messageList").GetComponentsInChildren<MessageListSlot>().Any(m => m.data.msg_type == 24));
+		MessageListSlot ticket = GameRun.Find("messageList").GetComponentsInChildren<MessageListSlot>().First(m => m.data.msg_type == 24);
+		UICamera.Click(ticket.GetComponentInChildren<ClickMessageToParent>().gameObject); // its read button
+		UICamera.Click(RewardCharacterUI.instance.buyButton.gameObject);
+		game.Until(() => UserManager.instance.myUser.character_list.Exists(c => A.f.mu(c.character) == 4));
+		Assert.Contains(me.chars, c => A.f.mu(c.ctype) == 4);
 	}
 }

@@ -9,15 +9,15 @@ using Xunit;
 [Collection("Engine")]
 public class PvpTests
 {
-	// Once the lobby takes touches: its mode screen, that mode's button, then the Ready screen; its start button's
-	// ClickStartGame.
+	// Once the lobby takes touches: its mode screen, that mode's button (once its ranking, and so the rating the lineup is
+	// sent with, has come), then the Ready screen; its start button's ClickStartGame.
 	static ClickStartGame ToReady(GameRun game, string modeButton)
 	{
 		game.Until(() => LobbySceneBase.instance.GetComponent<UICamera>().IsCollisionEnabled());
 		GameRun.Click("gameModeButton");
 		game.Until(() => GameRun.Shown(modeButton));
 		GameRun.Click(modeButton);
-		game.Until(() => GameRun.Shown("readyButton"));
+		game.Until(() => GameRun.Shown("readyButton") && null != UnityEngine.Object.FindObjectOfType(typeof(RankListSlot)));
 		GameRun.Click("readyButton");
 		game.Until(() => GameRun.Shown("startButton"));
 		return GameRun.Find("startButton").GetComponent<ClickStartGame>();
@@ -34,12 +34,12 @@ public class PvpTests
 			game.Until(() => start.pvpClient.GetConnectionStatus() == PVPClient.State.Login);
 			GameRun.Click("startButton");
 
-			// Alone on the PvP server, Ann meets her own lineup: the opponent, three against three in the arena.
+			// Alone on the PvP server, Ann meets the seeded player rated nearest her 1,000: three against three in the arena.
 			game.Until(() => game.scene == "stage_pvp" && LevelManager.instance.GetEnemyAIList().Length == 3);
 			Assert.IsType<LevelManager_PvP>(LevelManager.instance);
 			Assert.Equal("pvp", me.game.mode);
-			Assert.Equal(me.usn, UserManager.instance.remote_userinfo.usn);
-			Assert.Equal("Ann", UserManager.instance.remote_userinfo.nick);
+			Assert.Equal(game.server.world.ByNick("Ranker30").usn, UserManager.instance.remote_userinfo.usn);
+			Assert.Equal("Ranker30", UserManager.instance.remote_userinfo.nick);
 			Assert.Equal(3, LevelManager.instance.GetPvPAIList().Length);
 			AI enemy = LevelManager.instance.GetEnemyAI(1);
 			GameRun.Click("enemyCamera1");
@@ -58,36 +58,26 @@ public class PvpTests
 	}
 
 	[Fact]
-	public void ANewcomersLineupIsItsReadyPartySentToTheLowRankSearchAndItsMatchStartsWithPvpnewbiestart()
+	public void TheNewcomersButtonSendsTheLineupToTheLowRankSearchWhoseSeededOpponentsMatchStartsWithPvpnewbiestart()
 	{
 		using (GameRun game = new GameRun())
 		{
 			game.ToLobby("Ann");
 			Player me = game.server.world.BySid(UserManager.instance.myUser.sid);
-			// A newcomer (the login's pvp_newbie) whose party has levels, enchants, strategies and equipment of its own.
-			UserManager.instance.isPVPNewbie = true;
-			for (int slot = 1; slot <= 3; slot++)
-			{
-				CharacterData c = UserManager.instance.GetSlotCharacterData(slot);
-				c.level = 2 + slot;
-				c.enchant = slot;
-				c.strategyType = (StrategyType)(slot - 1);
-				c.weaponId = 10 * slot;
-				c.armorId = 10 * slot + 1;
-			}
 			ClickStartGame start = ToReady(game, "pvpNewbieButton");
 			game.Until(() => start.pvpClient.GetConnectionStatus() == PVPClient.State.Login);
 			GameRun.Click("startButton");
 
-			// Alone in the low rank, the lineup sent comes back as the opponent's, slot by slot.
+			// In the low rank, the seeded player whose newbie rating is nearest Ann's 1,000: its party, slot by slot.
 			game.Until(() => game.scene == "stage_pvp");
 			Assert.Equal("pvpnewbie", me.game.mode);
-			for (int slot = 1; slot <= 3; slot++)
+			Player seed = game.server.world.ByNick("Ranker30");
+			Assert.Equal(seed.usn, UserManager.instance.remote_userinfo.usn);
+			for (int slot = 0; slot < 3; slot++)
 			{
-				CharacterData mine = UserManager.instance.GetSlotCharacterData(slot);
-				CharacterData theirs = UserManager.instance.remote_userinfo.character_list[slot - 1];
-				Assert.Equal(new object[] { mine.character, 2 + slot, slot, (StrategyType)(slot - 1), 10 * slot, 10 * slot + 1 },
-					new object[] { theirs.character, theirs.level, theirs.enchant, theirs.strategyType, theirs.weaponId, theirs.armorId });
+				CharacterData theirs = UserManager.instance.remote_userinfo.character_list[slot];
+				Assert.Equal(new object[] { seed.chars[slot].ctype, 2, (StrategyType)((seed.usn + slot) % 3) },
+					new object[] { theirs.character, theirs.level, theirs.strategyType });
 			}
 		}
 	}

@@ -27,6 +27,7 @@ public class GameRun : IDisposable
 		Time.timeScale = 1f;
 		url = "http://127.0.0.1:" + server.Start(0) + "/";
 		chat.FindUser = pvp.FindUser = server.FindUser;
+		pvp.Seed(server.world);
 		chat.Start(0);
 		pvp.Start(0);
 		Settings.Set("chat_port", chat.Port.ToString());

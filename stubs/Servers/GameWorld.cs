@@ -185,11 +185,14 @@ namespace StandIn
 		// The rankings run in periods of rankPeriod seconds (settings' rank_period, else a week) from the start.
 		public long rankPeriod = Settings.GetInt("rank_period") > 0 ? Settings.GetInt("rank_period") : 7 * 86400;
 		public long periodEnd;
+		public const int RankedSeeds = 60;
+		public readonly List<Player> seeded = new List<Player>();
 
 		public GameWorld()
 		{
 			LoadTables(Path.Combine(Settings.Root, "src", "Resources", "text", "data"));
 			periodEnd = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + rankPeriod;
+			SeedRanked();
 			// The premium gacha's rebuy at a discount (RewardCharacterUI's rebuy button: category 1, index 5), not listed in the shop.
 			shop.Add(new ShopEntry { tab = 1, id = 5, price = 25, pricetype = 2 });
 			// Two other players, so that searches, ranks and random buddies have someone to show.
@@ -201,6 +204,22 @@ namespace StandIn
 				p.bossScore = 500 * (i + 1);
 				p.rating = p.newbieRating = 1000 + 50 * (i + 1);
 				p.survivalPlays = p.bossPlays = p.pvpPlays = p.newbiePlays = 1;
+			}
+		}
+
+		/// <summary>Ranked players enough for a second ranking page in both versus modes (PlayRequests' pages of 50), whose
+		/// parties are their PvP lineups (PvpServer.Seed): the n-th is rated 700 + 10 n, has played n games and has its party
+		/// at level 1 + n / 20.</summary>
+		void SeedRanked()
+		{
+			for (int n = 1; n <= RankedSeeds; n++)
+			{
+				Player p = NewPlayer("ranker" + n, "Ranker" + n);
+				p.rating = p.newbieRating = 700 + 10 * n;
+				p.pvpPlays = p.newbiePlays = n;
+				foreach (OwnedChar c in p.chars)
+					c.level = 1 + n / 20;
+				seeded.Add(p);
 			}
 		}
 
@@ -319,6 +338,14 @@ namespace StandIn
 			p.chars.Add(c);
 			p.history.Add(ctype);
 			return c;
+		}
+
+		/// <summary>A new character of that type for the player, as a gacha_list entry (new_char_hist: the first of its type).</summary>
+		public object GiveCharacter(Player p, int ctype)
+		{
+			bool isNew = !p.history.Contains(ctype);
+			OwnedChar c = AddChar(p, ctype);
+			return GameRequest.J("character", GameRequest.J("csn", c.csn, "ctype", c.ctype, "new_char_hist", isNew));
 		}
 
 		public long AddItem(Player p, int itemId)

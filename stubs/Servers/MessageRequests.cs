@@ -21,7 +21,8 @@ namespace StandIn
 			return J("now", r.now, "message_list", r.player.inbox.Select(m => m.Json()).ToList());
 		}
 
-		/// <summary>readmessage?sid&amp;sn: receives the message's reward; the message leaves the box.</summary>
+		/// <summary>readmessage?sid&amp;sn: receives the message's reward (a character ticket of n stars: a character of grade n, in
+		/// gacha_list); the message leaves the box.</summary>
 		static object ReadMessage(GameRequest r)
 		{
 			Player p = r.player;
@@ -29,9 +30,15 @@ namespace StandIn
 			if (m == null)
 				return Error("no-such-message");
 			p.inbox.Remove(m);
-			r.world.Give(p, m.msg_type, m.qty, r.now);
-			return J("sn", m.sn, "coin", p.coin, "cash", p.cash, "life", p.life.Count(r.now), "friendship_pnt", p.friendship,
+			int stars = m.msg_type - GameWorld.CharacterGacha1 + 1;
+			object drawn = stars >= 1 && stars <= 6 ? r.world.GiveCharacter(p, r.world.RandomCharacter(stars, stars)) : null;
+			if (drawn == null)
+				r.world.Give(p, m.msg_type, m.qty, r.now);
+			Dictionary<string, object> reply = J("sn", m.sn, "coin", p.coin, "cash", p.cash, "life", p.life.Count(r.now), "friendship_pnt", p.friendship,
 				"honor_pnt", p.honor, "unread_msg_cnt", p.inbox.Count);
+			if (drawn != null)
+				reply["gacha_list"] = new[] { drawn };
+			return reply;
 		}
 	}
 }

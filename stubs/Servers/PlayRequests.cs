@@ -82,8 +82,8 @@ namespace StandIn
 		}
 
 		/// <summary>gameover (cleared) / gameoverfailed / bossend ?sid&gamekey&coin&chestopencnt&tagcnt + exp.. (stage), points&round
-		/// (survival) or points (boss): the coins picked up are kept, the party gains exp, a cleared stage or won PvP game
-		/// leaves three chests (getdropitem).</summary>
+		/// (survival) or points (boss, added to the honor): the coins picked up are kept, the party gains exp, a cleared stage or
+		/// won PvP game leaves three chests (getdropitem).</summary>
 		static object End(GameRequest r, bool cleared)
 		{
 			EndPeriod(r);
@@ -112,7 +112,7 @@ namespace StandIn
 				p.bossScore = Math.Max(p.bossScore, points);
 				p.honor += points;
 				p.bossPlays++;
-				return J("now", now, "unread_msg_cnt", 0, "play_cnt", p.bossPlays, "points", points);
+				return J("now", now, "unread_msg_cnt", 0, "play_cnt", p.bossPlays, "points", points, "honor_pnt", p.honor);
 			}
 			if (g.mode == "pvp")
 				Duel(ref p.rating, ref p.winCnt, ref p.winSt, ref p.pvpPlays, cleared);
@@ -192,7 +192,8 @@ namespace StandIn
 			return reply;
 		}
 
-		/// <summary>exchangehonorpnt?sid&goods_index=1..4: honor (HonorChanging's prices) for a character gacha ticket of 3 to 6 stars.</summary>
+		/// <summary>exchangehonorpnt?sid&goods_index=1..4: honor (HonorChanging's prices) for a character gacha ticket of 3 to 6 stars,
+		/// sent to the message box (read there, it draws the character).</summary>
 		static object ExchangeHonor(GameRequest r)
 		{
 			int[] prices = { 0, 300000, 500000, 800000 };
@@ -202,7 +203,9 @@ namespace StandIn
 			if (r.player.honor < prices[index - 1])
 				return Error("not-enough-honor-pnt");
 			r.player.honor -= prices[index - 1];
-			return J("msg_type", GameWorld.CharacterGacha1 - 1 + 3 + (index - 1), "honor_pnt", r.player.honor);
+			int ticket = GameWorld.CharacterGacha1 - 1 + 3 + (index - 1);
+			r.world.Send(r.player, ticket, 1, r.now + GameWorld.MessageDays * 86400);
+			return J("msg_type", ticket, "honor_pnt", r.player.honor);
 		}
 
 		static int Score(Player p, string mode)

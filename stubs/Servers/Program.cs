@@ -14,6 +14,7 @@ static class Program // (not public: the tests see the host's Program)
 		chat.Start(Settings.GetInt("chat_port"));
 		Console.WriteLine("chat server on 127.0.0.1:" + chat.Port);
 		PvpServer pvp = new PvpServer { FindUser = http.FindUser };
+		pvp.Seed(http.world);
 		pvp.Start(Settings.GetInt("pvp_port"));
 		Console.WriteLine("PvP server on 127.0.0.1:" + pvp.Port);
 		Console.WriteLine("chat test server on 127.0.0.1:" + new ChatTestServer { FindUser = http.FindUser }.Start(Settings.GetInt("chat_test_port")));

@@ -1,15 +1,17 @@
 // Stand-in for the game's PvP match server (not rebuilt): answers a submitted lineup with an opponent's lineup.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Nettention.Proud;
 
 namespace StandIn
 {
 	/// <summary>
 	/// Receives through the game's own PVPServerC2S.Stub and answers through PVPServerS2C.Proxy.
-	/// Every lineup received is kept (the latest per user, normal and low-rank apart). A new one is
-	/// answered with the kept lineup of another user whose elo is nearest, or with the sender's own
-	/// when there is none: SendMyPartyInfo -> SearchPVPOpponentResult, SendMyPartyInfo2/3 ->
+	/// Every lineup received is kept (the latest per user, normal and low-rank apart), and so are the
+	/// game server's seeded players' (Seed). A new one is answered with the kept lineup of another user
+	/// whose rating (the elo of SendMyPartyInfo/2, the pscore of 3 and low rank) is nearest, or with the
+	/// sender's own when there is none: SendMyPartyInfo -> SearchPVPOpponentResult, SendMyPartyInfo2/3 ->
 	/// SearchPVPOpponentResult2, SendMyLowRankPartyInfo -> SearchLowRankPVPOpponentResult.
 	/// </summary>
 	public class PvpServer
@@ -65,10 +67,27 @@ namespace StandIn
 			stub.SendMyPartyInfo2 = (remote, context, profile_url, elo, c1, l1, e1, s1, c2, l2, e2, s2, c3, l3, e3, s3, i1, i2, i3, i4, i5, i6) =>
 				Answer(false, Match(normal, Make(remote, profile_url, elo, c1, l1, e1, s1, c2, l2, e2, s2, c3, l3, e3, s3, new int[] { i1, i2, i3, i4, i5, i6 })), remote);
 			stub.SendMyPartyInfo3 = (remote, context, profile_url, pscore, elo, c1, l1, e1, s1, c2, l2, e2, s2, c3, l3, e3, s3, i1, i2, i3, i4, i5, i6) =>
-				Answer(false, Match(normal, Make(remote, profile_url, elo, c1, l1, e1, s1, c2, l2, e2, s2, c3, l3, e3, s3, new int[] { i1, i2, i3, i4, i5, i6 })), remote);
+				Answer(false, Match(normal, Make(remote, profile_url, pscore, c1, l1, e1, s1, c2, l2, e2, s2, c3, l3, e3, s3, new int[] { i1, i2, i3, i4, i5, i6 })), remote);
 			stub.SendMyLowRankPartyInfo = (remote, context, profile_url, pscore, elo, c1, l1, e1, s1, c2, l2, e2, s2, c3, l3, e3, s3, i1, i2, i3, i4, i5, i6) =>
-				Answer(true, Match(lowRank, Make(remote, profile_url, elo, c1, l1, e1, s1, c2, l2, e2, s2, c3, l3, e3, s3, new int[] { i1, i2, i3, i4, i5, i6 })), remote);
+				Answer(true, Match(lowRank, Make(remote, profile_url, pscore, c1, l1, e1, s1, c2, l2, e2, s2, c3, l3, e3, s3, new int[] { i1, i2, i3, i4, i5, i6 })), remote);
 			server.Start(port);
+		}
+
+		/// <summary>Keeps the lineups of the game server's seeded players (who wear no equipment): each one's party (main,
+		/// slot 2, slot 3; strategies in turn from usn % 3) at its rating in the normal pool and at its newbie rating in the
+		/// low-rank one.</summary>
+		public void Seed(GameWorld world)
+		{
+			lock (world)
+				foreach (Player p in world.seeded)
+				{
+					OwnedChar[] party = { p.Main, p.Char(p.slot2csn), p.Char(p.slot3csn) };
+					foreach (bool low in new[] { false, true })
+						(low ? lowRank : normal).Add(new Lineup { owner = "seed" + p.usn, usn = (int)p.usn, nick = p.nick, profile_url = p.img_url,
+							elo = low ? p.newbieRating : p.rating, charid = party.Select(c => c.ctype).ToArray(),
+							level = party.Select(c => (short)c.level).ToArray(), enchant = party.Select(c => (short)c.enchant).ToArray(),
+							stratery = Enumerable.Range(0, 3).Select(k => (byte)((p.usn + k) % 3)).ToArray(), items = new int[6] });
+				}
 		}
 
 		public void Stop()

@@ -65,9 +65,7 @@ namespace StandIn
 			{
 				// The gacha's grades as the client spins them: the normal gacha (id 2) 1 to 4, the premium one (and its rebuy) 2 to 6.
 				int ctype = e.slot_type == 1 && e.character_id != 0 ? e.character_id : e.id == 2 ? r.world.RandomCharacter(1, 4) : r.world.RandomCharacter(2, 6);
-				bool isNew = !p.history.Contains(ctype);
-				OwnedChar c = r.world.AddChar(p, ctype);
-				gacha.Add(J("character", J("csn", c.csn, "ctype", c.ctype, "new_char_hist", isNew)));
+				gacha.Add(r.world.GiveCharacter(p, ctype));
 			}
 			else if (e.tab == 2)
 				p.expBoosterEnd = Math.Max(p.expBoosterEnd, r.now) + (e.sale_bonus > 0 ? e.sale_bonus : e.bonus_value > 0 ? e.bonus_value : 3600);

@@ -159,12 +159,12 @@ public class FriendTests : IDisposable
 		Assert.True(list.rightDescLabel.gameObject.activeSelf);
 		Assert.Equal("Ally", Rows<MyFriendListSlot>());
 
-		// The requests (the seeded players') and the players recommended: neither friends, nor who asked, nor Me.
+		// The requests (the seeded players') and five players recommended: neither friends, nor who asked, nor Me.
 		Tab(4);
 		Assert.True(list.acceptPanel.activeSelf);
 		Assert.False(list.listPanel.activeSelf);
 		Assert.Equal("Hunter, Rival", Rows<MyFriendListSlot>());
-		lobby.Until(() => Rows<GameFriendInviteListSlot>(true) == "Bob");
+		lobby.Until(() => System.Text.RegularExpressions.Regex.IsMatch(Rows<GameFriendInviteListSlot>(true), "^((Bob|Ranker[0-9]+)(, |$)){5}$"));
 
 		// The Kakao contacts who do not play, with the invitations sent; an invitation counts.
 		Tab(1);

@@ -18,6 +18,7 @@ static class Program // (not public: the tests see the host's Program)
 		Settings.Set("chat_port2", chat2.Port.ToString());
 		Console.WriteLine("chat servers on 127.0.0.1:" + chat.Port + " (channels 1-1000) and " + chat2.Port + " (1001-2000)");
 		PvpServer pvp = new PvpServer { FindUser = http.FindUser };
+		pvp.Seed(http.world);
 		pvp.Start(Settings.GetInt("pvp_port"));
 		Console.WriteLine("PvP server on 127.0.0.1:" + pvp.Port);
 		Console.WriteLine("chat test server on 127.0.0.1:" + new ChatTestServer { FindUser = http.FindUser }.Start(Settings.GetInt("chat_test_port")));

@@ -169,7 +169,7 @@ namespace StandIn
 		public static readonly HashSet<string> NoSession = new HashSet<string> { "login", "withdrawcancel", "notice" };
 
 		public readonly List<Player> players = new List<Player>();
-		public readonly List<Player> seeded = new List<Player>(); // the players the world starts with
+		public readonly List<Player> seeded = new List<Player>(); // Rival and Hunter, who ask each new user to be friends
 		public readonly Random random = new Random();
 		long nextUsn = 1, nextIsn = 1, nextSn = 1;
 		int nextCsn = 1, nextSid = 1;
@@ -187,7 +187,7 @@ namespace StandIn
 		public long rankPeriod = Settings.GetInt("rank_period") > 0 ? Settings.GetInt("rank_period") : 7 * 86400;
 		public long periodEnd;
 		public const int RankedSeeds = 60;
-		public readonly List<Player> seeded = new List<Player>();
+		public readonly List<Player> ranked = new List<Player>(); // the seeded ranked players (SeedRanked)
 
 		public GameWorld()
 		{
@@ -222,7 +222,7 @@ namespace StandIn
 				p.pvpPlays = p.newbiePlays = n;
 				foreach (OwnedChar c in p.chars)
 					c.level = 1 + n / 20;
-				seeded.Add(p);
+				ranked.Add(p);
 			}
 		}
 

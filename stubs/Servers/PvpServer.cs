@@ -9,7 +9,7 @@ namespace StandIn
 	/// <summary>
 	/// Receives through the game's own PVPServerC2S.Stub and answers through PVPServerS2C.Proxy.
 	/// Every lineup received is kept (the latest per user, normal and low-rank apart), and so are the
-	/// game server's seeded players' (Seed). A new one is answered with the kept lineup of another user
+	/// game server's seeded ranked players' (Seed). A new one is answered with the kept lineup of another user
 	/// whose rating (the elo of SendMyPartyInfo/2, the pscore of 3 and low rank) is nearest, or with the
 	/// sender's own when there is none: SendMyPartyInfo -> SearchPVPOpponentResult, SendMyPartyInfo2/3 ->
 	/// SearchPVPOpponentResult2, SendMyLowRankPartyInfo -> SearchLowRankPVPOpponentResult.
@@ -73,13 +73,13 @@ namespace StandIn
 			server.Start(port);
 		}
 
-		/// <summary>Keeps the lineups of the game server's seeded players (who wear no equipment): each one's party (main,
+		/// <summary>Keeps the lineups of the game server's seeded ranked players (who wear no equipment): each one's party (main,
 		/// slot 2, slot 3; strategies in turn from usn % 3) at its rating in the normal pool and at its newbie rating in the
 		/// low-rank one.</summary>
 		public void Seed(GameWorld world)
 		{
 			lock (world)
-				foreach (Player p in world.seeded)
+				foreach (Player p in world.ranked)
 				{
 					OwnedChar[] party = { p.Main, p.Char(p.slot2csn), p.Char(p.slot3csn) };
 					foreach (bool low in new[] { false, true })

@@ -51,8 +51,12 @@ public static class LobbyParts
 		Mark(Switch(go, "friendButton", LobbyScene.Friend, true), LOBBY_NEW_MARK.NEW_FREND);
 		Mark(Switch(go, "historyButton", LobbyScene.History, false), LOBBY_NEW_MARK.NEW_HISTORY);
 
-		// The event's decorations, shown in the lobby of that event.
+		// The event stage: its counter's frame opens Ready on it.
+		Button(main.eventStageLabel.transform.parent.gameObject, "ClickEventStage", go);
+
+		// The event's decorations and the background effect, shown in the lobby of that event.
 		Child(go, "eventUIPanel").AddComponent<EventUIPanel>().halloweenObject = new GameObject[] { Child(go, "halloween") };
+		main.bgEffect.SetActive(false);
 
 		// The message box: a list of message rows (read one to receive it) and its close button; its button shows
 		// the new mark while messages wait.

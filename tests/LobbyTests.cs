@@ -52,8 +52,9 @@ public class LobbyTests : IDisposable
 	// The lobby_main scene as the title loads it, until the Main screen shows the user.
 	internal LobbyMain EnterLobby()
 	{
+		LobbyMain before = LobbyMain.instance;
 		Application.LoadLevel("lobby_main");
-		Until(() => LobbyMain.instance != null && LobbyMain.instance.nickLabel.Text == UserManager.instance.myUser.nick);
+		Until(() => LobbyMain.instance != null && LobbyMain.instance != before && LobbyMain.instance.nickLabel.Text == UserManager.instance.myUser.nick);
 		return LobbyMain.instance;
 	}
 
@@ -182,6 +183,81 @@ public class LobbyTests : IDisposable
 		Assert.Equal(Localization.Localize("ERROR2"), PopupUI.instance.msgLabel.Text);
 		Click("okButton");
 		Until(() => scene == "logo");
+	}
+
+	// The event stage: the counter is the server's play limit less the plays made; its button opens Ready on stage 90102,
+	// whose start takes one of the plays and no key, and loads the event stage's level.
+	[Fact]
+	public void TheEventCounterShowsThePlaysLeftAndItsStageStartsWithoutAKey()
+	{
+		SignInReturning("2006", "Eventer");
+		Player me = server.world.ByUserid("2006");
+		me.eventPlays = 1;
+		UserManager.instance.Clear();
+		SignIn("2006", "Eventer");
+		SharedData.isEnteredFromTitle = false;
+		LobbyMain main = EnterLobby();
+		Assert.Equal("[FBFE00]2[-]/3", main.eventStageLabel.text);
+
+		Click("eventStage");
+		Assert.True(LobbySceneBase.IsCurrentScene(LobbyScene.Ready));
+		Assert.Equal(90102, SharedData.stageIndex);
+		game.ClickInTurn("ReadyMain/startButton", "friendListCamera/startButton");
+		Until(() => game.scene == "stage_event" && LevelManager.instance != null && LevelManager.instance.isControlEnabled());
+		Assert.Equal(90102, me.game.stage);
+		Assert.Equal(2, me.eventPlays);
+		Assert.Equal(5, me.life.count);
+		Assert.Equal(5, UserManager.instance.myUser.life);
+	}
+
+	// The timed lobby is the settings' "lobby": Halloween's shows its decorations and effect; Pong's lists the Pong row
+	// with the event missions, and when an alarm-only mission is found done in the mission list after a stage, the Pong
+	// popup shows it: the row and the popup's button launch Pong.
+	[Fact]
+	public void TheTimedLobbyShowsHalloweensPartsOrPongsRowAndPopupThatLaunchPong()
+	{
+		int launches = 0;
+		Func<string, object[], object> activity = Engine.ActivityHandler;
+		Engine.ActivityHandler = (method, args) => { launches += method == "launchPong" ? 1 : 0; return activity(method, args); };
+		try
+		{
+			Settings.Set("lobby", "1");
+			SignInReturning("2007", "Ghost");
+			SharedData.isEnteredFromTitle = false;
+			LobbyMain main = EnterLobby();
+			Assert.True(Find("LobbyMain/halloween") != null && main.bgEffect.activeSelf);
+
+			Settings.Set("lobby", "2");
+			UserManager.instance.Clear();
+			string sid = SignIn("2007", "Ghost");
+			UserManager.instance.ParseFriends(Settings.Get("friends"));
+			SharedData.isEnteredFromTitle = true;
+			main = EnterLobby();
+			Assert.True(Find("LobbyMain/halloween") == null && !main.bgEffect.activeSelf);
+			Until(() => UICamera.Click(Find("missionButton")));
+			Until(() => Find("missionList/MissionPongListSlot(Clone)") != null);
+			Click("MissionPongListSlot(Clone)");
+			Assert.Equal(1, launches);
+
+			// An invitation finishes an alarm-only mission, told not in its reply but in the mission list a stage's result
+			// asks for; back in the lobby (what follows the attendance card), the Pong popup.
+			Click("missionPanel/closeButton");
+			Click("friendButton");
+			Engine.Step(0.05f); // (the friend screen's Start opens its last tab)
+			game.ClickInTurn("tabs/Checkbox1", "inviteBtn");
+			Until(() => UserManager.instance.myUser.invite_cnt == 1);
+			MissionManager.UpdatePongMissionList(Ask("getmissionlist?sid=" + sid));
+			AttendancePopupUI.instance.Show(2);
+			Assert.Equal("Invite a friend complete!", PongPopupUI.instance.descLabel.text);
+			Click("PongPopupUI(Clone)/rootCamera/ClickLaunchButton");
+			Assert.Equal(2, launches);
+			Assert.False(PongPopupUI.instance.gameObject.activeSelf);
+		}
+		finally
+		{
+			Settings.Set("lobby", "0");
+			Engine.ActivityHandler = activity;
+		}
 	}
 
 	static string Shown(ShopBuyEvent events)

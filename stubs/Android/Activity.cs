@@ -85,7 +85,9 @@ namespace StandIn
 			case "openMarket":
 			case "showNotice":
 			case "showActivityIndicator":
+				break;
 			case "launchPong":
+				Console.WriteLine("[activity] launchPong: the Pong app starts"); // (another app: nothing of it runs here)
 				break;
 			default:
 				throw new NotSupportedException("activity method " + method);

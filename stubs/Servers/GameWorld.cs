@@ -111,7 +111,7 @@ namespace StandIn
 	{
 		public long usn;
 		public string userid, nick, sid, img_url = "", channelkey = "";
-		public int coin = 3000, cash = 50, friendship, honor, recvCnt, inviteCnt, stage, attendanceCnt;
+		public int coin = 3000, cash = 50, friendship, honor, recvCnt, inviteCnt, stage, attendanceCnt, eventPlays; // eventPlays: event-stage games started
 		public Lives life = new Lives(5), survival = new Lives(5), pvp = new Lives(5), pvpNewbie = new Lives(5), boss = new Lives(3);
 		public int csn, slot2csn, slot3csn;
 		public List<OwnedChar> chars = new List<OwnedChar>();
@@ -161,11 +161,14 @@ namespace StandIn
 	public class GameWorld
 	{
 		public const int OneshotItemCoin = 400, RewardRetryCash = 10, MessageDays = 7;
+		// The event stage (stage 90000 and up, the lobby's event button) takes no key: a player starts it this many times.
+		public const int EventPlayLimit = 3;
 		// REWARD_TYPE numbers the replies use (msg_type) and missionList.txt's reward_type: FRIENDPOINT 1, COIN 2, CASH 4,
 		// KEY 5, HONOR 7, CHARACTER_GACHA1..6 = 21..26 (RewardItemUI shows coin, cash and key with REWARD2, REWARD4, REWARD5).
 		public const int FriendPoint = 1, Coin = 2, Cash = 4, Key = 5, Honor = 7, CharacterGacha1 = 21;
 		// Mission kinds (missionList.txt mission_type): counted by these requests; cond1 = the count to reach.
 		public const int MissionStart = 1, MissionClear = 2, MissionSendPoint = 3, MissionAddFriend = 4, MissionInvite = 5;
+		public const int AlarmOnly = 1000000; // the first alarm-only mission id (MissionData.category)
 		public static readonly HashSet<string> NoSession = new HashSet<string> { "login", "withdrawcancel", "notice" };
 
 		public readonly List<Player> players = new List<Player>();
@@ -353,7 +356,9 @@ namespace StandIn
 			return level;
 		}
 
-		/// <summary>Counts one action for the missions of that kind and returns the entries that changed.</summary>
+		/// <summary>Counts one action for the missions of that kind and returns the entries that changed, but for the alarm-only
+		/// ones (id AlarmOnly and up, the Pong event's): the game learns those from the mission list after a stage, for its
+		/// Pong popup (MissionManager.UpdatePongMissionList).</summary>
 		public List<object> Progress(Player p, int kind)
 		{
 			List<object> changed = new List<object>();
@@ -364,7 +369,8 @@ namespace StandIn
 					continue;
 				s.acc_cnt++;
 				s.accomplished = s.acc_cnt >= Math.Max(1, m.cond1);
-				changed.Add(s.Json());
+				if (m.id < AlarmOnly)
+					changed.Add(s.Json());
 			}
 			return changed;
 		}

@@ -42,7 +42,7 @@ namespace StandIn
 		}
 
 		/// <summary>startgame?sid&stage[&fusn]&itemid..[&randomitemid], pvpstart / pvpnewbiestart?sid&fusn.., bossstart?sid..:
-		/// one life of the mode, 400 coins a one-shot item; the friend picked (fusn) rests PickupCooldown seconds.</summary>
+		/// one life of the mode (the event stage: one of its plays), 400 coins a one-shot item; the friend picked (fusn) rests PickupCooldown seconds.</summary>
 		static object Start(GameRequest r, string mode)
 		{
 			Player p = r.player;
@@ -53,8 +53,10 @@ namespace StandIn
 				return Error("startgame-pickup-cooltime");
 			if (p.coin < cost)
 				return Error("startgame-not-enough-money");
-			if (!LivesOf(p, mode).Use(r.now))
-				return Error(mode == "boss" ? "startgame-play-limit" : "startgame-no-life");
+			bool eventStage = mode == "stage" && r.Int("stage") >= 90000;
+			if (eventStage ? p.eventPlays >= GameWorld.EventPlayLimit : !LivesOf(p, mode).Use(r.now))
+				return Error(mode == "boss" || eventStage ? "startgame-play-limit" : "startgame-no-life");
+			p.eventPlays += eventStage ? 1 : 0;
 			p.coin -= cost;
 			if (fusn != 0)
 				p.pickupDt[fusn] = r.now + PickupCooldown;

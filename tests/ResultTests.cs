@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using StandIn;
 using UnityEngine;
@@ -5,7 +6,8 @@ using Xunit;
 
 // The story stage's result as the host joins it: a stage cleared from the lobby, the game-over reply applied, a chest
 // opened, the result screen and its way back to the lobby; then the chests' matching of the server's reward and the
-// lobby screen each result button leads to, on the result panel as sceneBase holds it (the host's ResultParts).
+// lobby screen each result button leads to, on the result panel as sceneBase holds it (the host's ResultParts), and
+// the level of every stage Next and Prev reach.
 [Collection("Engine")]
 public class ResultTests
 {
@@ -146,6 +148,27 @@ public class ResultTests
 			// A stage cleared before raises nothing and goes on.
 			Assert.Equal(LobbyEnterBehavior.Dungeon_Next, After("ClickNext", 20110, 20205, true));
 			Assert.Equal(20205, UserManager.instance.myUser.stage);
+		}
+	}
+
+	// Every stage the dungeon map shows, and every stage Next and Prev step to from those (as LobbyMain steps them),
+	// has a level that the stage's level manager loads.
+	[Fact]
+	public void EveryStageTheMapNextAndPrevReachLoadsItsLevel()
+	{
+		using (new GameRun())
+		{
+			List<int> stages = ReadyParts.Dungeon(new GameObject("DungeonMain")).GetComponentsInChildren<ClickStage>().Select(s => s.stageIndex).ToList();
+			for (int i = 0; i < stages.Count; i++)
+				foreach (int reached in new[] { CommonUtil.GetNextStageIndex(stages[i]), CommonUtil.GetPrevStageIndex(stages[i]) })
+					if (!stages.Contains(reached))
+						stages.Add(reached);
+			Assert.Equal(6 * 10, stages.Count);
+			foreach (int stage in stages)
+			{
+				SharedData.stageIndex = stage;
+				Assert.NotEmpty(Engine.Build("LevelManager", typeof(LevelManager)).GetComponent<LevelManager>().levelList);
+			}
 		}
 	}
 

@@ -146,7 +146,7 @@ namespace StandIn
 				reply["mission_list"] = r.world.Progress(p, GameWorld.MissionClear);
 				p.drops = new List<int[]> { new[] { 0, 100 }, new[] { 0, 300 },
 					r.world.equips.Count > 0 && r.world.random.Next(2) == 0 ? new[] { 1, r.world.equips.Keys.ElementAt(r.world.random.Next(r.world.equips.Count)) }
-					: new[] { 2, r.world.RandomCharacter() } };
+					: new[] { 2, r.world.RandomCharacter(1, 6) } };
 				string[] kinds = { "coin", "item", "character" };
 				reply["dropitemlist"] = p.drops.Select(d => (object)J(kinds[d[0]], d[1])).ToList();
 			}

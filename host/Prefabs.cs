@@ -660,7 +660,7 @@ public static class Prefabs
 	}
 
 	// A wired child the prefab does not hold: out of the hierarchy (the template is never in the scene).
-	static void Drop(GameObject wired)
+	internal static void Drop(GameObject wired)
 	{
 		wired.transform.parent = null;
 	}

@@ -225,7 +225,7 @@ public static class Scenes
 		Prefabs.CharacterInfo(info);
 		ManageParts.Stars(info.gradeGauge);
 		foreach (UIButton button in new[] { info.selectBtn, info.changeBtn, info.unselectBtn })
-			button.transform.parent = null;
+			Drop(button.gameObject);
 		info.selectBtn = info.changeBtn = info.unselectBtn = null;
 	}
 

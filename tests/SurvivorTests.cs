@@ -45,6 +45,9 @@ public class SurvivorTests : IDisposable
 			game.ClickInTurn("gameModeButton", "survivorButton", "readyButton", "ReadyMain/startButton");
 			game.Until(() => LevelManager.instance is LevelManager_Survivor && RoundStarted(1));
 			Assert.Equal(1, LevelManager.instance.currentTheme);
+			// The hero outlasts the rounds' waits for the server's replies (real time), and still falls to one blow.
+			AI hero = LevelManager.instance.GetMyPlayerAI();
+			hero.status.hp = hero.status.maxhp = 900;
 
 			// Stage file 1-1: round 1, then round 2 with a boss whose bar shows a random player (nick cut to 8 letters).
 			KillRound();
@@ -57,7 +60,7 @@ public class SurvivorTests : IDisposable
 			game.Until(() => LevelManager.instance.currentTheme == 2 && RoundStarted(3));
 
 			// The hero falls: the points and round go to the server, and the result shows them with the play count.
-			LevelRoundData.instance.GetMobAIList()[0].SendHitMessage(BattleTests.Hit(1000f), LevelManager.instance.GetMyPlayerAI().GetRootGameObject());
+			LevelRoundData.instance.GetMobAIList()[0].SendHitMessage(BattleTests.Hit(1000f), hero.GetRootGameObject());
 			game.Until(() => GameRun.Shown("panelObject/exitButton"));
 			int points = LevelScoreData.instance.baseScore + LevelScoreData.instance.bonusScore;
 			Assert.Equal(3, me.survivalRound);

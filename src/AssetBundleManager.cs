@@ -155,6 +155,7 @@ public class AssetBundleManager : SingletonMono<AssetBundleManager>
             if (assetType == null)
             {
                 callback(true, (UnityEngine.Object)bundle.mainAsset, downloadurl, null, assetName, assetType, null);
+                bundle.Unload(false);
                 yield break;
             }
 
@@ -208,8 +209,8 @@ public class AssetBundleManager : SingletonMono<AssetBundleManager>
             OpenWaitBundle obwb = this.openWaitBundles.Dequeue();
             StartCoroutine(CachingDownLoadAssetBundleAndOpenProcess(obwb.abUrl, obwb.abVer, obwb.delegateCallback));
         }
-
-        this.NowOpenning = false;
+        else
+            this.NowOpenning = false;
     }
 
     private IEnumerator CachingDownLoadAssetProcess(string downloadurl, int abversion, string[] assetNames, System.Type assetType, NoticeAssetBundleManager callback, bool allLoad)

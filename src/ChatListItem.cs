@@ -102,6 +102,9 @@ public class ChatListItem : MonoBehaviour
 		}
 		else if (terms[0] == "character")
 		{
+			int characterId;
+			if (int.TryParse(terms[1], out characterId) == false)
+				return false;
 			AddCharacter(terms[1]);
 		}
 		else

@@ -907,7 +907,7 @@ public class ChatTest : MonoBehaviour
         {
             client = new TcpClient();
             //wait 10s, timeout
-            IAsyncResult connResult = client.BeginConnect(ip,port,new AsyncCallback(ConnectCallback),null);
+            IAsyncResult connResult = client.BeginConnect(ip,port,new AsyncCallback(ConnectCallback),client);
 			// True means the attempt started, not that it succeeded. The outcome arrives in
 			// ConnectCallback on another thread.
 			return true;
@@ -942,18 +942,26 @@ public class ChatTest : MonoBehaviour
 
     void ConnectCallback(IAsyncResult ar)
     {
+        TcpClient conn = (TcpClient)ar.AsyncState;
         try
         {
-            // A failed connect throws here. The exception is ignored, and client.Connected decides
+            // A failed connect throws here. The exception is ignored, and conn.Connected decides
             // between CONNECTED and CLOSED.
-            client.EndConnect(ar);
+            conn.EndConnect(ar);
         }
         catch
         {
 
         }
 
-		if (client.Connected)
+		// An attempt that was closed or replaced in the meantime is dropped.
+		if (conn != client)
+		{
+			conn.Close();
+			return;
+		}
+
+		if (conn.Connected)
 		{
 			isConnectedBefore = true;
 
@@ -962,7 +970,15 @@ public class ChatTest : MonoBehaviour
 
             // Starts the receive loop. Each cycle reads the 9-byte header into data_, then the
             // body into body_, then posts the next header read.
-            client.GetStream().BeginRead(recvbuff.GetData(), 0, 9, new AsyncCallback(DoReadHeader), null);
+            try
+            {
+                conn.GetStream().BeginRead(recvbuff.GetData(), 0, 9, new AsyncCallback(DoReadHeader), null);
+            }
+            catch
+            {
+                OnClose();
+                client = null;
+            }
 		}
 		else
 		{
@@ -1021,6 +1037,13 @@ public class ChatTest : MonoBehaviour
                 client = null;
                 return;
             }
+
+            int headerGot = (ar.AsyncState == null ? 0 : (int)ar.AsyncState) + bytesRead;
+            if (headerGot < 9)
+            {
+                client.GetStream().BeginRead(recvbuff.GetData(), headerGot, 9 - headerGot, new AsyncCallback(DoReadHeader), headerGot);
+                return;
+            }
             
             if (recvbuff.decode_header() == false)
             {
@@ -1058,6 +1081,13 @@ public class ChatTest : MonoBehaviour
             {
                 //disconnect
                 client = null;
+                return;
+            }
+
+            int bodyGot = (ar.AsyncState == null ? 0 : (int)ar.AsyncState) + bytesRead;
+            if (bodyGot < recvbuff.GetBodyLength())
+            {
+                client.GetStream().BeginRead(recvbuff.GetBody(), bodyGot, recvbuff.GetBodyLength() - bodyGot, new AsyncCallback(DoReadBody), bodyGot);
                 return;
             }
 

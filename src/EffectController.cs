@@ -36,13 +36,13 @@ public class EffectController : MonoBehaviour {
     }
 
     /// <summary>
-    /// The tables are rebuilt on each enable, so a re-enabled object creates its effect instances
-    /// again on the next play signal.
+    /// The tables are created on the first enable and kept afterwards, so a re-enabled object reuses
+    /// its effect instances.
     /// </summary>
     void OnEnable()
     {
-        effectTable_ = new MultiMap<sEffectPair>();
-        audioTable_  = new MultiMap<AudioClip>();
+        if ( null == effectTable_ ) effectTable_ = new MultiMap<sEffectPair>();
+        if ( null == audioTable_ )  audioTable_  = new MultiMap<AudioClip>();
     }
 
     void Start()
@@ -62,7 +62,7 @@ public class EffectController : MonoBehaviour {
             if ( false == effectTable_.ContainsKey(effectList[i]) )
             {
                 // Stopping an id that was never played creates nothing.
-                if ( false == play ) return;
+                if ( false == play ) continue;
 
                 // If no effect matches, the key stays absent and this lookup runs again on every
                 // later play signal.
@@ -70,7 +70,7 @@ public class EffectController : MonoBehaviour {
             }
 
             PlayEffectList( effectList[i], play );
-            PlayAudioList( effectList[i] );
+            if ( play ) PlayAudioList( effectList[i] );
         }
     }
 

@@ -76,7 +76,8 @@ public class EquipmentSell : MonoBehaviour {
 	{
 		if(!enable) // 막는다.
 		{
-			cameraList_.Clear();
+			// While already shown, keep the cameras recorded by the earlier call.
+			if(!gameObject.activeSelf) cameraList_.Clear();
 			
 			UICamera[] cams = FindObjectsOfType(typeof(UICamera)) as UICamera[];
 			

@@ -73,6 +73,10 @@ public class LevelData : MonoBehaviour {
 	}
 
 	public static GameObject[] GetKeyMonsterList() {
+		if (null == instance) {
+			return null;
+		}
+
 		return instance.keyMonsterList;
 	}
 }

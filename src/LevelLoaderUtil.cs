@@ -37,7 +37,6 @@ public class LevelLoaderUtil {
 
 	static public void LoadLevel( string levelName )
 	{
-		Application.LoadLevelAdditive(levelName);
 		DestroyLevelObjects(null);
 		// Collects garbage and unloads assets after the old objects are destroyed, so their assets
 		// can be released.

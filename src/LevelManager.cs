@@ -245,8 +245,8 @@ public class LevelManager : MonoBehaviour {
                 SharedData.GetGameMode() == GameMode.Hell || 
                 LevelRoundData.instance.IsMobRegenEnded()) {
 
-                // isOpenDoor makes the door or clear sequence run once per level. It is reset only
-                // in OnLoadLevelComplete.
+                // isOpenDoor makes the door or clear sequence run once per level. It is reset in
+                // OnLoadLevelComplete, and below while the final clear waits for play to resume.
                 if (isOpenDoor)
                     return;
 
@@ -264,10 +264,16 @@ public class LevelManager : MonoBehaviour {
                     // 타이머 정지 상태 무시 예외처리..
                     if (Time.timeScale <= 0)
                     {
+                        isOpenDoor = false;
+                        updateEnabled_ = true;
                         return;
                     }
                     if (null == PlayerTargetCamera.instance)
+                    {
+                        isOpenDoor = false;
+                        updateEnabled_ = true;
                         return;
+                    }
 
                     updateEnabled_ = false;
                     controlEnabled_ = false;
@@ -1009,7 +1015,7 @@ public class LevelManager : MonoBehaviour {
             for (int i = 0; i < 2; i++) {
                 AI _ai = instance.GetDeckPlayerAI(i);
 
-                if (_ai.characterId == ctype) {
+                if (_ai != null && _ai.characterId == ctype) {
                     _ai.ResetStatus(level, CharacterType.Player);
                     // The HP bar is set to 1 and the party HP to the new max, which treats the
                     // level-up as a full heal.

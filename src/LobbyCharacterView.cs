@@ -269,8 +269,11 @@ public class LobbyCharacterView : MonoBehaviour
     {
         List<GameObject> list = new List<GameObject>();
         List<int> characterIds = GetRandomCharacterIds();
-        // The first entry is slot 1's live model, so it is also blackened and deactivated below.
-        list.Add(dataList[0].characterObj_);
+        // When slot 1 has a model, the first entry is that live model, so it is also blackened and deactivated below.
+        if (null != dataList[0].characterObj_)
+        {
+            list.Add(dataList[0].characterObj_);
+        }
         foreach (var character in characterIds)
         {
             GameObject prefab = A.f.GetCharacterImageData(character);

@@ -31,7 +31,7 @@ public class LogoMain : MonoBehaviour {
         if (elapsedTime_ < SEPARATE_SEC) {
             float currentTime = 0f;
             for (int i = 0; i < timeTable_.Length; ++i) {
-                currentTime += timeTable_[i];
+                currentTime += timeTable_[i] * 1000f;
                 if (elapsedTime_ < currentTime) {
                     // Assigns the sprite only when the frame changes, not every update.
                     if (prevSprite_ != i + 2) {

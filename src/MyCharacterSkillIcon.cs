@@ -25,12 +25,12 @@ public class MyCharacterSkillIcon : MonoBehaviour
 
         if (textureSize == 0)
         {
-            // With size 0 the icon is scaled to 37, but the collider centre uses the texture's
-            // pixel size. Example: a 64 px texture centres it at (32, -32).
+            // With size 0 the icon is scaled to 37, and the collider centre follows that
+            // size, whatever the texture's pixel size.
             texture.transform.localScale = new Vector3(37.0f, 37.0f, 1.1f);
             texture.transform.localPosition = new Vector3(0.0f, 0.0f, -1.0f);
 
-            btnCollider.center = new Vector3(tex.width * 0.5f, -tex.height * 0.5f, 0.0f);
+            btnCollider.center = new Vector3(37.0f * 0.5f, -37.0f * 0.5f, 0.0f);
         }
         else {
             texture.transform.localScale = new Vector3(textureSize, textureSize, 1.1f);

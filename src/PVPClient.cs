@@ -151,10 +151,11 @@ public class PVPClient : MonoBehaviour
 		{
 			DebugLog.Print("Fail : " + info.errorType);
 		}
-		// Unlike the other failure paths, this one does not refresh the disconnect time. The retry
-		// delay therefore counts from the last recorded time.
+		// Like the other failure paths, this one refreshes the disconnect time. The retry
+		// delay therefore counts from this failure.
 		m_state = PVPClient.State.NotConnected;
 		m_last_error = info.errorType;
+		m_last_disconnected_time = DateTime.Now;
 	}
 
 	private void OnLeaveServer(global::Nettention.Proud.ErrorInfo info)

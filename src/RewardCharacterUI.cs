@@ -158,6 +158,9 @@ public class RewardCharacterUI : MonoBehaviour {
 
 		// successBG needs at least three entries: grade 6 uses index 2, grade 5 uses index 1 and
 		// every other grade uses index 0.
+		for (int i = 0; i < successBG.Length; ++i) {
+			successBG[i].SetActive(false);
+		}
 		switch (grade) {
 		case 6:		successBG[2].SetActive(true); break;
 		case 5:		successBG[1].SetActive(true); break;

@@ -232,6 +232,7 @@ public class ShopItemList : MonoBehaviour
 		{
 			if( "ObjectStart" == reader.Token.ToString() )
 			{
+				itemData = new ShopItemData( );
 				slotType = SHOP_SLOT_TYPE.NONE;
 				characterId = 0;
 			}

@@ -147,9 +147,12 @@ public class SkillManager : MonoBehaviour
 
 	public bool UseSkill(int skillIndex, bool normal = false)
 	{
-		// Stops every coroutine on this component, including UpdateSkillProcess, AfterDelayRoutine
-		// and UpdateHeal, so none of them acts on the new skill.
-		StopAllCoroutines();
+		// Stops the skill coroutines on this component, UpdateSkillProcess, AfterDelayRoutine,
+		// SkillMoveRoutine and SkillEndRoutine, so none of them acts on the new skill.
+		StopCoroutine("UpdateSkillProcess");
+		StopCoroutine("AfterDelayRoutine");
+		StopCoroutine("SkillMoveRoutine");
+		StopCoroutine("SkillEndRoutine");
 
 		_aniState = null;
 		_skillIndex = -1;
@@ -1155,7 +1158,10 @@ public class SkillManager : MonoBehaviour
 				direction.y = 0f;
 				hit.transform.localRotation = Quaternion.LookRotation(direction);
 			}
-			hitEffList.Add (Time.time, hit);
+			if (hitEffList.ContainsKey (Time.time))
+				Destroy (hit, 10f);
+			else
+				hitEffList.Add (Time.time, hit);
 		}
 
 		float range = passiveSkillList [index].range;

@@ -1,5 +1,6 @@
-// Stands in for UnityEngine.Object: names, "a destroyed object equals null", deferred Destroy, FindObject(s)OfType
-// over the active scene objects, DontDestroyOnLoad and Instantiate (a deep copy of a GameObject hierarchy).
+// Stands in for UnityEngine.Object: names, "a destroyed object equals null", deferred Destroy (at the frame's end,
+// or after some seconds), FindObject(s)OfType over the active scene objects, DontDestroyOnLoad and Instantiate (a deep
+// copy of a GameObject hierarchy).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -48,6 +49,12 @@ namespace UnityEngine
 		{
 			if (obj && !Runtime.pendingDestroy.Contains(obj))
 				Runtime.pendingDestroy.Add(obj);
+		}
+
+		// Deferred until t seconds of game time have passed.
+		public static void Destroy(Object obj, float t)
+		{
+			Runtime.timedDestroy.Add(new KeyValuePair<double, Object>(Time.now + t, obj));
 		}
 
 		public static void DestroyImmediate(Object obj) { Runtime.DestroyNow(obj); }

@@ -41,6 +41,7 @@ namespace UnityEngine
 	{
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		internal static readonly List<Object> pendingDestroy = new List<Object>();
+		internal static readonly List<KeyValuePair<double, Object>> timedDestroy = new List<KeyValuePair<double, Object>>();
 		internal static readonly ConcurrentQueue<Action> posted = new ConcurrentQueue<Action>();
 		static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		static readonly List<Tuple<string, bool, AsyncOperation>> loads = new List<Tuple<string, bool, AsyncOperation>>();
@@ -350,6 +351,9 @@ namespace UnityEngine
 			endOfFrame = true;
 			RunCoroutines();
 			endOfFrame = false;
+			foreach (KeyValuePair<double, Object> timed in timedDestroy.FindAll(d => d.Key <= Time.now))
+				Object.Destroy(timed.Value);
+			timedDestroy.RemoveAll(d => d.Key <= Time.now);
 			while (pendingDestroy.Count > 0)
 			{
 				Object[] list = pendingDestroy.ToArray();
@@ -477,6 +481,7 @@ namespace UnityEngine
 				DestroyNow(go);
 			objects.Clear();
 			pendingDestroy.Clear();
+			timedDestroy.Clear();
 			coroutines.Clear();
 			loads.Clear();
 			templates.Clear();

@@ -23,6 +23,11 @@ namespace nsXML
 			XmlAssetLoader loader = new XmlAssetLoader(textAsset);
 			// ABPath and ABVer elements are paired by their order in the file.
 			Dictionary<string, string> tmpDic = loader.GetDictionary("AssetBundleVersion/Info/ABPath", "AssetBundleVersion/Info/ABVer");
+			if(tmpDic == null)
+			{
+				Debug.LogError("Err : nsXML.XMLIO_AssetBundleVersion.Load() / no version data");
+				return;
+			}
 
 			foreach(var pair in tmpDic)
 			{

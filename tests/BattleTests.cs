@@ -246,4 +246,32 @@ public class BattleTests : IDisposable
 		Assert.NotNull(Mob(Orc));
 		Assert.True(Mob(Goblin).IsTargetedState());
 	}
+	[Fact]
+	public void AHealKeepsHealingThroughASkill()
+	{
+		StartQuietStage();
+		AI hero = Hero();
+		hero.AddHP(-50f);
+		int hp = hero.status.hp;
+
+		// The heal's three ticks of 10 % go on while the hero uses a skill.
+		Assert.True(hero._skillManager.UseHeal());
+		Assert.True(hero.UseSkill(1));
+		Run(2.2f);
+		Assert.Equal(hp + 3 * (hero.status.maxhp / 10), hero.status.hp);
+	}
+
+	[Fact]
+	public void TheLastKeyMonsterFallingDuringAPauseClearsTheStageOnResume()
+	{
+		StartQuietStage();
+		Time.timeScale = 0f;
+		Hero().SendHitMessage(Hit(1000f), Mob(Goblin).GetRootGameObject());
+		Run(0.5f);
+		Assert.False(LevelManager.instance.IsGameOver());
+
+		Time.timeScale = 1f;
+		Run(1f, () => LevelManager.instance.IsGameOver());
+		Assert.True(LevelManager.instance.IsGameOver());
+	}
 }

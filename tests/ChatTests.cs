@@ -103,8 +103,8 @@ public class ChatTests
 		ChatClient chat = ui.GetComponent<ChatClient>();
 		chat.enabled = false;
 		ChatListItem line = ((GameObject)Object.Instantiate(chat.chatList.prefab)).GetComponent<ChatListItem>();
-		line.SetMessage(90005, "hi [#id:Bob] go [#x:y] [#character:6] [#id:a:b] end [#open");
-		Assert.Equal("hi |Bob| go |[#x:y]| |Dragoon| |[#id:a:b]| end |[#open|", Pieces(line));
+		line.SetMessage(90005, "hi [#id:Bob] go [#x:y] [#character:6] [#character:x] [#id:a:b] end [#open");
+		Assert.Equal("hi |Bob| go |[#x:y]| |Dragoon| |[#character:x]| |[#id:a:b]| end |[#open|", Pieces(line));
 
 		// In the preview the character is a coloured name; a system line's player is not clickable.
 		chat.chatPreview.SetSystemMessage(90005, "[#id:Bob] got [#character:6]");

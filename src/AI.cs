@@ -89,7 +89,7 @@ public class AI : MonoBehaviour
 		AddComponents();
 		// A bonus of 1 means "use the character's sheet score"; any other nonzero value is the
 		// score itself.
-		if(data.bonus == 1) bonusScore = A.f.GetScore(characterId);
+		if(data.bonus == 1) bonusScore = A.CharacterTable.GetScore(characterId);
 		else if(data.bonus != 0) bonusScore = (float)data.bonus;
 		else bonusScore = 0f;
 		// Bonus score stays unchanged for 3 seconds before it starts decaying.
@@ -170,7 +170,7 @@ public class AI : MonoBehaviour
 	public void Reset(int level, CharacterType characterType, int bonus)
 	{
 		if(null == status) status = GetComponent<CharacterStatus>();
-		if(level >= 1) A.f.SetCharacterStatus(csn, characterId, level, characterType, ref status, false);
+		if(level >= 1) A.CharacterTable.SetCharacterStatus(csn, characterId, level, characterType, ref status, false);
 
 		// Without a die state (for example before Start has created the states), only the status
 		// is refreshed; states, bonus and hp are left untouched.
@@ -181,7 +181,7 @@ public class AI : MonoBehaviour
 		if(null != hitState) hitState.Init();
 		if(null != dieState) dieState.Init();
 
-		if(bonus == 1) bonusScore = A.f.GetScore(characterId);
+		if(bonus == 1) bonusScore = A.CharacterTable.GetScore(characterId);
 		else if(bonus != 0) bonusScore = (float)bonus;
 		else bonusScore = 0f;
 		elapsedTime_ = 3f;
@@ -197,7 +197,7 @@ public class AI : MonoBehaviour
 		status = GetComponent<CharacterStatus>();
 		if(level >= 1)
 		{
-			A.f.SetCharacterStatus(csn, characterId, level, characterType, ref status, false);
+			A.CharacterTable.SetCharacterStatus(csn, characterId, level, characterType, ref status, false);
 		}
 		UpdateHP(status.hp);
 	}
@@ -736,14 +736,14 @@ public class AI : MonoBehaviour
 			AudioManager.PlaySFX(_audioSource, hitData.hitSound);
 		}
 		
-		AI hitterAI = A.f.unknownCharacter.GetComponent<AI>();
+		AI hitterAI = A.CharacterTable.unknownCharacter.GetComponent<AI>();
 		if(IsCharacter())
 		{
 			if(hitterObject != null)
 			{
 				hitterAI = hitterObject.GetComponentInChildren<AI>();
 				
-				int damage = A.f.GetDamage(hitterObject.GetComponentInChildren<CharacterStatus>(), status, hitData);
+				int damage = A.CharacterTable.GetDamage(hitterObject.GetComponentInChildren<CharacterStatus>(), status, hitData);
 				
 				// Only moving projectiles are reduced. The result is at least 1: 10 damage with
 				// param1 0.95 gives (int)0.5 = 0, raised to 1.
@@ -757,7 +757,7 @@ public class AI : MonoBehaviour
 				if(hitterAI != null)
 				{
 					// Weakness bonus: 100 damage with a rate of 0.5 becomes 150.
-					if(_weekTheme.theme == A.f.GetOppositeTheme(hitterAI.characterId) && _weekTheme.additianalDamageRate > 0)
+					if(_weekTheme.theme == A.CharacterTable.GetOppositeTheme(hitterAI.characterId) && _weekTheme.additianalDamageRate > 0)
 					{
 						damage += (int)(damage * _weekTheme.additianalDamageRate);
 					}
@@ -1368,12 +1368,12 @@ public class AI : MonoBehaviour
 	
 	public bool IsCharacter()
 	{
-		return !A.f.IsBoxType(characterId);
+		return !A.CharacterTable.IsBoxType(characterId);
 	}
 
 	public bool IsBox()
 	{
-		return A.f.IsBoxType(characterId);
+		return A.CharacterTable.IsBoxType(characterId);
 	}
 	
 	public bool IsMob()
@@ -1819,7 +1819,7 @@ public class AI : MonoBehaviour
 	
 	private int GetScore ()
 	{ 
-		int characterScore = A.f.GetScore(characterId);
+		int characterScore = A.CharacterTable.GetScore(characterId);
 		int round = LevelRoundData.instance.GetCurrentRound ();
 		// Integer math: round 3 gives 9 * 5 / 2 = 22, plus sheet score and rounded bonus.
 		return round * round * 5/2 + characterScore + Convert.ToInt32(bonusScore);
@@ -1863,7 +1863,7 @@ public class AI : MonoBehaviour
 		}
 		else
 		{
-			int characterCoin = A.f.GetCoin(characterId);
+			int characterCoin = A.CharacterTable.GetCoin(characterId);
 			float targetPercent = 20.0f;
 			float perCoin = 0.1f;
 			
@@ -1881,7 +1881,7 @@ public class AI : MonoBehaviour
 		// Experience is paid only for a dead monster.
 		if(!IsDead()) return 0;
 		
-		float exp = A.f.GetExp(data.level);
+		float exp = A.CharacterTable.GetExp(data.level);
 		if(SharedData.exp_boosted)
 		{
 			exp *= 1.3f;

@@ -32,11 +32,11 @@ public class CharacterBuyPopupUI : MonoBehaviour {
 		rootCamera.gameObject.SetActive(true);
 		
 		CommonUtil.SetCharacterTexture(texture, id);
-		nameLabel.text = "LV1[FFFFFF] " +  A.f.bbg(id);
+		nameLabel.text = "LV1[FFFFFF] " +  A.CharacterTable.GetName(id);
 		
-		atkTypeLabel.text = Localization.Localize("ATKTYPE" + (int)A.f.GetAttackType(id));
+		atkTypeLabel.text = Localization.Localize("ATKTYPE" + (int)A.CharacterTable.GetAttackType(id));
 		
-		gradeGauge.SetCount(A.f.mu(id));
+		gradeGauge.SetCount(A.CharacterTable.GetGrade(id));
 		
 		skillIcons.UpdateUI(id);
 

@@ -26,30 +26,30 @@ public class CharacterData
 
 	public int level
 	{
-		get { return A.f.GetLevelFromExp(exp); }
-		set { exp = value > 1 ? A.f.GetCharacterExp(value - 1) : 0; }
+		get { return A.CharacterTable.GetLevelFromExp(exp); }
+		set { exp = value > 1 ? A.CharacterTable.GetCharacterExp(value - 1) : 0; }
 	}
 
 	public int grade
 	{
-		get { return grade_ > 0 ? grade_ : A.f.mu(character); }
+		get { return grade_ > 0 ? grade_ : A.CharacterTable.GetGrade(character); }
 		set { grade_ = value; }
 	}
 
 	public string nick
 	{
-		get { return nick_ != null ? nick_ : A.f.bbg(character); }
+		get { return nick_ != null ? nick_ : A.CharacterTable.GetName(character); }
 		set { nick_ = value; }
 	}
 
 	public AttackType mastery
 	{
-		get { return A.f.GetAttackType(character); }
+		get { return A.CharacterTable.GetAttackType(character); }
 	}
 
 	// Sell price shown before selling (LOBBY10).
 	public int salespring
 	{
-		get { return A.f.GetSellPrice(character); }
+		get { return A.CharacterTable.GetSellPrice(character); }
 	}
 }

@@ -30,8 +30,8 @@ public class ChatCharacter : MonoBehaviour
 	public float SetCharacter(int character)
 	{
 		character_ = character;
-		nameLabel.text = A.f.bbg(character);
-		gradeLabel.text = GetGradeText(A.f.mu(character));
+		nameLabel.text = A.CharacterTable.GetName(character);
+		gradeLabel.text = GetGradeText(A.CharacterTable.GetGrade(character));
 		return 183f;
 	}
 

@@ -162,7 +162,7 @@ public class ChatListItem : MonoBehaviour
 			xOffset_				+= tag.SetCharacter(int.Parse(id));
 		}
 		else
-			AddLabel("[FF6000]" + A.f.bbg(int.Parse(id)));
+			AddLabel("[FF6000]" + A.CharacterTable.GetName(int.Parse(id)));
 	}
 
 	GameObject CreateObject(GameObject prefab)

@@ -77,7 +77,7 @@ public class ChatUI : MonoBehaviour
 		instance.EnableCollision(false);
 		CharacterData obj = new CharacterData();
 		obj.character  = character;
-		obj.grade      = A.f.mu(character);
+		obj.grade      = A.CharacterTable.GetGrade(character);
 
 		MyCharacterInfo comp = instance.characterInfoCamera.GetComponent<MyCharacterInfo>();
 		comp.gameObject.SetActive(true);

@@ -31,7 +31,7 @@ public class ClearRewardPanel : MonoBehaviour
 	private void SetRewardCharacter()
 	{
 		int rewardCharacterIdx = StageClearRewardTable.Instance.GetRewardCharacterIdx(_clearedStageIndex);
-		string rewardCharacterName = A.f.bbg(rewardCharacterIdx);
+		string rewardCharacterName = A.CharacterTable.GetName(rewardCharacterIdx);
 
 		CommonUtil.SetCharacterTexture(_textureCharacter, rewardCharacterIdx);
 		_labelCharacterName.text = rewardCharacterName;

@@ -159,7 +159,7 @@ public class ClickPausePanelButton : MonoBehaviour {
 						// The flag is set before the character is added, and only when
 						// new_char_hist was true.
 						if(isNewCharacterHistory) {
-							A.f.mr(data.character, true);
+							A.CharacterTable.SetNewHistory(data.character, true);
 						}
 						UserManager.instance.AddCharacter(data);
 						// Only one new character object is read.
@@ -203,7 +203,7 @@ public class ClickPausePanelButton : MonoBehaviour {
 			}
 			else if (JsonUtil.IsPropertyName(reader, "maxlv_list"))
 			{
-				A.f.SetMaxLvOpenList(reader);
+				A.CharacterTable.SetMaxLvOpenList(reader);
 			}
 		}
 

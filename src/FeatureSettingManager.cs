@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// The "new character history" marks: A.f.mr(ctype, true) sets one when a character arrives with
+/// The "new character history" marks: A.CharacterTable.SetNewHistory(ctype, true) sets one when a character arrives with
 /// new_char_hist; the lobby's NEW_HISTORY icon shows while any is set.
 /// </summary>
 public class FeatureSettingManager

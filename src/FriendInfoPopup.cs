@@ -130,7 +130,7 @@ public class FriendInfoPopup : MonoBehaviour {
                 }
             }
             else if (JsonUtil.IsPropertyName(reader, "exp")) {
-                data_.level = A.f.GetLevelFromExp(JsonUtil.GetValueInt(reader));
+                data_.level = A.CharacterTable.GetLevelFromExp(JsonUtil.GetValueInt(reader));
             }
             else if (JsonUtil.IsPropertyName(reader, "mission_list")) {
                 // Hands the reader to MissionManager, which reads the mission list from it.

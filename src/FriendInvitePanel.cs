@@ -67,8 +67,8 @@ public class FriendInvitePanel : MonoBehaviour {
 
 	void UpdateRewardCharacter()
 	{
-		int grade = A.f.mu(_rewardCharacterId);
-		string name = A.f.bbg(_rewardCharacterId);
+		int grade = A.CharacterTable.GetGrade(_rewardCharacterId);
+		string name = A.CharacterTable.GetName(_rewardCharacterId);
 		
 		string frm = Localization.Localize("FRIEND42");
 		

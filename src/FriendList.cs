@@ -151,8 +151,8 @@ public class FriendList : MonoBehaviour
         }
         if (ap.pickup_timer.remainTime > 0 && bp.pickup_timer.remainTime <= 0) return 1;
         
-        int agrade = A.f.mu(ap.character);
-        int bgrade = A.f.mu(bp.character);
+        int agrade = A.CharacterTable.GetGrade(ap.character);
+        int bgrade = A.CharacterTable.GetGrade(bp.character);
         
         if(agrade > bgrade)
             return -1;
@@ -182,8 +182,8 @@ public class FriendList : MonoBehaviour
         }
         if (ap.pickup_timer.remainTime > 0 && bp.pickup_timer.remainTime <= 0) return 1;
         
-        int agrade = A.f.mu(ap.character);
-        int bgrade = A.f.mu(bp.character);
+        int agrade = A.CharacterTable.GetGrade(ap.character);
+        int bgrade = A.CharacterTable.GetGrade(bp.character);
         
         if(ap.level > bp.level)
             return -1;

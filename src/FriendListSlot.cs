@@ -52,9 +52,9 @@ public class FriendListSlot : MonoBehaviour
         nameLabel.Text = nick;
         // The colour tag applies to the LV text only. [-] restores the label colour for the
         // character name.
-        levelLabel.text = "[EEAC4D]LV" + userData_.level + " [-]" + A.f.bbg(userData_.character);
+        levelLabel.text = "[EEAC4D]LV" + userData_.level + " [-]" + A.CharacterTable.GetName(userData_.character);
 
-        gradeGauge.SetCount(A.f.mu(userData_.character));
+        gradeGauge.SetCount(A.CharacterTable.GetGrade(userData_.character));
         sprite.spriteName = userData_.character.ToString();
             
         onSelectFriend();

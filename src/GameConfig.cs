@@ -59,7 +59,7 @@ public class GameConfig
 		sStatusRate rate;
 		if (!rates_.TryGetValue(bossType, out rate))
 		{
-			A.hi.avq(ref rate);
+			A.DefaultStatusRate.Set(ref rate);
 		}
 		return rate;
 	}

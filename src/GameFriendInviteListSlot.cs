@@ -79,7 +79,7 @@ public class GameFriendInviteListSlot : MonoBehaviour {
 			}
 			else if(JsonUtil.IsPropertyName(reader, "exp"))
 			{
-				data_.level = A.f.GetLevelFromExp(JsonUtil.GetValueInt(reader));
+				data_.level = A.CharacterTable.GetLevelFromExp(JsonUtil.GetValueInt(reader));
 			}
 			else if(JsonUtil.IsPropertyName(reader, "mission_list"))
 			{

@@ -99,7 +99,7 @@ public class LevelLoader : MonoBehaviour {
 		// name already begins with "ai/", so the loads below resolve to "ai/ai/<name>_AI.prefab",
 		// matching CreateMob's path.
 		string name = "ai/"+
-			A.f.GetNameByCharacterId(characterId);
+			A.CharacterTable.GetNameByCharacterId(characterId);
 		
 		GameObject prefab;
 		Vector3 position;
@@ -117,7 +117,7 @@ public class LevelLoader : MonoBehaviour {
 		}
 
 		GameObject player = 
-			A.f.LoadPlayerPrefab(characterId, position, 
+			A.CharacterTable.LoadPlayerPrefab(characterId, position, 
 			                            startPoint.transform.rotation);
 
 		player.tag = "Player";
@@ -199,7 +199,7 @@ public class LevelLoader : MonoBehaviour {
 		}
 		
 		string name = "ai/"+
-			A.f.GetNameByCharacterId(characterId);
+			A.CharacterTable.GetNameByCharacterId(characterId);
 		
 		GameObject prefab;
 		Vector3 position;
@@ -211,7 +211,7 @@ public class LevelLoader : MonoBehaviour {
 		}
 		
 		GameObject player = 
-			A.f.LoadPlayerPrefab(characterId, position, 
+			A.CharacterTable.LoadPlayerPrefab(characterId, position, 
 			                            startPoint.transform.rotation);
 		
 		player.tag = "Player";
@@ -261,7 +261,7 @@ public class LevelLoader : MonoBehaviour {
 		}
 		
 		string name = "ai/"+
-			A.f.GetNameByCharacterId(characterId);
+			A.CharacterTable.GetNameByCharacterId(characterId);
 		
 		GameObject prefab;
 		Vector3 position;
@@ -273,7 +273,7 @@ public class LevelLoader : MonoBehaviour {
 		}
 		
 		GameObject player = 
-			A.f.LoadPlayerPrefab(characterId, position, 
+			A.CharacterTable.LoadPlayerPrefab(characterId, position, 
 			                            startPoint.transform.rotation);
 
 		player.tag = "Enemy";
@@ -454,11 +454,11 @@ public class LevelLoader : MonoBehaviour {
 		GameObject mob;
 
 		if (startPoint != null) {
-			mob = A.f.LoadPlayerPrefab(
+			mob = A.CharacterTable.LoadPlayerPrefab(
 				characterId, startPoint.transform.position, 
 				startPoint.transform.rotation);
 		} else {
-			mob = A.f.LoadPlayerPrefab(
+			mob = A.CharacterTable.LoadPlayerPrefab(
 				characterId, Vector3.zero, Quaternion.identity);
 		}
 
@@ -479,9 +479,9 @@ public class LevelLoader : MonoBehaviour {
 		// attached at the mob's local origin.
 		if (null == ai) {
 			Object prefab = AssetBundleLoader.Load(
-				"ai/ai/"+A.f.GetNameByCharacterId(characterId)+"_MobAI.prefab", typeof(GameObject));
+				"ai/ai/"+A.CharacterTable.GetNameByCharacterId(characterId)+"_MobAI.prefab", typeof(GameObject));
 			if (null == prefab) {
-				DebugLog.Print("prefab is null : "+A.f.GetNameByCharacterId(characterId));
+				DebugLog.Print("prefab is null : "+A.CharacterTable.GetNameByCharacterId(characterId));
 			}
 			GameObject obj = Instantiate(prefab, Vector3.zero, Quaternion.identity)
 				as GameObject;
@@ -585,12 +585,12 @@ public class LevelLoader : MonoBehaviour {
 	                                         CharacterType characterType,
 										     bool isEnemy = false) {
 		CharacterStatus status = obj.AddComponent<CharacterStatus>();
-		if (A.f.IsTutorialMonster(character)) {
+		if (A.CharacterTable.IsTutorialMonster(character)) {
 			// Integer Random.Range excludes the max, so tutorial monsters get 1 to 4 HP.
 			status.maxhp = Random.Range(1, 5);
 			status.hp = status.maxhp;
 		} else {
-			A.f.SetCharacterStatus(csn, character, level, characterType, ref status, isEnemy);
+			A.CharacterTable.SetCharacterStatus(csn, character, level, characterType, ref status, isEnemy);
 		}
 		return status;
 	}

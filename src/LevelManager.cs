@@ -1002,7 +1002,7 @@ public class LevelManager : MonoBehaviour {
      */
     // True when exp reaches a level above prevLevel.
     public static bool IsLevelUp(int prevLevel, int exp) {
-        return A.f.GetLevelFromExp(exp) > prevLevel;
+        return A.CharacterTable.GetLevelFromExp(exp) > prevLevel;
     }
 
     public static void LevelUpPlayer(int mycsn, int ctype, int level) {

@@ -234,7 +234,7 @@ public class LevelResultUIPanel : MonoBehaviour
 
             if(JsonUtil.IsPropertyName(reader, "maxlv_list"))
             {
-                A.f.SetMaxLvOpenList(reader);
+                A.CharacterTable.SetMaxLvOpenList(reader);
             }
 
 

@@ -71,7 +71,7 @@ public class LevelRoundData : MonoBehaviour
 		{
 			foreach (MobRegenData regenData in roundData.regenData)
 			{
-				if (A.f.IsBoxType(regenData.mob)) { continue; };
+				if (A.CharacterTable.IsBoxType(regenData.mob)) { continue; };
 				GameObject mob = LevelLoader.instance.CreateMob(regenData.mob, regenData.level, null);
 				mob.SetActive(false);
 				mobCache_.Add(regenData.mob, mob);
@@ -516,7 +516,7 @@ public class LevelRoundData : MonoBehaviour
 				{
 					LevelLoader.AttachNavMeshAgent(mob);
 				}
-				if (!A.f.IsBoxType(regenData.mob))
+				if (!A.CharacterTable.IsBoxType(regenData.mob))
 				{
 					AI ai = mob.GetComponentInChildren<AI>();
 					ai.Reset(regenData.level, CharacterType.Monster, regenData.bonus);
@@ -555,7 +555,7 @@ public class LevelRoundData : MonoBehaviour
 			// no trigger, not a box. StartMobRegen hands them over to roundMobList_.
 			if (null != regenData.regenDelay && 0 != regenData.regenDelay.Length) { continue; };
 			if (-1 != regenData.trigger) { continue; };
-			if (A.f.IsBoxType(regenData.mob)) { continue; };
+			if (A.CharacterTable.IsBoxType(regenData.mob)) { continue; };
 			int[] points = GetPatrolPoints(regenData.regenPoint);
 			GameObject point = GetRegenPoint(points[0]);
 			GameObject go = CreateMob(regenData, point);
@@ -600,7 +600,7 @@ public class LevelRoundData : MonoBehaviour
 		{
 			int[] patrolPoints = GetPatrolPoints(regenData.regenPoint);
 			GameObject point = GetRegenPoint(patrolPoints[0]);
-			if (A.f.IsBoxType(regenData.mob))
+			if (A.CharacterTable.IsBoxType(regenData.mob))
 			{
 				GameObject box = CreateBox(point);
 			}

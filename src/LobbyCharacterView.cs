@@ -132,7 +132,7 @@ public class LobbyCharacterView : MonoBehaviour
             return;
         }
 
-        LoadCharacter(viewData, A.f.GetCharacterImageData(character));
+        LoadCharacter(viewData, A.CharacterTable.GetCharacterImageData(character));
     }
 
     void onAssetBundleLoaded(string error)
@@ -144,7 +144,7 @@ public class LobbyCharacterView : MonoBehaviour
     void LoadAsync(CharacterViewData viewData)
     {
         ++viewData.loadCount;
-        string key = A.f.GetNameByCharacterId(viewData.currentId_);
+        string key = A.CharacterTable.GetNameByCharacterId(viewData.currentId_);
         AssetBundleLoader.LoadAsync("ai/" + key + ".prefab", typeof(GameObject),
             gameObject, "onCharacterLoaded", viewData);
     }
@@ -158,7 +158,7 @@ public class LobbyCharacterView : MonoBehaviour
         viewData.characterObj_ = Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
         viewData.characterObj_.transform.parent = transform;
 
-        string key = A.f.GetNameByCharacterId(viewData.currentId_);
+        string key = A.CharacterTable.GetNameByCharacterId(viewData.currentId_);
         // Height and scale come from the separate "_AI" prefab, not the display prefab. A height
         // of zero or less is measured from the instance instead.
         prefab = AssetBundleLoader.Load("ai/ai/" + key + "_AI.prefab", typeof(GameObject)) as GameObject;
@@ -276,7 +276,7 @@ public class LobbyCharacterView : MonoBehaviour
         }
         foreach (var character in characterIds)
         {
-            GameObject prefab = A.f.GetCharacterImageData(character);
+            GameObject prefab = A.CharacterTable.GetCharacterImageData(character);
             if (null == prefab)
             {
                 continue;
@@ -284,7 +284,7 @@ public class LobbyCharacterView : MonoBehaviour
             GameObject todo = Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
             todo.transform.parent = transform;
 
-            string key = A.f.GetNameByCharacterId(character);
+            string key = A.CharacterTable.GetNameByCharacterId(character);
             prefab = AssetBundleLoader.Load("ai/ai/" + key + "_AI.prefab", typeof(GameObject)) as GameObject;
             if (null == prefab)
             {
@@ -335,7 +335,7 @@ public class LobbyCharacterView : MonoBehaviour
         // random ids are removed.
         if (characterIds.Count < 8)
         {
-            characterIds.AddRange(A.f.GetCharacterIdList(8 - characterIds.Count));
+            characterIds.AddRange(A.CharacterTable.GetCharacterIdList(8 - characterIds.Count));
         }
         else
         {
@@ -351,7 +351,7 @@ public class LobbyCharacterView : MonoBehaviour
     {
         // Promoted characters are never cached. Other ids are added once each. The cache is
         // static, so it is shared by all views until ClearCache.
-        if (A.f.IsCharacterInPromotion(character))
+        if (A.CharacterTable.IsCharacterInPromotion(character))
         {
             return;
         }

@@ -330,9 +330,9 @@ public class LobbyMain : MonoBehaviour {
 						break;
 					}
 					else if (JsonUtil.IsObjectEndToken(reader)) {
-						A.f.mr(_currentType, false);
+						A.CharacterTable.SetNewHistory(_currentType, false);
 						if (isMax) {
-							A.f.maxGradeHistory.Add(_currentType);
+							A.CharacterTable.maxGradeHistory.Add(_currentType);
 						}
 					}
 					else if (JsonUtil.IsPropertyToken(reader)) {
@@ -383,9 +383,9 @@ public class LobbyMain : MonoBehaviour {
 			if (data != null) {
 
 				characterView.LoadCharacter(typeIndex + 1, data.character, false);
-				nameLabel[typeIndex].text = "[EEAC4D]LV" + data.level + " [FFFFFF]" + A.f.bbg(data.character);
+				nameLabel[typeIndex].text = "[EEAC4D]LV" + data.level + " [FFFFFF]" + A.CharacterTable.GetName(data.character);
 
-				gradeGauges[typeIndex].SetCount(A.f.mu(data.character));
+				gradeGauges[typeIndex].SetCount(A.CharacterTable.GetGrade(data.character));
 			}
 			else {
 				characterView.LoadCharacter(typeIndex + 1, 0, false);

@@ -87,9 +87,9 @@ public class ManageCharacterList : MonoBehaviour
 		{
 			PopupUI.instance.ShowOk(Localization.Localize("LOBBY39"));
 		}
-		else if(this.data_.level < A.f.maxLevelCap || this.data_.enchant < CommonData.MAX_ENCHANT)
+		else if(this.data_.level < A.CharacterTable.maxLevelCap || this.data_.enchant < CommonData.MAX_ENCHANT)
 		{
-			PopupUI.instance.ShowOk(string.Format(Localization.Localize("ERROR31"), A.f.maxLevelCap, CommonData.MAX_ENCHANT));
+			PopupUI.instance.ShowOk(string.Format(Localization.Localize("ERROR31"), A.CharacterTable.maxLevelCap, CommonData.MAX_ENCHANT));
 		}
 		else
 		{
@@ -114,7 +114,7 @@ public class ManageCharacterList : MonoBehaviour
 			
 			if(result == 9)
 			{
-				message = string.Format(message, A.f.maxLevelCap);
+				message = string.Format(message, A.CharacterTable.maxLevelCap);
 			}
 			else if(result == 10)
 			{
@@ -131,7 +131,7 @@ public class ManageCharacterList : MonoBehaviour
 	
 	private void RunLevelUp()
 	{
-		if(this.data_.level >= A.f.maxLevelCap)
+		if(this.data_.level >= A.CharacterTable.maxLevelCap)
 		{
 			PopupUI.instance.ShowOk(Localization.Localize("ERROR12"));
 		}
@@ -166,7 +166,7 @@ public class ManageCharacterList : MonoBehaviour
 		{
 			return 8;
 		}
-		else if(this.data_.level < A.f.maxLevelCap)
+		else if(this.data_.level < A.CharacterTable.maxLevelCap)
 		{
 			return 9;
 		}

@@ -24,7 +24,7 @@ public class MaxLevelPopupUI : MonoBehaviour {
 		if (characterList_.Count == 0) {
 			Hide();
 		} else {
-			nameLabel.text = A.f.bbg(characterList_[0]);
+			nameLabel.text = A.CharacterTable.GetName(characterList_[0]);
 			characterList_.RemoveAt(0);
 		}
 	}
@@ -43,7 +43,7 @@ public class MaxLevelPopupUI : MonoBehaviour {
 
 		EnableCollision(false);
 		
-		nameLabel.text = A.f.bbg(characterList_[0]);
+		nameLabel.text = A.CharacterTable.GetName(characterList_[0]);
 		gameObject.SetActive(true);
 		characterList_.RemoveAt(0);
 		

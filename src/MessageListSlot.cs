@@ -46,7 +46,7 @@ public class MessageListSlot : MonoBehaviour
         }
         else if (data.send_type == (int)MESSAGE_TYPE.WITHDRAW)
         {
-            textFormat = string.Format(textFormat, A.f.bbg(data.char_id));
+            textFormat = string.Format(textFormat, A.CharacterTable.GetName(data.char_id));
             iconSprite.gameObject.SetActive(false);
         }
         else if (data.send_type == (int)MESSAGE_TYPE.NOTICE)
@@ -57,7 +57,7 @@ public class MessageListSlot : MonoBehaviour
         {
             if (data.msg_type == (int)REWARD_TYPE.REWARD_CHARACTER)
             {
-                textFormat = string.Format(textFormat, A.f.bbg(data.msg_value));
+                textFormat = string.Format(textFormat, A.CharacterTable.GetName(data.msg_value));
                 iconSprite.gameObject.SetActive(true);
                 iconSprite.spriteName = data.msg_value.ToString();
             }
@@ -78,7 +78,7 @@ public class MessageListSlot : MonoBehaviour
         {
             if (data.msg_type == (int)REWARD_TYPE.REWARD_CHARACTER)
             {
-                textFormat = string.Format(textFormat, A.f.bbg(data.msg_value));
+                textFormat = string.Format(textFormat, A.CharacterTable.GetName(data.msg_value));
             }
             else if (data.msg_type == (int)REWARD_TYPE.REWARD_EQUIP)
             {
@@ -90,7 +90,7 @@ public class MessageListSlot : MonoBehaviour
         }
         else if (data.msg_type == (int)REWARD_TYPE.REWARD_CHARACTER)
         {
-            textFormat = string.Format(textFormat, A.f.bbg(data.msg_value));
+            textFormat = string.Format(textFormat, A.CharacterTable.GetName(data.msg_value));
             iconSprite.gameObject.SetActive(true);
             iconSprite.spriteName = data.msg_value.ToString();
 

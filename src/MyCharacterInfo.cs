@@ -122,9 +122,9 @@ public class MyCharacterInfo : MonoBehaviour
     protected void UpdateUI()
     {
         // 이름
-        nameLabel.text = "[EEAC4D]LV" + data_.level + "[FFFFFF] " + A.f.bbg(data_.character);
+        nameLabel.text = "[EEAC4D]LV" + data_.level + "[FFFFFF] " + A.CharacterTable.GetName(data_.character);
 
-        int grade = A.f.mu(data_.character);
+        int grade = A.CharacterTable.GetGrade(data_.character);
         gradeGauge.SetCount(grade);
 
         if (null != enchantLabel) {
@@ -132,13 +132,13 @@ public class MyCharacterInfo : MonoBehaviour
         }
 
         // The key is ATKTYPE plus the enum number, e.g. ATKTYPE2.
-        atkTypeLabel.text = Localization.Localize("ATKTYPE" + (int)A.f.GetAttackType(data_.character));
+        atkTypeLabel.text = Localization.Localize("ATKTYPE" + (int)A.CharacterTable.GetAttackType(data_.character));
 
         UpdateStatus();
 
         if (null != expGauge) {
             // At the level cap the gauge is full and shows MAX.
-            if (data_.level == A.f.maxLevelCap) {
+            if (data_.level == A.CharacterTable.maxLevelCap) {
                 expGauge.sliderValue = 1.0f;
                 expLabel.text = "MAX";
             }
@@ -148,9 +148,9 @@ public class MyCharacterInfo : MonoBehaviour
                 // "25%". Level 1 starts from 0.
                 int prevNeedExp = 0;
                 if (data_.level > 1) {
-                    prevNeedExp = A.f.GetCharacterExp(data_.level - 1);
+                    prevNeedExp = A.CharacterTable.GetCharacterExp(data_.level - 1);
                 }
-                int currNeedExp = A.f.GetCharacterExp(data_.level);
+                int currNeedExp = A.CharacterTable.GetCharacterExp(data_.level);
                 float expRatio = (float)(data_.exp - prevNeedExp) / (float)(currNeedExp - prevNeedExp);
                 expGauge.sliderValue = expRatio;
 
@@ -163,7 +163,7 @@ public class MyCharacterInfo : MonoBehaviour
         }
 
         if (null != maxLevelSprite) {
-            maxLevelSprite.gameObject.SetActive(A.f.IsMaxPromotionCharacter(data.character));
+            maxLevelSprite.gameObject.SetActive(A.CharacterTable.IsMaxPromotionCharacter(data.character));
         }
 
         if (ultimateEnchantBtn != null) {
@@ -174,7 +174,7 @@ public class MyCharacterInfo : MonoBehaviour
         skillIcons.UpdateUI(data_.character);
         characterView.LoadCharacter(1, data_.character, true);
 
-        int grade2 = A.f.mu(data_.character);
+        int grade2 = A.CharacterTable.GetGrade(data_.character);
         // Grades 6 and 5 get effect backgrounds. All other grades use the plain one.
         if (grade2 == 6) {
             characterBgSprit.spriteName = "bg_characterfx_1";
@@ -191,7 +191,7 @@ public class MyCharacterInfo : MonoBehaviour
 
     private void UpdateStatus() {
         // Stats come from csn, character id and level. Equipment is redrawn on every stat refresh.
-        sStatusData status = A.f.GetStatus(data_.csn, data_.character, data_.level, CharacterType.Player, false);
+        sStatusData status = A.CharacterTable.GetStatus(data_.csn, data_.character, data_.level, CharacterType.Player, false);
 
         hpLabel.text = status.hp.ToString();
         atkLabel.text = status.atk.ToString();
@@ -250,7 +250,7 @@ public class MyCharacterInfo : MonoBehaviour
     {
         // Past the cap, an error shows. Otherwise the price, based on the current level, is
         // confirmed first.
-        if (data_.level >= A.f.maxLevelCap) {
+        if (data_.level >= A.CharacterTable.maxLevelCap) {
             PopupUI.instance.ShowOk(Localization.Localize("ERROR12"));
         }
         else {

@@ -33,7 +33,7 @@ public class MyCharacterSkillIcons : MonoBehaviour
 
         character_ = character;
 
-        GameObject c = A.f.GetCharacterImageData(character);
+        GameObject c = A.CharacterTable.GetCharacterImageData(character);
         SkillManager[] cs = c.GetComponentsInChildren<SkillManager>(true);
         // Only the first SkillManager is read. A skill needs "skill" in its animation name and an
         // icon.

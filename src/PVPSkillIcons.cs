@@ -27,7 +27,7 @@ public class PVPSkillIcons : MonoBehaviour
     {
         count_ = 0;
 
-        GameObject obj = A.f.GetCharacterImageData(character);
+        GameObject obj = A.CharacterTable.GetCharacterImageData(character);
         SkillManager[] skillManager = obj.GetComponentsInChildren<SkillManager>(true);
 
         for (int i = 0; i < skillManager[0].skillList.Length; ++i)

@@ -110,9 +110,9 @@ public class RewardCharacterUI : MonoBehaviour {
 		gachaPanel.SetActive(false);
 
 		titleLabel.text		= title;
-		nameLabel.text		= A.f.bbg(character);
+		nameLabel.text		= A.CharacterTable.GetName(character);
 		CommonUtil.SetCharacterTexture(iconTexture, character);
-		int grade = A.f.mu(character);
+		int grade = A.CharacterTable.GetGrade(character);
 		gradeGauge.SetCount(grade);
 		if (grade >= 5) {
 			VibrationManager.Vibrate();
@@ -147,7 +147,7 @@ public class RewardCharacterUI : MonoBehaviour {
 		}
 
 		int			character	= characterList_[0];
-		int			grade		= A.f.mu(character);
+		int			grade		= A.CharacterTable.GetGrade(character);
 
 		for (int i = 0; i < gachaSlots.Length; ++i) {
 			gachaSlots[i].gameObject.SetActive(false);
@@ -178,7 +178,7 @@ public class RewardCharacterUI : MonoBehaviour {
 		gachaCharacterView.LoadCharacter(1, character, true);
 
 		gachaResultTexture.gameObject.SetActive(true);
-		gachaNameLabel.text = A.f.bbg(character);
+		gachaNameLabel.text = A.CharacterTable.GetName(character);
 		gachaGradeGauge.SetCount(grade);
 
 		// Chat and vibration happen only for grade 5 and above, and only when a chat message type
@@ -258,12 +258,12 @@ public class RewardCharacterUI : MonoBehaviour {
 		List<int> list;
 		// Only shop item id 1 turns on the discounted rebuy.
 		if (itemData.id == 1) {
-			list = A.f.ms(2, 6, 20);
+			list = A.CharacterTable.GetGachaCharacters(2, 6, 20);
 			rebuy_ = true;
 			rebuyEnabled_ = true;
 		}
 		else {
-			list = A.f.ms(1, 4, 20);
+			list = A.CharacterTable.GetGachaCharacters(1, 4, 20);
 		}
 
 		// Started by name so that StopCoroutine("GachaRoutine") in ClickGacha can stop it.
@@ -301,14 +301,14 @@ public class RewardCharacterUI : MonoBehaviour {
 
 		List<int> list;
 		if (rewardType == REWARD_TYPE.PONG_GACHA) {
-			list = A.f.bas();
+			list = A.CharacterTable.GetPongCharacters();
 		}
 		else {
 			int gacha;
 			int grade;
 			CommonUtil.GetCharacterTicketGrade(rewardType, out gacha, out grade);
 
-			list = A.f.ms(gacha, grade, 20);
+			list = A.CharacterTable.GetGachaCharacters(gacha, grade, 20);
 		}
 
 		StartCoroutine("GachaRoutine", list);
@@ -423,7 +423,7 @@ public class RewardCharacterUI : MonoBehaviour {
 
 	/// <summary>
 	/// Reads the properties of one character object up to its ObjectEnd and registers the object
-	/// there. If new_char_hist was true, A.f.mr runs first. Fields that are absent keep their
+	/// there. If new_char_hist was true, A.CharacterTable.mr runs first. Fields that are absent keep their
 	/// defaults.
 	/// </summary>
 	void AddCharacter(JsonReader reader, out int character, out int csn) {
@@ -434,7 +434,7 @@ public class RewardCharacterUI : MonoBehaviour {
 		while (reader.Read()) {
 			if ("ObjectEnd" == reader.Token.ToString()) {
 				if (gachaFirst) {
-					A.f.mr(j.character, true);
+					A.CharacterTable.SetNewHistory(j.character, true);
 				}
 				UserManager.instance.AddCharacter(j);
 				break;

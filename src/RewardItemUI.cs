@@ -323,7 +323,7 @@ public class RewardItemUI : MonoBehaviour
         // equipment.
         if(rewardType_ == REWARD_TYPE.CHARACTER)
         {
-            msg = string.Format(Localization.Localize("REWARD3"), A.f.mu(item_id), A.f.bbg(item_id));
+            msg = string.Format(Localization.Localize("REWARD3"), A.CharacterTable.GetGrade(item_id), A.CharacterTable.GetName(item_id));
         }
         else
         {

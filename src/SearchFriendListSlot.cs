@@ -102,7 +102,7 @@ public class SearchFriendListSlot : MonoBehaviour {
 			}
 			else if (JsonUtil.IsPropertyName(reader, "exp"))
 			{
-				userData_.level = A.f.GetLevelFromExp(JsonUtil.GetValueInt(reader));
+				userData_.level = A.CharacterTable.GetLevelFromExp(JsonUtil.GetValueInt(reader));
 			}
 			else if (JsonUtil.IsPropertyName(reader, "mission_list")) 
 			{

@@ -453,7 +453,7 @@ public class ShopItemSlot : MonoBehaviour
 			if( "ObjectEnd" == reader.Token.ToString() )
 			{
 				if( data.new_char_hist )
-					A.f.mr(data.character, true);
+					A.CharacterTable.SetNewHistory(data.character, true);
 
 				UserManager.instance.AddCharacter( data );
 				break;

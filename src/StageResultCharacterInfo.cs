@@ -21,8 +21,8 @@ public class StageResultCharacterInfo : MonoBehaviour
 		}
 		else if (data.character != 0)
 		{
-			nameLabel.text = A.f.bbg(data.character);
-			gradeGauge.SetCount(A.f.mu(data.character));
+			nameLabel.text = A.CharacterTable.GetName(data.character);
+			gradeGauge.SetCount(A.CharacterTable.GetGrade(data.character));
 			CommonUtil.SetCharacterTexture(iconTexture, data.character);
 		}
 		else

@@ -46,8 +46,8 @@ public class StageResultCharacterSlot : CharacterSlotBase
 	{
 		shown_.exp = (int)shownExp_;
 		levelLabel.text = "LV" + shown_.level;
-		int levelStart = shown_.level > 1 ? A.f.GetCharacterExp(shown_.level - 1) : 0;
-		int levelEnd = A.f.GetCharacterExp(shown_.level);
+		int levelStart = shown_.level > 1 ? A.CharacterTable.GetCharacterExp(shown_.level - 1) : 0;
+		int levelEnd = A.CharacterTable.GetCharacterExp(shown_.level);
 		expGauge.sliderValue = levelEnd > levelStart ? (float)(shown_.exp - levelStart) / (levelEnd - levelStart) : 1f;
 	}
 }

@@ -139,8 +139,8 @@ public class StageResultRewardItem : MonoBehaviour
 		// The sprite name is the character id as text, so the atlas needs a sprite with that name.
 		characterSprite.spriteName = character.ToString();
 
-		characterLabel.text = A.f.bbg(character); 		//!_localize
-		characterGrade.SetCount(A.f.mu(character));
+		characterLabel.text = A.CharacterTable.GetName(character); 		//!_localize
+		characterGrade.SetCount(A.CharacterTable.GetGrade(character));
 	}
 
 	private void Hide()

@@ -477,7 +477,7 @@ public class StageResultRewardMain : MonoBehaviour
 						// new_char_hist may come after ctype.
 						if (newCharacter)
 						{
-							A.f.mr(receivedCharacter.character, true);
+							A.CharacterTable.SetNewHistory(receivedCharacter.character, true);
 						}
 						break;
 					}

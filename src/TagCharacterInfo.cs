@@ -58,17 +58,17 @@ public class TagCharacterInfo : MonoBehaviour
 		infoSlot.SetActive(true);
 		
 		levelLabel.text = "[EEAC4D]LV"+ data_.level;
-		nameLabel.text = A.f.bbg(data_.character);
+		nameLabel.text = A.CharacterTable.GetName(data_.character);
 		enchantLabel.text = "+" + data_.enchant;
-		gradeLabel.text = "X" + A.f.mu(data_.character);
+		gradeLabel.text = "X" + A.CharacterTable.GetGrade(data_.character);
 		
-		sStatusData stat = A.f.GetStatus(data_.csn, data_.character, data_.level, CharacterType.Player, false);
+		sStatusData stat = A.CharacterTable.GetStatus(data_.csn, data_.character, data_.level, CharacterType.Player, false);
 		hpLabel.text = stat.hp.ToString();
 		atkLabel.text = stat.atk.ToString();
 		defLabel.text = stat.def.ToString();
 		
 		// At max level the gauge is full and no next-level entry is read.
-		if(data_.level == A.f.maxLevelCap)
+		if(data_.level == A.CharacterTable.maxLevelCap)
 		{
 			expGauge.sliderValue = 1f;
 			expLabel.text = "MAX";
@@ -81,9 +81,9 @@ public class TagCharacterInfo : MonoBehaviour
 			int prevExp = 0;
 			if(data_.level > 1)
 			{
-				prevExp = A.f.GetCharacterExp(data_.level - 1);
+				prevExp = A.CharacterTable.GetCharacterExp(data_.level - 1);
 			}
-			int nextExp = A.f.GetCharacterExp(data_.level);
+			int nextExp = A.CharacterTable.GetCharacterExp(data_.level);
 			float per = (float)(data_.exp - prevExp) / (float)(nextExp - prevExp);
 			expGauge.sliderValue = per;
 			expLabel.text = Mathf.FloorToInt(per*100)+"%";
@@ -95,7 +95,7 @@ public class TagCharacterInfo : MonoBehaviour
 	void ClickLevelUp()
 	{
 		// Rejects max-level characters before the price prompt appears.
-		if(data_.level >= A.f.maxLevelCap)
+		if(data_.level >= A.CharacterTable.maxLevelCap)
 		{
 			PopupUI.instance.ShowOk(Localization.Localize("ERROR12"), null, string.Empty);
 			return;

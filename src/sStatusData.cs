@@ -1,5 +1,5 @@
 /// <summary>
-/// A character's base status at one level (A.f.GetStatus).
+/// A character's base status at one level (A.CharacterTable.GetStatus).
 /// </summary>
 public struct sStatusData
 {

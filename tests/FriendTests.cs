@@ -282,7 +282,7 @@ public class FriendTests : IDisposable
 		Click(Find("visitBtn"));
 		MyCharacterInfo info = UserInfoMain.instance.GetComponentInChildren<MyCharacterInfo>();
 		lobby.Until(() => info.nameLabel.text == "[EEAC4D]LV1[FFFFFF] Knight");
-		Assert.Equal(A.f.mu(info.data.character), info.gradeGauge.GetComponentsInChildren<UISprite>().Length);
+		Assert.Equal(A.CharacterTable.GetGrade(info.data.character), info.gradeGauge.GetComponentsInChildren<UISprite>().Length);
 		Assert.Equal("150", info.hpLabel.text);
 		Click(Find("backButton"));
 		Assert.True(LobbySceneBase.IsCurrentScene(LobbyScene.Friend));

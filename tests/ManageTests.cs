@@ -44,7 +44,7 @@ public class ManageTests : IDisposable
 		Assert.True(UICamera.Click(Cards().First(c => c.data.character == character).gameObject));
 		MyCharacterInfo info = (MyCharacterInfo)UnityEngine.Object.FindObjectOfType(typeof(MyCharacterInfo));
 		Engine.Step(0.05f); // the info fills itself in its next frame
-		lobby.Until(() => info != null && info.nameLabel.text.EndsWith(A.f.bbg(character)));
+		lobby.Until(() => info != null && info.nameLabel.text.EndsWith(A.CharacterTable.GetName(character)));
 		return info;
 	}
 
@@ -137,7 +137,7 @@ public class ManageTests : IDisposable
 		Assert.False(result.gameObject.activeSelf);
 
 		// At the cap the gauge shows MAX and no level-up is offered.
-		info.data.exp = A.f.GetCharacterExp(A.f.maxLevelCap - 1);
+		info.data.exp = A.CharacterTable.GetCharacterExp(A.CharacterTable.maxLevelCap - 1);
 		GameRun.Click("infoCloseButton");
 		info = Open(2);
 		Assert.Equal("MAX", info.expLabel.text);

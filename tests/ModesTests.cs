@@ -211,7 +211,7 @@ public class ModesTests : IDisposable
 		MessageListSlot ticket = GameRun.Find("messageList").GetComponentsInChildren<MessageListSlot>().First(m => m.data.msg_type == 24);
 		UICamera.Click(ticket.GetComponentInChildren<ClickMessageToParent>().gameObject); // its read button
 		UICamera.Click(RewardCharacterUI.instance.buyButton.gameObject);
-		game.Until(() => UserManager.instance.myUser.character_list.Exists(c => A.f.mu(c.character) == 4));
-		Assert.Contains(me.chars, c => A.f.mu(c.ctype) == 4);
+		game.Until(() => UserManager.instance.myUser.character_list.Exists(c => A.CharacterTable.GetGrade(c.character) == 4));
+		Assert.Contains(me.chars, c => A.CharacterTable.GetGrade(c.ctype) == 4);
 	}
 }

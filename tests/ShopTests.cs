@@ -83,8 +83,8 @@ public class ShopTests : IDisposable
 		GameRun.Click("RewardCharacterUI(Clone)/rootCamera/buyButton");
 		lobby.Until(() => Me.coin == 2000 && Me.character_list.Count == 4);
 		CharacterData got = Me.character_list[3];
-		Assert.InRange(A.f.mu(got.character), 1, 4);
-		Assert.Equal(A.f.bbg(got.character), gacha.gachaNameLabel.text);
+		Assert.InRange(A.CharacterTable.GetGrade(got.character), 1, 4);
+		Assert.Equal(A.CharacterTable.GetName(got.character), gacha.gachaNameLabel.text);
 		lobby.Until(() => ((ShopMain)UnityEngine.Object.FindObjectOfType(typeof(ShopMain))).coinLabel.text == "2,000");
 	}
 
@@ -135,7 +135,7 @@ public class ShopTests : IDisposable
 		Buy("Friend Gacha");
 		GameRun.Click("RewardCharacterUI(Clone)/rootCamera/buyButton");
 		lobby.Until(() => Me.character_list.Count == 4 && shop.friendPointLabel.text == "0/1000");
-		Assert.InRange(A.f.mu(Me.character_list[3].character), 1, 4);
+		Assert.InRange(A.CharacterTable.GetGrade(Me.character_list[3].character), 1, 4);
 	}
 
 	[Fact]
@@ -155,7 +155,7 @@ public class ShopTests : IDisposable
 		Assert.Equal("20", RewardCharacterUI.instance.priceInfo.priceLabel.text);
 		GameRun.Click("RewardCharacterUI(Clone)/rootCamera/buyButton");
 		lobby.Until(() => Me.cash == 30 && Me.character_list.Count == 4);
-		Assert.InRange(A.f.mu(Me.character_list[3].character), 2, 6);
+		Assert.InRange(A.CharacterTable.GetGrade(Me.character_list[3].character), 2, 6);
 		GameRun.Click("RewardCharacterUI(Clone)/rootCamera/okButton");
 
 		// The bonus shows on its item only, and comes with it: 1000 gold + 500.

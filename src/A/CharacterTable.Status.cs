@@ -5,7 +5,7 @@ namespace A
 	/// <summary>
 	/// The character table's battle part: status of a spawned character and the damage of a hit.
 	/// </summary>
-	public sealed partial class f
+	public sealed partial class CharacterTable
 	{
 		public static void SetCharacterStatus(int csn, int character, int level, CharacterType type, ref CharacterStatus status, bool isEnemy)
 		{

@@ -3,9 +3,9 @@ namespace A
 	/// <summary>
 	/// The default status rate of the character table: every status unchanged.
 	/// </summary>
-	public static class hi
+	public static class DefaultStatusRate
 	{
-		public static void avq(ref sStatusRate rate)
+		public static void Set(ref sStatusRate rate)
 		{
 			rate.hp = 1.0f;
 			rate.atk = 1.0f;

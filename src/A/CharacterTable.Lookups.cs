@@ -13,11 +13,12 @@ namespace A
 	/// cumulative exp at which the level starts (level 1: 0) and mobexp the exp a monster of that
 	/// level gives;
 	/// TB_M_CHAR_SELL_PRICE.txt {grade, price}.
-	/// Tables: mh id -> h, mi AttackType -> status list (index level - 1), mj level -> LevelRow,
-	/// mk grade -> sell price, mm ids whose max level is opened, mn id -> {score, coin, theme}.
+	/// Tables: characters_ id -> CharacterRow, statusLists_ AttackType -> status list (index level - 1),
+	/// levels_ level -> LevelRow, sellPrices_ grade -> sell price, maxLevelOpened_ ids whose max level is
+	/// opened, extras_ id -> {score, coin, theme}.
 	/// Unknown ids give "", 0, false or null.
 	/// </summary>
-	public sealed partial class f
+	public sealed partial class CharacterTable
 	{
 		private const string CHARACTER_LIST = "text/data/characterList.txt";
 
@@ -43,7 +44,7 @@ namespace A
 			return new JsonReader(file.text);
 		}
 
-		private void mt()
+		private void LoadCharacterList()
 		{
 			JsonReader reader = Open(CHARACTER_LIST);
 			if (null == reader)
@@ -51,19 +52,19 @@ namespace A
 				return;
 			}
 			int id = 0;
-			h data = null;
+			CharacterRow data = null;
 			int[] extra = null;
 			while (reader.Read())
 			{
 				if (JsonUtil.IsObjectStartToken(reader))
 				{
-					data = new h();
+					data = new CharacterRow();
 					extra = new int[3];
 				}
 				else if (JsonUtil.IsObjectEndToken(reader))
 				{
-					mh[id] = data;
-					mn[id] = extra;
+					characters_[id] = data;
+					extras_[id] = extra;
 					ids_.Add(id);
 				}
 				else if (JsonUtil.IsPropertyToken(reader))
@@ -71,13 +72,13 @@ namespace A
 					if (JsonUtil.IsPropertyName(reader, "id"))
 						id = JsonUtil.GetValueInt(reader);
 					else if (JsonUtil.IsPropertyName(reader, "name"))
-						data.nb = JsonUtil.GetValue(reader);
+						data.name = JsonUtil.GetValue(reader);
 					else if (JsonUtil.IsPropertyName(reader, "res"))
-						data.nc = JsonUtil.GetValue(reader);
+						data.resource = JsonUtil.GetValue(reader);
 					else if (JsonUtil.IsPropertyName(reader, "grade"))
-						data.nd = JsonUtil.GetValueInt(reader);
+						data.grade = JsonUtil.GetValueInt(reader);
 					else if (JsonUtil.IsPropertyName(reader, "atktype"))
-						data.ne = (AttackType)JsonUtil.GetValueInt(reader);
+						data.attackType = (AttackType)JsonUtil.GetValueInt(reader);
 					else if (JsonUtil.IsPropertyName(reader, "score"))
 						extra[0] = JsonUtil.GetValueInt(reader);
 					else if (JsonUtil.IsPropertyName(reader, "coin"))
@@ -85,13 +86,13 @@ namespace A
 					else if (JsonUtil.IsPropertyName(reader, "theme"))
 						extra[2] = JsonUtil.GetValueInt(reader);
 					else if (JsonUtil.IsPropertyName(reader, "box"))
-						data.nk = JsonUtil.GetValueBoolean(reader);
+						data.box = JsonUtil.GetValueBoolean(reader);
 					else if (JsonUtil.IsPropertyName(reader, "tutorial"))
-						data.nl = JsonUtil.GetValueBoolean(reader);
+						data.tutorial = JsonUtil.GetValueBoolean(reader);
 					else if (JsonUtil.IsPropertyName(reader, "promotion"))
-						data.nm = JsonUtil.GetValueBoolean(reader);
+						data.promotion = JsonUtil.GetValueBoolean(reader);
 					else if (JsonUtil.IsPropertyName(reader, "pong"))
-						data.nn = JsonUtil.GetValueBoolean(reader);
+						data.pong = JsonUtil.GetValueBoolean(reader);
 				}
 			}
 		}
@@ -99,10 +100,10 @@ namespace A
 		/// <summary>
 		/// One status file: the row of level n lands at index n - 1.
 		/// </summary>
-		private void mr(string path, AttackType type)
+		private void LoadStatus(string path, AttackType type)
 		{
 			List<sStatusData> rows = new List<sStatusData>();
-			mi[type] = rows;
+			statusLists_[type] = rows;
 			JsonReader reader = Open(path);
 			if (null == reader)
 			{
@@ -137,7 +138,7 @@ namespace A
 		/// <summary>
 		/// The level list.
 		/// </summary>
-		private void mr(string path)
+		private void LoadLevelList(string path)
 		{
 			JsonReader reader = Open(path);
 			if (null == reader)
@@ -154,7 +155,7 @@ namespace A
 				}
 				else if (JsonUtil.IsObjectEndToken(reader))
 				{
-					mj[level] = row;
+					levels_[level] = row;
 				}
 				else if (JsonUtil.IsPropertyToken(reader))
 				{
@@ -173,7 +174,7 @@ namespace A
 		/// <summary>
 		/// Sell prices by grade.
 		/// </summary>
-		private void ms(string path)
+		private void LoadSellPrices(string path)
 		{
 			JsonReader reader = Open(path);
 			if (null == reader)
@@ -186,7 +187,7 @@ namespace A
 			{
 				if (JsonUtil.IsObjectEndToken(reader))
 				{
-					mk[grade] = price;
+					sellPrices_[grade] = price;
 				}
 				else if (JsonUtil.IsPropertyToken(reader))
 				{
@@ -202,9 +203,9 @@ namespace A
 		/// After loading: the level cap is the last level of the level list, and the pong gacha
 		/// shows the characters marked "pong".
 		/// </summary>
-		private void mu()
+		private void FinishLoading()
 		{
-			foreach (int level in mj.Keys)
+			foreach (int level in levels_.Keys)
 			{
 				if (level > maxLevel_)
 				{
@@ -213,27 +214,27 @@ namespace A
 			}
 			foreach (int id in ids_)
 			{
-				if (((h)mh[id]).nn)
+				if (((CharacterRow)characters_[id]).pong)
 				{
 					pong_.Add(id);
 				}
 			}
 		}
 
-		private static h Get(int character)
+		private static CharacterRow Get(int character)
 		{
-			return azz.mh[character] as h;
+			return instance.characters_[character] as CharacterRow;
 		}
 
 		private static int Extra(int character, int index)
 		{
-			int[] extra = azz.mn[character] as int[];
+			int[] extra = instance.extras_[character] as int[];
 			return null == extra ? 0 : extra[index];
 		}
 
 		private static LevelRow GetLevelRow(int level)
 		{
-			return azz.mj[Mathf.Clamp(level, 1, azz.maxLevel_)] as LevelRow;
+			return instance.levels_[Mathf.Clamp(level, 1, instance.maxLevel_)] as LevelRow;
 		}
 
 		/// <summary>
@@ -249,27 +250,27 @@ namespace A
 			return list;
 		}
 
-		public static string bbg(int character)
+		public static string GetName(int character)
 		{
-			h data = Get(character);
-			return null == data ? string.Empty : data.nb;
+			CharacterRow data = Get(character);
+			return null == data ? string.Empty : data.name;
 		}
 
-		public static int mu(int character)
+		public static int GetGrade(int character)
 		{
-			h data = Get(character);
-			return null == data ? 0 : data.nd;
+			CharacterRow data = Get(character);
+			return null == data ? 0 : data.grade;
 		}
 
 		/// <summary>
 		/// The characters the gacha of grades gacha..maxGrade shows spinning, count entries.
 		/// </summary>
-		public static List<int> ms(int gacha, int maxGrade, int count)
+		public static List<int> GetGachaCharacters(int gacha, int maxGrade, int count)
 		{
 			List<int> pool = new List<int>();
-			foreach (int id in azz.ids_)
+			foreach (int id in instance.ids_)
 			{
-				int grade = mu(id);
+				int grade = GetGrade(id);
 				if (grade >= gacha && grade <= maxGrade)
 				{
 					pool.Add(id);
@@ -278,15 +279,15 @@ namespace A
 			return Pick(pool, count);
 		}
 
-		public static List<int> bas()
+		public static List<int> GetPongCharacters()
 		{
-			return Pick(azz.pong_, 20);
+			return Pick(instance.pong_, 20);
 		}
 
 		/// <summary>
 		/// Marks a newly acquired character for the lobby's history icon.
 		/// </summary>
-		public static void mr(int character, bool isNew)
+		public static void SetNewHistory(int character, bool isNew)
 		{
 			FeatureSettingManager.instance.SetNewHistory(character, isNew);
 		}
@@ -296,8 +297,8 @@ namespace A
 
 		public static AttackType GetAttackType(int character)
 		{
-			h data = Get(character);
-			return null == data ? AttackType.Defense : data.ne;
+			CharacterRow data = Get(character);
+			return null == data ? AttackType.Defense : data.attackType;
 		}
 
 		/// <summary>
@@ -307,20 +308,20 @@ namespace A
 		public static sStatusData GetStatus(int csn, int character, int level, CharacterType type, bool isEnemy)
 		{
 			sStatusData status = default(sStatusData);
-			h data = Get(character);
+			CharacterRow data = Get(character);
 			if (null == data)
 			{
 				return status;
 			}
-			List<sStatusData> rows = azz.mi[data.ne] as List<sStatusData>;
+			List<sStatusData> rows = instance.statusLists_[data.attackType] as List<sStatusData>;
 			if (null == rows || rows.Count == 0)
 			{
 				return status;
 			}
 			sStatusData row = rows[Mathf.Clamp(level, 1, rows.Count) - 1];
-			status.hp = Mathf.RoundToInt(row.hp * azz.mo.hp);
-			status.atk = Mathf.RoundToInt(row.atk * azz.mo.atk);
-			status.def = Mathf.RoundToInt(row.def * azz.mo.def);
+			status.hp = Mathf.RoundToInt(row.hp * instance.statusRate_.hp);
+			status.atk = Mathf.RoundToInt(row.atk * instance.statusRate_.atk);
+			status.def = Mathf.RoundToInt(row.def * instance.statusRate_.def);
 			return status;
 		}
 
@@ -328,7 +329,7 @@ namespace A
 		{
 			get
 			{
-				return azz.maxLevel_;
+				return instance.maxLevel_;
 			}
 		}
 
@@ -349,7 +350,7 @@ namespace A
 		public static int GetLevelFromExp(int exp)
 		{
 			int level = 1;
-			while (level < azz.maxLevel_ && exp >= GetCharacterExp(level))
+			while (level < instance.maxLevel_ && exp >= GetCharacterExp(level))
 			{
 				++level;
 			}
@@ -358,13 +359,13 @@ namespace A
 
 		public static int GetSellPrice(int character)
 		{
-			object price = azz.mk[mu(character)];
+			object price = instance.sellPrices_[GetGrade(character)];
 			return null == price ? 0 : (int)price;
 		}
 
 		public static bool IsMaxPromotionCharacter(int character)
 		{
-			return azz.mm.ContainsKey(character);
+			return instance.maxLevelOpened_.ContainsKey(character);
 		}
 
 		/// <summary>
@@ -373,7 +374,7 @@ namespace A
 		/// </summary>
 		public static void SetMaxLvOpenList(JsonReader reader)
 		{
-			azz.mm.Clear();
+			instance.maxLevelOpened_.Clear();
 			while (reader.Read())
 			{
 				if (JsonUtil.IsArrayEndToken(reader) || JsonUtil.IsValueNull(reader))
@@ -382,7 +383,7 @@ namespace A
 				}
 				if (reader.Token == JsonToken.Int || reader.Token == JsonToken.Long)
 				{
-					azz.mm[System.Convert.ToInt32(reader.Value)] = true;
+					instance.maxLevelOpened_[System.Convert.ToInt32(reader.Value)] = true;
 				}
 			}
 		}
@@ -392,18 +393,18 @@ namespace A
 		/// </summary>
 		public static GameObject GetCharacterImageData(int character)
 		{
-			h data = Get(character);
+			CharacterRow data = Get(character);
 			if (null == data)
 			{
 				return null;
 			}
-			return AssetBundleLoader.Load("ai/" + data.nc + ".prefab", typeof(GameObject)) as GameObject;
+			return AssetBundleLoader.Load("ai/" + data.resource + ".prefab", typeof(GameObject)) as GameObject;
 		}
 
 		public static string GetNameByCharacterId(int character)
 		{
-			h data = Get(character);
-			return null == data ? string.Empty : data.nc;
+			CharacterRow data = Get(character);
+			return null == data ? string.Empty : data.resource;
 		}
 
 		public static GameObject LoadPlayerPrefab(int character, Vector3 position, Quaternion rotation)
@@ -416,13 +417,13 @@ namespace A
 		/// </summary>
 		public static List<int> GetCharacterIdList(int count)
 		{
-			return ms(1, int.MaxValue, count);
+			return GetGachaCharacters(1, int.MaxValue, count);
 		}
 
 		public static bool IsCharacterInPromotion(int character)
 		{
-			h data = Get(character);
-			return null != data && data.nm;
+			CharacterRow data = Get(character);
+			return null != data && data.promotion;
 		}
 
 		public static int GetScore(int character)
@@ -451,14 +452,14 @@ namespace A
 
 		public static bool IsBoxType(int character)
 		{
-			h data = Get(character);
-			return null != data && data.nk;
+			CharacterRow data = Get(character);
+			return null != data && data.box;
 		}
 
 		public static bool IsTutorialMonster(int character)
 		{
-			h data = Get(character);
-			return null != data && data.nl;
+			CharacterRow data = Get(character);
+			return null != data && data.tutorial;
 		}
 
 		/// <summary>

@@ -167,7 +167,7 @@ public class AndroidManager : MonoBehaviour
 	/// <summary>
 	/// The receiver and item are kept for the callbacks: onConsumeSuccess uses the receiver, and
 	/// onPurchaseFailed and the gift message use the item. The last argument is the usn of
-	/// A.l.ov.ow.
+	/// myUser.
 	/// </summary>
 	public void Purchase(long receiverUsn, string transactionId, string strMac, int amount, ShopItemData itemData)
 	{
@@ -636,7 +636,7 @@ public class AndroidManager : MonoBehaviour
 			else
 			{
 				PopupUI.instance.ShowOk(Localization.Localize("SHOP12"), gameObject, "onCloseCash");
-				// The message goes only when A.l.ov.pl finds the receiver, and GiftManager
+				// The message goes only when GetFriend finds the receiver, and GiftManager
 				// receives its result.
 				UserData userData = UserManager.instance.GetFriend(receiverUsn_);
 				if(null != userData)

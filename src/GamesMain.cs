@@ -605,7 +605,7 @@ public class GamesMain : MonoBehaviour
                     score_.SetValue(score);
                     scoreLabel.text = string.Format("{0:#,###0}", score);
 
-                    // The rating goes into one of two shared values, chosen by A.l.ov.ph.
+                    // The rating goes into one of two shared values, chosen by isPVPNewbie.
                     if(!UserManager.instance.isPVPNewbie)
                         SharedData.myRating = score;
                     else
@@ -1009,7 +1009,7 @@ public class GamesMain : MonoBehaviour
 
     /// <summary>
     /// A non-empty notice blocks the mode and returns to the previous scene on OK. Otherwise the
-    /// player's rank is requested for the variant chosen by A.l.ov.ph.
+    /// player's rank is requested for the variant chosen by isPVPNewbie.
     /// </summary>
     void onServerInfo(string text)
     {

@@ -325,7 +325,7 @@ public class MyFriendList : MonoBehaviour
 
     /// <summary>
     /// Caches the text first so a quick reopen can replay it. Fields are filled on the object
-    /// created at each object start, and the entry is added at object end only when A.l.ov.pl(usn)
+    /// created at each object start, and the entry is added at object end only when GetFriend(usn)
     /// returns null.
     /// </summary>
     private void onGetRandomBuddy( string text )

@@ -79,13 +79,13 @@ public class MyFriendListSlot : MonoBehaviour
         else
             sprite.spriteName = userData_.character.ToString();
 
-        // The mark is shown once: isNew is cleared and A.l.ov.pl(false) is called the first time
+        // The mark is shown once: isNew is cleared and SetNewFriend(false) is called the first time
         // the row draws on the FRIEND tab.
         if (curTab == FRIEND_TAB.FRIEND && userData_.isNew)
         {
             newSprite.gameObject.SetActive(true);
             userData_.isNew = false;
-            UserManager.instance.pl( false );
+            UserManager.instance.SetNewFriend( false );
 
             // newSprite를 이름 다음으로 붙이기 위함
             if (MyFriendList.curTab == FRIEND_TAB.FRIEND)
@@ -316,7 +316,7 @@ public class MyFriendListSlot : MonoBehaviour
         userData_.isNew = true;
         DeleteSlot();
 
-        UserManager.instance.pl( true );
+        UserManager.instance.SetNewFriend( true );
     }
 
     private void onFailAccept( string error )

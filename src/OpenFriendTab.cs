@@ -60,7 +60,7 @@ public class OpenFriendTab : MonoBehaviour
         switch (friendTab)
         {
             case FRIEND_TAB.FRIEND: //내 친구 체크
-                new_icon.SetActive(UserManager.instance.pm());
+                new_icon.SetActive(UserManager.instance.HasNewFriend());
                 break;
 
             case FRIEND_TAB.REQUESTED: // 요청받은 탭 체크

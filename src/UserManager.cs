@@ -448,12 +448,12 @@ public partial class UserManager
 	}
 
 	// The "new friend" mark of the friend tab: set when a friend arrives, cleared once a new row was shown.
-	public void pl(bool on)
+	public void SetNewFriend(bool on)
 	{
 		newFriend_ = on;
 	}
 
-	public bool pm()
+	public bool HasNewFriend()
 	{
 		return newFriend_;
 	}

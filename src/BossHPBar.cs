@@ -56,7 +56,7 @@ public class BossHPBar : MonoBehaviour {
         hide_ = true;
 
 		// 보스가 죽고 나서 2초 후에 사라진다
-		Coroutine c = StartCoroutine("HideRoutine");
+		StartCoroutine("HideRoutine");
 	}
 
 	IEnumerator HideRoutine() {

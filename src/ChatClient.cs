@@ -98,7 +98,7 @@ public class ChatClient : MonoBehaviour
 
 	public void SendLogin(string sid)
 	{
-		bool result = m_proxy.Login(global::Nettention.Proud.HostID.HostID_Server, global::Nettention.Proud.RmiContext.SecureReliableSend, sid);
+		m_proxy.Login(global::Nettention.Proud.HostID.HostID_Server, global::Nettention.Proud.RmiContext.SecureReliableSend, sid);
 	}
 
 	/// <summary>
@@ -120,7 +120,7 @@ public class ChatClient : MonoBehaviour
 		}
 		else
 		{
-			bool result = m_proxy.JoinChannel(global::Nettention.Proud.HostID.HostID_Server, global::Nettention.Proud.RmiContext.ReliableSend, channel_idx);
+			m_proxy.JoinChannel(global::Nettention.Proud.HostID.HostID_Server, global::Nettention.Proud.RmiContext.ReliableSend, channel_idx);
 		}
 	}
 
@@ -135,12 +135,12 @@ public class ChatClient : MonoBehaviour
 	/// </summary>
 	public void SendChat(string msg_type, string msg)
 	{
-		bool result = m_proxy.SendChat(global::Nettention.Proud.HostID.HostID_Server, global::Nettention.Proud.RmiContext.ReliableSend, msg_type, CommonUtil.EscapeUriString(msg));
+		m_proxy.SendChat(global::Nettention.Proud.HostID.HostID_Server, global::Nettention.Proud.RmiContext.ReliableSend, msg_type, CommonUtil.EscapeUriString(msg));
 	}
 
 	public void SendCloseMe()
 	{
-		bool result = m_proxy.CloseMe(global::Nettention.Proud.HostID.HostID_Server, global::Nettention.Proud.RmiContext.ReliableSend);
+		m_proxy.CloseMe(global::Nettention.Proud.HostID.HostID_Server, global::Nettention.Proud.RmiContext.ReliableSend);
 	}
 
 	/// <summary>

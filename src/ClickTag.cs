@@ -111,7 +111,7 @@ public class ClickTag : MonoBehaviour {
 		HPBar.sliderValue = hpRate;
 
 		// 체력 채우기
-		Coroutine c = StartCoroutine("HealRoutine");
+		StartCoroutine("HealRoutine");
 	}
 
 	IEnumerator HealRoutine() {

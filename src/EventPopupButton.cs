@@ -23,7 +23,7 @@ public class EventPopupButton : MonoBehaviour
 	{
 		// Titles only cycle while the object is enabled; Unity stops this coroutine when the
 		// object is disabled, and re-enabling starts a new one.
-		Coroutine co = StartCoroutine(ChangeEventTileRoutine());
+		StartCoroutine(ChangeEventTileRoutine());
 	}
 
 	IEnumerator ChangeEventTileRoutine()

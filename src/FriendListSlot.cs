@@ -88,7 +88,7 @@ public class FriendListSlot : MonoBehaviour
             useButton.gameObject.SetActive(false);
             unuseButton.gameObject.SetActive(false);
             timerObject.SetActive(true);
-            Coroutine cor = StartCoroutine("TimerRoutine");
+            StartCoroutine("TimerRoutine");
         }
     }
 

@@ -41,7 +41,7 @@ public class LevelLoaderUtil {
 		// Collects garbage and unloads assets after the old objects are destroyed, so their assets
 		// can be released.
 		System.GC.Collect();
-		AsyncOperation operation = Resources.UnloadUnusedAssets();
+		Resources.UnloadUnusedAssets();
 		Application.LoadLevel(levelName);
         LobbyCharacterView.ClearCache();
 	}

@@ -47,7 +47,7 @@ public class LevelResultUIPanel : MonoBehaviour
         ChatUI.ShowList(false);
         _HUDCamera.EnableCollision(false);
 
-        Coroutine co = StartCoroutine("WaitRoutine");
+        StartCoroutine("WaitRoutine");
 
     }
 

@@ -861,7 +861,7 @@ public class LevelRoundData : MonoBehaviour
 				// Started by name so that StopCoroutine("RegenRoutine") in StartMobRegen can
 				// cancel delays left over from the previous round. A string StopCoroutine stops
 				// only coroutines started with that string.
-				Coroutine key = StartCoroutine("RegenRoutine", regenData);
+				StartCoroutine("RegenRoutine", regenData);
 			}
 		}		
 		bRegenMob = true;
@@ -876,7 +876,7 @@ public class LevelRoundData : MonoBehaviour
 		trigStateTable_[trigNo] = 0;
 		foreach (MobRegenData regenData in mobRegenDataList)
 		{
-			Coroutine key = StartCoroutine("RegenRoutine", regenData);
+			StartCoroutine("RegenRoutine", regenData);
 		}
 	}
 	
@@ -936,12 +936,12 @@ public class LevelRoundData : MonoBehaviour
 		preloadedMobList_.Clear();
 		roundMobCount_ = roundMobList_.Count;
 		StopCoroutine("RegenRoutine");		
-		Coroutine key = StartCoroutine("MobRegenRoutine");
+		StartCoroutine("MobRegenRoutine");
 	}
 	
 	public void NextTheme()
 	{		
-		Coroutine key = StartCoroutine("NextThemeRoutine");
+		StartCoroutine("NextThemeRoutine");
 	}
 	
 	IEnumerator NextThemeRoutine()

@@ -356,7 +356,7 @@ public class LobbyMain : MonoBehaviour {
 
 	private void OnEnable() {
 		// Started by name so the string StopCoroutine in OnDisable can stop it.
-		Coroutine c = StartCoroutine("UpdateTime");
+		StartCoroutine("UpdateTime");
 		// Also has Update refresh again on its next run, after the exp boost visibility has been
 		// set.
 		updateUI_ = true;

@@ -52,7 +52,7 @@ public class LobbySceneBase : MonoBehaviour {
 	private void Start() {
 		AudioManager.PlayBGM("lobby_bgm");
 		SwitchScene(LobbyScene.Main);
-		Coroutine c = StartCoroutine("CheckMissionAlarm");
+		StartCoroutine("CheckMissionAlarm");
 	}
 
 	IEnumerator CheckMissionAlarm() {

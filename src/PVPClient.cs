@@ -63,7 +63,7 @@ public class PVPClient : MonoBehaviour
 
 	public void SendLogin(string sid)
 	{
-		bool result = m_proxy.Login(global::Nettention.Proud.HostID.HostID_Server, global::Nettention.Proud.RmiContext.SecureReliableSend, sid);
+		m_proxy.Login(global::Nettention.Proud.HostID.HostID_Server, global::Nettention.Proud.RmiContext.SecureReliableSend, sid);
 	}
 
 	/// <summary>
@@ -72,7 +72,7 @@ public class PVPClient : MonoBehaviour
 	/// </summary>
 	public void SendSendMyPartyInfo(string profile_url, int elo, int s1_charid, short s1_level, short s1_enchant, byte s1_stratery, int s2_charid, short s2_level, short s2_enchant, byte s2_stratery, int s3_charid, short s3_level, short s3_enchant, byte s3_stratery)
 	{
-		bool result = m_proxy.SendMyPartyInfo(global::Nettention.Proud.HostID.HostID_Server, global::Nettention.Proud.RmiContext.SecureReliableSend, profile_url, elo, s1_charid, s1_level, s1_enchant, s1_stratery, s2_charid, s2_level, s2_enchant, s2_stratery, s3_charid, s3_level, s3_enchant, s3_stratery);
+		m_proxy.SendMyPartyInfo(global::Nettention.Proud.HostID.HostID_Server, global::Nettention.Proud.RmiContext.SecureReliableSend, profile_url, elo, s1_charid, s1_level, s1_enchant, s1_stratery, s2_charid, s2_level, s2_enchant, s2_stratery, s3_charid, s3_level, s3_enchant, s3_stratery);
 	}
 
 	/// <summary>
@@ -80,7 +80,7 @@ public class PVPClient : MonoBehaviour
 	/// </summary>
 	public void SendSendMyPartyInfo2(string profile_url, int elo, int s1_charid, short s1_level, short s1_enchant, byte s1_stratery, int s2_charid, short s2_level, short s2_enchant, byte s2_stratery, int s3_charid, short s3_level, short s3_enchant, byte s3_stratery, int s1_item1, int s1_item2, int s2_item1, int s2_item2, int s3_item1, int s3_item2)
 	{
-		bool result = m_proxy.SendMyPartyInfo2(global::Nettention.Proud.HostID.HostID_Server, global::Nettention.Proud.RmiContext.SecureReliableSend, profile_url, elo, s1_charid, s1_level, s1_enchant, s1_stratery, s2_charid, s2_level, s2_enchant, s2_stratery, s3_charid, s3_level, s3_enchant, s3_stratery, s1_item1, s1_item2, s2_item1, s2_item2, s3_item1, s3_item2);
+		m_proxy.SendMyPartyInfo2(global::Nettention.Proud.HostID.HostID_Server, global::Nettention.Proud.RmiContext.SecureReliableSend, profile_url, elo, s1_charid, s1_level, s1_enchant, s1_stratery, s2_charid, s2_level, s2_enchant, s2_stratery, s3_charid, s3_level, s3_enchant, s3_stratery, s1_item1, s1_item2, s2_item1, s2_item2, s3_item1, s3_item2);
 	}
 
 	/// <summary>
@@ -88,7 +88,7 @@ public class PVPClient : MonoBehaviour
 	/// </summary>
 	public void SendSendMyPartyInfo3(string profile_url, int rating, int elo, int s1_charid, short s1_level, short s1_enchant, byte s1_stratery, int s2_charid, short s2_level, short s2_enchant, byte s2_stratery, int s3_charid, short s3_level, short s3_enchant, byte s3_stratery, int s1_item1, int s1_item2, int s2_item1, int s2_item2, int s3_item1, int s3_item2)
 	{
-		bool result = m_proxy.SendMyPartyInfo3(global::Nettention.Proud.HostID.HostID_Server, global::Nettention.Proud.RmiContext.SecureReliableSend, profile_url, rating, elo, s1_charid, s1_level, s1_enchant, s1_stratery, s2_charid, s2_level, s2_enchant, s2_stratery, s3_charid, s3_level, s3_enchant, s3_stratery, s1_item1, s1_item2, s2_item1, s2_item2, s3_item1, s3_item2);
+		m_proxy.SendMyPartyInfo3(global::Nettention.Proud.HostID.HostID_Server, global::Nettention.Proud.RmiContext.SecureReliableSend, profile_url, rating, elo, s1_charid, s1_level, s1_enchant, s1_stratery, s2_charid, s2_level, s2_enchant, s2_stratery, s3_charid, s3_level, s3_enchant, s3_stratery, s1_item1, s1_item2, s2_item1, s2_item2, s3_item1, s3_item2);
 	}
 
 	/// <summary>
@@ -96,7 +96,7 @@ public class PVPClient : MonoBehaviour
 	/// </summary>
 	public void SendSendMyPartyInfoLowRank(string profile_url, int rating, int elo, int s1_charid, short s1_level, short s1_enchant, byte s1_stratery, int s2_charid, short s2_level, short s2_enchant, byte s2_stratery, int s3_charid, short s3_level, short s3_enchant, byte s3_stratery, int s1_item1, int s1_item2, int s2_item1, int s2_item2, int s3_item1, int s3_item2)
 	{
-		bool result = m_proxy.SendMyLowRankPartyInfo(global::Nettention.Proud.HostID.HostID_Server, global::Nettention.Proud.RmiContext.SecureReliableSend, profile_url, rating, elo, s1_charid, s1_level, s1_enchant, s1_stratery, s2_charid, s2_level, s2_enchant, s2_stratery, s3_charid, s3_level, s3_enchant, s3_stratery, s1_item1, s1_item2, s2_item1, s2_item2, s3_item1, s3_item2);
+		m_proxy.SendMyLowRankPartyInfo(global::Nettention.Proud.HostID.HostID_Server, global::Nettention.Proud.RmiContext.SecureReliableSend, profile_url, rating, elo, s1_charid, s1_level, s1_enchant, s1_stratery, s2_charid, s2_level, s2_enchant, s2_stratery, s3_charid, s3_level, s3_enchant, s3_stratery, s1_item1, s1_item2, s2_item1, s2_item2, s3_item1, s3_item2);
 	}
 
 	/// <summary>
@@ -144,7 +144,7 @@ public class PVPClient : MonoBehaviour
 		{
 			m_state = PVPClient.State.Connected;
 			// Login is sent right after connecting, with UserInfo.sid as it currently stands.
-			bool result = m_proxy.Login(global::Nettention.Proud.HostID.HostID_Server, global::Nettention.Proud.RmiContext.ReliableSend, UserManager.instance.myUser.sid);
+			m_proxy.Login(global::Nettention.Proud.HostID.HostID_Server, global::Nettention.Proud.RmiContext.ReliableSend, UserManager.instance.myUser.sid);
 			return;
 		}
 		if (Debug.isDebugBuild)
@@ -236,7 +236,7 @@ public class PVPClient : MonoBehaviour
 
 	public void JoinChannel(int channel_idx)
 	{
-		bool result = m_proxy.JoinChannel(global::Nettention.Proud.HostID.HostID_Server, global::Nettention.Proud.RmiContext.ReliableSend, channel_idx);
+		m_proxy.JoinChannel(global::Nettention.Proud.HostID.HostID_Server, global::Nettention.Proud.RmiContext.ReliableSend, channel_idx);
 	}
 
 	/// <summary>
@@ -244,7 +244,7 @@ public class PVPClient : MonoBehaviour
 	/// </summary>
 	public void SendChat(string msg_type, string msg)
 	{
-		bool result = m_proxy.SendChat(global::Nettention.Proud.HostID.HostID_Server, global::Nettention.Proud.RmiContext.ReliableSend, msg_type, msg);
+		m_proxy.SendChat(global::Nettention.Proud.HostID.HostID_Server, global::Nettention.Proud.RmiContext.ReliableSend, msg_type, msg);
 	}
 
 	public void DisConnect()

@@ -194,7 +194,7 @@ public class RewardItemUI : MonoBehaviour
         Show(title, texture, string.Empty, eventListener, methodName);
 
         // Started by name, so renaming GachaRoutine breaks this call silently.
-        Coroutine routine = StartCoroutine("GachaRoutine", item_id);
+        StartCoroutine("GachaRoutine", item_id);
     }
 
     private void ShowEquipmentCharacterGachaPopup(int item_id, string title, GameObject eventListener, string methodName)
@@ -203,7 +203,7 @@ public class RewardItemUI : MonoBehaviour
         Texture texture = AssetBundleLoader.instance.iconNoneTexture;
         Show(title, texture, string.Empty, eventListener, methodName);
 
-        Coroutine routine = StartCoroutine("EventGachaRoutine", item_id);
+        StartCoroutine("EventGachaRoutine", item_id);
     }
 
     /// <summary>

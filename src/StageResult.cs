@@ -146,7 +146,7 @@ public class StageResult : MonoBehaviour
             CommonUtil.SetLocalPositionX(rewardItems[0].gameObject, 0);
         }
 
-        Coroutine routine = StartCoroutine("UpdateRoutine");
+        StartCoroutine("UpdateRoutine");
 
         // The server's best time is fetched only for a cleared stage; the reply goes to onSuccess.
         if(LevelScoreData.instance.isCleared)

@@ -60,8 +60,8 @@ public class WWWUtil : MonoBehaviour
     DebugLog.Print(data.url);
 
     // Both routines are started by name so each can stop the other with StopCoroutine(string).
-    Coroutine getRoutine = StartCoroutine("GetRoutine", data);
-    Coroutine timeoutRoutine = StartCoroutine("TimeoutRoutine", data);
+    StartCoroutine("GetRoutine", data);
+    StartCoroutine("TimeoutRoutine", data);
   }
 	/// <summary>
 	/// This variant has no progress overlay, timeout, retry or fail callback. A failed request
@@ -108,7 +108,7 @@ public class WWWUtil : MonoBehaviour
 		
 		DebugLog.Print(data.url);
 		
-		Coroutine getRoutine = StartCoroutine("GetRoutineWithoutLock", data);
+		StartCoroutine("GetRoutineWithoutLock", data);
 	}
 
   public static WWWUtil instance
@@ -146,8 +146,8 @@ public class WWWUtil : MonoBehaviour
   {
     data_.failed = false;
     data_.retryCount = MAX_RETRY;
-    Coroutine getRoutine = StartCoroutine("GetRoutine", data_);
-    Coroutine timeoutRoutine = StartCoroutine("TimeoutRoutine", data_);
+    StartCoroutine("GetRoutine", data_);
+    StartCoroutine("TimeoutRoutine", data_);
   }
   private void Retry(WWWData data)
   {
@@ -158,8 +158,8 @@ public class WWWUtil : MonoBehaviour
     if (data_.retryCount-- > 0)
     {
       DebugLog.Print("WWW Retry (" + data_.retryCount + ")");
-      Coroutine getRoutine = StartCoroutine("GetRoutine", data_);
-      Coroutine timeoutRoutine = StartCoroutine("TimeoutRoutine", data_);
+      StartCoroutine("GetRoutine", data_);
+      StartCoroutine("TimeoutRoutine", data_);
     }
     else
       PopupUI.instance.ShowOkCancel(Localization.Localize("ERROR1"), gameObject, "RetryGet", "LoadTitle");

@@ -15,7 +15,7 @@ namespace A
         public SAEAStandardDataContainer(T value)
         {
             qq(typeof(T));
-            bool stored = SetValue(value);
+            SetValue(value);
         }
 
         public bool SetValue(T value)

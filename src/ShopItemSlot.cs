@@ -296,7 +296,7 @@ public class ShopItemSlot : MonoBehaviour
 	void onSuccess( string param )
 	{
 		List<int> goodsCharacterList = new List<int>();
-		List<int> goodsCharacterTypeList = new List<int>();
+		List<int> goodsCharacterCsnList = new List<int>();
 		List<int> goodsItemTypeList = new List<int>();
 		List<long> goodsItemList = new List<long>();
 		long today = 0;
@@ -322,9 +322,9 @@ public class ShopItemSlot : MonoBehaviour
 							{
 								int charCsn;
 								int charType;
-								AddCharacter( reader, out charCsn, out charType );
-								goodsCharacterList.Add( charCsn );
-								goodsCharacterTypeList.Add( charType );
+								AddCharacter( reader, out charType, out charCsn );
+								goodsCharacterList.Add( charType );
+								goodsCharacterCsnList.Add( charCsn );
 							}
 							else if( JsonUtil.IsPropertyName( reader, "item" ) )
 							{
@@ -390,7 +390,7 @@ public class ShopItemSlot : MonoBehaviour
 			else
 				RewardCharacterUI.ShowGachaResult( goodsCharacterList.ToArray( ) );
 
-			NMLog.BuyChar( goodsCharacterTypeList[0], goodsCharacterList[0], data_.price, data_.priceType );
+			NMLog.BuyChar( goodsCharacterCsnList[0], goodsCharacterList[0], data_.price, data_.priceType );
 
 		}
 		else if( goodsItemList.Count != 0 )

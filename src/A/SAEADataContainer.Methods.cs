@@ -7,7 +7,7 @@ namespace A
 	/// </summary>
 	public partial class SAEADataContainer
 	{
-		protected void qq(Type type)
+		protected void Init(Type type)
 		{
 			if (type == typeof(bool) || type == typeof(byte) || type == typeof(sbyte))
 				size = 1;
@@ -23,7 +23,7 @@ namespace A
 			dataLength = 0;
 		}
 
-		protected bool qq(byte[] source, int length)
+		protected bool SetData(byte[] source, int length)
 		{
 			if (length > dataBuffer.Length)
 				return false;
@@ -33,7 +33,7 @@ namespace A
 			return true;
 		}
 
-		protected void bco(byte[] destination, int length)
+		protected void GetData(byte[] destination, int length)
 		{
 			Array.Clear(destination, 0, destination.Length);
 			Array.Copy(dataBuffer, destination, Math.Min(length, dataLength));

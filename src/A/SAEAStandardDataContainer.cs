@@ -9,12 +9,12 @@ namespace A
     {
         public SAEAStandardDataContainer()
         {
-            qq(typeof(T));
+            Init(typeof(T));
         }
 
         public SAEAStandardDataContainer(T value)
         {
-            qq(typeof(T));
+            Init(typeof(T));
             SetValue(value);
         }
 
@@ -25,12 +25,12 @@ namespace A
 
             byte[] bytes;
 
-            if (typeof(T).Equals(Type.GetTypeFromHandle(typeof(float).TypeHandle)))
+            if (typeof(T).Equals(typeof(float)))
             {
                 float floatValue = Convert.ToSingle(value);
                 bytes = BitConverter.GetBytes(floatValue);
             }
-            else if (typeof(T).Equals(Type.GetTypeFromHandle(typeof(double).TypeHandle)))
+            else if (typeof(T).Equals(typeof(double)))
             {
                 double doubleValue = Convert.ToDouble(value);
                 bytes = BitConverter.GetBytes(doubleValue);
@@ -41,18 +41,18 @@ namespace A
                 bytes = BitConverter.GetBytes(longValue);
             }
 
-            return qq(bytes, bytes.Length);
+            return SetData(bytes, bytes.Length);
         }
 
         public T GetValue()
         {
             byte[] bytes = new byte[8];
-            bco(bytes, bytes.Length);
+            GetData(bytes, bytes.Length);
 
             switch (size)
             {
                 case 1:
-                    if (typeof(T).Equals(Type.GetTypeFromHandle(typeof(bool).TypeHandle)))
+                    if (typeof(T).Equals(typeof(bool)))
                         return ToBoolean(bytes);
                     else
                         return ToInt16(bytes);
@@ -61,13 +61,13 @@ namespace A
                     return ToInt16(bytes);
 
                 case 4:
-                    if (typeof(T).Equals(Type.GetTypeFromHandle(typeof(float).TypeHandle)))
+                    if (typeof(T).Equals(typeof(float)))
                         return ToSingle(bytes);
                     else
                         return ToInt32(bytes);
 
                 case 8:
-                    if (typeof(T).Equals(Type.GetTypeFromHandle(typeof(double).TypeHandle)))
+                    if (typeof(T).Equals(typeof(double)))
                         return ToDouble(bytes);
                     else
                         return ToInt64(bytes);

@@ -338,7 +338,6 @@ public class ChatTest : MonoBehaviour
 		public S2CEncryptBlock(string block)
 		{
 			protocol_ = (int)protocol.S2C_EncryptBlock;
-			protocol_ = (int)protocol.S2C_EncryptBlock;
 			bodylen_ = 0;
 			string str_body = string.Empty;
 			int blocklength = Encoding.UTF8.GetBytes(block).Length;
@@ -1008,7 +1007,7 @@ public class ChatTest : MonoBehaviour
 	{
 		// Every protocol numbered above S2C_EncryptBlock goes through wrap with the block from the
 		// last S2C_EncryptBlock. encryptblock stays null until that packet arrives.
-		if((int)packet.GetProtocol() > 2) { packet.wrap(encryptblock); }
+		if((int)packet.GetProtocol() > (int)protocol.S2C_EncryptBlock) { packet.wrap(encryptblock); }
 		SendData(packet.GetData(),packet.GetLength());
 	}
 

@@ -105,7 +105,7 @@ public class ChatListItem : MonoBehaviour
 			int characterId;
 			if (int.TryParse(terms[1], out characterId) == false)
 				return false;
-			AddCharacter(terms[1]);
+			AddCharacter(characterId);
 		}
 		else
 			return false;
@@ -152,17 +152,17 @@ public class ChatListItem : MonoBehaviour
 		}
 	}
 
-	void AddCharacter(string id)
+	void AddCharacter(int id)
 	{
 		// A preview shows the character as a colored plain label instead of the clickable tag.
 		if (isPreview == false)
 		{
 			GameObject		obj		= CreateObject(characterPrefab);
 			ChatCharacter	tag		= obj.GetComponent<ChatCharacter>();
-			xOffset_				+= tag.SetCharacter(int.Parse(id));
+			xOffset_				+= tag.SetCharacter(id);
 		}
 		else
-			AddLabel("[FF6000]" + A.CharacterTable.GetName(int.Parse(id)));
+			AddLabel("[FF6000]" + A.CharacterTable.GetName(id));
 	}
 
 	GameObject CreateObject(GameObject prefab)

@@ -252,10 +252,13 @@ public class ClickStartGame : MonoBehaviour {
 
 		StringBuilder builder = new StringBuilder(100);
 		if( SharedData.GetGameMode() == GameMode.PvP ) {
+			// Taken off before it is added, so a start after a failed one still gets one call per result.
 			if( UserManager.instance.isPVPNewbie == false ) {
+				pvpClient.m_stub.SearchPVPOpponentResult2 -= new PVPServerS2C.Stub.SearchPVPOpponentResult2Delegate(ProcessSearchPVPOpponentResult2);
 				pvpClient.m_stub.SearchPVPOpponentResult2 += new PVPServerS2C.Stub.SearchPVPOpponentResult2Delegate(ProcessSearchPVPOpponentResult2);
 			}
 			else {
+				pvpClient.m_stub.SearchLowRankPVPOpponentResult -= new PVPServerS2C.Stub.SearchLowRankPVPOpponentResultDelegate(ProcessSearchLowRankPVPOpponentResult);
 				pvpClient.m_stub.SearchLowRankPVPOpponentResult += new PVPServerS2C.Stub.SearchLowRankPVPOpponentResultDelegate(ProcessSearchLowRankPVPOpponentResult);
 			}
 

@@ -10,8 +10,8 @@ using Xunit;
 public class PvpTests
 {
 	// Once the lobby takes touches: its mode screen, that mode's button (once its ranking, and so the rating the lineup is
-	// sent with, has come), then the Ready screen; its start button's ClickStartGame.
-	static ClickStartGame ToReady(GameRun game, string modeButton)
+	// sent with, has come), then the Ready screen, until its start button's PvP client is in that state.
+	static void ToReady(GameRun game, string modeButton, PVPClient.State state)
 	{
 		game.Until(() => LobbySceneBase.instance.GetComponent<UICamera>().IsCollisionEnabled());
 		GameRun.Click("gameModeButton");
@@ -20,7 +20,8 @@ public class PvpTests
 		game.Until(() => GameRun.Shown("readyButton") && null != UnityEngine.Object.FindObjectOfType(typeof(RankListSlot)));
 		GameRun.Click("readyButton");
 		game.Until(() => GameRun.Shown("startButton"));
-		return GameRun.Find("startButton").GetComponent<ClickStartGame>();
+		PVPClient client = GameRun.Find("startButton").GetComponent<ClickStartGame>().pvpClient;
+		game.Until(() => client.GetConnectionStatus() == state);
 	}
 
 	[Fact]
@@ -30,8 +31,7 @@ public class PvpTests
 		{
 			game.ToLobby("Ann");
 			Player me = game.server.world.BySid(UserManager.instance.myUser.sid);
-			ClickStartGame start = ToReady(game, "pvpButton");
-			game.Until(() => start.pvpClient.GetConnectionStatus() == PVPClient.State.Login);
+			ToReady(game, "pvpButton", PVPClient.State.Login);
 			GameRun.Click("startButton");
 
 			// Alone on the PvP server, Ann meets the seeded player rated nearest her 1,000: three against three in the arena.
@@ -64,8 +64,7 @@ public class PvpTests
 		{
 			game.ToLobby("Ann");
 			Player me = game.server.world.BySid(UserManager.instance.myUser.sid);
-			ClickStartGame start = ToReady(game, "pvpNewbieButton");
-			game.Until(() => start.pvpClient.GetConnectionStatus() == PVPClient.State.Login);
+			ToReady(game, "pvpNewbieButton", PVPClient.State.Login);
 			GameRun.Click("startButton");
 
 			// In the low rank, the seeded player whose newbie rating is nearest Ann's 1,000: its party, slot by slot.
@@ -82,6 +81,31 @@ public class PvpTests
 		}
 	}
 
+	// The server refuses a start (its lives were used elsewhere); the next start, once it has lives again, sends one
+	// pvpstart: one life is used.
+	[Fact]
+	public void AStartAfterARefusedOneSendsOneStartRequest()
+	{
+		using (GameRun game = new GameRun())
+		{
+			game.ToLobby("Ann");
+			Player me = game.server.world.BySid(UserManager.instance.myUser.sid);
+			ToReady(game, "pvpButton", PVPClient.State.Login);
+			long now = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			lock (game.server.world)
+				while (me.pvp.Use(now)) { }
+			GameRun.Click("startButton");
+			game.Until(() => PopupUI.instance.msgLabel.Text == Localization.Localize("ERROR3"));
+			GameRun.Click("cancelButton");
+
+			lock (game.server.world)
+				me.pvp.count = me.pvp.max;
+			GameRun.Click("startButton");
+			game.Until(() => game.scene == "stage_pvp" && LevelManager.instance.GetEnemyAIList().Length == 3);
+			Assert.Equal(me.pvp.max - 1, me.pvp.count);
+		}
+	}
+
 	[Fact]
 	public void WithoutAPvpServerLoginOrWithoutAFullPartyNoLineupIsSentAndNoMatchStarts()
 	{
@@ -90,8 +114,7 @@ public class PvpTests
 			game.ToLobby("Ann");
 			Player me = game.server.world.BySid(UserManager.instance.myUser.sid);
 			game.pvp.Stop();
-			ClickStartGame start = ToReady(game, "pvpButton");
-			game.Until(() => start.pvpClient.GetConnectionStatus() == PVPClient.State.NotConnected);
+			ToReady(game, "pvpButton", PVPClient.State.NotConnected);
 			GameRun.Click("startButton");
 			Assert.Equal(Localization.Localize("ERROR21"), PopupUI.instance.msgLabel.Text);
 			GameRun.Click("okButton");

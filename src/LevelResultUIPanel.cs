@@ -250,7 +250,8 @@ public class LevelResultUIPanel : MonoBehaviour
         }
         else
         {
-            // A failed level shows the result with an empty reward list.
+            // A failed level keeps the stored stage and shows the result with an empty reward list.
+            prevStage_ = UserManager.instance.myUser.stage;
             StageResult.instance.Show(new System.Collections.Generic.List<StageResultRewardData>());
         }
         SharedData.lobbyEnterBehavior = LobbyEnterBehavior.Dungeon;

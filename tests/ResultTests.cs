@@ -129,11 +129,13 @@ public class ResultTests
 	{
 		using (new GameRun())
 		{
-			// A first clear goes on to the next stage, a replay to the same one; a failed game one stage back.
+			// A first clear goes on to the next stage, a replay to the same one; a failed game one stage back, or replays
+			// (a stage with a clear reward too).
 			Assert.Equal(LobbyEnterBehavior.Dungeon_Next, After("ClickNext", 10101, 0, true));
 			Assert.Equal(LobbyEnterBehavior.Dungeon_Replay, After("ClickReplay", 10101, 0, true));
 			Assert.Equal(LobbyEnterBehavior.Dungeon_Prev, After("ClickNext", 10102, 10101, false));
 			Assert.Equal(LobbyEnterBehavior.Dungeon_Replay, After("ClickReplay", 10102, 10101, false));
+			Assert.Equal(LobbyEnterBehavior.Dungeon_Replay, After("ClickReplay", 20105, 20104, false));
 
 			// The first clear of a theme's last stage announces the next theme and leads to the dungeon screen.
 			Assert.Equal(LobbyEnterBehavior.Dungeon, After("ClickNext", 20110, 20109, true));

@@ -802,8 +802,8 @@ public class LevelRoundData : MonoBehaviour
 				roundMobTotalCount_--;
 			}
 			// This is the same test as the skip below. Round-0 entries without delay or trigger
-			// are preloaded and already alive, so they are not counted as waiting.
-			if (!(-1 == regenData.trigger && 0 == currentRound_.GetValue() && (null == regenData.regenDelay || 0 == regenData.regenDelay.Length)))
+			// are preloaded and already alive (boxes aside), so they are not counted as waiting.
+			if (!(-1 == regenData.trigger && 0 == currentRound_.GetValue() && (null == regenData.regenDelay || 0 == regenData.regenDelay.Length) && !A.CharacterTable.IsBoxType(regenData.mob)))
 			{
 				if (-1 != regenData.trigMaster)
 				{
@@ -852,7 +852,7 @@ public class LevelRoundData : MonoBehaviour
 					trigStateTable_.Add(regenData.trigger, -1);
 				}
 			}			
-			else if (0 == currentRound_.GetValue() && (null == regenData.regenDelay || 0 == regenData.regenDelay.Length))
+			else if (0 == currentRound_.GetValue() && (null == regenData.regenDelay || 0 == regenData.regenDelay.Length) && !A.CharacterTable.IsBoxType(regenData.mob))
 			{
 				continue;				
 			}

@@ -2,7 +2,8 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// The treasure box ("item/DroppedBox2.prefab", DroppedBox) in a stage made as BattleTests makes one.
+// The treasure box ("item/DroppedBox2.prefab", DroppedBox) in a stage made as BattleTests makes one: a monster's drop,
+// and a box of the stage file's own.
 [Collection("Engine")]
 public class BoxTests : IDisposable
 {
@@ -39,5 +40,14 @@ public class BoxTests : IDisposable
 		BattleTests.Run(10f, () => !box);
 		Assert.False(box);
 		Assert.Equal(coin + 11, LevelScoreData.instance.coin);
+	}
+
+	// A box of the first round with no delay (stage 10102's) is placed when the round starts, as a delayed one is.
+	[Fact]
+	public void AFirstRoundBoxWithoutADelayIsPlacedWhenTheRoundStarts()
+	{
+		battle_.StartStage(10102);
+		BattleTests.Run(1f, () => null != UnityEngine.Object.FindObjectOfType(typeof(DroppedBox)));
+		Assert.NotNull(UnityEngine.Object.FindObjectOfType(typeof(DroppedBox)));
 	}
 }

@@ -26,6 +26,9 @@ public class PVPSkillIcons : MonoBehaviour
     public void setPlayerSkill(int character)
     {
         count_ = 0;
+        foreach (PVPSkillIcon icon in iconList)
+            Destroy(icon.gameObject);
+        iconList.Clear();
 
         GameObject obj = A.CharacterTable.GetCharacterImageData(character);
         SkillManager[] skillManager = obj.GetComponentsInChildren<SkillManager>(true);

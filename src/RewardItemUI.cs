@@ -556,15 +556,14 @@ public class RewardItemUI : MonoBehaviour
     }
 
     /// <summary>
-    /// Disabling records only the cameras it actually switched off, replacing the previous record.
-    /// Enabling restores only those cameras. The popup's own camera is never touched.
+    /// Disabling records only the cameras it actually switched off, adding to the record of a popup
+    /// still shown. Enabling restores those cameras and clears the record. The popup's own camera is
+    /// never touched.
     /// </summary>
     void EnableCollision(bool enable)
     {
         if(false == enable)
         {
-            cameraList_.Clear();
-
             UICamera[] rootCameras = GameObject.FindObjectsOfType(typeof(UICamera)) as UICamera[];
             foreach (UICamera camera in rootCameras)
             {
@@ -583,6 +582,7 @@ public class RewardItemUI : MonoBehaviour
             {
                 camera.EnableCollision(true);
             }
+            cameraList_.Clear();
         }
     }
 }

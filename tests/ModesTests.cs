@@ -203,7 +203,10 @@ public class ModesTests : IDisposable
 		// The 4-star ticket (REWARD_TYPE CHARACTER_GACHA4) is shown.
 		Assert.Equal(Localization.Localize("REWARDNAME24"), RewardItemUI.instance.countLabel.text);
 
+		// A reply may hold more than one reward: a second one shown over the first still gives the lobby its touches back.
+		games.SendMessage("onSuccessChangeHonor", "{\"msg_type\":23}");
 		UICamera.Click(RewardItemUI.instance.closeButton.gameObject);
+		Assert.True(LobbySceneBase.instance.GetComponent<UICamera>().IsCollisionEnabled());
 		Back();
 		Back();
 		GameRun.Click("messageButton");
